@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class Owner : MonoBehaviour {
+	public Owner owner;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TriggerEgg : MonoBehaviour {
+	public void Awake () {
+        PitStone.instance.EndScene(); 
+	}	
+}

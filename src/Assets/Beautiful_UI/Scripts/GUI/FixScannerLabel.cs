@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class FixScannerLabel : MonoBehaviour 
+{
+    void OnEnable()
+    {
+        if(Localization.isRTL)
+        {
+            GetComponent<TypewriterEffect>().enabled = false;
+        }
+        else
+        {
+            GetComponent<TypewriterEffect>().enabled = true;
+            Vector3 pos = this.transform.position;
+            pos.x = -(GetComponent<UILabel>().printedSize/2).x;
+            this.transform.position = pos;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class ArcadeStage : Stage {
+    public static int ArcadeLoses;
+    public AudioClip EndClip;
+    public ArcadeSurvival[] ArcadeDifficulties;
+    public float RewardMultiplier = 1f;
+
+    ChapterData mChapter;
+
+    public void Awake() {
+        var i = Mathf.Clamp((int)User.Current.GetArcadeChapter().difficulty , 0 , ArcadeDifficulties.Length - 1);
+        Levels.Clear();
+        Levels.Add(ArcadeDifficulties[i]);
+    }
+
+    public override void OnLevelEnd(Chapter level) {
+    }
+
+    public override void OnLevelStart() {
+        
+    }
+
+    public override void OnStageStart() {
+        Grader.Reset();
+        StartLevel();
+    }
+
+    void increaseDifficulty() {
+        mChapter.difficulty += 1;
+        if (mChapter.difficulty > 4) {
+            mChapter.difficulty = 4;
+        }
+    }
+
+    void decreaseDifficulty() {
+        mChapter.difficulty -= 1;
+        if (mChapter.difficulty < 0) {
+            mChapter.difficulty = 0;
+        }
+    }
+
+    public void UpdateArcadeScore() {
+        var time = GameTime.TimePassed;
+        if (time > 110) {
+            ArcadeLoses = 0;
+            increaseDifficulty();
+        } else if (time < 90) {
+            ArcadeLoses += 1;
+            if (ArcadeLoses >= 2) {
+                ArcadeLoses = 0;
+                decreaseDifficulty();
+            }
+        } else {
+            ArcadeLoses = 0;
+        }
+    }
+}

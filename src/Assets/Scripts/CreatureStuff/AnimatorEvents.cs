@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AnimatorEvents : MonoBehaviour
+{
+    public Creature creature;
+    public void AttackEvent(int type)
+    {
+        creature.AttackEvent(type);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ArcadeUnlcokedGUI : InOutWindowGUI
+{
+	#region implemented abstract members of WindowGUI
+
+	public override void OnActive ()
+	{
+		base.OnActive ();
+
+		this.DelayAction(0.5f, () =>
+			{
+				Particle.gameObject.SetActive(true);
+			});
+	}
+
+	public override void Close()
+	{
+		base.Close();
+	}
+	#endregion
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InGameMessageGUI : InOutWindowGUI
+{
+    public bool OutAnimation = true;
+
+    public void Start()
+    {
+        base.GetComponent<Animator>().SetBool("Close", OutAnimation);
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class PopupManager : MonoBehaviour
+{
+   
+    private void Start()
+    {
+        
+    }
+
+    private void Update()
+    {
+
+    }
+}

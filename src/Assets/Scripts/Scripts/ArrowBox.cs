@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ArrowBox : MonoBehaviour
+{
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BugTutAI : MonoBehaviour {
+
+    void Start () {
+    
+    }
+
+    void Update () {
+    
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AwakeKSound : MonoBehaviour
+{
+	public KAudioClip sound;
+	
+	public void Start ()
+	{
+		sound.Play ();
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class IgnoreShield : MonoBehaviour
+{
+
+  
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class CreatureClassifier : MonoBehaviour
+{
+	public ArcadeGrader.Type type;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ResetRotation : MonoBehaviour
+{
+
+    void Update()
+    {
+        transform.rotation = Quaternion.identity;
+    }
+}

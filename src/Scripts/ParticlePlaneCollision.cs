@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ParticlePlaneCollision : MonoBehaviour
+{
+	public void Awake()
+	{
+	}
+}

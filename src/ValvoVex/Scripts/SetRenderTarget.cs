@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetRenderTarget : MonoBehaviour {
+	public Camera guiCamera;
+
+	public void Awake() {
+		RenderTexture rt;
+	}
+}

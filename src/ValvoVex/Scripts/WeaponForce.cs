@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class WeaponForce : MonoBehaviour {
+	public float Force = 1f;
+}
