@@ -1,0 +1,188 @@
+// Stand-in for UnityEngine's Animator: parameters held, the last state played with its time, cross-fades timed.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		internal int hash;
+		public int tagHash
+		{
+			// State tags live in the controller asset, which is not here: every state is untagged.
+			get { return 0; }
+		}
+		public float normalizedTime { get; internal set; }
+
+		public bool IsName(string name)
+		{
+			return hash != 0 && Animator.StringToHash(name) == hash;
+		}
+	}
+
+	public struct AnimatorTransitionInfo
+	{
+		public int userNameHash { get; internal set; }
+		public float normalizedTime { get; internal set; }
+	}
+
+	public class Animator : Behaviour
+	{
+		const float StateLength = 1f;
+
+		public float speed = 1f;
+		public bool applyRootMotion;
+		Dictionary<int, float> values = new Dictionary<int, float>();
+		int state, next;
+		float stateTime, nextTime, fadeTime, fadeLength;
+		bool fading;
+
+		void Update()
+		{
+			Advance(Time.deltaTime * speed);
+		}
+
+		public static int StringToHash(string name)
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in Encoding.UTF8.GetBytes(name))
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++)
+				{
+					crc = (crc >> 1) ^ (0xEDB88320 & (0u - (crc & 1)));
+				}
+			}
+			return (int)~crc;
+		}
+
+		public int layerCount
+		{
+			get { return 1; }
+		}
+
+		public void SetFloat(string name, float value)
+		{
+			values[StringToHash(name)] = value;
+		}
+
+		public void SetFloat(int id, float value)
+		{
+			values[id] = value;
+		}
+
+		public float GetFloat(string name)
+		{
+			return GetFloat(StringToHash(name));
+		}
+
+		public float GetFloat(int id)
+		{
+			float v;
+			values.TryGetValue(id, out v);
+			return v;
+		}
+
+		public void SetInteger(string name, int value)
+		{
+			values[StringToHash(name)] = value;
+		}
+
+		public void SetInteger(int id, int value)
+		{
+			values[id] = value;
+		}
+
+		public int GetInteger(string name)
+		{
+			return (int)GetFloat(StringToHash(name));
+		}
+
+		public void SetBool(string name, bool value)
+		{
+			values[StringToHash(name)] = value ? 1f : 0f;
+		}
+
+		public void SetTrigger(string name)
+		{
+			values[StringToHash(name)] = 1f;
+		}
+
+		public void ResetTrigger(string name)
+		{
+			values[StringToHash(name)] = 0f;
+		}
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			Play(StringToHash(stateName), layer, normalizedTime);
+		}
+
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			int target = stateNameHash != 0 ? stateNameHash : state;
+			if (float.IsNegativeInfinity(normalizedTime))
+			{
+				normalizedTime = target == state ? stateTime / StateLength : 0f;
+			}
+			fading = false;
+			state = target;
+			stateTime = normalizedTime * StateLength;
+		}
+
+		public void CrossFade(string stateName, float normalizedTransitionDuration)
+		{
+			Fade(StringToHash(stateName), normalizedTransitionDuration * StateLength, 0f);
+		}
+
+		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer, float fixedTimeOffset)
+		{
+			Fade(StringToHash(stateName), fixedTransitionDuration, fixedTimeOffset);
+		}
+
+		void Fade(int target, float seconds, float offset)
+		{
+			next = target;
+			nextTime = offset;
+			fadeTime = 0f;
+			fadeLength = seconds;
+			fading = true;
+			if (seconds <= 0f)
+			{
+				Advance(0f);
+			}
+		}
+
+		void Advance(float dt)
+		{
+			stateTime += dt;
+			if (!fading)
+			{
+				return;
+			}
+			fadeTime += dt;
+			nextTime += dt;
+			if (fadeTime >= fadeLength)
+			{
+				fading = false;
+				state = next;
+				stateTime = nextTime;
+			}
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { hash = state, normalizedTime = stateTime / StateLength };
+		}
+
+		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
+		{
+			return fading ? new AnimatorTransitionInfo { normalizedTime = fadeTime / fadeLength } : new AnimatorTransitionInfo();
+		}
+
+		public void StopPlayback()
+		{
+			// Leaves the recorder's playback mode in Unity; there is no recorder here.
+		}
+	}
+}
