@@ -327,7 +327,7 @@ public partial class Chapter : MonoBehaviour
         if (nit)
         {
             nit.Start();
-            var d = GetComponent<Destroyable>();
+            var d = go.GetComponent<Destroyable>();
             if (d)
             {
                 d.DeathEvent += (weap, coll) =>

@@ -5,6 +5,11 @@ using System;
 using System.Collections.Generic;
 
 public class FatherShip : Creature {
+    public GameObject PartsExplosion;
+    public GameObject ExplosionParticle;
+    Quaternion turretQuat = Quaternion.identity;
+    Quaternion leftTurretQuat = Quaternion.identity;
+    Quaternion rightTurretQuat = Quaternion.identity;
     public Destroyable Turret;
     public Transform TurretLookAt;
     public Transform TurretTarget;

@@ -4,6 +4,7 @@ using UnityEngine.Networking;
 
 public class SolidSphereBot : Creature, IThrowable
 {
+    Quaternion originalRotation;
     public float[] DragPerHits;
     public float         AwakeAnimationTime = 2;
 

@@ -5,6 +5,7 @@ using UnityEngine.Networking;
 
 public class SphereBot : Creature
 {
+    public GameObject ForceField;
     public float         AwakeAnimationTime = 2;
 
     public float   Rotate;

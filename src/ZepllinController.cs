@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public class ZepllinController : NormalWeapon {
+    Vector3 Center;
+    Vector3 dir;
+    Vector3 start;
 
     public Destroyable    zepplin;
     public Weapon         weapon;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public class Ogger : Creature {
+    public GameObject GroundImpactParticle;
     public AudioClip JumpSound;
     public AudioClip LandSound;
     public AudioClip PowerAttackSound;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class PitHandle : Pickable {
+    public GameObject messageText;
     public Transform handleTransform;
     public AudioClip handleSound;
     public Transform wheelTransfrom;

@@ -118,6 +118,7 @@ public class CrazyChapter : Chapter
                 break;
             }
         }
+        lastPosition = go.transform.localPosition;
         
         return go;
     }

@@ -125,12 +125,12 @@ public class GolemChapter : Chapter
                 if (ai.creature is SphereBot)
                 {
                     go.transform.LookAt(finalVector);
-                    ai.Add(ai.creature.Move(finalVector, _skip:true));
+                    ai.Add(ai.creature.Move(finalVector));
                 }
                 else
                 {
                     go.transform.LookAt(Player.Instance.transform.position.ZeroY());
-                    ai.Add(ai.While(ai.creature.Move(finalVector, _skip:true), ai.creature.LookAt(Player.Instance.transform)));
+                    ai.Add(ai.While(ai.creature.Move(finalVector), ai.creature.LookAt(Player.Instance.transform)));
                 }
 
                 if (entityIndex > 0)

@@ -242,7 +242,7 @@ public class User {
 					data.updated_at = DateTime.Parse(chapterDict["updated_at"] as string);
 					data.difficulty = (long)chapterDict["difficulty"];
 					data.duration = double.Parse(chapterDict["duration"] as string);
-					data.isDirty = (string)chapterDict["isDirty"] == "true";
+					data.isDirty = BooleanFromObject(chapterDict["isDirty"]);
 				}
 			}
 		}
@@ -293,10 +293,10 @@ public class User {
 	public static void Save(bool shouldUpdateServer = false) {
 		Current.SaveData();
 		if (shouldUpdateServer && Current.UserID != "-1") {
-			ServerAPI.Instance.StartCoroutine(TorderioServerAPI.UpdateGameData(Current.gamesData, saveDirty: true, timeOut: 5f));
+			ServerAPI.Instance.StartCoroutine(TorderioServerAPI.UpdateGameData(Current.gamesData, true, 5f));
 		
 			var request = new Request();
-			ServerAPI.Instance.StartCoroutine(TorderioServerAPI.UpdateUser(Localization.Get("ISO"),Current.Gems,1,udid: ServerAPI.UDID, requestObject: request, false, timeOut: 5f));
+			ServerAPI.Instance.StartCoroutine(TorderioServerAPI.UpdateUser(Localization.Get("ISO"),Current.Gems,1,ServerAPI.UDID, request, false, 5f));
 			
 		}
 	}
@@ -823,7 +823,7 @@ public class User {
 		game.stages.Add(arcade1p);
 
 		var arcade2p = new StageData(game.GameId, -6);
-		var arcade2pChp = new ChapterData(game.GameId, -5, 1);
+		var arcade2pChp = new ChapterData(game.GameId, -6, 1);
 		arcade2p.chapters.Add(arcade2pChp);
 		game.stages.Add(arcade2p);
 

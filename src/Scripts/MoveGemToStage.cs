@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public class GameManager : MonoBehaviour {
+   public GameObject OpenEffect;
+   public GameObject CloseEffects;
+   public GameObject Network;
    public static GameManager Instance;
  public Announcer Announcer;
  public ARLine GobackLine;
@@ -837,7 +840,7 @@ public class GameManager : MonoBehaviour {
     GemData gemData = PowerManager.GetGemsData(Instance.selectedGame, this.StageNumber, this.ChapterNumber);
     if (gemData != null)
     {
-        stage.MinGems = (prefab.MaxGems = 0);
+        stage.MinGems = (stage.MaxGems = 0);
         stage.GemsPrize = ((int)(gemData.gems * GetDifficultyGemsMultiplier()) / 5) * 5;
     }
     this.IsEndGameStage = prefab.isEndGameStage;
@@ -1171,7 +1174,7 @@ public class GameManager : MonoBehaviour {
     {
         return false;
     }
-    if (Stage.Current != null && Stage.Current.State == Stage.StageCurrentState.Wait)
+    if (Stage.Current != null && Stage.Current.State != Stage.EndState.Playing)
     {
         return false;
     }
@@ -1184,7 +1187,7 @@ public class GameManager : MonoBehaviour {
 			this.revivals++;
 			Extender.DelayAction(this, delay + 0.5f, delegate
 			{
-				if (!(Stage.Current != null) || Stage.Current.State != Stage.StageCurrentState.Wait)
+				if (!(Stage.Current != null) || Stage.Current.State == Stage.EndState.Playing)
 				{
 					GUIManager.Instance.OpenRevival();
 				}
@@ -1195,7 +1198,7 @@ public class GameManager : MonoBehaviour {
     {
         Extender.DelayAction(this, delay + 0.5f, delegate
         {
-            NetworkPlayer.Instance.CallCmdMatchEnded(null);
+            NetworkPlayer.Instance.CmdMatchEnded(null);
         });
     }
     else

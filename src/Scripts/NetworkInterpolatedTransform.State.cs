@@ -3,6 +3,10 @@ using UnityEngine;
 
 public partial class NetworkInterpolatedTransform
 {
+	private State[] m_BufferedState;
+	private Vector3 lastPosition;
+	private Quaternion lastRotation;
+
 	// A received transform sample; sorting puts the newest first.
 	public struct State : IComparable<State>
 	{

@@ -316,7 +316,7 @@ public class iTween : MonoBehaviour
 			dt = -delay;
 		}
 		elapsed += dt;
-		float p = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
+		float p = time > 0f && elapsed < time * 0.9999f ? elapsed / time : 1f;
 		Apply(p);
 		if (p < 1f)
 		{

@@ -840,7 +840,7 @@ public static class PrefSec
 			return PlayerPrefs.GetInt(key);
 		}
 		
-		return int.Parse(decrypt(PlayerPrefs.GetString(key)));
+		return GetInt(key, 0);
 	}
 	
 	public static float GetFloat(string key)
@@ -850,7 +850,7 @@ public static class PrefSec
 			return PlayerPrefs.GetFloat(key);
 		}
 		
-		return float.Parse(decrypt(PlayerPrefs.GetString(key)));
+		return GetFloat(key, 0f);
 	}
 	
 	public static void SyncInt(string key, int def)

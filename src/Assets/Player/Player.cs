@@ -307,7 +307,7 @@ public class Player : Destroyable {
 		if(magicEffect != null) {
 			MagicEffect mg = magicEffect;
 			magicEffect = null;
-			network.NetworkmagicFiller = 0f;
+			network.magicFiller = 0f;
 			picked = false;
 			try
 			{

@@ -3,6 +3,9 @@ using System.Collections;
 
 public class AirFighter : Creature, IThrowable
 {
+	public GameObject Shadow;
+	public GameObject ExplosionParticle;
+	public GameObject throwExplosionParticle;
 	public AudioClip explosionSound;
 	private bool dying = false;
 	private Rigidbody rigid;

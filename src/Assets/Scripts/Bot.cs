@@ -3,6 +3,7 @@ using System.Collections;
 
 public class Bot : Creature
 {
+	public GameObject ForceField;
 	public float AwakeAnimationTime = 2;
 	
 	override public void Start()

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Coin : Pickable
 {
+    public GameObject CollectParticle;
 
 
     public int Currency = 10;

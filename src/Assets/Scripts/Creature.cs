@@ -570,7 +570,7 @@ public class Creature : NetworkBehaviour
 
 	public virtual IEnumerator Dead(float time) {
 		if (!dest.dead) {
-			dest.TakeDamage(null, dest.FullHP);
+			dest.TakeDamage(null, dest.FullHP, null);
 		} else {
 			yield break;
 		}

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Explosive : Pickable
 {
+    public GameObject Particle;
 
     public AudioClip[] ParticleSounds;
     public float Damage = 100, MaxDistance = 300;

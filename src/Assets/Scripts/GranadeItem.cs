@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class GranadeItem : Pickable
 {
+    public GameObject CollectParticle;
 
     public AudioClip CollectSound;
 

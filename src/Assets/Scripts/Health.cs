@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Health : Pickable
 {
+    public GameObject DieParticle;
 
     public int HP;
     public AudioClip clip;

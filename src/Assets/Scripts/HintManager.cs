@@ -40,7 +40,7 @@ public class HintManager : MonoBehaviour
 	{
 		string hintsPath = GetHintsPath();
 
-		if (stageNumber == -2 || stageNumber == -6)
+		if (stageNumber == -2 || stageNumber == -3 || stageNumber == -6)
 		{
 			return hintsPath + "Survival";
 		}

@@ -7,6 +7,7 @@ using UnityEngine.AI;
 
 public class KSkeletonMage : Creature
 {
+	Vector3 lastHitPosition;
 	public Transform AnimatorRoot;
 	public AudioClip GrenadeHit;
 	public override void Awake()

@@ -32,7 +32,7 @@ public class KTrexBox : Creature
 	public override IEnumerator Dead(float time)
 	{
 		GetComponent<AudioSource>().Pause();
-		yield return StartCoroutine(FadeOut());
+		yield return StartCoroutine(FadeOut(time));
 		gameObject.SetActive(false);
 		ai.state = EntityState.Dead;
 	}

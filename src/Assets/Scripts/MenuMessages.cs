@@ -208,7 +208,7 @@ public class MenuMessages : MonoBehaviour
     {
 		if(current.Gems > 0)
 		{
-			MessageBox.ChangeButtonText(Localization.Get("Messages_CollectBtn"));
+			MessageBox.ChangeButtonText(Localization.Get("Messages_CollectBtn"), null, null);
 
 			MessageBox.ShowParticle();
 
@@ -218,11 +218,11 @@ public class MenuMessages : MonoBehaviour
 		{
 	        if (Messages.All.Count > 0)
 	        {
-	            MessageBox.ChangeButtonText(Localization.Get("Messages_NextBtn"));
+	            MessageBox.ChangeButtonText(Localization.Get("Messages_NextBtn"), null, null);
 	        }
 	        else
 	        {
-                MessageBox.ChangeButtonText(Localization.Get("Messages_CloseBtn"));
+                MessageBox.ChangeButtonText(Localization.Get("Messages_CloseBtn"), null, null);
 	        }
         }
     }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Skull : Pickable
 {
+    public GameObject CollectParticle;
 
     public float DamagePenalty;
     public int ScorePenalty;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class Special : Pickable
 {
+    public GameObject CollectParticle;
 
     public Weapon Ability;
     public AudioClip CollectSound;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class StageObject : MonoBehaviour
 {
+    public GameObject prefab;
 
     public void Awake()
     {

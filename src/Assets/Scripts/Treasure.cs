@@ -5,6 +5,7 @@ using EntityEnums;
 
 public class Treasure : Gremlin
 {
+	Vector3 scale;
 	public override void Awake()
 	{
 		scale = transform.localScale;

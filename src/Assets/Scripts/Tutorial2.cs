@@ -19,7 +19,7 @@ public class Tutorial2 : Chapter1
         return base.Begin();
     }
 
-    public override void End(EndState state)
+    public override void End(Stage.EndState state)
     {
         StopAllCoroutines();
         GUIManager.Instance.CloseWindow(YouGotHit);

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 public class AirBomber : Creature
 {
+	public GameObject Shadow;
 	public override IEnumerator Hit(Vector3 position, float damage, int type)
 	{
 		if (!(damage < 1f) && !dest.dead)

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class MainTarget : MonoBehaviour {
+	public GameObject MainObject;
 	
 	
 }

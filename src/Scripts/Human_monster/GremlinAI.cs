@@ -177,7 +177,7 @@ public class GremlinAI : AI {
 
     public IEnumerator Behaviour2(Vector3 holePos) {
         Vector3 attackPos = holePos + (holePos - transform.position).normalized * -0.390625f;
-        yield return While(creature.Run(attackPos, count:false, bypassDelay:true), creature.LookAt(holePos));
+        yield return While(creature.Run(attackPos, false, true), creature.LookAt(holePos));
         yield return While(Wait(attackDelay), creature.LookAt(Player.Instance.transform));
         if(!Haha) {
         if(simpleShot)
@@ -205,11 +205,11 @@ public class GremlinAI : AI {
             Vector3 dirToPlayer = (Player.Instance.transform.position - transform.position).normalized;
             dirToPlayer.y = 0;
             Vector3 where = start + dirToPlayer * 3.125f;
-            yield return While(creature.Run(where, count:false, bypassDelay:true), creature.LookAt(where));
+            yield return While(creature.Run(where, false, true), creature.LookAt(where));
             yield return While(creature.Attack(Player.Instance.transform, 2), creature.LookAt(Player.Instance.transform));
             yield return Wait(0.5f);
             yield return While(Wait(0.5f), creature.LookAt(start));
-            yield return While(creature.Run(start, count:false, bypassDelay:true), creature.LookAt(start));
+            yield return While(creature.Run(start, false, true), creature.LookAt(start));
             if (bossAttackType == 5)
                 bossAttackType = 0;
         }

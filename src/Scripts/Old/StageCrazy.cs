@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class StageCrazy : Stage
 {
+	public GameObject endSound, endTrigger, endEffect, endMovie;
 	public float[] DamageMultipler;
 
 	public float[] SpeedMultipler;

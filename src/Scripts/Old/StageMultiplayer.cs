@@ -6,6 +6,8 @@ using UnityEngine;
 
 public class StageMultiplayer : StageAsync
 {
+	public GameObject pointUI;
+	protected List<GameObject> boxesInstances;
 	public List<MagicBox> boxes;
 
 	public List<MagicBox> trapPrefabs;
@@ -65,7 +67,7 @@ public class StageMultiplayer : StageAsync
 
 	public override void OnStageStart()
 	{
-		NetworkPlayer.Instance.CallCmdSetStatus(!GameManager.Instance.Demo);
+		NetworkPlayer.Instance.CmdSetStatus(!GameManager.Instance.Demo);
 		PortalManager.OpenPortal();
 		MusicManager.PlayGame();
 		Grader.ReportStartStage(this);
@@ -160,7 +162,7 @@ public class StageMultiplayer : StageAsync
 		if (!flag)
 		{
 			this.foundWinner = true;
-			player.CallRpcMatchEnded(player.gameObject);
+			player.RpcMatchEnded(player.gameObject);
 		}
 	}
 
@@ -314,7 +316,7 @@ public class StageMultiplayer : StageAsync
 		this.foundWinner = false;
 		foreach (NetworkPlayer networkPlayer in NetworkPlayer.players)
 		{
-			networkPlayer.Networkkills = 0;
+			networkPlayer.kills = 0;
 		}
 	}
 

@@ -4,6 +4,9 @@ using System.Collections.Generic;
 
 public class EndLevelGUI : InOutWindowGUI
 {
+    public GameObject BackButton;
+    public GameObject AgainButton;
+    public GameObject ParticleDooDoo;
     public UILabel InjuriesLabel;
     public UILabel TimeLabel;
     public UILabel AccuracyLabel;

@@ -37,16 +37,14 @@ public class TweenColorAll : UITweener
 
 	public static TweenColorAll Begin(GameObject go, float duration, Color color)
 	{
-		TweenColorAll tween = go.GetComponent<TweenColorAll>();
-		if (tween == null)
-		{
-			tween = go.AddComponent<TweenColorAll>();
-		}
+		TweenColorAll tween = Begin<TweenColorAll>(go, duration);
 		tween.from = tween.current;
 		tween.to = color;
-		tween.duration = duration;
-		tween.ResetToBeginning();
-		tween.PlayForward();
+		if (duration <= 0f)
+		{
+			tween.Sample(1f, true);
+			tween.enabled = false;
+		}
 		return tween;
 	}
 }

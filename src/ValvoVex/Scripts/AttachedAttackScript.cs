@@ -5,7 +5,7 @@ public class AttachedAttackScript : AttackScriptAnimated {
 		if(!canShoot)
 			return;
 
-		lastShoot = Time.time;
+		lastShoot = UnityEngine.Time.time;
 		Vector3 toTarget = (target - origin.position).normalized;
 
         Weapon instance = PoolManager.Create(weapon) as Weapon;

@@ -1004,7 +1004,7 @@ public partial class GUIManager : MonoBehaviour
 	public static void HideGUI()
 	{
 		GUIManager.Instance.GameGUI.CrosshairParent.alpha = 0f;
-		GUIManager.Instance.GameGUI.Hide();
+		GUIManager.Instance.GameGUI.Hide(null);
 	}
 
 	public static void ShowGUI()

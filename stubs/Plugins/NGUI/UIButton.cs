@@ -245,8 +245,6 @@ public class UIToggle : UIWidgetContainer
 {
 	internal static readonly List<UIToggle> all = new List<UIToggle>();
 
-	public static UIToggle current;
-
 	// Toggles sharing a non-zero group are radio buttons: one on at a time.
 	public int group;
 	public UIWidget activeSprite;
@@ -277,10 +275,7 @@ public class UIToggle : UIWidgetContainer
 			{
 				activeSprite.alpha = value ? 1f : 0f;
 			}
-			UIToggle prev = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = prev;
 		}
 	}
 
@@ -343,13 +338,10 @@ public class UIInput : MonoBehaviour
 	public Color activeTextColor = Color.white;
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText;
+	[System.NonSerialized] bool mDefaultKnown;
 
 	void Awake()
 	{
-		if (mDefaultText == null)
-		{
-			mDefaultText = label != null ? label.text : "";
-		}
 		UpdateLabel();
 	}
 
@@ -364,11 +356,21 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
+	// Unless set, the text the label first showed.
 	public string defaultText
 	{
-		get { return mDefaultText; }
+		get
+		{
+			if (!mDefaultKnown && string.IsNullOrEmpty(mDefaultText) && label != null)
+			{
+				mDefaultKnown = true;
+				mDefaultText = label.text;
+			}
+			return mDefaultText ?? "";
+		}
 		set
 		{
+			mDefaultKnown = true;
 			mDefaultText = value;
 			UpdateLabel();
 		}
@@ -378,7 +380,8 @@ public class UIInput : MonoBehaviour
 	{
 		if (label != null)
 		{
-			label.text = mValue.Length > 0 ? mValue : mDefaultText;
+			string d = defaultText;
+			label.text = mValue.Length > 0 ? mValue : d;
 		}
 	}
 }

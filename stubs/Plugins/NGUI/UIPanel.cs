@@ -23,7 +23,6 @@ public class UIPanel : UIRect
 			UIRoot.list.Clear();
 			UICamera.list.Clear();
 			UIToggle.all.Clear();
-			UIToggle.current = null;
 			UICamera.ClearStatics();
 		};
 	}

@@ -157,6 +157,25 @@ public class UITexture : UIBasicSprite
 {
 	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 	[SerializeField] Texture mTexture;
+	Material mDynamic;
+
+	// Without a material of its own, a textured widget draws with an unlit material showing its texture.
+	public override Material material
+	{
+		get
+		{
+			if (mMaterial != null || mTexture == null)
+			{
+				return mMaterial;
+			}
+			if (mDynamic == null)
+			{
+				mDynamic = new Material(Shader.Find("Unlit/Transparent Colored"));
+			}
+			mDynamic.mainTexture = mTexture;
+			return mDynamic;
+		}
+	}
 
 	public override Texture mainTexture
 	{

@@ -21,7 +21,8 @@ public abstract class UITweener : MonoBehaviour
 		PingPong
 	}
 
-	public static UITweener current;
+	// Factor distance from the end that counts as the end (frame steps do not add up exactly in floats).
+	const float Tolerance = 1e-4f;
 
 	public Style style = Style.Once;
 	public AnimationCurve animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
@@ -83,15 +84,12 @@ public abstract class UITweener : MonoBehaviour
 				mForward = true;
 			}
 		}
-		if (style == Style.Once && (mForward ? mFactor >= 1f : mFactor <= 0f))
+		if (style == Style.Once && (mForward ? mFactor >= 1f - Tolerance : mFactor <= Tolerance))
 		{
-			mFactor = Mathf.Clamp01(mFactor);
+			mFactor = mForward ? 1f : 0f;
 			Sample(mFactor, true);
 			enabled = false;
-			UITweener prev = current;
-			current = this;
 			EventDelegate.Execute(onFinished);
-			current = prev;
 		}
 		else
 		{

@@ -42,11 +42,8 @@ public class UIWidget : UIRect
 		get { return mColor; }
 		set
 		{
-			if (mColor != value)
-			{
-				mColor = value;
-				mChanged = true;
-			}
+			mColor = value;
+			mChanged = true;
 		}
 	}
 
@@ -188,9 +185,15 @@ public class UIWidget : UIRect
 		transform.localPosition = new Vector3(left + o.x * (right - left), bottom + o.y * (top - bottom), transform.localPosition.z);
 	}
 
-	// Called by the panel each frame: refills the geometry when something changed, then reports the material drawn with.
+	// Called by the panel each frame for a widget with a material: refills the geometry when something changed,
+	// then reports the material drawn with.
 	internal void Draw(int renderQueue)
 	{
+		Material m = material;
+		if (m == null)
+		{
+			return;
+		}
 		if (mChanged)
 		{
 			verts.Clear();
@@ -198,11 +201,6 @@ public class UIWidget : UIRect
 			cols.Clear();
 			OnFill(verts, uvs, cols);
 			mChanged = false;
-		}
-		Material m = material;
-		if (m == null)
-		{
-			return;
 		}
 		if (drawCall == null || drawCall.baseMaterial != m)
 		{

@@ -73,11 +73,6 @@ namespace UnityEngine.Events
 			listeners += call;
 		}
 
-		public void RemoveListener(Action call)
-		{
-			listeners -= call;
-		}
-
 		public void Invoke()
 		{
 			listeners?.Invoke();

@@ -12,7 +12,7 @@ namespace UnityEngine
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Pose? pose)
+		internal static Object Clone(Object original, Placement? pose, Transform parent, bool worldStays)
 		{
 			if (!original)
 			{
@@ -41,15 +41,11 @@ namespace UnityEngine
 				}
 			}
 			root.name = src.name + "(Clone)";
-			Transform t = root.transform;
+			root.transform.localPosition = pose?.position ?? (parent == null || worldStays ? src.transform.position : src.transform.localPosition);
+			root.transform.localRotation = pose?.rotation ?? (parent == null || worldStays ? src.transform.rotation : src.transform.localRotation);
 			if (parent != null)
 			{
-				t.SetParent(parent, worldStays);
-			}
-			else
-			{
-				t.localPosition = pose?.position ?? src.transform.position;
-				t.localRotation = pose?.rotation ?? src.transform.rotation;
+				root.transform.SetParent(parent, worldStays);
 			}
 			root.offScene = false;
 			Engine.RefreshTree(root);
@@ -140,6 +136,32 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(src.GetType()))
 			{
 				f.SetValue(dst, Copy(f.GetValue(src), map, depth, f.DeclaringType.Assembly == engine));
+			}
+		}
+
+		internal static void InitSerialized(object target, int depth)
+		{
+			foreach (FieldInfo f in Fields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.DeclaringType.Assembly == engine || depth > 7 || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t))
+				{
+					continue;
+				}
+				if (t == typeof(string))
+				{
+					f.SetValue(target, "");
+				}
+				else if (t.IsArray)
+				{
+					f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				}
+				else if (t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+				{
+					object value = Activator.CreateInstance(t);
+					InitSerialized(value, depth + 1);
+					f.SetValue(target, value);
+				}
 			}
 		}
 

@@ -57,11 +57,6 @@ namespace UnityEngine
 			return attachedTo.GetComponent(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return attachedTo.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return attachedTo.GetComponents<T>();
@@ -141,6 +136,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.InitSerialized(so, 0);
 			Engine.Awaken(so);
 			return so;
 		}

@@ -32,21 +32,6 @@ namespace UnityEngine
 		public abstract bool keepWaiting { get; }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			until = Time.unscaledTime + time;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return Time.unscaledTime < until; }
-		}
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal int framesLeft = 1;

@@ -58,7 +58,7 @@ namespace UnityEngine
 
 		public static string SceneName
 		{
-			get { return SceneManager.GetActiveScene().name; }
+			get { return SceneManager.active; }
 		}
 
 		public static void Reset()
@@ -157,16 +157,6 @@ namespace UnityEngine
 		public static void SetJoysticks(params string[] names)
 		{
 			Input.joysticks = names;
-		}
-
-		public static void SetMousePosition(Vector3 position)
-		{
-			Input.mousePosition = position;
-		}
-
-		public static void SetAcceleration(Vector3 acceleration)
-		{
-			Input.acceleration = acceleration;
 		}
 
 		public static void SetGyro(Quaternion attitude, Vector3 rotationRate, Vector3 gravity)

@@ -105,6 +105,7 @@ namespace UnityEngine
 				}
 			}
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			Cloner.InitSerialized(c, 0);
 			Engine.Attach(this, c);
 			Engine.Refresh(c);
 			return c;
@@ -118,11 +119,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-		}
-
-		public Component GetComponent(string type)
-		{
-			return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		}
 
 		public T[] GetComponents<T>()
@@ -220,29 +216,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public static GameObject Find(string name)
-		{
-			if (!name.Contains("/"))
-			{
-				return Engine.gameObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-			}
-			string[] path = name.TrimStart('/').Split(new[] { '/' }, 2);
-			foreach (GameObject go in Engine.gameObjects)
-			{
-				Transform t = go.tr.parent == null && go.name == path[0] ? go.tr.Find(path[1]) : null;
-				if (t != null && t.gameObject.activeInHierarchy)
-				{
-					return t.gameObject;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

@@ -104,15 +104,6 @@ namespace UnityEngine
 
 		public static Gyroscope gyro { get; private set; } = new Gyroscope();
 
-		public static Vector3 acceleration { get; internal set; }
-
-		public static Vector3 mousePosition { get; internal set; }
-
-		public static int touchCount
-		{
-			get { return 0; }
-		}
-
 		internal static void Set(string id, bool pressed)
 		{
 			if (pressed ? held.Add(id) : held.Remove(id))
@@ -141,27 +132,11 @@ namespace UnityEngine
 			axes.Clear();
 			joysticks = new string[0];
 			gyro = new Gyroscope();
-			acceleration = mousePosition = Vector3.zero;
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return held.Contains("key:" + key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return down.Contains("key:" + key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return up.Contains("key:" + key);
-		}
-
-		public static bool GetButton(string buttonName)
-		{
-			return held.Contains("button:" + buttonName);
 		}
 
 		public static bool GetButtonDown(string buttonName)
@@ -172,21 +147,6 @@ namespace UnityEngine
 		public static bool GetButtonUp(string buttonName)
 		{
 			return up.Contains("button:" + buttonName);
-		}
-
-		public static bool GetMouseButton(int button)
-		{
-			return GetKey(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return GetKeyDown(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return GetKeyUp(KeyCode.Mouse0 + button);
 		}
 
 		public static float GetAxis(string axisName)

@@ -57,15 +57,5 @@ namespace UnityEngine
 		{
 			Coroutines.invokes.RemoveAll(i => i.owner == this && (methodName == null || i.method == methodName));
 		}
-
-		public bool IsInvoking(string methodName = null)
-		{
-			return Coroutines.invokes.Exists(i => i.owner == this && (methodName == null || i.method == methodName));
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

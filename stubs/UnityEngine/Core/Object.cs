@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Object (identity, names, Instantiate/Destroy, destroyed objects equal null).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -69,32 +68,27 @@ namespace UnityEngine
 			return !IsNull(o);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, false, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, null, false, new Pose(position, rotation));
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Clone(original, null, false, null);
+			return (T)Cloner.Clone(original, null, null, false);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Cloner.Clone(original, null, false, new Pose(position, rotation));
+			return (T)Cloner.Clone(original, new Placement(position, rotation), null, false);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object
 		{
-			return (T)Cloner.Clone(original, parent, worldPositionStays, null);
+			return (T)Cloner.Clone(original, null, parent, worldPositionStays);
 		}
 
-		public static void Destroy(Object obj, float t = 0f)
+		public static void Destroy(Object obj)
+		{
+			Engine.QueueDestroy(obj, 0f);
+		}
+
+		public static void Destroy(Object obj, float t)
 		{
 			Engine.QueueDestroy(obj, t);
 		}
@@ -113,46 +107,32 @@ namespace UnityEngine
 			}
 		}
 
-		public static Object FindObjectOfType(Type type)
+		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return FindObjectsOfType(type).FirstOrDefault();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var found = new List<Object>();
+			var found = new List<T>();
 			foreach (GameObject go in Engine.gameObjects.ToArray())
 			{
 				if (!go.activeInHierarchy)
 				{
 					continue;
 				}
-				if (type.IsInstanceOfType(go))
+				if (go is T g)
 				{
-					found.Add(go);
+					found.Add(g);
 				}
-				found.AddRange(go.components.Where(c => type.IsInstanceOfType(c)));
+				found.AddRange(go.components.OfType<T>());
 			}
 			return found.ToArray();
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-		}
 	}
 
-	internal struct Pose
+	internal struct Placement
 	{
 		public Vector3 position;
 		public Quaternion rotation;
 
-		public Pose(Vector3 position, Quaternion rotation)
+		public Placement(Vector3 position, Quaternion rotation)
 		{
 			this.position = position;
 			this.rotation = rotation;

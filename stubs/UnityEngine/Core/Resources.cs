@@ -76,11 +76,18 @@ namespace UnityEngine
 		static Object Placeholder(string path, Type type)
 		{
 			if (type.IsAbstract || type == typeof(Object) || type == typeof(GameObject) || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type)
-				|| typeof(ScriptableObject).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+				|| typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				return null;
 			}
-			var blank = (Object)Activator.CreateInstance(type);
+			var blank = type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(2, 2)
+				: type == typeof(Material) ? new Material(Shader.Find("Standard"))
+				: type == typeof(AudioClip) ? new AudioClip(path, 1f)
+				: type.GetConstructor(Type.EmptyTypes) != null ? (Object)Activator.CreateInstance(type) : null;
+			if (blank == null)
+			{
+				return null;
+			}
 			blank.name = Path.GetFileName(path);
 			return blank;
 		}

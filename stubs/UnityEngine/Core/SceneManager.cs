@@ -10,16 +10,11 @@ namespace UnityEngine.SceneManagement
 		Additive
 	}
 
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		static readonly List<KeyValuePair<string, LoadSceneMode>> pending = new List<KeyValuePair<string, LoadSceneMode>>();
-		static string active = "";
+		internal static string active = "";
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
@@ -39,11 +34,6 @@ namespace UnityEngine.SceneManagement
 				return;
 			}
 			LoadScene(scenes[index].Key, mode);
-		}
-
-		public static Scene GetActiveScene()
-		{
-			return new Scene { name = active };
 		}
 
 		internal static void LoadPending()

@@ -36,11 +36,6 @@ namespace UnityEngine
 			get { return unscaledNow; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return frameDelta; }
-		}
-
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step)

@@ -170,30 +170,12 @@ namespace UnityEngine
 			return false;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentTr == null ? 0 : parentTr.children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTr != null)
 			{
 				parentTr.children.Remove(this);
 				parentTr.children.Insert(Mathf.Clamp(index, 0, parentTr.children.Count), this);
-			}
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.SetParent(null);
 			}
 		}
 

@@ -5,34 +5,25 @@ namespace UnityEngine
 {
 	public static class GUI
 	{
-		static List<string> pending = new List<string>();
-
-		// Host/test-facing: what was drawn during the last whole frame, one "Kind: text" entry a call.
-		public static IList<string> Drawn { get; private set; } = new List<string>();
+		// Host/test-facing: what OnGUI drew in the latest frame, one "Kind: text" entry a call (emptied at the
+		// engine's frame event, which comes just before each frame's OnGUI calls).
+		public static readonly List<string> Drawn = new List<string>();
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void Hook()
 		{
-			EngineHost.Frame += () =>
-			{
-				Drawn = pending;
-				pending = new List<string>();
-			};
-			EngineHost.WorldReset += () =>
-			{
-				Drawn = new List<string>();
-				pending = new List<string>();
-			};
+			EngineHost.Frame += Drawn.Clear;
+			EngineHost.WorldReset += Drawn.Clear;
 		}
 
 		public static void Label(Rect position, string text)
 		{
-			pending.Add("Label: " + text);
+			Drawn.Add("Label: " + text);
 		}
 
 		public static string TextArea(Rect position, string text)
 		{
-			pending.Add("TextArea: " + text);
+			Drawn.Add("TextArea: " + text);
 			return text;
 		}
 	}

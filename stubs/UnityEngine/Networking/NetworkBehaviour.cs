@@ -186,9 +186,9 @@ namespace UnityEngine.Networking
 
 		protected void SendEventInternal(NetworkWriter writer, int channelId, string eventName)
 		{
-			if (!NetworkServer.active)
+			if (!isServer)
 			{
-				Debug.LogWarning("SendEvent " + eventName + " no server is running");
+				Debug.LogWarning("SendEvent " + eventName + " called on un-spawned object: " + name);
 				return;
 			}
 			NetworkServer.SendToReady(writer.ToArray());

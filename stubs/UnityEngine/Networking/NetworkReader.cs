@@ -58,6 +58,11 @@ namespace UnityEngine.Networking
 			return BinaryPrimitives.ReadUInt32LittleEndian(Take(4));
 		}
 
+		public long ReadInt64()
+		{
+			return BinaryPrimitives.ReadInt64LittleEndian(Take(8));
+		}
+
 		public float ReadSingle()
 		{
 			return BinaryPrimitives.ReadSingleLittleEndian(Take(4));
@@ -76,11 +81,6 @@ namespace UnityEngine.Networking
 		public Quaternion ReadQuaternion()
 		{
 			return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-		}
-
-		public NetworkInstanceId ReadNetworkId()
-		{
-			return new NetworkInstanceId(ReadPackedUInt32());
 		}
 
 		public NetworkIdentity ReadNetworkIdentity()

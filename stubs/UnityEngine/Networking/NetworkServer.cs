@@ -34,6 +34,7 @@ namespace UnityEngine.Networking
 
 		public static void Reset()
 		{
+			connections.ForEach(c => c.open = false);
 			connections.Clear();
 			active = localClientActive = false;
 			listenPort = -1;

@@ -59,6 +59,11 @@ namespace UnityEngine.Networking
 			BinaryPrimitives.WriteUInt32LittleEndian(Take(4), value);
 		}
 
+		public void Write(long value)
+		{
+			BinaryPrimitives.WriteInt64LittleEndian(Take(8), value);
+		}
+
 		public void Write(float value)
 		{
 			BinaryPrimitives.WriteSingleLittleEndian(Take(4), value);

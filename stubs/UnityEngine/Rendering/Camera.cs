@@ -28,7 +28,6 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
 
 		[System.Runtime.CompilerServices.ModuleInitializer]

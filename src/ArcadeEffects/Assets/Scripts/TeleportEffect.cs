@@ -49,7 +49,7 @@ public class TeleportEffect : GameEffect
         }
         (Chapter.Current as Arcade).LimitTotal = 0;
         float extra = 0;
-        if (ArcadeRanks.GetRank(User.Current.ArcadeScore) == ArcadeRanks.RankType.None) extra = 2;
+        if (ArcadeRanks.GetRank(User.Current.ArcadeScore) == ArcadeRanks.ArcadeRank.Rookie) extra = 2;
         Duration += extra;
         this.DelayAction(2.5f + extra, () =>
         {

@@ -3,6 +3,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public class Goblin : Creature {
+    public GameObject Barrels;
+    Vector3 lastHitPosition;
     public Renderer GoblinRenderer;
     public AudioClip LaserSound;
 

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 
 public class Golem : Creature
 {
+    public GameObject AstroidParticle;
+    public GameObject ImpactParticle;
     public ParticleSystem attackParticle;
     private AstroidHole impact;
     public Transform Spline;

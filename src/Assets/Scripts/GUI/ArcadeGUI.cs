@@ -3,6 +3,8 @@ using System.Collections;
 
 public class ArcadeGUI : InOutWindowGUI 
 {
+	public GameObject Xesbox;
+	Vector3 scoreScale;
 	public static ArcadeGUI Instance;
 
 	public UIWidget scoreBox;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class ArcadeUnlcokedGUI : InOutWindowGUI
 {
+	public GameObject Particle;
 	#region implemented abstract members of WindowGUI
 
 	public override void OnActive ()

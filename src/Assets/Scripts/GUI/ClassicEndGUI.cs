@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class ClassicEndGUI : InOutWindowGUI {
+	public GameObject Particle;
 
 	#region implemented abstract members of WindowGUI
 

@@ -4,6 +4,7 @@ using UnityEngine;
 
 public class GemGUI : InOutWindowGUI
 {
+    public GameObject ParticleDooDoo;
     public Action Callback;
     public UILabel TitleLabel;
     public UILabel MessageLabel;

@@ -7,6 +7,7 @@ using UnityEngine.Purchasing;
 
 public class IAPStoreGUI : InOutWindowGUI
 {
+    Vector3 secondTexturePosition;
     public int nextStageThumbnail = 1;
     [UsedImplicitly]
     public UIScrollView ScrollView;

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class LanguageGUI : InOutWindowGUI
 {
+    public GameObject BackButton;
     public UIToggle[] Languages;
     public string[] LanguagesStrings;
 

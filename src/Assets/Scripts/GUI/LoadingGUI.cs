@@ -1,6 +1,7 @@
 using UnityEngine;
 public class LoadingGUI : InOutWindowGUI
 {
+    GameObject hint;
     public UISprite FillerSprite;
     public UIPanel FillerPanel;
     public float FillerPanelMin = -927f;

@@ -5,12 +5,17 @@ using System.Collections.Generic;
 
 public class LobbyGUI : InOutWindowGUI
 {
+    public GameObject playerList;
+    public GameObject waitingForPlayers;
+    public GameObject waitingForHost;
+    public GameObject playButtons;
     public UIToggle coopToggle;
     public UIToggle versusToggle;
 
     [Serializable]
     public class Slot
     {
+        public GameObject active;
         public UILabel name;
     };
 
@@ -98,7 +103,7 @@ public class LobbyGUI : InOutWindowGUI
         {
 
             NetworkGame.playersCount = NetworkPlayer.players.Count;
-            NetworkPlayer.Instance.CallRpcSetPlayersCount(NetworkGame.playersCount);
+            NetworkPlayer.Instance.RpcSetPlayersCount(NetworkGame.playersCount);
 
             NetworkGame.instance.DestoryDiscovery();
             if (versusToggle.value)
@@ -113,7 +118,7 @@ public class LobbyGUI : InOutWindowGUI
     }
     public void Ready()
     {
-        NetworkPlayer.Instance.CallCmdReadyLobby();
+        NetworkPlayer.Instance.CmdReadyLobby();
     }
 
     public override void OnActive()

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class LoginGUI : InOutWindowGUI
 {
+    public GameObject BackButton;
     public UIInput UsernameInput;
     public UIInput PasswordInput;
 

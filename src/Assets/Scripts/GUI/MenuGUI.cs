@@ -4,6 +4,12 @@ using System.Collections.Generic;
 
 public class MenuGUI : InOutWindowGUI
 {
+    public GameObject classicCrown;
+    public GameObject classicCrownStamp;
+    public GameObject classicCrownParticle;
+    public GameObject survivalCrown;
+    public GameObject survivalCrownStamp;
+    public GameObject survivalCrownParticle;
     public string GuideWindow;
 
     public UIButton ArcadeButton;

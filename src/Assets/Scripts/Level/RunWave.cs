@@ -339,7 +339,7 @@ public partial class RunWave : Level
 
 	public override bool isEnd(out Stage.EndState state)
 	{
-		if (base.isEnd(out state) && state == Stage.EndState.Success && lives <= 0)
+		if (base.isEnd(out state) && state == Stage.EndState.Win && lives <= 0)
 		{
 			return true;
 		}

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class CodeRegisterGUI : WindowGUI 
 {
+	public GameObject LoadingUI;
 	public UILabel inputLabel;
 	public UIButtonMessage SubmitButton;
 	

@@ -49,7 +49,7 @@ public class NetworkEnemy : NetworkBehaviour
     {
         if (!(NetworkGame.instance) || 1 == 1)
             return;
-        CallRpcSyncTriggerAttackClient(target.gameObject, type);
+        RpcSyncTriggerAttackClient(target.gameObject, type);
     }
     [ClientRpc]
     public void RpcSyncTriggerAttackClient(GameObject target, int type)

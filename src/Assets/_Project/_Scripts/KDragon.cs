@@ -4,6 +4,7 @@ using UnityEngine.Networking;
 
 public class KDragon : Creature
 {
+    Vector3 lastHitPosition;
     private float originalSpeed;
     
     public AudioClip LaserSound;

@@ -21,7 +21,7 @@ public class KFly : Creature
                 if (Time.time > lastHitTime + damageCooldown)
                 {
                     lastHitTime = Time.time;
-                    Player.Instance.TakeDamage(attack[0].weapon, Damage);
+                    Player.Instance.TakeDamage(attack[0].weapon, Damage, null);
                 }
             }
         };

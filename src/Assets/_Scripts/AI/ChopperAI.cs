@@ -35,7 +35,7 @@ public class ChopperAI : AI {
         dir.y = 0;
         Vector3 pos = transform.position + dir * 4000;
         yield return While(creature.Run(pos, false, true), creature.LookAt(pos));
-        yield return While(creature.Dead(), creature.FadeOut(1));
+        yield return While(creature.Dead(1), creature.FadeOut(1));
         Destroy(gameObject);
     }
 

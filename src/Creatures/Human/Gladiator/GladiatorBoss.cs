@@ -5,6 +5,9 @@ using UnityEngine.Networking;
 
 public class GladiatorBoss : Creature
 {
+    [SerializeField] GameObject _teleportOutEffect;
+    [SerializeField] GameObject _teleportInEffect;
+    Vector3 _originalScale;
     public Transform Head;
     public Transform LHand;
     public Transform RHand;

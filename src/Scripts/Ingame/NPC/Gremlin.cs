@@ -4,6 +4,10 @@ using UnityEngine.Networking;
 
 public class Gremlin : Creature
 {
+    public GameObject throwOutEffect;
+    Vector3 originalScale;
+    Vector3 lastHitPosition;
+    Vector3 lastHitDirection;
     public Transform AnimatorRoot;
     public Transform head;
     bool exploded = false;

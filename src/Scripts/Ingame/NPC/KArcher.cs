@@ -4,6 +4,9 @@ using System.Collections;
 
 public class KArcher : Creature
 {
+    public GameObject Arrow;
+    public GameObject Sword;
+    public GameObject GlitchParticle;
     public Transform Target, BowHand, ArrowHand;
 
     public AudioClip SlideSound, JumpSound, PowerSound;

@@ -252,7 +252,7 @@ public class VortexAI : AI
 	    {
 		    if (Vector3.Distance(transform.position, Player.Instance.transform.position) < 1.5625f)
 		    {
-			    Player.Instance.TakeDamage(null, AttackZDamage);
+			    Player.Instance.TakeDamage(null, AttackZDamage, null);
 			    Player.Instance.ShowGlassHit();
 			    yield break;
 		    }

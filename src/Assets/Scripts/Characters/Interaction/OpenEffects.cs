@@ -6,7 +6,7 @@ public class OpenEffects : MonoBehaviour {
     {
         GetComponent<Animator>().Play("Idle", -1, 0f);
         GetComponent<Animator>().SetTrigger("Open");
-        if (GameModeManager.Mode == GameMode.Planar)
+        if (GameModeManager.Mode == GameModeManager.GameMode.Basic)
         {
             transform.localScale = Vector3.one;
         }

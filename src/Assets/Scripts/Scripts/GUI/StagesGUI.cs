@@ -5,6 +5,8 @@ using UnityEngine;
 using ArabicSupport;
 public class StagesGUI : InOutWindowGUI
 {
+	GameObject center;
+	Vector3 localPanelCenter;
 	public UIScrollView stagesScroll;
 	public StageButtonGUI stageButtonPrefab;
 	public Transform GridParent;

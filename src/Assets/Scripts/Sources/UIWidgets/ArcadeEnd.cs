@@ -301,7 +301,7 @@ public partial class ArcadeEndGUI : InOutWindowGUI
         {
             if (ArcadeTryAgains <= 3)
             {
-                HintWindow.Open();
+                HintWindow.Open(null);
             }
         });
     }

@@ -2,6 +2,12 @@ using UnityEngine;
 
 public class MessageBox : InOutWindowGUI
 {
+	public GameObject ButtonLeft;
+	public GameObject ButtonMiddle;
+	public GameObject ButtonRight;
+	public GameObject SeperatorLeft;
+	public GameObject SeperatorRight;
+	public GameObject Particle;
 	public enum Button { Yes = 0, No = 1, OK = 0, Cancel = 1, Left = 1, Right = 0, Middle = 1 }
 
 	public UILabel Title = null;

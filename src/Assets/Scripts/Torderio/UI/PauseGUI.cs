@@ -88,7 +88,7 @@ public class PauseGUI : InOutWindowGUI
 					GameManager.Instance.QuitState();
 				} else {
 					if(GameManager.Instance.IsMultiplayer()) {
-						NetworkPlayer.Instance.CallCmdMatchEnded(null);
+						NetworkPlayer.Instance.CmdMatchEnded(null);
 					} else {
 						Stage.Current.End(Stage.EndState.Quit);
 

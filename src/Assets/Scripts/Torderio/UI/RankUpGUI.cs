@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class RankUpGUI : InOutWindowGUI
 {
+	public GameObject ParticleDooDoo;
 	public RankGUI Rank;
 	public AudioClip RankUpSound;
 

@@ -2,6 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 public class KMummy : Creature {
+	public GameObject GroundParticle;
+	public GameObject FireParticle;
+	Vector3 lastHitPosition;
 	public Transform AnimatorRoot;
 	public Transform TorchHand;
 	public AudioClip LaserSound;

@@ -2,6 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 public class KSkeleton2 : Creature {
+	public GameObject Arrow;
+	Vector3 lastHitPosition;
 	public Transform ArrowHand;
 	public Transform BowHand;
 	public Transform AnimatorRoot;

@@ -5,6 +5,9 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public class Gladiator : Creature {	
+	[SyncVar] public Quaternion MovementDir;
+	Quaternion CurrentMovementDir;
+	public GameObject ThrustersParticles;
 
 	public Transform Pelvis;
 	public Transform Spline;

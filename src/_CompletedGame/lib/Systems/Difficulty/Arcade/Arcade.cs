@@ -91,7 +91,7 @@ public class Arcade : Chapter {
             GUIManager.Instance.Show60Seconds();
         }
         yield return new WaitForSeconds(0.6f);
-        ArcadeGrader.ArcadeStart();
+        ArcadeGrader.ArcadeStart(Stage.Current);
         grader = ArcadeGrader.GetCurrent();
         ArcadeGUI.Instance.Show();
         yield return new WaitForSeconds(0.6f);

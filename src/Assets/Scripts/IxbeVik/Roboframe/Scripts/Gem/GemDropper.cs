@@ -31,7 +31,7 @@ public partial class GemDropper : MonoBehaviour
         Hits = 0;
         float min = (float)stage.MinGems / stage.MainGem.Currency;
         float max = (float)stage.MaxGems / stage.MainGem.Currency;
-        drops = (int)(UnityEngine.Random.Range(min, max) / stage.GemsDroppers);
+        drops = stage.GemsDroppers > 0 ? (int)(UnityEngine.Random.Range(min, max) / stage.GemsDroppers) : 0;
         nextHitTime = Time.realtimeSinceStartup;
         dest.DeathEvent += TryDrop;
         dest.HitEvent += (w, c) =>

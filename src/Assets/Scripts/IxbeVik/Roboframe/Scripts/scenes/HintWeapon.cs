@@ -80,6 +80,6 @@ public class HintWeapon : MonoBehaviour
             Player.Instance.EquipSecondary(null, false);
         }
 
-        GameGUI.Instance.LightButtons();
+        GameGUI.Instance.LightButtons(1f);
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine.Networking;
 
 public class Jeep : Creature
 {
+    Quaternion currentPitcher;
     public Transform[] frontWheels;
     public Transform[] backWheels;
     public Transform Pitcher;

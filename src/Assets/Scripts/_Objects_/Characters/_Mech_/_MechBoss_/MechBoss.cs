@@ -5,6 +5,9 @@ using UnityEngine.Networking;
 
 public class MechBoss : Creature
 {
+    public GameObject shieldPrefab;
+    public GameObject _earthquakeParticles;
+    public GameObject _chargeShotParticles;
     public Transform _chargedShotOrigin;
 
     public float _damagePerEarthquackHit = 10;

@@ -53,7 +53,7 @@ public class Granade : NormalWeapon {
         if (CanDamagePlayer) {
             float distance = Vector3.Distance(GameManager.Instance.Player.transform.position, transform.position);
             if (distance <= PlayerDistance) {
-                GameManager.Instance.Player.TakeDamage(this, PlayerDamage);
+                GameManager.Instance.Player.TakeDamage(this, PlayerDamage, null);
             }
         }
     }

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class HandWeapon : NormalWeapon
 {
+    public GameObject Bullet;
+    public GameObject Particle;
     public AudioClip FireSound;
     public override GameObject Create(Vector3 position, Vector3 dir)
     {

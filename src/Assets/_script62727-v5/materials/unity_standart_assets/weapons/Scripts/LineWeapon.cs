@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class LineWeapon : Weapon
 {
+    protected Vector3 targetPoint;
+    protected Vector3 startPoint;
 
 
     public LineRenderer start;

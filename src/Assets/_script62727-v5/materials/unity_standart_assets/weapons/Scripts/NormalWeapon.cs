@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class NormalWeapon : Weapon
 {
+    public GameObject ExplosionParticle;
     public AudioClip AudioFire;
     public AudioClip ExplosionSound;
     public float FireVolume = 1;

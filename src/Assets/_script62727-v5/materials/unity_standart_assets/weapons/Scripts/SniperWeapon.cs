@@ -1,6 +1,7 @@
 using UnityEngine;
 public class SniperWeapon : Weapon
 {
+    public Vector3 target;
 
     public AudioClip headshotSound;
     public void Start()

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 public class SpecialAbillity : Weapon {
+    public GameObject Prefab;
+    public GameObject EndParticle;
 
     public static int Abilities = 0;
     public float StopTime;

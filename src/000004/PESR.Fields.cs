@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public partial class PESR
+{
+    public partial class Particle
+    {
+        public GameObject prefab;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Fields of LavaGayzer that its code uses but no part declared.
+public partial class LavaGayzer
+{
+	public GameObject Gazer;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class MagicBox
+{
+	public GameObject puffEffect;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class MagicBoxTrap
+{
+	public GameObject electrickEffect;
+	public GameObject uiEffect;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class MagicEffectRetarget
+{
+	public GameObject uiText;
+}

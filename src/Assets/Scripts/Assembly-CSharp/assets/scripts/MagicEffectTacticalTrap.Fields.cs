@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class MagicEffectTacticalTrap
+{
+	public GameObject badTactical;
+	public GameObject goodTactical;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class Morph
+{
+	public GameObject Target;
+	public GameObject Particle;
+}

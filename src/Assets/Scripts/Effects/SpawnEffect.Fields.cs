@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class SpawnEffect
+{
+    public GameObject Effect;
+}

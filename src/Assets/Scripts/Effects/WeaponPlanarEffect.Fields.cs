@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class WeaponPlanarEffect
+{
+    public GameObject Particle;
+    public Vector3 Rotate;
+}

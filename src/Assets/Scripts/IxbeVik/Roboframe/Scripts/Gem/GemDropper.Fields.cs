@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Fields of GemDropper that its code uses but no part declared.
+public partial class GemDropper
+{
+	public GameObject Effect;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class Rotate
+{
+    public Vector3 Dir;
+}

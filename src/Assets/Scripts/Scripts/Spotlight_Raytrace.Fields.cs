@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class Spotlight_Raytrace
+{
+	public GameObject myLightMesh;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class TeleportMachine
+{
+	public GameObject RotatingNoEntry;
+	public GameObject Atom;
+}

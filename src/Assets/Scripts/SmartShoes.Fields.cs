@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class SmartShoes
+{
+    Vector3 startPoint;
+    Quaternion startRot;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class Spawnable
+{
+    public Vector3 Min;
+    public Vector3 Max;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract partial class PopupGUI
+{
+	public GameObject popup;
+	public GameObject tooltip;
+}

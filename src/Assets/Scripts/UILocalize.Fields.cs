@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class UILocalize
+{
+    private Vector3 oldScale;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class ShieldGenerator
+{
+    public GameObject endOfLighting;
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class VRPlatform
+{
+    public GameObject shieldPrefab;
+    public GameObject board;
+
+    List<GameObject> shields;
+    Vector3 lastDir;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public partial class SmallMech
+{
+    public GameObject AstroidParticle;
+    public GameObject ImpactParticle;
+
+    private Quaternion topQuat;
+}

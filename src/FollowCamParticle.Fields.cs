@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Fields of FollowCamParticle that its code uses but no part declared.
+public partial class FollowCamParticle
+{
+	Vector3 initPosition;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class MovementScript
+{
+	public Vector3 direction;
+	public Vector3 Origin;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class MovementScript1
+{
+	public Vector3 direction;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Fields of CrosshairMissle that its code uses but no part declared.
+public partial class CrosshairMissle
+{
+	Vector3 originalSize;
+}

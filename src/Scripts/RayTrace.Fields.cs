@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class RayTrace
+{
+	public GameObject plane;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class TestEasing
+{
+	Vector3 start;
+	Vector3 end;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class ShadowManager
+{
+    Vector3[] verts;
+}

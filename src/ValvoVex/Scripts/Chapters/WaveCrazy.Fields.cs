@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public partial class WaveCrazy
+{
+	public List<GameObject> Objects;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class SetFixedTransform
+{
+	Vector3 position;
+	Quaternion rotation;
+}
