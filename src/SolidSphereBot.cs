@@ -114,7 +114,7 @@ public class SolidSphereBot : Creature, IThrowable
                     TurnToBot();
                 }
                 else
-                    transform.rotation = Quaternion.Slerp(transform.rotation, originalRotation, Time.time * 5f);
+                    transform.rotation = Quaternion.Slerp(transform.rotation, originalRotation, Time.deltaTime * 5f);
         }
     }
 

@@ -114,7 +114,7 @@ public class Pillar : MonoBehaviour {
     {
         for (int i = 0; i < Owners.Length; i++)
         {
-            if (Owners[i] == null || Owners[i].dead)
+            if (Owners[i] != null && !Owners[i].dead)
             {
                 return false;
             }

@@ -71,7 +71,7 @@ public partial class Spawnable : MonoBehaviour
     {
         int r = Random.Range(0, 100);
 
-        if (r <= Chance)
+        if (r < Chance)
         {
             return true;
         }

@@ -44,6 +44,7 @@ public class Enemy : Destroyable
     public override void Reset()
     {
         side = Side.Bad;
+        dead = false;
         enabled = true;
         HP = FullHP;
         State = EntityState.Null;

@@ -83,7 +83,7 @@ public class AudioPool : MonoBehaviour {
 			}
 		}
 
-		if(count>max){
+		if(count>=max){
 			last.Stop();
 			last.Play();
 		}else{

@@ -27,13 +27,13 @@ public partial class PoolNode {
 
 	public void Destory(int count){
 		for(int i=0;i<count && Objects.Count>0;i++){
-			GameObject gb = Objects[0];
-			Objects.RemoveAt(0);
+			GameObject gb = Objects[Objects.Count-1];
+			Objects.RemoveAt(Objects.Count-1);
 			if(gb){
 				gb.SetActive(false);
 				GameObject.Destroy(gb);
 			}
-			if(Active>0)
+			if(Active>Objects.Count)
 				Active--;
 		}
 	}

@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 
 // A callback: either a delegate or a method of a behaviour named as in the inspector.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();

@@ -10,7 +10,7 @@ public class HeadRagdollEffect : RagdollEffect {
 	}
 	public override bool DeathHandle(Weapon w, Collision c) {
 		Debug.Log("HeadLess");
-		if(Mask.Share(w.gameObject.layer)) {
+		if(w && c != null && Mask.Share(w.gameObject.layer)) {
 			Debug.Log("Death handle Head Collider - " + c.collider.ToString());
 			if(w is SniperWeapon && c.collider.GetComponent<HeadshotCollider>()) {
 				StartCoroutine(DeadHeadRagdoll(w, c));

@@ -104,6 +104,7 @@ public static class DebugEx
         StringBuilder sb = new StringBuilder();
         foreach (object obj in objects)
         {
+            if (obj == null) { sb.Append("null "); continue; }
             Type type = obj.GetType();
             if (type.IsArray)
             {

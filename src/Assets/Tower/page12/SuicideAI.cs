@@ -53,7 +53,7 @@ public class SuicideAI : AI
 		Extender.DelayAction(this, 0.31f, () => {
 			Destroy(gameObject);
 		});
-		flyPrefab.HP = creature.dest.HP;
+		fly.HP = creature.dest.HP;
 		GameManager.Instance.CurrentLevel.AddEnemy(fly);
 		Extender.GlobalDelayAction(this, 2, () => {
 			if (fly != null) {

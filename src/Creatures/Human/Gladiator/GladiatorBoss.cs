@@ -73,7 +73,7 @@ public class GladiatorBoss : Creature
             _canHit = true;
         }
         else
-            base.Hit(position, damage, type);
+            yield return base.Hit(position, damage, type);
     }
 
     public IEnumerator Disappear()

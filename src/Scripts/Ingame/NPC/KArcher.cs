@@ -136,9 +136,9 @@ public class KArcher : Creature
 
         Vector3 dir = target.position - attackScript.origin.position;
         dir.Normalize();
-        Vector3 left = (dir - Vector3.left * 0.1f).normalized;
+        Vector3 left = (dir - Vector3.Cross(dir, Vector3.up) * 0.1f).normalized;
         left.y = dir.y;
-        Vector3 right = (dir + Vector3.left * 0.1f).normalized;
+        Vector3 right = (dir + Vector3.Cross(dir, Vector3.up) * 0.1f).normalized;
         right.y = dir.y;
 
         attackScript.Do(attackScript.origin.position + dir);

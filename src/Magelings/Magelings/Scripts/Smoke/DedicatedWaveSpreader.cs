@@ -40,7 +40,7 @@ public class DedicatedWaveSpreader : Spreader
 		ArcadeGrader grader = ArcadeGrader.GetCurrent ();
 		float delay = 0f;
 
-		while ((!(Chapter.Current as ArcadeSurvival) && GameTime.TimeLeft > 0.0f) || grader.MissedCount < 3) {
+		while ((!(Chapter.Current as ArcadeSurvival) && GameTime.TimeLeft > 0.0f) || (survival && grader.MissedCount < 3)) {
 
 			if (arcade.EmptySliceExists ()) {
 
@@ -95,7 +95,7 @@ public class DedicatedWaveSpreader : Spreader
 					enemy.GetComponent<ArcadeAI>().Target = arcade.PredictContactPoint(arcade.TotalSpawns, close);
 					enemy.GetComponent<ArcadeAI>().AwakeTime = delay;
 
-					enemy.GetComponent<GridEffectNew> ().GridInTime += arcade.WaitDelay () / 1f * 0.5f;
+					enemy.GetComponent<GridEffectNew> ().GridInTime = prefab.GetComponent<GridEffectNew> ().GridInTime + arcade.WaitDelay () / 1f * 0.5f;
 				
 					lastSpawn = Time.time;
 				

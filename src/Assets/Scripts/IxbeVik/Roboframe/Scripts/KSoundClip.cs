@@ -57,7 +57,7 @@ public class KAudioClip
             var audio = AudioPool.instance.gameObject.AddComponent<AudioSource>();
             audio.clip = Clip;
             audio.pitch = Pitch;
-            audio.volume = Volume;
+            audio.volume = volume;
             audio.outputAudioMixerGroup = Group;
             audio.playOnAwake = false;
             if (Delay > 0)
@@ -78,7 +78,7 @@ public class KAudioClip
                 else
                     audio.Play();
             }
-            Object.Destroy(audio, Delay + Clip.length * Pitch + 0.5f);
+            Object.Destroy(audio, Delay + Clip.length / Pitch + 0.5f);
         }
         else
         {

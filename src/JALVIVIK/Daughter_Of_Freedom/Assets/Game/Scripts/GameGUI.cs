@@ -134,13 +134,13 @@ public partial class GameGUI : InOutWindowGUI
 		int currentGems = User.Current.Gems;
 		TweenScale scale = this.GemsLabel.GetComponent<TweenScale>();
 		TweenAlpha alpha = this.GemsGlow.GetComponent<TweenAlpha>();
-		this.GemsLabel.text = currentGems.ToString("#,#");
+		this.GemsLabel.text = currentGems.ToString("#,0");
 		while (this.gameObject)
 		{
 			if (currentGems != User.Current.Gems)
 			{
 				currentGems = User.Current.Gems;
-				this.GemsLabel.text = currentGems.ToString("#,#");
+				this.GemsLabel.text = currentGems.ToString("#,0");
 				scale.ResetAndPlay(true, true, false);
 				alpha.ResetAndPlay(true, true, false);
 			}

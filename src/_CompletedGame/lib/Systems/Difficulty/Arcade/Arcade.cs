@@ -280,7 +280,7 @@ public class Arcade : Chapter {
         if (monsters == 0) {
             return Rate();
         }
-        return MonstersPoints() / monsters;
+        return MonstersPoints() / (float)monsters;
     }
 
     public int MaxMonstersRate() {

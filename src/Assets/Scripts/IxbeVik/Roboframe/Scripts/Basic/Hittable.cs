@@ -76,7 +76,7 @@ public class Hittable : MonoBehaviour, Life
         if (!dead)
         {
             hp -= damage;
-            if (hp < 0 && !dead)
+            if (hp <= 0 && !dead)
             {
                 dead = true;
                 if (playPESR)

@@ -40,6 +40,7 @@ public class LineWeapon : Weapon
     public override void Fire(Transform targetTransform, Vector3 target)
     {
        
+        t = 0;
         targetPoint = target;
         startPoint = transform.position;
         Vector3 dir = ( targetPoint- startPoint).normalized;

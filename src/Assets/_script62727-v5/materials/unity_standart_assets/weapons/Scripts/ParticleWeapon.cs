@@ -36,7 +36,7 @@ public class ParticleWeapon : NormalWeapon
             }
         } if (ExplosionSound != null)
         {
-            Extender.Play(ExplosionSound, 0, ExplosionVolume);
+            Extender.Play(ExplosionSound, ExplosionVolume, 0);
         }
     }
 

@@ -59,7 +59,7 @@ public class SpecialAbillity : Weapon {
                 enemy.HP -= enemy.HP * Damage / 20 + 1;
                 if (enemy.HP <= 0) {
                     enemy.HP = 0;
-                    break;
+                    continue;
                 }
             }
             yield return new WaitForSeconds(StopTime/20);
