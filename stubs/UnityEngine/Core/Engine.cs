@@ -340,6 +340,13 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in gameObjects.ToArray())
+			{
+				if (!go.destroyed && go.transform.parent == null && !go.offScene)
+				{
+					DestroyNow(go);
+				}
+			}
 			foreach (GameObject go in gameObjects)
 			{
 				go.destroyed = true;
