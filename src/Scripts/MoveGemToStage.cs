@@ -1198,7 +1198,7 @@ public class GameManager : MonoBehaviour {
     {
         Extender.DelayAction(this, delay + 0.5f, delegate
         {
-            NetworkPlayer.Instance.CmdMatchEnded(null);
+            NetworkPlayer.Instance.CallCmdMatchEnded(null);
         });
     }
     else

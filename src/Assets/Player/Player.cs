@@ -307,7 +307,7 @@ public class Player : Destroyable {
 		if(magicEffect != null) {
 			MagicEffect mg = magicEffect;
 			magicEffect = null;
-			network.magicFiller = 0f;
+			network.NetworkmagicFiller = 0f;
 			picked = false;
 			try
 			{

@@ -9,7 +9,7 @@ using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 
 //Networking Stuff
-public class NetworkPlayer : NetworkBehaviour
+public partial class NetworkPlayer : NetworkBehaviour
 {
 
     public static NetworkPlayer Instance; //static reference used in PlayerManager
@@ -51,7 +51,7 @@ public class NetworkPlayer : NetworkBehaviour
     //The callback for kills update
     public void UpdateKills(int newValue)
     {
-        kills = newValue; //manually set kills
+        Networkkills = newValue; //manually set kills
         //So we should set it directly, so no recursion here
         
         foreach (MultiplayerPlayerGUI pg in MultiplayerGUI.instance.playerGuis ) //Update SCORE in gui
@@ -70,10 +70,10 @@ public class NetworkPlayer : NetworkBehaviour
         {
             return;
         }
-        kills = kills + amount;
+        Networkkills = kills + amount;
         if(kills < 0)
         {
-            kills = 0;
+            Networkkills = 0;
         }
         if (amount > 0) //If  Killed some creature, then check for victory - who has the highest score
         {
@@ -85,7 +85,7 @@ public class NetworkPlayer : NetworkBehaviour
     {
         if(Instance.magicFiller >= 1f)
         {
-            CmdRequestEffect(); //request effect
+            CallCmdRequestEffect(); //request effect
         }
 
     }
@@ -93,9 +93,9 @@ public class NetworkPlayer : NetworkBehaviour
     [Command] //called on client, runs on server
     void CmdRequestEffect()
     {
-        magicFiller = 0; //Set magic filter to 0
+        NetworkmagicFiller = 0; //Set magic filter to 0
         
-        RpcUseEffect(); //Send to all clients, to use magic effect
+        CallRpcUseEffect(); //Send to all clients, to use magic effect
     }
 
     [ClientRpc] //Handler on clients
@@ -105,7 +105,7 @@ public class NetworkPlayer : NetworkBehaviour
         {
             if(!isServer) //for clients that are not server
             {
-                magicFiller = 0; //When pressed the effect
+                NetworkmagicFiller = 0; //When pressed the effect
             }
             Player.Instance.UseEffect(); //Use effect
         }
@@ -116,7 +116,7 @@ public class NetworkPlayer : NetworkBehaviour
     {
         if(creature && creature.center) //Has the center and not damaged npc (statues etc)
         {
-            RpcKilled(creature.center.position + Vector3.up, score);
+            CallRpcKilled(creature.center.position + Vector3.up, score);
         }
         else
         {
@@ -165,7 +165,7 @@ public class NetworkPlayer : NetworkBehaviour
     {
         for(int i = 0; i < 5; i++)//5 pings, 0.1 seconds apart
         {
-            RpcPing(serverTime.ElapsedMilliseconds, NetworkTransport.GetNetworkTimestamp());
+            CallRpcPing(serverTime.ElapsedMilliseconds, NetworkTransport.GetNetworkTimestamp());
             yield return new WaitForSeconds(0.1f);
         }
     }
@@ -223,7 +223,7 @@ public class NetworkPlayer : NetworkBehaviour
 
     public void IncreaseMagicFiller(float delta) //called in CreatureHealth and MagicBox
     {
-        magicFiller = magicFiller + delta;
+        NetworkmagicFiller = magicFiller + delta;
     }
 
     public void OnDestroy()
@@ -237,7 +237,7 @@ public class NetworkPlayer : NetworkBehaviour
 
     public void Revived()
     {
-        CmdRevived();
+        CallCmdRevived();
     }
     
     [Command]
@@ -266,7 +266,7 @@ public class NetworkPlayer : NetworkBehaviour
 
     public void PickMagicBox(MagicBox box)
     {
-        CmdPickMagicBox(box.gameObject, Player.Instance.gameObject);
+        CallCmdPickMagicBox(box.gameObject, Player.Instance.gameObject);
     }
 
     [Command]
@@ -289,7 +289,7 @@ public class NetworkPlayer : NetworkBehaviour
         {
             Debug.LogError("MagicBox is not MagicBox");
         }
-        RpcPickMagicBox(magicBox, player);
+        CallRpcPickMagicBox(magicBox, player);
     }
 
     [ClientRpc]
@@ -304,7 +304,7 @@ public class NetworkPlayer : NetworkBehaviour
         StageMultiplayer stage = Stage.Current as StageMultiplayer;
         var comp = stage.effects[magicEffectIndex];
         comp.ServerSide(user.GetComponent<Player>(), position, direction, target); //execute logic regardless of the button press
-        RpcMagicEffect(magicEffectIndex, user, position, direction, target); //this is useful, but will not work on server itself
+        CallRpcMagicEffect(magicEffectIndex, user, position, direction, target); //this is useful, but will not work on server itself
     }
 
     public void MagicEffect(MagicEffect magicEffect, Player user, Vector3 position, Vector3 direction, GameObject target)
@@ -312,7 +312,7 @@ public class NetworkPlayer : NetworkBehaviour
         StageMultiplayer stage = Stage.Current as StageMultiplayer;
         var index = stage.effects.FindIndex((eff) => eff == magicEffect);
         Debug.Log("Send Magic Effect");
-        CmdMagicEffect(index, user.gameObject, position, direction, target);
+        CallCmdMagicEffect(index, user.gameObject, position, direction, target);
     }
 
     [ClientRpc]
@@ -326,7 +326,7 @@ public class NetworkPlayer : NetworkBehaviour
     [Command]
     public void CmdMatchEnded(GameObject winner)
     {
-        RpcMatchEnded(winner);
+        CallRpcMatchEnded(winner);
     }
 
     [ClientRpc]
@@ -370,7 +370,7 @@ public class NetworkPlayer : NetworkBehaviour
 
     public void StartMultiplyaerCoop()
     {
-        RpcStartMultiplayerCoop(GameManager.Instance.difficulty);
+        CallRpcStartMultiplayerCoop(GameManager.Instance.difficulty);
     }
 
     [ClientRpc]
@@ -401,8 +401,8 @@ public class NetworkPlayer : NetworkBehaviour
         Debug.Log("NetworkPlayer Initialized");
         Instance = this; //This will be local player
         RegisterHandler<FireMessage>(KMsgType.Fire, OnFireMessage);
-        CmdSetName(User.Current.Nickname);
-        fullVersion = false;
+        CallCmdSetName(User.Current.Nickname);
+        NetworkfullVersion = false;
         player.DeathEvent += (w,c) => OnDeath();
     }
 
@@ -411,13 +411,13 @@ public class NetworkPlayer : NetworkBehaviour
     public void CmdOnDeath()
     {
         player.dead = true;
-        deaths = deaths + 1;
-        magicFiller = 0;
+        Networkdeaths = deaths + 1;
+        NetworkmagicFiller = 0;
     }
     
     public void OnDeath()
     {
-        CmdOnDeath();
+        CallCmdOnDeath();
         player.ResetEffect();
     }
     //callback for moving stuff, etc
@@ -430,19 +430,19 @@ public class NetworkPlayer : NetworkBehaviour
     [Command]
     public void CmdSetStatus(bool full)
     {
-        fullVersion = full;
+        NetworkfullVersion = full;
     }
 
     [Command]
     public void CmdSetName(string name)
     {
-        playerName = name;
+        NetworkplayerName = name;
     }
 
     [Command]
     public void CmdReadyLobby()
     {
-        playerReady = true; //ready to start
+        NetworkplayerReady = true; //ready to start
     }
 
     //State sync stuff
@@ -452,7 +452,7 @@ public class NetworkPlayer : NetworkBehaviour
     {
         if (currState == excpectedState)
         {
-            currState = state;
+            NetworkcurrState = state;
         }
    }
 
@@ -475,7 +475,7 @@ public class NetworkPlayer : NetworkBehaviour
         }
         if(Instance.isServer)
         {
-            Instance.currState = state;
+            Instance.NetworkcurrState = state;
             var allSynced = false;
             while (!allSynced)
             {
@@ -498,14 +498,14 @@ public class NetworkPlayer : NetworkBehaviour
             {
                 if(p)
                 {
-                    p.currState = SyncState.Released; //release all players
+                    p.NetworkcurrState = SyncState.Released; //release all players
                 }
             }
-            Instance.currState = SyncState.None;
+            Instance.NetworkcurrState = SyncState.None;
         }
         else //for clients
         {
-            Instance.CmdSyncState(state, SyncState.None); //propose state to server
+            Instance.CallCmdSyncState(state, SyncState.None); //propose state to server
             var lastPing = Time.unscaledTime;
             while (!Instance || Instance.currState != SyncState.Released) //wait for release
             {
@@ -513,13 +513,13 @@ public class NetworkPlayer : NetworkBehaviour
                 if (Instance && Instance.currState == SyncState.None && Time.unscaledTime - lastPing > 0.5f)
                 {
                     lastPing = Time.unscaledTime;
-                    Instance.CmdSyncState(state, SyncState.None);
+                    Instance.CallCmdSyncState(state, SyncState.None);
                     yield return new WaitForSeconds(0.1f);
                 }
                 yield return null;
             }
 
-            Instance.CmdSyncState(SyncState.None, SyncState.Released);
+            Instance.CallCmdSyncState(SyncState.None, SyncState.Released);
         }
     }
 

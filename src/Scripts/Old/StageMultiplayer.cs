@@ -67,7 +67,7 @@ public class StageMultiplayer : StageAsync
 
 	public override void OnStageStart()
 	{
-		NetworkPlayer.Instance.CmdSetStatus(!GameManager.Instance.Demo);
+		NetworkPlayer.Instance.CallCmdSetStatus(!GameManager.Instance.Demo);
 		PortalManager.OpenPortal();
 		MusicManager.PlayGame();
 		Grader.ReportStartStage(this);
@@ -162,7 +162,7 @@ public class StageMultiplayer : StageAsync
 		if (!flag)
 		{
 			this.foundWinner = true;
-			player.RpcMatchEnded(player.gameObject);
+			player.CallRpcMatchEnded(player.gameObject);
 		}
 	}
 
@@ -316,7 +316,7 @@ public class StageMultiplayer : StageAsync
 		this.foundWinner = false;
 		foreach (NetworkPlayer networkPlayer in NetworkPlayer.players)
 		{
-			networkPlayer.kills = 0;
+			networkPlayer.Networkkills = 0;
 		}
 	}
 

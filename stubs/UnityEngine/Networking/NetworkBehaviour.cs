@@ -53,6 +53,8 @@ namespace UnityEngine.Networking
 
 		protected internal uint syncVarDirtyBits { get; private set; }
 
+		protected bool syncVarHookGuard { get; set; }
+
 		public void SetDirtyBit(uint dirtyBit)
 		{
 			syncVarDirtyBits |= dirtyBit;

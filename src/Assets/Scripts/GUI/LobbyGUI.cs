@@ -103,7 +103,7 @@ public class LobbyGUI : InOutWindowGUI
         {
 
             NetworkGame.playersCount = NetworkPlayer.players.Count;
-            NetworkPlayer.Instance.RpcSetPlayersCount(NetworkGame.playersCount);
+            NetworkPlayer.Instance.CallRpcSetPlayersCount(NetworkGame.playersCount);
 
             NetworkGame.instance.DestoryDiscovery();
             if (versusToggle.value)
@@ -118,7 +118,7 @@ public class LobbyGUI : InOutWindowGUI
     }
     public void Ready()
     {
-        NetworkPlayer.Instance.CmdReadyLobby();
+        NetworkPlayer.Instance.CallCmdReadyLobby();
     }
 
     public override void OnActive()

@@ -12,7 +12,7 @@ public class MagicEffectWeaponReset : MagicEffect
         foreach (var player in NetworkPlayer.players)
         {
             if (player.gameObject != user.gameObject)
-                player.magicFiller = 0;
+                player.NetworkmagicFiller = 0;
         }
     }
 

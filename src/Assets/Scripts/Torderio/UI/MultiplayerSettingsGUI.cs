@@ -4,7 +4,7 @@ public class MultiplayerSettingsGUI : InOutWindowGUI {
 
 	public void Choose(int kills) {
 		NetworkGame.TargetKills = kills;
-		NetworkPlayer.Instance.RpcStartMultiplayer(kills);
+		NetworkPlayer.Instance.CallRpcStartMultiplayer(kills);
 	}
 
 	public void Back() {

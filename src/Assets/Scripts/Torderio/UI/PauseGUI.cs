@@ -88,7 +88,7 @@ public class PauseGUI : InOutWindowGUI
 					GameManager.Instance.QuitState();
 				} else {
 					if(GameManager.Instance.IsMultiplayer()) {
-						NetworkPlayer.Instance.CmdMatchEnded(null);
+						NetworkPlayer.Instance.CallCmdMatchEnded(null);
 					} else {
 						Stage.Current.End(Stage.EndState.Quit);
 

@@ -45,7 +45,7 @@ public partial class MagicBox : Destroyable
 		if (!picked)
 		{
 			picked = true;
-			NetworkPlayer.Instance.RpcPickMagicBox(base.gameObject, null);
+			NetworkPlayer.Instance.CallRpcPickMagicBox(base.gameObject, null);
 		}
 	}
 

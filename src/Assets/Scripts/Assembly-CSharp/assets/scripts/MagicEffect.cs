@@ -39,7 +39,7 @@ public class MagicEffect : MonoBehaviour
 
 	public virtual void ServerSide(Player user, Vector3 position, Vector3 direction, GameObject target)
 	{
-		user.network.magicFiller = 0f;
+		user.network.NetworkmagicFiller = 0f;
 	}
 
 	public virtual void ClientSide(Player user, Vector3 position, Vector3 direction, GameObject target)
