@@ -82,6 +82,22 @@ public class NetworkTests : EngineTest
 		Assert.True(game.client.isConnected);
 	}
 
+	// LanNetwork's own address is this machine's loopback one, so its discovery broadcast (127.0.0.255) stays on the machine;
+	// only its first step runs, which records that address.
+	[Theory]
+	[InlineData("127.0.0.0", true)]
+	[InlineData("127.0.0.2", false)]
+	[InlineData("127.0.1.0", false)]
+	[InlineData("::1", false)]
+	public void J35_OnTheSameSubnetThePeerWithTheHigherLastByteHosts(string other, bool meHost)
+	{
+		GameObject go = new GameObject("LanNetwork");
+		go.SetActive(false);
+		LanNetwork lan = go.AddComponent<LanNetwork>();
+		lan.Discover().MoveNext();
+		Assert.Equal(meHost, lan.IsMeHost(System.Net.IPAddress.Parse(other)));
+	}
+
 	// A versus stage (with its game clock) and its chapter as the level scene holds them, a host (NetworkGame) with a second player's
 	// client connected and ready, and an enemy (100 HP) spawned by the server.
 	NetworkEnemy StartVersusWithEnemy()

@@ -54,7 +54,7 @@ public partial class BoardTactics : MonoBehaviour {
 
     public void Awake()
     {
-        if (NetworkGame.IsHost)
+        if (!NetworkPlayer.IsHost)
         {
             return;
         }

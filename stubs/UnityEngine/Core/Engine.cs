@@ -336,6 +336,7 @@ namespace UnityEngine
 			Coroutines.Resume(Phase.EndOfFrame);
 			FlushDestroys();
 			SceneManagement.SceneManager.LoadPending();
+			EngineHost.RaiseFrameDone();
 		}
 
 		internal static void Reset()

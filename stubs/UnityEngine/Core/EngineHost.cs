@@ -28,6 +28,8 @@ namespace UnityEngine
 		public static bool LogToConsole { get; set; } = true;
 		public static int ErrorCount { get; private set; }
 		public static event Action<string, string> Logged;
+		// Raised after each frame: the host runs another engine of the process (a second player's device) in step with it.
+		public static event Action FrameDone;
 
 		internal static event Action<float> FixedStep;
 		internal static event Action Frame;
@@ -200,6 +202,11 @@ namespace UnityEngine
 		internal static void RaiseFrame()
 		{
 			Guard(() => Frame?.Invoke());
+		}
+
+		internal static void RaiseFrameDone()
+		{
+			FrameDone?.Invoke();
 		}
 
 		static void Guard(Action a)

@@ -19,7 +19,8 @@ namespace UnityEngine.Networking
 			}
 			if (string.IsNullOrEmpty(id.assetId))
 			{
-				id.assetId = Guid.NewGuid().ToString("N");
+				// A prefab's asset id is the same in every build of the game: here, its name.
+				id.assetId = prefab.name;
 			}
 			prefabs[id.assetId] = prefab;
 		}

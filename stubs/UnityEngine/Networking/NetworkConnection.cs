@@ -25,6 +25,7 @@ namespace UnityEngine.Networking
 		public bool isReady;
 		public List<PlayerController> playerControllers = new List<PlayerController>();
 		internal NetworkConnection peer;
+		internal Action<byte[]> remote;
 		internal readonly NetworkClient client;
 		internal Dictionary<short, NetworkMessageDelegate> handlers;
 		internal bool open = true;
@@ -56,11 +57,18 @@ namespace UnityEngine.Networking
 
 		internal bool SendBytes(byte[] data)
 		{
-			if (!open || peer == null)
+			if (!open || peer == null && remote == null)
 			{
 				return false;
 			}
-			NetworkLoopback.Post(peer, data);
+			if (peer != null)
+			{
+				NetworkLoopback.Post(peer, data);
+			}
+			else
+			{
+				remote(data);
+			}
 			return true;
 		}
 

@@ -1,4 +1,5 @@
 // Stand-in for UNET's NetworkDiscovery: servers started in this process broadcast their data to listening clients on the same port.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
@@ -76,12 +77,21 @@ namespace UnityEngine.Networking
 					continue;
 				}
 				server.nextBroadcast = Time.unscaledTime + BroadcastInterval;
-				foreach (NetworkDiscovery listener in started.ToArray())
+				foreach (Action<int, string> hear in NetworkLoopback.listeners.ToArray())
 				{
-					if (listener.isClient && listener.broadcastPort == server.broadcastPort)
-					{
-						listener.OnReceivedBroadcast(LoopbackAddress, server.broadcastData);
-					}
+					hear(server.broadcastPort, server.broadcastData);
+				}
+			}
+		}
+
+		// A broadcast (from this engine or another one in the process) reaches the clients listening on its port.
+		internal static void Hear(int port, string data)
+		{
+			foreach (NetworkDiscovery listener in started.ToArray())
+			{
+				if (listener && listener.isClient && listener.broadcastPort == port)
+				{
+					listener.OnReceivedBroadcast(LoopbackAddress, data);
 				}
 			}
 		}

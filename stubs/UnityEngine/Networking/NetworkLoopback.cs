@@ -1,4 +1,7 @@
-// Stand-in for UNET's transport: an in-memory queue of serialised messages, delivered once per frame.
+// Stand-in for UNET's transport: an in-memory queue of serialised messages, delivered once per frame. Another copy of
+// this engine in the process (a second player's device, in an assembly load context of its own) reaches this one's
+// servers and discovery broadcasts through process-wide tables of plain delegates, as a second phone on the LAN would.
+using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Runtime.CompilerServices;
@@ -9,11 +12,25 @@ namespace UnityEngine.Networking
 	{
 		static readonly Queue<KeyValuePair<NetworkConnection, byte[]>> queue = new Queue<KeyValuePair<NetworkConnection, byte[]>>();
 
+		internal static readonly Dictionary<int, Func<Action<byte[]>, Action<byte[]>>> servers = Shared<Dictionary<int, Func<Action<byte[]>, Action<byte[]>>>>("UnityEngine.Networking.servers");
+		internal static readonly List<Action<int, string>> listeners = Shared<List<Action<int, string>>>("UnityEngine.Networking.listeners");
+
 		[ModuleInitializer]
 		internal static void Hook()
 		{
 			EngineHost.Frame += Pump;
 			EngineHost.WorldReset += Reset;
+			listeners.Add(NetworkDiscovery.Hear);
+		}
+
+		static T Shared<T>(string name) where T : class, new()
+		{
+			T table = AppDomain.CurrentDomain.GetData(name) as T;
+			if (table == null)
+			{
+				AppDomain.CurrentDomain.SetData(name, table = new T());
+			}
+			return table;
 		}
 
 		internal static NetworkWriter StartMessage(short msgType)

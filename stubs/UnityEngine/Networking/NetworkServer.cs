@@ -1,4 +1,5 @@
 // Stand-in for UNET's NetworkServer: listens in-process, spawns objects on every ready client, routes commands and SyncVars.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,6 +13,7 @@ namespace UnityEngine.Networking
 		static int listenPort = -1;
 		static uint nextNetId = 1;
 		static int nextConnectionId = 1;
+		static readonly Func<Action<byte[]>, Action<byte[]>> acceptRemote = AcceptRemote;
 
 		public static bool active { get; private set; }
 
@@ -19,9 +21,21 @@ namespace UnityEngine.Networking
 
 		public static bool Listen(int serverPort)
 		{
+			Unlisten();
 			active = true;
 			listenPort = serverPort;
+			NetworkLoopback.servers[serverPort] = acceptRemote;
 			return true;
+		}
+
+		static void Unlisten()
+		{
+			Func<Action<byte[]>, Action<byte[]>> listening;
+			if (NetworkLoopback.servers.TryGetValue(listenPort, out listening) && listening == acceptRemote)
+			{
+				NetworkLoopback.servers.Remove(listenPort);
+			}
+			listenPort = -1;
 		}
 
 		public static void Shutdown()
@@ -29,7 +43,7 @@ namespace UnityEngine.Networking
 			DisconnectAll();
 			objects.Clear();
 			active = false;
-			listenPort = -1;
+			Unlisten();
 		}
 
 		public static void Reset()
@@ -37,7 +51,7 @@ namespace UnityEngine.Networking
 			connections.ForEach(c => c.open = false);
 			connections.Clear();
 			active = localClientActive = false;
-			listenPort = -1;
+			Unlisten();
 		}
 
 		internal static void ResetState()
@@ -85,13 +99,24 @@ namespace UnityEngine.Networking
 			localClientActive = false;
 		}
 
-		// A client's connect attempt reaches the listening server: both ends get a Connect message.
+		// A client's connect attempt reaches the listening server (this engine's, else another one's in the process): both
+		// ends get a Connect message.
 		internal static bool Accept(NetworkConnection clientEnd, string address, int port)
 		{
 			bool local = clientEnd.client.isLocal;
-			if (!active || port != listenPort && !local || !local && !NetworkLoopback.IsLocalAddress(address))
+			Func<Action<byte[]>, Action<byte[]>> other;
+			if (!local && !NetworkLoopback.IsLocalAddress(address))
 			{
 				return false;
+			}
+			if (!active || port != listenPort && !local)
+			{
+				if (local || !NetworkLoopback.servers.TryGetValue(port, out other) || other == acceptRemote)
+				{
+					return false;
+				}
+				clientEnd.remote = other(data => NetworkLoopback.Post(clientEnd, data));
+				return clientEnd.remote != null;
 			}
 			NetworkConnection serverEnd = new NetworkConnection(null, local ? 0 : nextConnectionId++, local ? -1 : 0);
 			clientEnd.connectionId = serverEnd.connectionId;
@@ -104,6 +129,21 @@ namespace UnityEngine.Networking
 			clientEnd.SendBytes(connect);
 			serverEnd.SendBytes(connect);
 			return true;
+		}
+
+		// A client of another engine in the process connects: what it sends arrives through the returned delegate.
+		static Action<byte[]> AcceptRemote(Action<byte[]> toClient)
+		{
+			if (!active)
+			{
+				return null;
+			}
+			NetworkConnection serverEnd = new NetworkConnection(null, nextConnectionId++, 0) { remote = toClient };
+			connections.Add(serverEnd);
+			byte[] connect = NetworkLoopback.StartMessage(MsgType.Connect).ToArray();
+			serverEnd.SendBytes(connect);
+			NetworkLoopback.Post(serverEnd, connect);
+			return data => NetworkLoopback.Post(serverEnd, data);
 		}
 
 		internal static bool HandleInternal(NetworkConnection conn, short msgType, NetworkReader reader)

@@ -115,7 +115,7 @@ public partial class MultiplayerGUI : MonoBehaviour
         magicHandle.gameObject.SetActive(!isCoop);
         GameGUI.Instance.SwitchButtonUI.gameObject.SetActive(isCoop);
 
-        timer.text = "00:60";
+        timer.text = "01:30";
 
         lastEffect = null;
         rand = new System.Random(Random.Range(int.MinValue, int.MaxValue));
