@@ -20,7 +20,7 @@ public static class Scenes
 		EngineHost.RegisterScene("Menu", MainScene);
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
 		RegisterStages();
-		RegisterWindows();
+		Windows.Register();
 	}
 
 	static void Splash()
@@ -164,81 +164,14 @@ public static class Scenes
 		return link;
 	}
 
-	// The window prefabs the boot opens: the background with the top bar, the languages, the game modes and the menu.
-	// Registered as their window component, the object that ResourceLink.Prefab<WindowGUI> casts what it loads to.
-	static void RegisterWindows()
-	{
-		TopGUI top = Window<TopGUI>("BackgorundGUI", false);
-		top.PictureTexture = Add<UITexture>("Picture", top.gameObject);
-		top.NameLabel = Add<UILabel>("Name", top.gameObject);
-		top.CoinLabel = Add<UILabel>("Gems", top.gameObject);
-		top.LanguageLabel = Add<UILabel>("Language", top.gameObject);
-		top.UserPanel = Panel("UserPanel", top.gameObject);
-		top.GemBoxPanel = Panel("GemBox", top.gameObject);
-		top.gameModePanel = Panel("GameMode", top.gameObject);
-		top.SettingPanel = Panel("Settings", top.gameObject).GetComponent<UITweener>();
-		top.SidePandel = Panel("Side", top.gameObject).GetComponent<UITweener>();
-		top.Background = Add<UIWidget>("Background", top.gameObject);
-		top.MusicToggle = Add<UIToggle>("Music", top.gameObject);
-		top.modesSprites = new[] { "Glasses", "Gyro", "AR" }.Select(n => Add<UIWidget>(n, top.gameObject)).ToArray();
-
-		LanguageGUI languages = Window<LanguageGUI>("LanguagesGUI", true);
-		languages.BackButton = Child("Back", languages.gameObject);
-		languages.LanguagesStrings = new[] { "English", "Hebrew", "Arabic" };
-		languages.Languages = languages.LanguagesStrings.Select(l =>
-		{
-			UIToggle toggle = Add<UIToggle>(l, languages.gameObject);
-			toggle.group = 1;
-			toggle.onChange.Add(new EventDelegate(languages, "OnTogglePress"));
-			Add<UILabel>("Label", toggle.gameObject).text = l;
-			return toggle;
-		}).ToArray();
-
-		GameModeGUI modes = Window<GameModeGUI>("GameModeWindow", true);
-		modes.AR = Add<UIButton>("AR", modes.gameObject);
-		modes.VR = Add<UIButton>("VR", modes.gameObject);
-		modes.Glasses = Add<UIButton>("Glasses", modes.gameObject);
-		foreach (string n in new[] { "hand", "backButton", "ActiveBasic", "DisabledBasic", "ActiveGlasses", "DisabledGlasses" })
-		{
-			typeof(GameModeGUI).GetField(n).SetValue(modes, Child(n, modes.gameObject));
-		}
-
-		MenuGUI menu = Window<MenuGUI>("MenuGUI", true);
-		menu.ArcadeButton = Add<UIButton>("Arcade", menu.gameObject);
-		foreach (string n in new[] { "classicCrown", "classicCrownStamp", "classicCrownParticle", "survivalCrown", "survivalCrownStamp", "survivalCrownParticle" })
-		{
-			typeof(MenuGUI).GetField(n).SetValue(menu, Child(n, menu.gameObject));
-		}
-	}
-
-	static T Window<T>(string name, bool main) where T : InOutWindowGUI
-	{
-		T window = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
-		window.IsMain = main;
-		EngineHost.RegisterResource("GUI/Tablet/" + name, window);
-		return window;
-	}
-
-	// A widget that slides in and out with its own tween.
-	static UIWidget Panel(string name, GameObject parent)
-	{
-		UIWidget widget = Add<UIWidget>(name, parent);
-		TweenAlpha tween = widget.gameObject.AddComponent<TweenAlpha>();
-		tween.from = 0f;
-		tween.duration = 0.3f;
-		return widget;
-	}
-
 	static GameObject Child(string name, GameObject parent)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
+		return Prefabs.Child(name, parent);
 	}
 
 	static T Add<T>(string name, GameObject parent) where T : Component
 	{
-		return Child(name, parent).AddComponent<T>();
+		return Prefabs.Add<T>(name, parent);
 	}
 
 	public static Type GameType(string name)

@@ -1,0 +1,81 @@
+// The window prefabs the game opens from Resources ("GUI/Tablet/<GUIManager link name>"), each built from the window
+// class that its link's callers cast it to; a window with no class of its own is a plain InOutWindowGUI.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static class Windows
+{
+	static readonly Dictionary<string, Type> links = new Dictionary<string, Type>
+	{
+		{ "PauseWindow", typeof(PauseGUI) }, { "CodeWindow", typeof(UnlockGUI) }, { "StagesGUI", typeof(StagesGUI) },
+		{ "SettingsGUI", typeof(InOutWindowGUI) }, { "RegisterGUI", typeof(RegisterGUI) }, { "LoginGUI", typeof(LoginGUI) },
+		{ "WelcomeGUI", typeof(WelcomeGUI) }, { "GemGUI", typeof(GemGUI) }, { "WelcomeRegGUI", typeof(WelcomeGUI) },
+		{ "ScannerGUI", typeof(InOutWindowGUI) }, { "ScannerVRGUI", typeof(InOutWindowGUI) }, { "LoadingGUI", typeof(LoadingGUI) },
+		{ "PasswordResetGUI", typeof(EmailGUI) }, { "GetReadyGUI", typeof(InOutWindowGUI) }, { "CrazyTimeGUI", typeof(InOutWindowGUI) },
+		{ "Arcade60SecsGUI", typeof(InOutWindowGUI) }, { "GetBackGUI", typeof(InOutWindowGUI) }, { "StageFailedGUI", typeof(InOutWindowGUI) },
+		{ "ArcadeMenuGUI", typeof(ArcadeMenuGUI) }, { "MessageBox", typeof(MessageBox) }, { "TutorialVideo", typeof(InOutWindowGUI) },
+		{ "MainMenuGUI", typeof(MainMenuGUI) }, { "MenuGUI", typeof(MenuGUI) }, { "MenuVRGUI", typeof(MenuGUI) },
+		{ "StoreGUI", typeof(IAPStoreGUI) }, { "UnlockIAPGUI", typeof(IAPStoreGUI) }, { "GameSelectGUI", typeof(GameSelectGUI) },
+		{ "EndStageWindow", typeof(EndLevelGUI) }, { "VersusEndWindow", typeof(VersusEndLevelGUI) },
+		{ "TutorialClearedGUI", typeof(TutorialClearedGUI) }, { "ClassicEnd", typeof(ClassicEndGUI) },
+		{ "ArcadeUnlock", typeof(ArcadeUnlcokedGUI) }, { "ArcadeEnd", typeof(ArcadeEndGUI) }, { "RewardGUI", typeof(RewardGUI) },
+		{ "LanguagesGUI", typeof(LanguageGUI) }, { "RevivalGUI", typeof(InOutWindowGUI) }, { "GameModeWindow", typeof(GameModeGUI) },
+		{ "LobbyGUI", typeof(LobbyGUI) }, { "MPSettingsGUI", typeof(MultiplayerSettingsGUI) }, { "DifficultyWindow", typeof(DifficultyGUI) },
+		{ "ExapnsionGUI", typeof(ExpansionBuyGUI) }, { "NewVersionGUI", typeof(NewVersionGUI) },
+		{ "SurvivalFailedGUI", typeof(SurvivalFailedGUI) }, { "SurvivalWinGUI", typeof(SurvivalClearedGUI) },
+		{ "SurvivalDemoWinGUI", typeof(SurvivalClearedGUI) }, { "BackgorundGUI", typeof(TopGUI) }
+	};
+
+	// The menus: a window opened from one of these goes back to it.
+	static readonly HashSet<string> menus = new HashSet<string>
+	{
+		"LanguagesGUI", "GameModeWindow", "GameSelectGUI", "MainMenuGUI", "MenuGUI", "MenuVRGUI", "StagesGUI", "SettingsGUI", "ArcadeMenuGUI",
+		"LobbyGUI", "MPSettingsGUI", "DifficultyWindow", "StoreGUI", "CodeWindow", "WelcomeGUI", "WelcomeRegGUI", "LoginGUI", "RegisterGUI", "PasswordResetGUI"
+	};
+
+	// Registers every window link's prefab, then gives the windows whose code needs more their own lines.
+	public static void Register()
+	{
+		foreach (KeyValuePair<string, Type> link in links)
+		{
+			var window = (WindowGUI)Prefabs.Build(link.Value, link.Key);
+			window.IsMain = menus.Contains(link.Key);
+			EngineHost.RegisterResource("GUI/Tablet/" + link.Key, window);
+		}
+
+		TopGUI top = Get<TopGUI>("BackgorundGUI");
+		foreach (UIWidget panel in new[] { top.UserPanel, top.GemBoxPanel, top.gameModePanel })
+		{
+			Slide(panel.gameObject);
+		}
+		Slide(top.SettingPanel.gameObject);
+		Slide(top.SidePandel.gameObject);
+		top.modesSprites = new[] { "Glasses", "Gyro", "AR" }.Select(n => Prefabs.Add<UIWidget>(n, top.gameObject)).ToArray();
+
+		LanguageGUI languages = Get<LanguageGUI>("LanguagesGUI");
+		languages.LanguagesStrings = new[] { "English", "Hebrew", "Arabic" };
+		languages.Languages = languages.LanguagesStrings.Select(l =>
+		{
+			UIToggle toggle = Prefabs.Add<UIToggle>(l, languages.gameObject);
+			toggle.group = 1;
+			toggle.onChange.Add(new EventDelegate(languages, "OnTogglePress"));
+			Prefabs.Add<UILabel>("Label", toggle.gameObject).text = l;
+			return toggle;
+		}).ToArray();
+	}
+
+	public static T Get<T>(string link) where T : Component
+	{
+		return Resources.Load<T>("GUI/Tablet/" + link);
+	}
+
+	// A panel that slides in and out with its own tween.
+	static void Slide(GameObject panel)
+	{
+		TweenAlpha tween = panel.GetComponent<TweenAlpha>() ?? panel.AddComponent<TweenAlpha>();
+		tween.from = 0f;
+		tween.duration = 0.3f;
+	}
+}
