@@ -76,6 +76,7 @@ public static class Scenes
 		GUIManager guiManager = managers.AddComponent<GUIManager>();
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
+		managers.AddComponent<PowerManager>();
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();

@@ -1,5 +1,44 @@
-// Enemy kinds keyed in PowerManager's "Powers" table (column "type", parsed by name). No name is used in the code;
-// the balance data is not part of the scripts, so the names it holds are not known.
+// Enemy kinds keyed in PowerManager's "Powers" table (column "type", parsed by name) and set on each enemy prefab's
+// PowerAdjustment. No name is used in the code; one per kind of enemy creature of the game, as the shipped
+// Resources/PowerManager.csv names them.
 public enum EnemyID
 {
+	Goblin,
+	Ogger,
+	Golem,
+	GolemBoss,
+	Gargoyle,
+	Gremlin,
+	Archer,
+	ArcherBoss,
+	Skeleton,
+	SkeletonMage,
+	Mummy,
+	Spider,
+	TRex,
+	Suicide,
+	Fly,
+	SphereBot,
+	SolidSphereBot,
+	EmpBot,
+	BilliardBall,
+	Hover,
+	Bomber,
+	Kamikaze,
+	Vortex,
+	Dragon,
+	AirFighter,
+	SpaceShip,
+	SmallMech,
+	MechTwin,
+	MechBoss,
+	Turret,
+	TurretBoss,
+	Gladiator,
+	GladiatorBoss,
+	Cover,
+	RobotGem,
+	Mageling,
+	BadMageling,
+	Treasure
 }
