@@ -7,6 +7,10 @@ using UnityEngine;
 
 public static class Program
 {
+	static string shown;
+	static Device second;
+	static string tag = "";
+
 	public static int Main(string[] args)
 	{
 		for (int i = 0; i + 1 < args.Length; i += 2)
@@ -18,36 +22,50 @@ public static class Program
 			}
 		}
 		Scenes.Register();
-		string shown = null;
 		EngineHost.LoadScene("Splash");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0)
-			{
-				continue;
-			}
 			try
 			{
-				if (!Run(words, ref shown))
+				if (!Command(line))
 				{
 					break;
 				}
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("[host] " + e.Message);
+				Console.WriteLine("[host] " + (e.InnerException ?? e).Message);
 			}
 		}
 		EngineHost.Quit();
 		return 0;
 	}
 
-	static bool Run(string[] words, ref string shown)
+	// The second device's start: its output is tagged with its name.
+	public static void Start(string name)
 	{
+		tag = name;
+		EngineHost.LoadScene("Splash");
+	}
+
+	// Runs one typed command; "2 COMMAND" runs it on the second player's device (started by "join"), "wait" runs both.
+	public static bool Command(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return true;
+		}
 		switch (words[0])
 		{
+			case "join":
+				second = second ?? new Device("2", System.IO.Path.Combine(EngineHost.DataPath, "2"));
+				second.Call("host", "Program", "Start", "2 ");
+				return true;
+			case "2" when second != null && words.Length > 1:
+				string rest = line.Trim().Substring(1);
+				return words[1] == "wait" ? Command(rest) : (bool)second.Call("host", "Program", "Command", rest);
 			case "wait":
 				float seconds = float.Parse(words[1], CultureInfo.InvariantCulture);
 				for (float t = 0f; t < seconds; t += EngineHost.FrameStep)
@@ -81,7 +99,7 @@ public static class Program
 			case "quit":
 				return false;
 		}
-		Console.WriteLine("[host] commands: wait SECONDS | press Component.Method | type Component.field TEXT | board found|lost | screen | quit");
+		Console.WriteLine("[host] commands: wait SECONDS | press Component.Method | type Component.field TEXT | board found|lost | screen | join | 2 COMMAND | quit");
 		return true;
 	}
 
@@ -107,6 +125,10 @@ public static class Program
 		{
 			label.text = text;
 		}
+		else if (value is UIToggle toggle)
+		{
+			toggle.value = bool.Parse(text);
+		}
 		else
 		{
 			f.SetValue(c, Convert.ChangeType(text, f.FieldType, CultureInfo.InvariantCulture));
@@ -122,7 +144,7 @@ public static class Program
 			if (window != null && window.IsInstanceOfType(m) && m.gameObject.activeInHierarchy)
 			{
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-				Console.WriteLine("[window] " + m.GetType().Name + ": " + labels);
+				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + ": " + labels);
 			}
 		}
 	}

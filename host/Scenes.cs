@@ -21,6 +21,7 @@ public static class Scenes
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
 		RegisterStages();
 		Windows.Register();
+		Multiplayer.Register();
 	}
 
 	static void Splash()
@@ -105,6 +106,7 @@ public static class Scenes
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));
