@@ -3,6 +3,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.Video;
 
 public static class Multiplayer
 {
@@ -12,7 +13,7 @@ public static class Multiplayer
 	static MultiplayerGUI hudMultiplayer;
 
 	// GameManager.Network: the NetworkGame the lobby instantiates; its player prefab is the local player's kind of Player
-	// with the networked player beside it.
+	// with the networked player and the owner of its shots beside it.
 	public static GameObject Network { get; private set; }
 
 	public static void Register()
@@ -20,6 +21,7 @@ public static class Multiplayer
 		GameObject player = EngineHost.MakePrefab(new GameObject("NetworkPlayer"));
 		player.AddComponent<NetworkIdentity>();
 		player.AddComponent<Player>();
+		player.AddComponent<Owner>();
 		player.AddComponent<NetworkPlayer>();
 		NetworkGame game = Prefabs.Build<NetworkGame>();
 		game.gameObject.AddComponent<NetworkManagerHUD>();
@@ -57,10 +59,19 @@ public static class Multiplayer
 		end.AgainButton.AddComponent<UIButton>();
 	}
 
-	// The main scene's network manager and battle HUD (hidden until a battle; its multiplayer part stays awake beside it).
+	// The main scene's network manager and battle HUD (hidden until a battle; its multiplayer part stays awake beside it),
+	// and the announcer and win effect that the end of a match goes through.
 	public static void Scene(GameManager game, GUIManager gui)
 	{
 		game.Network = Network;
+		game.Announcer = Prefabs.Add<Announcer>("Announcer", game.gameObject);
+		game.Announcer.gameObject.AddComponent<AudioSource>();
+		CloseEffect win = Prefabs.Add<CloseEffect>("CloseEffects", game.gameObject);
+		win.gameObject.SetActive(false);
+		win.gameObject.AddComponent<AudioSource>();
+		win.Movie = Prefabs.Add<VideoPlayer>("Movie", win.gameObject);
+		win.Particle = Prefabs.Child("Particle", win.gameObject);
+		game.CloseEffects = win.gameObject;
 		gui.GameGUI = gui.GameGUINormal = Object.Instantiate(hud, gui.GuiParent.transform);
 		gui.GameGUI.gameObject.SetActive(false);
 		gui.GameGUI.multiplayer = Object.Instantiate(hudMultiplayer, gui.GuiParent.transform);

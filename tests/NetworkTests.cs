@@ -1,85 +1,150 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
-public class NetworkTests : EngineTest
+public class NetworkTests : EngineTest, System.IDisposable
 {
-	[Fact]
-	public void J34_ServerOwnedEnemyHitAndDeathReachTheOtherPlayersCopy()
+	// The game keeps a match's state in statics, which a fresh start does not have.
+	void System.IDisposable.Dispose()
 	{
-		NetworkEnemy server = StartVersusWithEnemy();
-		NetworkEnemy copy = RemoteCopy();
-		Destroyable copyHealth = copy.GetComponent<Destroyable>();
-		Assert.Equal(100f, copy.HP);
+		NetworkGame.IsHost = NetworkGame.GameStarted = false;
+		NetworkGame.playersCount = NetworkGame.TargetKills = 0;
+		SaveTests.ForgetUser();
+		Dispose();
+	}
 
-		server.GetComponent<Destroyable>().TakeDamage(null, 30f, null);
-		EngineHost.RunSeconds(0.2f);
-		Assert.Equal(70f, server.HP);
-		Assert.Equal(70f, copyHealth.HP);
-		Assert.Equal(70f, copy.HP);
-		Assert.False(copyHealth.dead);
+	[Fact]
+	public void J34_TheGuestsKillsOnTheServersEnemiesWinTheVersusMatchOnBothPhones()
+	{
+		using (Device guest = Meet(2))
+		{
+			NetworkPlayer guestPlayer = NetworkPlayer.players[1];
 
-		server.GetComponent<Destroyable>().TakeDamage(null, 100f, null);
-		EngineHost.RunSeconds(0.2f);
-		Assert.True(copyHealth.dead);
-		Assert.Equal(0f, copyHealth.HP);
-		Assert.Equal(0f, copy.HP);
+			Phone.Spawn();
+			EngineHost.RunFrames(3);
+			Phone.Shoot(guestPlayer, 30f);
+			EngineHost.RunSeconds(0.2f);
+			Assert.Equal("70", guest.Call("Tests", "Phone", "EnemyHP"));
+
+			Phone.Shoot(guestPlayer, 100f);
+			Phone.Spawn();
+			EngineHost.RunFrames(3);
+			Assert.Equal("Guest 1, Host 0", guest.Call("Tests", "Phone", "Kills"));
+			Assert.Equal("Host 0, Guest 1", Phone.Kills());
+			Assert.Equal(0.1f, guestPlayer.magicFiller, 3);
+			Phone.Shoot(guestPlayer, 100f);
+			EngineHost.RunSeconds(5f);
+
+			Assert.Equal("Guest 2 won: Win", Phone.End());
+			Assert.Equal("Guest 2 won: Win", guest.Call("Tests", "Phone", "End"));
+		}
+	}
+
+	[Fact]
+	public void ThePlayerReachingTheTargetWinsOnceAndKillsNeverDropBelowZeroOrCountAfterTheWin()
+	{
+		Host();
+		Phone.Versus(3);
+		NetworkPlayer me = NetworkPlayer.Instance;
+		me.AddKills(-2);
+		me.AddKills(2);
+		Assert.Equal(2, me.kills);
+		Assert.False(((StageMultiplayer)Stage.Current).foundWinner);
+
+		me.AddKills(1);
+		me.AddKills(4);
+		EngineHost.RunFrames(2);
+		Assert.True(((StageMultiplayer)Stage.Current).foundWinner);
+		Assert.Equal(3, me.kills);
+		Assert.Equal(0.4f, Time.timeScale);
+	}
+
+	// The magic drawn when the meter passes half: a player more than 5 kills behind the leader draws by the losing chances.
+	[Theory]
+	[InlineData(5, "Even")]
+	[InlineData(6, "Behind")]
+	public void APlayerFarBehindDrawsMagicByTheLosingChances(int guestKills, string drawn)
+	{
+		using (Meet(25))
+		{
+			StageMultiplayer stage = (StageMultiplayer)Stage.Current;
+			stage.effects = new[] { "Even", "Behind" }.Select(icon =>
+			{
+				MagicEffectSettings settings = new GameObject(icon).AddComponent<MagicEffectSettings>();
+				settings.icon = icon;
+				settings.chance = icon == "Even" ? 100f : 0f;
+				settings.losingChance = 100f - settings.chance;
+				return settings.gameObject.AddComponent<MagicEffect>();
+			}).ToList();
+			NetworkPlayer.players[1].AddKills(guestKills);
+			NetworkPlayer.Instance.IncreaseMagicFiller(0.6f);
+			EngineHost.RunFrames(2);
+			Assert.Equal(drawn, MultiplayerGUI.instance.center.spriteName);
+		}
+	}
+
+	[Fact]
+	public void NeitherPhonePassesAStageStateUntilBothReachIt()
+	{
+		using (Device guest = Meet())
+		{
+			Program.Command("press LobbyGUI.StartGame");
+			Phone.Sync();
+			EngineHost.RunSeconds(1f);
+			Assert.Equal("waiting in StageStart", Phone.Synced());
+
+			guest.Call("Tests", "Phone", "Sync");
+			Assert.True(EngineHost.RunUntil(() => (string)guest.Call("Tests", "Phone", "Synced") == "passed in None", 2f));
+			Assert.Equal("passed in None", Phone.Synced());
+		}
 	}
 
 	[Fact]
 	public void APlayerJoiningLateGetsTheEnemysCurrentHitPoints()
 	{
-		NetworkEnemy server = StartVersusWithEnemy();
-		server.GetComponent<Destroyable>().TakeDamage(null, 45f, null);
-		EngineHost.RunSeconds(0.2f);
-
-		Connect();
-		EngineHost.RunFrames(3);
-		List<NetworkEnemy> copies = Copies();
-		Assert.Equal(2, copies.Count);
-		Assert.All(copies, c => Assert.Equal(55f, c.HP));
+		using (Device guest = Meet(25, () =>
+		{
+			Phone.Spawn();
+			EngineHost.RunFrames(2);
+			Phone.Shoot(NetworkPlayer.Instance, 45f);
+		}))
+		{
+			Assert.Equal("55", guest.Call("Tests", "Phone", "EnemyHP"));
+		}
 	}
 
 	[Fact]
-	public void J33_SearchingPlayerFindsTheHostedGameAndJoinsIt()
+	public void J33_TwoPlayersMeetInTheLobbyAndTheHostsChoiceStartsTheMatchOnBoth()
 	{
-		NetworkGame host = NewNetworkGame();
-		host.Host();
-		Assert.True(NetworkServer.active);
-		Assert.True(NetworkGame.IsHost);
+		using (Device guest = Meet())
+		{
+			Assert.Equal("Host,Guest", Phone.Lobby());
+			Guest(guest, "press LobbyGUI.Ready");
+			EngineHost.RunFrames(3);
+			Assert.Equal("False,True", string.Join(",", NetworkPlayer.players.Select(p => p.playerReady)));
 
-		NetworkGame joiner = NewNetworkGame();
-		joiner.StartMultiplayer();
-		TorderioDiscovery search = joiner.GetComponent<TorderioDiscovery>();
-		Assert.True(search.isClient);
-		Assert.True(EngineHost.RunUntil(() => search.GetServers().Count > 0, 5f));
-		Assert.Equal(new List<string> { "127.0.0.1" }, search.GetServers());
-
-		Assert.True(EngineHost.RunUntil(() => joiner.client != null && joiner.client.isConnected, 5f));
-		EngineHost.RunFrames(3);
-		Assert.Equal("127.0.0.1", joiner.networkAddress);
-		Assert.Equal(2, host.players.Count);
-		Assert.Single(joiner.client.connection.playerControllers);
+			Program.Command("press LobbyGUI.StartGame");
+			EngineHost.RunFrames(2);
+			Program.Command("press MultiplayerSettingsGUI.Low");
+			EngineHost.RunFrames(3);
+			Assert.Equal("2 players, first to 25, stage -5", Phone.Match());
+			Assert.Equal("2 players, first to 25, stage -5", guest.Call("Tests", "Phone", "Match"));
+		}
 	}
 
 	[Fact]
 	public void SearchingPlayerWhoHearsNoGameHostsOne()
 	{
-		NetworkGame game = NewNetworkGame();
-		game.StartMultiplayer();
-		EngineHost.RunSeconds(0.5f);
-		Assert.False(NetworkServer.active);
-
-		Assert.True(EngineHost.RunUntil(() => NetworkGame.IsHost, 5f));
-		EngineHost.RunFrames(2);
+		Host();
+		NetworkGame game = NetworkGame.instance;
 		TorderioDiscovery broadcast = game.GetComponent<TorderioDiscovery>();
+		Assert.True(NetworkGame.IsHost && NetworkServer.active && game.client.isConnected);
 		Assert.True(broadcast.isServer);
 		Assert.StartsWith("S", broadcast.broadcastData);
 		Assert.Equal(game.networkPort + 100, broadcast.broadcastPort);
-		Assert.True(NetworkServer.active);
-		Assert.True(game.client.isConnected);
 	}
 
 	// LanNetwork's own address is this machine's loopback one, so its discovery broadcast (127.0.0.255) stays on the machine;
@@ -98,18 +163,81 @@ public class NetworkTests : EngineTest
 		Assert.Equal(meHost, lan.IsMeHost(System.Net.IPAddress.Parse(other)));
 	}
 
-	// A versus stage (with its game clock) and its chapter as the level scene holds them, a host (NetworkGame) with a second player's
-	// client connected and ready, and an enemy (100 HP) spawned by the server.
-	NetworkEnemy StartVersusWithEnemy()
+	// Two phones in the lobby: this one (the host: it hears no game and hosts one) and a second player's, searching after it;
+	// with a target, both hold the versus stage before the guest searches.
+	Device Meet(int targetKills = 0, System.Action hosted = null)
+	{
+		Device guest = new Device("guest", DataDir + "/guest");
+		guest.Call("Tests", "Phone", "Boot", "Guest");
+		Host();
+		if (targetKills > 0)
+		{
+			Phone.Versus(targetKills);
+			guest.Call("Tests", "Phone", "Versus", targetKills);
+			hosted?.Invoke();
+		}
+		Guest(guest, "press LanguageGUI.LangChoose");
+		EngineHost.RunSeconds(1f);
+		Guest(guest, "press MenuGUI.PlayMultiplayer");
+		Assert.True(EngineHost.RunUntil(() => (string)guest.Call("Tests", "Phone", "Lobby") == "Host,Guest", 5f));
+		if (targetKills > 0)
+		{
+			Phone.Hud();
+			guest.Call("Tests", "Phone", "Hud");
+		}
+		return guest;
+	}
+
+	// This phone, from the menu's multiplayer button: it hears no game and hosts one.
+	static void Host()
+	{
+		SaveTests.ForgetUser();
+		Phone.Boot("Host");
+		EngineHost.RunSeconds(2f);
+		Program.Command("press LanguageGUI.LangChoose");
+		EngineHost.RunSeconds(1f);
+		Program.Command("press MenuGUI.PlayMultiplayer");
+		Assert.True(EngineHost.RunUntil(() => NetworkPlayer.Instance, 5f));
+	}
+
+	static void Guest(Device guest, string command)
+	{
+		guest.Call("host", "Program", "Command", command);
+	}
+
+}
+
+// One player's phone in a LAN match: the same calls run on the test's own engine and, through Device.Call, on the second
+// player's (an engine and game of its own in this process).
+public static class Phone
+{
+	static GameObject robot;
+
+	public static void Boot(string nickname)
 	{
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
-		EngineHost.RunSeconds(1f);
+		User.Current.Nickname = nickname;
+	}
 
+	// The names the lobby lists.
+	public static string Lobby()
+	{
+		LobbyGUI lobby = Object.FindObjectsOfType<LobbyGUI>().FirstOrDefault();
+		return lobby ? string.Join(",", lobby.players.Where(s => s.active.activeSelf).Select(s => s.name.text)) : "";
+	}
+
+	// The versus stage with its chapter, as the level scene holds them, and its enemy kind registered with the network.
+	public static void Versus(int targetKills)
+	{
+		GameManager.Instance.StageNumber = -5;
+		NetworkGame.TargetKills = targetKills;
 		GameObject stageGo = new GameObject("Stage");
 		stageGo.SetActive(false);
 		stageGo.AddComponent<GameTime>();
 		StageMultiplayer stage = stageGo.AddComponent<StageMultiplayer>();
+		stage.StageNumber = -5;
+		stage.ChapterNumber = 1;
 		stage.boxes = new List<MagicBox>();
 		stage.trapPrefabs = new List<MagicBox>();
 		Chapter chapter = new GameObject("Chapter").AddComponent<Chapter>();
@@ -121,53 +249,73 @@ public class NetworkTests : EngineTest
 		chapter.gameObject.SetActive(true);
 		Stage.Current = stage;
 		stage.CurrentLevel = chapter;
-
-		GameObject prefab = new GameObject("Robot");
-		prefab.AddComponent<NetworkIdentity>();
-		prefab.AddComponent<Destroyable>().FullHP = 100f;
-		prefab.AddComponent<NetworkEnemy>();
-		EngineHost.MakePrefab(prefab);
-
-		NetworkGame game = NewNetworkGame();
-		game.InitializeServer();
-		ClientScene.RegisterPrefab(prefab);
-		Connect();
-		EngineHost.RunFrames(3);
-
-		GameObject enemy = Object.Instantiate(prefab);
-		NetworkServer.Spawn(enemy);
-		EngineHost.RunFrames(2);
-		Assert.Same(stage.transform, enemy.transform.parent);
-		return enemy.GetComponent<NetworkEnemy>();
+		robot = EngineHost.MakePrefab(new GameObject("Robot"));
+		robot.AddComponent<NetworkIdentity>();
+		robot.AddComponent<Destroyable>().FullHP = 100f;
+		robot.AddComponent<NetworkEnemy>();
+		ClientScene.RegisterPrefab(robot);
 	}
 
-	// The game's network manager with its networked player prefab.
-	static NetworkGame NewNetworkGame()
+	// The battle HUD's multiplayer part, set up as GameGUI.Show does once the players are in.
+	public static void Hud()
 	{
-		GameObject player = EngineHost.MakePrefab(new GameObject("NetworkPlayer"));
-		player.AddComponent<NetworkIdentity>();
-		NetworkGame game = new GameObject("NetworkGame").AddComponent<NetworkGame>();
-		game.playerPrefab = player;
-		return game;
+		MultiplayerGUI.instance.Setup();
 	}
 
-	static NetworkClient Connect()
+	public static void Spawn()
 	{
-		NetworkClient client = new NetworkClient();
-		client.RegisterHandler(MsgType.Connect, m => ClientScene.Ready(m.conn));
-		client.Connect("127.0.0.1", NetworkGame.instance.networkPort);
-		return client;
+		NetworkServer.Spawn(Object.Instantiate(robot));
 	}
 
-	static List<NetworkEnemy> Copies()
+	// A shot of the player's (a bullet it owns) hits the first live enemy on the server.
+	public static void Shoot(NetworkPlayer shooter, float damage)
 	{
-		return Object.FindObjectsOfType<NetworkEnemy>().Where(e => !e.isServer).ToList();
+		Weapon shot = new GameObject("Bullet").AddComponent<Weapon>();
+		shot.gameObject.AddComponent<Owner>().owner = shooter.GetComponent<Owner>();
+		Object.FindObjectsOfType<NetworkEnemy>().First(e => !e.GetComponent<Destroyable>().dead).GetComponent<Destroyable>().TakeDamage(shot, damage, null);
 	}
 
-	static NetworkEnemy RemoteCopy()
+	// The hit points the server gives this phone's copy of the enemy.
+	public static string EnemyHP()
 	{
-		List<NetworkEnemy> copies = Copies();
-		Assert.Single(copies);
-		return copies[0];
+		return Object.FindObjectsOfType<NetworkEnemy>().First().HP.ToString();
+	}
+
+	// The kills the battle HUD shows, this phone's player first.
+	public static string Kills()
+	{
+		return string.Join(", ", MultiplayerGUI.instance.playerGuis.Where(g => g.gameObject.activeSelf).Select(g => g.name.text + " " + g.score.text));
+	}
+
+	// How the match ended here: the winner the end window names, with its kills, and this stage's end.
+	public static string End()
+	{
+		VersusEndLevelGUI end = Object.FindObjectsOfType<VersusEndLevelGUI>().FirstOrDefault();
+		return end ? end.winner.text + " " + end.playerScores[0].score.text + " won: " + Stage.Current.State : "no end window";
+	}
+
+	static string synced;
+
+	// The stage's start barrier, as GameManager's loading and the stage run it.
+	public static void Sync()
+	{
+		synced = "waiting";
+		GameManager.Instance.StartCoroutine(Barrier());
+	}
+
+	static IEnumerator Barrier()
+	{
+		yield return NetworkPlayer.SyncStates(NetworkPlayer.SyncState.StageStart);
+		synced = "passed";
+	}
+
+	public static string Synced()
+	{
+		return synced + " in " + NetworkPlayer.Instance.NetworkcurrState;
+	}
+
+	public static string Match()
+	{
+		return NetworkGame.playersCount + " players, first to " + NetworkGame.TargetKills + ", stage " + GameManager.Instance.StageNumber;
 	}
 }
