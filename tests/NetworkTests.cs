@@ -62,6 +62,23 @@ public class NetworkTests : EngineTest, System.IDisposable
 		Assert.Equal(0.4f, Time.timeScale);
 	}
 
+	// No player in the match has the full game: its HUD counts 90 s down (as the stage's start has it check), then the host
+	// ends the match.
+	[Fact]
+	public void ADemoVersusMatchEndsAfter90Seconds()
+	{
+		Host();
+		Phone.Versus(25);
+		Phone.Hud();
+		MultiplayerGUI.instance.CheckDemo();
+		EngineHost.RunSeconds(89f);
+		Assert.Equal("00:01", MultiplayerGUI.instance.timer.text);
+		Assert.False(((StageMultiplayer)Stage.Current).foundWinner);
+
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(((StageMultiplayer)Stage.Current).foundWinner);
+	}
+
 	// The magic drawn when the meter passes half: a player more than 5 kills behind the leader draws by the losing chances.
 	[Theory]
 	[InlineData(5, "Even")]
@@ -83,6 +100,39 @@ public class NetworkTests : EngineTest, System.IDisposable
 			NetworkPlayer.Instance.IncreaseMagicFiller(0.6f);
 			EngineHost.RunFrames(2);
 			Assert.Equal(drawn, MultiplayerGUI.instance.center.spriteName);
+		}
+	}
+
+	// The server fills a meter (kills and time do); the owner's HUD draws a magic, its button asks the server, and the magic
+	// (+1 kill for its user, -2 for the others) runs on the server and shows on both phones.
+	[Fact]
+	public void AFullMagicMeterGivesAMagicWhoseEffectRunsOnBothPhones()
+	{
+		using (Device guest = Meet(25))
+		{
+			NetworkPlayer.players[1].IncreaseMagicFiller(1f);
+			EngineHost.RunSeconds(0.3f);
+			guest.Call("Tests", "Phone", "UseMagic");
+			EngineHost.RunSeconds(0.3f);
+			Assert.Equal("Guest 1, Host 0", guest.Call("Tests", "Phone", "Kills"));
+			Assert.Equal("Host 0, Guest 1", Phone.Kills());
+			Assert.Equal(0f, NetworkPlayer.players[1].magicFiller);
+		}
+	}
+
+	[Fact]
+	public void AMagicBoxGoesToTheFirstPlayerWhoPicksIt()
+	{
+		using (Device guest = Meet(25))
+		{
+			Phone.SpawnBox();
+			EngineHost.RunFrames(3);
+			guest.Call("Tests", "Phone", "Pick");
+			EngineHost.RunFrames(2);
+			Phone.Pick();
+			EngineHost.RunSeconds(1f);
+			Assert.Equal("90", guest.Call("Tests", "Phone", "Health"));
+			Assert.Equal("50", Phone.Health());
 		}
 	}
 
@@ -116,8 +166,11 @@ public class NetworkTests : EngineTest, System.IDisposable
 		}
 	}
 
-	[Fact]
-	public void J33_TwoPlayersMeetInTheLobbyAndTheHostsChoiceStartsTheMatchOnBoth()
+	// The host picks versus (then a kill target) or co-op (whose difficulty follows the number of players).
+	[Theory]
+	[InlineData(false, "2 players, first to 25, stage -5, Hard")]
+	[InlineData(true, "2 players, first to 0, stage -6, Medium")]
+	public void J33_TwoPlayersMeetInTheLobbyAndTheHostsChoiceStartsTheMatchOnBoth(bool coop, string match)
 	{
 		using (Device guest = Meet())
 		{
@@ -126,12 +179,16 @@ public class NetworkTests : EngineTest, System.IDisposable
 			EngineHost.RunFrames(3);
 			Assert.Equal("False,True", string.Join(",", NetworkPlayer.players.Select(p => p.playerReady)));
 
+			Program.Command("type LobbyGUI.coopToggle " + coop);
 			Program.Command("press LobbyGUI.StartGame");
 			EngineHost.RunFrames(2);
-			Program.Command("press MultiplayerSettingsGUI.Low");
+			if (!coop)
+			{
+				Program.Command("press MultiplayerSettingsGUI.Low");
+			}
 			EngineHost.RunFrames(3);
-			Assert.Equal("2 players, first to 25, stage -5", Phone.Match());
-			Assert.Equal("2 players, first to 25, stage -5", guest.Call("Tests", "Phone", "Match"));
+			Assert.Equal(match, Phone.Match());
+			Assert.Equal(match, guest.Call("Tests", "Phone", "Match"));
 		}
 	}
 
@@ -164,21 +221,21 @@ public class NetworkTests : EngineTest, System.IDisposable
 	}
 
 	// Two phones in the lobby: this one (the host: it hears no game and hosts one) and a second player's, searching after it;
-	// with a target, both hold the versus stage before the guest searches.
+	// with a target, both hold the versus stage before the guest finds the game.
 	Device Meet(int targetKills = 0, System.Action hosted = null)
 	{
 		Device guest = new Device("guest", DataDir + "/guest");
 		guest.Call("Tests", "Phone", "Boot", "Guest");
 		Host();
+		Guest(guest, "press LanguageGUI.LangChoose");
+		EngineHost.RunSeconds(1f);
+		Guest(guest, "press MenuGUI.PlayMultiplayer");
 		if (targetKills > 0)
 		{
 			Phone.Versus(targetKills);
 			guest.Call("Tests", "Phone", "Versus", targetKills);
 			hosted?.Invoke();
 		}
-		Guest(guest, "press LanguageGUI.LangChoose");
-		EngineHost.RunSeconds(1f);
-		Guest(guest, "press MenuGUI.PlayMultiplayer");
 		Assert.True(EngineHost.RunUntil(() => (string)guest.Call("Tests", "Phone", "Lobby") == "Host,Guest", 5f));
 		if (targetKills > 0)
 		{
@@ -238,8 +295,18 @@ public static class Phone
 		StageMultiplayer stage = stageGo.AddComponent<StageMultiplayer>();
 		stage.StageNumber = -5;
 		stage.ChapterNumber = 1;
-		stage.boxes = new List<MagicBox>();
+		GameObject box = EngineHost.MakePrefab(new GameObject("HealthBox"));
+		box.AddComponent<NetworkIdentity>();
+		MagicBoxHealth health = box.AddComponent<MagicBoxHealth>();
+		health.center = new GameObject("Center").transform;
+		health.itemCenter = new GameObject("Item").transform;
+		health.center.SetParent(box.transform);
+		health.itemCenter.SetParent(box.transform);
+		stage.boxes = new List<MagicBox> { health };
 		stage.trapPrefabs = new List<MagicBox>();
+		MagicEffectSettings magic = new GameObject("OneScore").AddComponent<MagicEffectSettings>();
+		magic.chance = magic.losingChance = 100f;
+		stage.effects = new List<MagicEffect> { magic.gameObject.AddComponent<MagicEffectOneScore>() };
 		Chapter chapter = new GameObject("Chapter").AddComponent<Chapter>();
 		chapter.gameObject.SetActive(false);
 		chapter.transform.SetParent(stageGo.transform, false);
@@ -265,6 +332,30 @@ public static class Phone
 	public static void Spawn()
 	{
 		NetworkServer.Spawn(Object.Instantiate(robot));
+	}
+
+	public static void SpawnBox()
+	{
+		NetworkServer.Spawn(Object.Instantiate(((StageMultiplayer)Stage.Current).boxes[0].gameObject));
+	}
+
+	// This phone's player, hurt to half of 100 HP, reaches for the magic box (as a fire press on it does).
+	public static void Pick()
+	{
+		Player.Instance.FullHP = 100f;
+		Player.Instance.HP = 50f;
+		Player.Instance.Pick(Object.FindObjectsOfType<MagicBox>().First().gameObject);
+	}
+
+	public static string Health()
+	{
+		return Player.Instance.HP.ToString();
+	}
+
+	// The magic button of the battle HUD.
+	public static void UseMagic()
+	{
+		NetworkPlayer.Instance.UseEffect();
 	}
 
 	// A shot of the player's (a bullet it owns) hits the first live enemy on the server.
@@ -316,6 +407,6 @@ public static class Phone
 
 	public static string Match()
 	{
-		return NetworkGame.playersCount + " players, first to " + NetworkGame.TargetKills + ", stage " + GameManager.Instance.StageNumber;
+		return NetworkGame.playersCount + " players, first to " + NetworkGame.TargetKills + ", stage " + GameManager.Instance.StageNumber + ", " + GameManager.Instance.difficulty;
 	}
 }
