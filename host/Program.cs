@@ -37,7 +37,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("[host] " + e.Message);
+				Console.WriteLine("[host] " + (e.InnerException ?? e));
 			}
 		}
 		EngineHost.Quit();
@@ -122,7 +122,7 @@ public static class Program
 			if (window != null && window.IsInstanceOfType(m) && m.gameObject.activeInHierarchy)
 			{
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-				Console.WriteLine("[window] " + m.GetType().Name + ": " + labels);
+				Console.WriteLine("[window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);
 			}
 		}
 	}

@@ -155,12 +155,20 @@ public static class Scenes
 		};
 	}
 
-	// A GUIManager window link as the inspector sets it: the prefab GUI/Tablet/<field name>, keyed by that name.
+	// A GUIManager window link as the inspector sets it: the prefab GUI/Tablet/<field name>, keyed by that name, and held
+	// preloaded, since ResourceLink.Prefab<WindowGUI> casts Resources.Load(path), the prefab's GameObject, to the window.
 	static SmartResourceLink Link(string name)
 	{
 		var link = new SmartResourceLink();
-		typeof(ResourceLink).GetField("path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, "Assets/Resources/GUI/Tablet/" + name + ".prefab");
-		typeof(ResourceLink).GetField("guid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, name);
+		WindowGUI prefab = Windows.Get<WindowGUI>(name);
+		var values = new Dictionary<string, object>
+		{
+			{ "path", "Assets/Resources/GUI/Tablet/" + name + ".prefab" }, { "guid", name }, { "preload", true }, { "preloaded", prefab }, { "preloadedMobile", prefab }
+		};
+		foreach (KeyValuePair<string, object> value in values)
+		{
+			typeof(SmartResourceLink).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, value.Value);
+		}
 		return link;
 	}
 

@@ -1,5 +1,7 @@
 // The window prefabs the game opens from Resources ("GUI/Tablet/<GUIManager link name>"), each built from the window
-// class that its link's callers cast it to; a window with no class of its own is a plain InOutWindowGUI.
+// class that its link's callers cast it to; a window with no class of its own is a plain InOutWindowGUI (the settings
+// window among them: Torderio.Settings lives in SettingsManager.cs, so Unity could not attach it), and the in-game
+// messages are InGameMessageGUI, the one window class written for them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +15,8 @@ public static class Windows
 		{ "SettingsGUI", typeof(InOutWindowGUI) }, { "RegisterGUI", typeof(RegisterGUI) }, { "LoginGUI", typeof(LoginGUI) },
 		{ "WelcomeGUI", typeof(WelcomeGUI) }, { "GemGUI", typeof(GemGUI) }, { "WelcomeRegGUI", typeof(WelcomeGUI) },
 		{ "ScannerGUI", typeof(InOutWindowGUI) }, { "ScannerVRGUI", typeof(InOutWindowGUI) }, { "LoadingGUI", typeof(LoadingGUI) },
-		{ "PasswordResetGUI", typeof(EmailGUI) }, { "GetReadyGUI", typeof(InOutWindowGUI) }, { "CrazyTimeGUI", typeof(InOutWindowGUI) },
-		{ "Arcade60SecsGUI", typeof(InOutWindowGUI) }, { "GetBackGUI", typeof(InOutWindowGUI) }, { "StageFailedGUI", typeof(InOutWindowGUI) },
+		{ "PasswordResetGUI", typeof(EmailGUI) }, { "GetReadyGUI", typeof(InGameMessageGUI) }, { "CrazyTimeGUI", typeof(InGameMessageGUI) },
+		{ "Arcade60SecsGUI", typeof(InGameMessageGUI) }, { "GetBackGUI", typeof(InGameMessageGUI) }, { "StageFailedGUI", typeof(InOutWindowGUI) },
 		{ "ArcadeMenuGUI", typeof(ArcadeMenuGUI) }, { "MessageBox", typeof(MessageBox) }, { "TutorialVideo", typeof(InOutWindowGUI) },
 		{ "MainMenuGUI", typeof(MainMenuGUI) }, { "MenuGUI", typeof(MenuGUI) }, { "MenuVRGUI", typeof(MenuGUI) },
 		{ "StoreGUI", typeof(IAPStoreGUI) }, { "UnlockIAPGUI", typeof(IAPStoreGUI) }, { "GameSelectGUI", typeof(GameSelectGUI) },
@@ -25,13 +27,14 @@ public static class Windows
 		{ "LobbyGUI", typeof(LobbyGUI) }, { "MPSettingsGUI", typeof(MultiplayerSettingsGUI) }, { "DifficultyWindow", typeof(DifficultyGUI) },
 		{ "ExapnsionGUI", typeof(ExpansionBuyGUI) }, { "NewVersionGUI", typeof(NewVersionGUI) },
 		{ "SurvivalFailedGUI", typeof(SurvivalFailedGUI) }, { "SurvivalWinGUI", typeof(SurvivalClearedGUI) },
-		{ "SurvivalDemoWinGUI", typeof(SurvivalClearedGUI) }, { "BackgorundGUI", typeof(TopGUI) }
+		{ "SurvivalDemoWinGUI", typeof(SurvivalClearedGUI) }, { "BackgorundGUI", typeof(TopGUI) },
+		{ "GuideGUI", typeof(GuideGUI) } // not a link: the menu opens it by name (MenuGUI.GuideWindow)
 	};
 
 	// The menus: a window opened from one of these goes back to it.
 	static readonly HashSet<string> menus = new HashSet<string>
 	{
-		"LanguagesGUI", "GameModeWindow", "GameSelectGUI", "MainMenuGUI", "MenuGUI", "MenuVRGUI", "StagesGUI", "SettingsGUI", "ArcadeMenuGUI",
+		"LanguagesGUI", "GameModeWindow", "GameSelectGUI", "GuideGUI", "MainMenuGUI", "MenuGUI", "MenuVRGUI", "StagesGUI", "SettingsGUI", "ArcadeMenuGUI",
 		"LobbyGUI", "MPSettingsGUI", "DifficultyWindow", "StoreGUI", "CodeWindow", "WelcomeGUI", "WelcomeRegGUI", "LoginGUI", "RegisterGUI", "PasswordResetGUI"
 	};
 
@@ -42,7 +45,19 @@ public static class Windows
 		{
 			var window = (WindowGUI)Prefabs.Build(link.Value, link.Key);
 			window.IsMain = menus.Contains(link.Key);
+			if (window is InGameMessageGUI)
+			{
+				window.gameObject.AddComponent<Animator>();
+			}
 			EngineHost.RegisterResource("GUI/Tablet/" + link.Key, window);
+		}
+		Get<MenuGUI>("MenuGUI").GuideWindow = Get<MenuGUI>("MenuVRGUI").GuideWindow = "GuideGUI";
+		Get<MenuGUI>("MenuVRGUI").isVR = true;
+
+		MessageBox box = Get<MessageBox>("MessageBox");
+		foreach (GameObject button in new[] { box.ButtonLeft, box.ButtonMiddle, box.ButtonRight })
+		{
+			button.AddComponent<UISprite>();
 		}
 
 		TopGUI top = Get<TopGUI>("BackgorundGUI");

@@ -109,6 +109,7 @@ namespace UnityEngine
 			SceneManager.LoadNow(name, LoadSceneMode.Single);
 		}
 
+		// A prefab is kept as its GameObject, as Unity keeps it: Load(path) gives the object, Load(path, type) its component.
 		public static void RegisterResource(string path, Object asset)
 		{
 			GameObject go = asset as GameObject ?? (asset as Component)?.gameObject;
@@ -116,7 +117,7 @@ namespace UnityEngine
 			{
 				MakePrefab(go);
 			}
-			Resources.assets[path.Replace('\\', '/').Trim('/')] = asset;
+			Resources.assets[path.Replace('\\', '/').Trim('/')] = go != null ? go : asset;
 		}
 
 		public static GameObject MakePrefab(GameObject go)
