@@ -7,11 +7,7 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal int hash;
-		public int tagHash
-		{
-			// State tags live in the controller asset, which is not here: every state is untagged.
-			get { return 0; }
-		}
+		public int tagHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 
 		public bool IsName(string name)
@@ -170,9 +166,14 @@ namespace UnityEngine
 			}
 		}
 
+		// The controller asset is not here. Its walk and run states, which the game enters by setting "Walk" to a
+		// non-zero index, carry the tag "Movement" that the game's code looks for; the other states are untagged.
+		static readonly int WalkHash = StringToHash("Walk"), MovementTag = StringToHash("Movement");
+
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { hash = state, normalizedTime = stateTime / StateLength };
+			int tag = GetFloat(WalkHash) != 0f ? MovementTag : 0;
+			return new AnimatorStateInfo { hash = state, tagHash = tag, normalizedTime = stateTime / StateLength };
 		}
 
 		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
