@@ -5,8 +5,7 @@ using UnityEngine;
 // Base of the enemies' and support units' AIs: a queue of coroutine commands run one after another and stepped by
 // Tick (from Update), the combinators that build commands (While, Parallel, Sequence, FirstEnded, Wait ...), the
 // creature's state and its target.
-public class AI : MonoBehaviour
-{
+public class AI : MonoBehaviour {
 	public EntityState state;
 	public bool autoAttack;
 	// Speed factor: the queue is stepped timeScale times a frame (Wait keeps game time, GladiatorAI divides by it).
@@ -32,13 +31,11 @@ public class AI : MonoBehaviour
 	public GameObject ScanLine;
 
 	// Older names of states, still used by ChopperAI (state != State.Default) and SupportAI (state != States.Idle).
-	public static class State
-	{
+	public static class State {
 		public const EntityState Default = EntityState.Null;
 	}
 
-	public static class States
-	{
+	public static class States {
 		public const EntityState Idle = EntityState.Idle;
 	}
 
@@ -48,12 +45,9 @@ public class AI : MonoBehaviour
 	float steps;
 
 	// The Creature on this object (GladiatorAI reads it before calling base.Awake).
-	public Creature creature
-	{
-		get
-		{
-			if (!_creature)
-			{
+	public Creature creature {
+		get {
+			if (!_creature) {
 				_creature = GetComponent<Creature>();
 			}
 			return _creature;
@@ -61,101 +55,81 @@ public class AI : MonoBehaviour
 		set { _creature = value; }
 	}
 
-	BehaviourTree Commands
-	{
+	BehaviourTree Commands {
 		get { return commands ?? (commands = new BehaviourTree(this)); }
 	}
 
 	// Called again by subclasses to re-initialise.
-	public virtual void Awake()
-	{
-		if (creature && !creature.ai)
-		{
+	public virtual void Awake() {
+		if (creature && !creature.ai) {
 			creature.ai = this;
 		}
-		if (random == null)
-		{
+		if (random == null) {
 			random = new System.Random(Random.Range(int.MinValue, int.MaxValue));
 		}
 	}
 
-	public virtual void Update()
-	{
+	public virtual void Update() {
 		Tick();
 	}
 
-	public void OnDestroy()
-	{
+	public void OnDestroy() {
 		ClearAndStop();
 	}
 
-	public void Tick()
-	{
-		for (steps += timeScale; steps >= 1f; steps--)
-		{
+	public void Tick() {
+		for (steps += timeScale; steps >= 1f; steps--) {
 			Commands.Tick();
 		}
 	}
 
 	// Whether the steering (FixedUpdate) part may run: alive and the board in view.
-	public bool CanTick()
-	{
+	public bool CanTick() {
 		return creature && !creature.dest.dead && GameManager.Tracked();
 	}
 
 	// Queues a command after the others. The callers pass false or nothing as the second argument; it is never
 	// true in the game and its meaning is not shown, so it changes nothing.
-	public void Add(IEnumerator command, bool flag = false)
-	{
+	public void Add(IEnumerator command, bool flag = false) {
 		Commands.Add(command);
 	}
 
-	public int CommandsCount()
-	{
+	public int CommandsCount() {
 		return Commands.Count;
 	}
 
 	// Drops the queued commands and stops the running one.
-	public void ClearAndStop()
-	{
+	public void ClearAndStop() {
 		Commands.Clear();
 	}
 
-	BehaviourTree Run(IEnumerator routine)
-	{
+	BehaviourTree Run(IEnumerator routine) {
 		BehaviourTree tree = new BehaviourTree(this);
 		tree.Add(routine);
 		return tree;
 	}
 
 	// Runs side alongside main; ends when main ends.
-	public IEnumerator While(IEnumerator main, IEnumerator side)
-	{
+	public IEnumerator While(IEnumerator main, IEnumerator side) {
 		BehaviourTree m = Run(main), s = Run(side);
-		while (m.Tick())
-		{
+		while (m.Tick()) {
 			s.Tick();
 			yield return null;
 		}
 	}
 
 	// Runs all together; ends when all have ended.
-	public IEnumerator Parallel(params IEnumerator[] routines)
-	{
+	public IEnumerator Parallel(params IEnumerator[] routines) {
 		List<BehaviourTree> trees = new List<BehaviourTree>();
-		foreach (IEnumerator r in routines)
-		{
+		foreach (IEnumerator r in routines) {
 			trees.Add(Run(r));
 		}
-		while (true)
-		{
+		while (true) {
 			bool any = false;
-			foreach (BehaviourTree t in trees)
-			{
+			foreach (BehaviourTree t in trees) {
 				any |= t.Tick();
 			}
-			if (!any)
-			{
+			if (!any) {
 				yield break;
 			}
 			yield return null;
@@ -163,19 +137,14 @@ public class AI : MonoBehaviour
 	}
 
 	// Runs all together; ends as soon as one of them ends.
-	public IEnumerator FirstEnded(params IEnumerator[] routines)
-	{
+	public IEnumerator FirstEnded(params IEnumerator[] routines) {
 		List<BehaviourTree> trees = new List<BehaviourTree>();
-		foreach (IEnumerator r in routines)
-		{
+		foreach (IEnumerator r in routines) {
 			trees.Add(Run(r));
 		}
-		while (true)
-		{
-			foreach (BehaviourTree t in trees)
-			{
-				if (!t.Tick())
-				{
+		while (true) {
+			foreach (BehaviourTree t in trees) {
+				if (!t.Tick()) {
 					yield break;
 				}
 			}
@@ -183,31 +152,24 @@ public class AI : MonoBehaviour
 		}
 	}
 
-	public IEnumerator Sequence(params IEnumerator[] routines)
-	{
-		foreach (IEnumerator r in routines)
-		{
+	public IEnumerator Sequence(params IEnumerator[] routines) {
+		foreach (IEnumerator r in routines) {
 			yield return r;
 		}
 	}
 
 	// Game time from the moment the command starts.
-	public IEnumerator Wait(float seconds)
-	{
+	public IEnumerator Wait(float seconds) {
 		float end = Time.time + seconds;
-		while (Time.time < end)
-		{
+		while (Time.time < end) {
 			yield return null;
 		}
 	}
 
 	// Counts only while the board is in view, like the support units' countdown.
-	public IEnumerator WaitGameTime(float seconds)
-	{
-		while (seconds > 0)
-		{
-			if (GameManager.Tracked())
-			{
+	public IEnumerator WaitGameTime(float seconds) {
+		while (seconds > 0) {
+			if (GameManager.Tracked()) {
 				seconds -= Time.deltaTime;
 			}
 			yield return null;
@@ -215,54 +177,42 @@ public class AI : MonoBehaviour
 	}
 
 	// Waits for the next frame (a loop passing it runs at most once a frame, even when ticked from FixedUpdate).
-	public IEnumerator FrameLock()
-	{
+	public IEnumerator FrameLock() {
 		return NextFrame(Time.frameCount);
 	}
 
-	IEnumerator NextFrame(int frame)
-	{
-		while (Time.frameCount == frame)
-		{
+	IEnumerator NextFrame(int frame) {
+		while (Time.frameCount == frame) {
 			yield return null;
 		}
 	}
 
-	public IEnumerator SetState(EntityState newState)
-	{
+	public IEnumerator SetState(EntityState newState) {
 		state = newState;
 		yield break;
 	}
 
 	// In a network game the host runs the AIs and clients get the transforms over the network: on a client this
 	// command never ends, so what is queued after it runs on the host (or offline) only.
-	public IEnumerator NetworkSync()
-	{
-		while (!NetworkPlayer.IsHost)
-		{
+	public IEnumerator NetworkSync() {
+		while (!NetworkPlayer.IsHost) {
 			yield return null;
 		}
 	}
 
 	// Stop / resume the network sync of the position while the creature plays a move of its own.
-	public IEnumerator DisablePositionSync()
-	{
+	public IEnumerator DisablePositionSync() {
 		return PositionSync(false);
 	}
 
-	public IEnumerator EnablePositionSync()
-	{
+	public IEnumerator EnablePositionSync() {
 		return PositionSync(true);
 	}
 
-	IEnumerator PositionSync(bool on)
-	{
-		if (NetworkGame.instance)
-		{
-			foreach (NetworkInterpolatedTransform nit in GetComponents<NetworkInterpolatedTransform>())
-			{
-				if (nit.SendPosition)
-				{
+	IEnumerator PositionSync(bool on) {
+		if (NetworkGame.instance) {
+			foreach (NetworkInterpolatedTransform nit in GetComponents<NetworkInterpolatedTransform>()) {
+				if (nit.SendPosition) {
 					nit.enabled = on;
 				}
 			}
@@ -271,25 +221,20 @@ public class AI : MonoBehaviour
 	}
 
 	// The current target, found again when it is gone or dead.
-	public Targetable GetTargetable()
-	{
-		if (!targetable || !targetable.IsAlive())
-		{
+	public Targetable GetTargetable() {
+		if (!targetable || !targetable.IsAlive()) {
 			SetTarget(FindTarget());
 		}
 		return targetable;
 	}
 
-	public Transform GetTarget()
-	{
+	public Transform GetTarget() {
 		Targetable t = GetTargetable();
 		return t ? t.GetTarget() : null;
 	}
 
-	public void SetTarget(Targetable newTarget)
-	{
-		if (newTarget != targetable)
-		{
+	public void SetTarget(Targetable newTarget) {
+		if (newTarget != targetable) {
 			Targetable old = targetable;
 			targetable = newTarget;
 			OnTargetChange(old, newTarget);
@@ -297,27 +242,21 @@ public class AI : MonoBehaviour
 	}
 
 	// The nearest network player that can be targeted, or the local player.
-	public virtual Targetable FindTarget()
-	{
+	public virtual Targetable FindTarget() {
 		NetworkPlayer best = null;
-		if (NetworkGame.instance)
-		{
-			foreach (NetworkPlayer p in NetworkPlayer.players)
-			{
-				if (p && !p.untargetable && (!best || (p.transform.position - transform.position).sqrMagnitude < (best.transform.position - transform.position).sqrMagnitude))
-				{
+		if (NetworkGame.instance) {
+			foreach (NetworkPlayer p in NetworkPlayer.players) {
+				if (p && !p.untargetable && (!best || (p.transform.position - transform.position).sqrMagnitude < (best.transform.position - transform.position).sqrMagnitude)) {
 					best = p;
 				}
 			}
 		}
-		if (best)
-		{
+		if (best) {
 			return Targetable.GetTargetable(best.gameObject, true);
 		}
 		return Player.Instance ? Targetable.GetTargetable(Player.Instance.gameObject, true) : null;
 	}
 
-	public virtual void OnTargetChange(Targetable oldTarget, Targetable newTarget)
-	{
+	public virtual void OnTargetChange(Targetable oldTarget, Targetable newTarget) {
 	}
 }

@@ -6,10 +6,8 @@ using UnityEngine;
 // IEnumerator is pushed and starts on the next Tick; when a routine ends its parent resumes in the same Tick;
 // engine yield instructions (WaitForSeconds, Coroutine, WWW ...) are awaited through a coroutine on the owner.
 // Commands run one after another. (Self-test: TestAI in ThrowTest.cs.)
-public class BehaviourTree
-{
-	class Awaiter
-	{
+public class BehaviourTree {
+	class Awaiter {
 		public bool done;
 	}
 
@@ -19,24 +17,20 @@ public class BehaviourTree
 	Awaiter awaiting;
 	int clears;
 
-	public BehaviourTree(MonoBehaviour owner)
-	{
+	public BehaviourTree(MonoBehaviour owner) {
 		this.owner = owner;
 	}
 
 	// Queued commands, the running one included.
-	public int Count
-	{
+	public int Count {
 		get { return commands.Count; }
 	}
 
-	public void Add(IEnumerator command)
-	{
+	public void Add(IEnumerator command) {
 		commands.Add(command);
 	}
 
-	public void Clear()
-	{
+	public void Clear() {
 		commands.Clear();
 		running.Clear();
 		awaiting = null;
@@ -44,22 +38,16 @@ public class BehaviourTree
 	}
 
 	// One step; false once nothing is left to run.
-	public bool Tick()
-	{
-		if (awaiting != null)
-		{
-			if (!awaiting.done)
-			{
+	public bool Tick() {
+		if (awaiting != null) {
+			if (!awaiting.done) {
 				return true;
 			}
 			awaiting = null;
 		}
-		while (true)
-		{
-			if (running.Count == 0)
-			{
-				if (commands.Count == 0)
-				{
+		while (true) {
+			if (running.Count == 0) {
+				if (commands.Count == 0) {
 					return false;
 				}
 				running.Push(commands[0]);
@@ -67,27 +55,21 @@ public class BehaviourTree
 			IEnumerator routine = running.Peek();
 			int before = clears;
 			bool alive = routine.MoveNext();
-			if (clears != before)
-			{
+			if (clears != before) {
 				// the routine cleared the queue (and maybe queued new commands): what it yielded is dropped
 				return true;
 			}
-			if (!alive)
-			{
+			if (!alive) {
 				running.Pop();
-				if (running.Count == 0)
-				{
+				if (running.Count == 0) {
 					commands.RemoveAt(0);
 				}
 				continue;
 			}
 			object yielded = routine.Current;
-			if (yielded is IEnumerator)
-			{
+			if (yielded is IEnumerator) {
 				running.Push((IEnumerator)yielded);
-			}
-			else if (yielded is YieldInstruction || yielded is CustomYieldInstruction)
-			{
+			} else if (yielded is YieldInstruction || yielded is CustomYieldInstruction) {
 				awaiting = new Awaiter();
 				owner.StartCoroutine(Await(yielded, awaiting));
 			}
@@ -95,8 +77,7 @@ public class BehaviourTree
 		}
 	}
 
-	static IEnumerator Await(object instruction, Awaiter awaiter)
-	{
+	static IEnumerator Await(object instruction, Awaiter awaiter) {
 		yield return instruction;
 		awaiter.done = true;
 	}

@@ -6,29 +6,29 @@ using UnityEngine;
 
 public static class FBManager
 {
-	public static bool IsLoggedIn;
-	public static string ID = "", Token = "", Email = "", FirstName = "", LastName = "", BDay = "", County = "";
-	public static char Gender;
-	public static Texture2D Picture;
+    public static bool IsLoggedIn;
+    public static string ID = "", Token = "", Email = "", FirstName = "", LastName = "", BDay = "", County = "";
+    public static char Gender;
+    public static Texture2D Picture;
 
-	public static void Init(Action onReady)
-	{
-		if (onReady != null)
-		{
-			onReady();
-		}
-	}
+    public static void Init(Action onReady)
+    {
+        if (onReady != null)
+        {
+            onReady();
+        }
+    }
 
-	public static void Logout()
-	{
-		IsLoggedIn = false;
-		ID = Token = Email = FirstName = LastName = BDay = County = "";
-		Gender = '\0';
-		Picture = null;
-	}
+    public static void Logout()
+    {
+        IsLoggedIn = false;
+        ID = Token = Email = FirstName = LastName = BDay = County = "";
+        Gender = '\0';
+        Picture = null;
+    }
 
-	public static IEnumerator WaitForData()
-	{
-		yield break;
-	}
+    public static IEnumerator WaitForData()
+    {
+        yield break;
+    }
 }

@@ -2,9 +2,9 @@
 // "not recognised" (false, and no "reinstall" error), and UnlockGUI refuses it.
 public static class TorderioLocal
 {
-	public static bool LocalTest(string code, out bool suc)
-	{
-		suc = false;
-		return false;
-	}
+    public static bool LocalTest(string code, out bool suc)
+    {
+        suc = false;
+        return false;
+    }
 }
