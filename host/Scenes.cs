@@ -21,6 +21,7 @@ public static class Scenes
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
 		RegisterStages();
 		Windows.Register();
+		Effects.Register();
 	}
 
 	static void Splash()

@@ -28,6 +28,7 @@ public class FadeTween : MonoBehaviour
 					Material mat = materials[j];
 					mat.shader = ShaderCache.Find("Transparent/Specular");
 					Color color = mat.color;
+					color.a = 0f;
 					mat.color = color;
 					this.DelayAction(time, delegate()
 					{

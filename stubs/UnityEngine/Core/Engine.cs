@@ -331,6 +331,7 @@ namespace UnityEngine
 			Coroutines.Resume(Phase.Update);
 			Coroutines.TickOperations();
 			Broadcast("LateUpdate");
+			Camera.RenderAll();
 			EngineHost.RaiseFrame();
 			Broadcast("OnGUI");
 			Coroutines.Resume(Phase.EndOfFrame);

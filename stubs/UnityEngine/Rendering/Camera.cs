@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Camera: settings held, world/viewport/screen conversions with real projection maths.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -147,6 +148,27 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			return ViewportPointToRay(ScreenToViewportPoint(position));
+		}
+
+		// The engine's rendering step, once a frame after LateUpdate: each enabled camera, lowest depth first, tells the
+		// enabled scripts on its object that it is about to render (OnPreRender); nothing is drawn.
+		internal static void RenderAll()
+		{
+			all.RemoveAll(c => c == null);
+			foreach (Camera camera in all.OrderBy(c => c.depth).ToArray())
+			{
+				if (!camera.isActiveAndEnabled)
+				{
+					continue;
+				}
+				foreach (Behaviour script in camera.GetComponents<Behaviour>())
+				{
+					if (script.isActiveAndEnabled)
+					{
+						Engine.Send(script, "OnPreRender", null);
+					}
+				}
+			}
 		}
 
 		public void Render()

@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+public class EffectsTests : EngineTest
+{
+	[Fact]
+	public void J42_ACreatureGridsInAtItsSpawnAndGridsOutAtItsDeath()
+	{
+		EngineHost.LoadScene("Loading");
+		EngineHost.RunFrames(2);
+		GameObject go = new GameObject("Ogger");
+		go.SetActive(false);
+		Destroyable dest = go.AddComponent<Destroyable>();
+		dest.FullHP = 10f;
+		Ogger ogger = go.AddComponent<Ogger>();
+		ogger.dest = dest;
+		ogger.animatorRoot = go.transform;
+		ogger.hitAnimations = ogger.deadAnimations = ogger.wakeAnimations = 0;
+		go.AddComponent<SimpleAI>();
+		MeshRenderer body = Prefabs.Add<MeshRenderer>("Body", go);
+		body.material = new Material(Shader.Find("Mobile/Diffuse"));
+		go.AddComponent<GridEffectNew>();
+		go.SetActive(true);
+		EngineHost.RunFrames(1);
+		Assert.Empty(body.GetComponents<UVMover>());
+
+		ogger.StartCoroutine(ogger.WakeUp(0f));
+		EngineHost.RunSeconds(1.2f);
+		Material skin = body.materials[0];
+		Assert.Equal("Mobile/Circle Masked Blend Bumped Diffuse", skin.shader.name);
+		Assert.InRange(skin.GetFloat("_Mask"), 0.3f, 0.7f);
+		Assert.NotEqual(Vector2.zero, skin.GetTextureOffset("_MainTexOver"));
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(1f, skin.GetFloat("_Mask"));
+		Assert.Equal("Mobile/Diffuse", body.materials[0].shader.name);
+		Assert.Empty(body.GetComponents<UVMover>());
+
+		EngineHost.RunSeconds(3.5f);
+		dest.TakeDamage(null, 10f, null);
+		EngineHost.RunSeconds(2f);
+		GridEffectNew gridOut = go.GetComponents<GridEffectNew>()[1];
+		Assert.True(gridOut.Reverse);
+		Assert.Equal("GridOutMat", gridOut.material.name);
+		Assert.InRange(body.materials[0].GetFloat("_Mask"), 0.3f, 0.7f);
+		Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "Effect(Clone)");
+		EngineHost.RunSeconds(1.1f);
+		Assert.True(go == null);
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Effect(Clone)");
+	}
+}
