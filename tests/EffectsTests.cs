@@ -47,4 +47,29 @@ public class EffectsTests : EngineTest
 		Assert.True(go == null);
 		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Effect(Clone)");
 	}
+
+	[Fact]
+	public void AnimationSpeedSyncLetsACreatureMoveOnlyInItsWalkingStates()
+	{
+		GameObject go = new GameObject("Walker");
+		go.SetActive(false);
+		go.transform.SetParent(new GameObject("Board").transform, false);
+		Creature creature = go.AddComponent<Creature>();
+		creature.dest = go.AddComponent<Destroyable>();
+		creature.animator = go.AddComponent<Animator>();
+		creature.move = go.AddComponent<MovementScript>();
+		creature.move.speed = 2f;
+		go.AddComponent<AnimationSpeedSync>().Ratio = 1f;
+		go.SetActive(true);
+		Vector3 target = new Vector3(0f, 0f, 10f);
+
+		creature.StartCoroutine(creature.move.MovementTo(target));
+		EngineHost.RunSeconds(0.5f);
+		Assert.InRange(go.transform.position.z, 0f, 0.05f);
+
+		creature.StopAllCoroutines();
+		creature.StartCoroutine(creature.Run(target));
+		EngineHost.RunSeconds(1f);
+		Assert.InRange(go.transform.position.z, 1.9f, 2.1f);
+	}
 }
