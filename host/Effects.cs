@@ -9,17 +9,9 @@ public static class Effects
 	{
 		EngineHost.RegisterResource("GridMat", Blank("GridMat"));
 		EngineHost.RegisterResource("GridOutMat", Blank("GridOutMat"));
-		Register<GridEffectNew>("GridIn");
-		Register<GridOutEffect>("GridOut");
-		Register<GridOutEffect>("GridOutRed").GridOutMaterial = Blank("GridOutRedMat");
-	}
-
-	// The game loads these as GameObjects and takes the effect's settings from its component.
-	static T Register<T>(string path) where T : Component
-	{
-		T prefab = Prefabs.Build<T>(path);
-		EngineHost.RegisterResource(path, prefab.gameObject);
-		return prefab;
+		Prefabs.Register<GridEffectNew>("GridIn");
+		Prefabs.Register<GridOutEffect>("GridOut");
+		Prefabs.Register<GridOutEffect>("GridOutRed").GridOutMaterial = Blank("GridOutRedMat");
 	}
 
 	static Material Blank(string name)

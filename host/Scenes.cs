@@ -22,6 +22,7 @@ public static class Scenes
 		RegisterStages();
 		Windows.Register();
 		Effects.Register();
+		Unfinished.Register();
 	}
 
 	static void Splash()

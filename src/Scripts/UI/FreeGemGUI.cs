@@ -22,7 +22,7 @@ public class FreeGemGUI : MonoBehaviour
         onUserLogin();
     }
 
-    public void OnDestory()
+    public void OnDestroy()
     {
         OfflineListener.RemoveListener(onInternetChange);
         User.OnLogin -= onUserLogin;
