@@ -4,11 +4,11 @@ using Xunit;
 
 public class ToolsTests : EngineTest
 {
+	// A tool added while its object is off, as a scene holds it: wired before its first Awake.
 	static T Tool<T>(GameObject go) where T : Component
 	{
 		go.SetActive(false);
-		T tool = go.AddComponent<T>();
-		return tool;
+		return go.AddComponent<T>();
 	}
 
 	[Fact]
@@ -34,12 +34,14 @@ public class ToolsTests : EngineTest
 		Transform mover = Tool<TestEasing>(new GameObject("Easing")).transform;
 		Tool<TestAI>(mover.gameObject);
 		mover.gameObject.AddComponent<TestingShit>();
+		mover.gameObject.AddComponent<PerformanceDebug>();
 		foreach (GameObject go in new[] { eye, mover.gameObject })
 		{
 			go.SetActive(true);
 		}
 		EngineHost.RunFrames(1);
 		Assert.Equal(10f, camera.fieldOfView);
+		Assert.Equal(1, logs.RemoveAll(l => long.TryParse(l, out long ms)));
 		Assert.Equal(new[] { "Awake", "Skybox 0", "(0.0, 0.0, 0.0) (0.0, 0.0, 5.0) ", "One", "Starting Call2", "Call", "Call3", "Ended Start" }, logs);
 
 		System.Threading.Thread.Sleep(120);
@@ -54,6 +56,7 @@ public class ToolsTests : EngineTest
 		EngineHost.RunSeconds(3f);
 		Assert.Equal(new[] { "Call3 end", "Call end" }, logs.FindAll(l => l.StartsWith("Call") && l.EndsWith("end")).ToArray());
 		Assert.Equal(5, logs.FindAll(l => l == "Skybox 0").Count);
+		Assert.Equal(270, logs.FindAll(l => long.TryParse(l, out long ms)).Count);
 		Assert.Equal(0, EngineHost.ErrorCount);
 
 		Texture2D screen = (Texture2D)tracer.plane.GetComponent<Renderer>().material.mainTexture;
