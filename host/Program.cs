@@ -9,11 +9,14 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		// The game's server: the stand-in (stubs/GameServer) on this machine unless --server points elsewhere.
+		ServerAPI.ServerURL = "http://127.0.0.1:5050/api/v1/";
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
 			{
 				case "--data": EngineHost.DataPath = args[i + 1]; break;
+				case "--server": ServerAPI.ServerURL = args[i + 1]; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}

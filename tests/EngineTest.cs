@@ -5,21 +5,24 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Base of every test: a fresh world, the start's scenes registered and a data folder of the test's own.
+// Base of every test: a fresh world, the start's scenes registered, a data folder and a game server stand-in of the test's own.
 public abstract class EngineTest : IDisposable
 {
 	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	protected readonly GameServer Server = new GameServer();
 
 	protected EngineTest()
 	{
 		EngineHost.Reset();
 		EngineHost.DataPath = DataDir;
+		ServerAPI.ServerURL = Server.Url;
 		Scenes.Register();
 	}
 
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		Server.Dispose();
 		if (Directory.Exists(DataDir))
 		{
 			Directory.Delete(DataDir, true);

@@ -27,7 +27,7 @@ public class ServerAPI : MonoBehaviour
 
 	private static string udid;
 
-    public const string ServerURL = "https://api-multigame.torderio.example/api/v1/";
+    public static string ServerURL = "https://api-multigame.torderio.example/api/v1/";
 
 	public static string NoInternetMessage {
 		get {
@@ -85,9 +85,15 @@ public class ServerAPI : MonoBehaviour
 
 	public static IEnumerator Post(string command, Request req, params string[] postArgs)
 	{
-		req.output = NoInternetMessage;
-		req.error = RequestError.Internet;
-		yield break;
+		if (networkReachability == NetworkReachability.NotReachable)
+		{
+			req.output = NoInternetMessage;
+			req.error = RequestError.Internet;
+			yield break;
+		}
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers["Content-Type"] = "application/x-www-form-urlencoded";
+		yield return Answer(new WWW(ServerURL + command, Encoding.UTF8.GetBytes(PostData(postArgs)), headers), req, command);
 	}
 
 	public static IEnumerator Get(string command, Request req, params string[] args)
@@ -96,9 +102,30 @@ public class ServerAPI : MonoBehaviour
 	}
 	public static IEnumerator Get(string command, Request req, string postArgs)
     {
-		req.output = NoInternetMessage;
-		req.error = RequestError.Internet;
-		yield break;
+		if (networkReachability == NetworkReachability.NotReachable)
+		{
+			req.output = NoInternetMessage;
+			req.error = RequestError.Internet;
+			yield break;
+		}
+		yield return Answer(new WWW(ServerURL + command + "?" + postArgs), req, command);
+	}
+
+	// Waits for the server's answer, at most TimeOutSeconds, and reads it into req.
+	static IEnumerator Answer(WWW www, Request req, string command)
+	{
+		float start = Time.realtimeSinceStartup;
+		while (!www.isDone)
+		{
+			if (Time.realtimeSinceStartup - start > TimeOutSeconds)
+			{
+				timeOutRequest(www, req, command);
+				yield break;
+			}
+			yield return null;
+		}
+		processServerOutput(www, req, command);
+		www.Dispose();
 	}
 
 	public static void timeOutRequest(WWW www, Request req, string command)

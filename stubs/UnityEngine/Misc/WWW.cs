@@ -23,6 +23,7 @@ namespace UnityEngine
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		readonly Task task;
 		byte[] data = new byte[0];
+		int waitedFrame = -1;
 
 		public string error { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
@@ -81,9 +82,19 @@ namespace UnityEngine
 			}
 		}
 
+		// A frame in which the game looks at an unfinished download lasts as long as a real frame: the download's
+		// wait is real time, so the game's time-outs count real seconds while frames run faster than real time.
 		public bool isDone
 		{
-			get { return task.IsCompleted; }
+			get
+			{
+				if (!task.IsCompleted && waitedFrame != Time.frameCount)
+				{
+					waitedFrame = Time.frameCount;
+					task.Wait(TimeSpan.FromSeconds(EngineHost.FrameStep));
+				}
+				return task.IsCompleted;
+			}
 		}
 
 		public override bool keepWaiting
