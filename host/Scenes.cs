@@ -22,6 +22,7 @@ public static class Scenes
 		RegisterStages();
 		Windows.Register();
 		Effects.Register();
+		Multiplayer.Register();
 	}
 
 	static void Splash()
@@ -106,6 +107,7 @@ public static class Scenes
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));
