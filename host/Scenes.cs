@@ -23,6 +23,7 @@ public static class Scenes
 		Windows.Register();
 		Effects.Register();
 		Unfinished.Register();
+		Multiplayer.Register();
 	}
 
 	static void Splash()
@@ -107,6 +108,7 @@ public static class Scenes
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));
