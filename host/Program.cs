@@ -13,11 +13,14 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		// The game's server: the stand-in (stubs/GameServer) on this machine unless --server points elsewhere.
+		ServerAPI.ServerURL = "http://127.0.0.1:5050/api/v1/";
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
 			{
 				case "--data": EngineHost.DataPath = args[i + 1]; break;
+				case "--server": ServerAPI.ServerURL = args[i + 1]; break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}
@@ -35,7 +38,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("[host] " + (e.InnerException ?? e).Message);
+				Console.WriteLine("[host] " + (e.InnerException ?? e));
 			}
 		}
 		EngineHost.Quit();
@@ -144,7 +147,7 @@ public static class Program
 			if (window != null && window.IsInstanceOfType(m) && m.gameObject.activeInHierarchy)
 			{
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
-				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + ": " + labels);
+				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);
 			}
 		}
 	}
