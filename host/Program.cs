@@ -37,7 +37,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("[host] " + e.Message);
+				Console.WriteLine("[host] " + (e.InnerException ?? e));
 			}
 		}
 		EngineHost.Quit();
@@ -62,7 +62,7 @@ public static class Program
 				return true;
 			case "press":
 				string[] target = words[1].Split('.');
-				Component c = Find(target[0]);
+				Component c = Find(target[0], words.Length > 2 ? int.Parse(words[2]) : 1);
 				c.GetType().GetMethod(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(c, null);
 				return true;
 			case "type":
@@ -70,10 +70,7 @@ public static class Program
 				SetField(Find(field[0]), field[1], words.Length > 2 ? words[2] : "");
 				return true;
 			case "board":
-				foreach (Vuforia.TrackableBehaviour tb in UnityEngine.Object.FindObjectsOfType<Vuforia.TrackableBehaviour>())
-				{
-					tb.SetStatus(words[1] == "found" ? Vuforia.TrackableBehaviour.Status.TRACKED : Vuforia.TrackableBehaviour.Status.NOT_FOUND);
-				}
+				Stages.See(words[1] == "found");
 				return true;
 			case "screen":
 				Screen();
@@ -81,13 +78,14 @@ public static class Program
 			case "quit":
 				return false;
 		}
-		Console.WriteLine("[host] commands: wait SECONDS | press Component.Method | type Component.field TEXT | board found|lost | screen | quit");
+		Console.WriteLine("[host] commands: wait SECONDS | press Component.Method [N] | type Component.field TEXT | board found|lost | screen | quit");
 		return true;
 	}
 
-	static Component Find(string typeName)
+	// The n-th active component of that type (in the order the objects were made).
+	static Component Find(string typeName, int n = 1)
 	{
-		Component c = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == typeName && m.gameObject.activeInHierarchy);
+		Component c = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => m.GetType().Name == typeName && m.gameObject.activeInHierarchy).Skip(n - 1).FirstOrDefault();
 		if (c == null)
 		{
 			throw new InvalidOperationException("no active " + typeName);

@@ -19,8 +19,9 @@ public static class Scenes
 		EngineHost.RegisterScene("Loading", MainScene);
 		EngineHost.RegisterScene("Menu", MainScene);
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
-		RegisterStages();
+		Stages.Register();
 		Windows.Register();
+		StageWindows.Register();
 	}
 
 	static void Splash()
@@ -117,43 +118,12 @@ public static class Scenes
 		board.GroundCollider = Add<BoxCollider>("Ground", boardGo).gameObject;
 		board.GroundCollider.layer = LayerMask.NameToLayer("Ground");
 		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
+		Battle.AddTo(game, guiManager, board);
 
 		foreach (GameObject go in roots)
 		{
 			go.SetActive(true);
 		}
-	}
-
-	// Resources "Stages": the stage catalogue of each game (StagesDataManager), as its prefab holds it. Five stages of
-	// five chapters (the classic crown is won on stage 5 chapter 5), stage 1 open in the demo, and the demo stage.
-	static void RegisterStages()
-	{
-		GameObject go = EngineHost.MakePrefab(new GameObject("Stages"));
-		StagesDataManager manager = go.AddComponent<StagesDataManager>();
-		manager.Robots = Catalogue(Child("Robots", go));
-		manager.Fantasy = Catalogue(Child("Fantasy", go));
-		EngineHost.RegisterResource("Stages", go);
-	}
-
-	static StagesData Catalogue(GameObject go)
-	{
-		StagesData data = go.AddComponent<StagesData>();
-		data.Stages = Enumerable.Range(1, 5).Select(s => Stage("Stage" + s, s == 1, 5)).ToArray();
-		data.DemoStage = Stage("Demo", true, 3);
-		return data;
-	}
-
-	static StageData Stage(string name, bool demo, int chapters)
-	{
-		return new StageData(GameID.Robots, 0)
-		{
-			Name = name,
-			AvailableInDemo = demo,
-			ThumbnailResource = name,
-			ChaptersNames = Enumerable.Range(1, chapters).Select(c => name + "-" + c).ToArray(),
-			ChaptersVRNames = new string[0],
-			ChaptersBasicNames = new string[0]
-		};
 	}
 
 	// A GUIManager window link as the inspector sets it: the prefab GUI/Tablet/<field name>, keyed by that name.

@@ -82,12 +82,7 @@ public class ServicesTests : EngineTest
 	public void J39_BlobShadowLiesUnderItsObjectOnTheBoard()
 	{
 		TrackedBoard();
-		GameObject go = new GameObject("Shadows");
-		go.SetActive(false);
-		ShadowManager shadows = go.AddComponent<ShadowManager>();
-		shadows.UseMeshRenderer = true;
-		shadows.maxShadows = 4;
-		go.SetActive(true);
+		GameObject go = ShadowManager.Instance.gameObject;
 
 		GameObject goblin = new GameObject("Goblin");
 		goblin.transform.position = new Vector3(3f, 5f, 4f);

@@ -1179,7 +1179,7 @@ public class GameManager : MonoBehaviour {
         return false;
     }
     if ((this.revivals < 1 && PowerManager.GetReviveCost(Instance.selectedGame) <= User.Current.Gems) ||
-        (this.IsVersus() || this.IsCoop() && this.revivals < 2 && PowerManager.GetReviveCost(Instance.selectedGame) <= User.Current.Gems))
+        ((this.IsVersus() || this.IsCoop()) && this.revivals < 2 && PowerManager.GetReviveCost(Instance.selectedGame) <= User.Current.Gems))
 	{
 		if (State == GameState.Battle)
 		{

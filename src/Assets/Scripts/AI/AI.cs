@@ -66,7 +66,9 @@ public class AI : MonoBehaviour
 		get { return commands ?? (commands = new BehaviourTree(this)); }
 	}
 
-	// Called again by subclasses to re-initialise.
+	// Called again by subclasses to re-initialise (after ClearAndStop, to queue the opening command again).
+	// A creature starts asleep (Creature.Start disables it) and nothing else wakes one that a chapter spawns: its AI
+	// wakes it first. GolemAI and GolemBossAI clear the queue in Start and wake their creature their own way.
 	public virtual void Awake()
 	{
 		if (creature && !creature.ai)
@@ -76,6 +78,10 @@ public class AI : MonoBehaviour
 		if (random == null)
 		{
 			random = new System.Random(Random.Range(int.MinValue, int.MaxValue));
+		}
+		if (creature)
+		{
+			Add(creature.WakeUp(0f, 0f));
 		}
 	}
 

@@ -345,9 +345,13 @@ public class StagesGUI : InOutWindowGUI
 		if(_uiCenter.centeredObject == stagesButtons[0].gameObject)
 		{
 			leftArrow.GetComponent<UIButton>().isEnabled = false;
+			rightArrow.GetComponent<UIButton>().isEnabled = true;
 		}
 		else if(_uiCenter.centeredObject == stagesButtons[stagesButtons.Count-1].gameObject)
+		{
 			rightArrow.GetComponent<UIButton>().isEnabled = false;
+			leftArrow.GetComponent<UIButton>().isEnabled = true;
+		}
 		else
 		{
 			leftArrow.GetComponent<UIButton>().isEnabled = true;

@@ -1,0 +1,112 @@
+// The battle parts of the game's main scene, as the Unity scene held them: the in-game HUD (GameGUI, the pause
+// panel), the announcer, the loading hints, the scanner watch, the board's effects and the local player's weapon.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Video;
+
+public static class Battle
+{
+	// Adds them to the main scene while its objects are still inactive.
+	public static void AddTo(GameManager game, GUIManager gui, Board board)
+	{
+		GameObject managers = game.gameObject;
+		game.Announcer = managers.AddComponent<Announcer>();
+		managers.AddComponent<AudioSource>();
+		managers.AddComponent<GameTime>();
+		managers.AddComponent<ScannerLost>().WaitTime = 2f;
+		managers.AddComponent<ShadowManager>().UseMeshRenderer = true;
+		Hints(managers.AddComponent<HintManager>());
+
+		GameObject video = Prefabs.Child("BackgroundPlane", game.arCamera.gameObject);
+		video.AddComponent<MeshRenderer>();
+		video.AddComponent<VideoTextureBehaviour>().back = video;
+
+		GameObject line = Prefabs.Child("GoBackLine", game.arCamera.gameObject);
+		line.SetActive(false);
+		game.GobackLine = line.AddComponent<ARLine>();
+		game.GobackLine.rndr = line.AddComponent<MeshRenderer>();
+
+		gui.GameGUI = gui.GameGUINormal = HUD("GameGUI", gui.GuiParent);
+		gui.GameGUIVR = HUD("GameGUIVR", gui.GuiParent);
+		gui.DownPanel = Prefabs.Add<DownPanelGUI>("DownPanel", gui.GuiParent);
+		gui.DownPanel.gameObject.SetActive(false);
+		gui.shatterPrefab = EngineHost.MakePrefab(new GameObject("Shatters")).AddComponent<ShattersGUI>();
+		for (int i = 0; i < 4; i++)
+		{
+			Prefabs.Add<UIWidget>("Shard", gui.shatterPrefab.gameObject).transform.localPosition = Quaternion.Euler(0f, 0f, 90f * i) * Vector3.up * 200f;
+		}
+
+		foreach (GameObject slab in new[] { board.GroundCollider, board.BoardCollider })
+		{
+			BoxCollider box = slab.GetComponent<BoxCollider>();
+			box.center = Vector3.down * 0.05f;
+			box.size = new Vector3(3f, 0.1f, 3f);
+		}
+		board.ShockWavePrefab = EngineHost.MakePrefab(new GameObject("Shockwave")).AddComponent<Shockwave>();
+		board.ShockWavePrefab.Distance = 1f;
+		board.ShockWavePrefab.ColliderCurve = AnimationCurve.Linear(0f, 0f, board.ShockWavePrefab.HitTimeEnd, 1f);
+		board.OpenEffectsPrefab = EngineHost.MakePrefab(new GameObject("OpenEffects"));
+		CloseEffect close = EngineHost.MakePrefab(new GameObject("CloseEffects")).AddComponent<CloseEffect>();
+		close.gameObject.AddComponent<AudioSource>();
+		close.Movie = Prefabs.Add<VideoPlayer>("Movie", close.gameObject);
+		close.Particle = Prefabs.Child("Particle", close.gameObject);
+		board.CloseEffectsPrefab = close.gameObject;
+
+		Loadout(game.LocalPlayer);
+	}
+
+	// HintManager's lists: per stage number (0 unused) a first-play hint and a stage hint, one rank hint.
+	static void Hints(HintManager hints)
+	{
+		hints.MultiplayerHints = new[] { "Multiplayer" };
+		hints.StagesHints = Enumerable.Range(0, Stages.Count + 1).Select(s => new HintManager.StageHint { hints = new[] { "FirstHint", "Hint" }, playFirstOnce = true }).ToList();
+		hints.RanksHints = new List<HintManager.RankHint> { new HintManager.RankHint { hint = "RankHint", rank = 1 } };
+	}
+
+	// The in-game HUD window: its own references filled, plus what its code reads from them.
+	static GameGUI HUD(string name, GameObject parent)
+	{
+		GameGUI hud = Prefabs.Add<GameGUI>(name, parent);
+		Prefabs.Fill(hud, 0);
+		hud.multiplayer = Prefabs.Add<MultiplayerGUI>("Multiplayer", hud.gameObject);
+		Prefabs.Fill(hud.multiplayer, 1);
+		hud.SecondaryWeapon.gameObject.AddComponent<BoxCollider>();
+		hud.GemsLabel.gameObject.AddComponent<TweenScale>();
+		hud.GemsGlow.gameObject.AddComponent<TweenAlpha>();
+		hud.HealthBar.gameObject.AddComponent<TweenScale>();
+		hud.HealthBar.HPBars = Enumerable.Range(1, 12).Select(i => Prefabs.Add<UISprite>("Bar" + i, hud.HealthBar.gameObject)).ToArray();
+		hud.HealthBar.BarStatuses = new[] { "Green", "Yellow", "Red" };
+		hud.gameObject.SetActive(false);
+		return hud;
+	}
+
+	// The local player's campaign weapon (one gun with its crosshair) and its hit points.
+	static void Loadout(Player player)
+	{
+		player.FullHP = player.HP = 100f;
+		player.side = Side.Good;
+		player.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+		player.AudioFire = player.gameObject.AddComponent<AudioSource>();
+		player.ScreenHitWidget = Prefabs.Add<UIWidget>("ScreenHit", player.gameObject);
+		player.ScreenBigEffect = EngineHost.MakePrefab(new GameObject("ScreenBigEffect"));
+
+		WeaponConfig config = Prefabs.Add<WeaponConfig>("RobotCampaign", player.gameObject);
+		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Gun", config.gameObject);
+		gun.attackCooldown = 0.2f;
+		gun.ClipSize = 100;
+		AttackScript attack = Stages.Gun(gun.gameObject, Side.Good, 10f, 0.2f);
+		attack.weapon.tag = "PlayerShoot";
+		attack.weapon.gameObject.AddComponent<ReportShoot>();
+		gun.Attacks = new[] { attack };
+		Crosshair crosshair = EngineHost.MakePrefab(new GameObject("Crosshair")).AddComponent<Crosshair>();
+		crosshair.Sprite = Prefabs.Add<UIWidget>("Sprite", crosshair.gameObject);
+		crosshair.Scaler = crosshair.Sprite.transform;
+		config.Firsts = new[] { new WeaponConfig.WConfig { Name = "Shotgun", ID = WeaponID.Shotgun, Weapon = gun, GUISprite = "Shotgun", Crosshair = crosshair, inDemo = true } };
+		config.Secondaries = new WeaponConfig.WConfig[0];
+		player.weaponConfig = config;
+
+		PlayerWeaponManager weapons = player.gameObject.AddComponent<PlayerWeaponManager>();
+		weapons.RobotCampaign = weapons.RobotCampaignVR = weapons.RobotsMultiplayer = config;
+	}
+}

@@ -1,0 +1,158 @@
+// The stage content the game loads from Resources and the battle parts of its main scene, built from the game's own
+// classes. The content is a stand-in (the real stage, chapter and enemy prefabs are not shipped): five stages of five
+// chapters and a three-chapter demo stage; each chapter is a Stage prefab holding one Chapter with one wave of the
+// game's own enemies, with placeholder art.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Vuforia;
+
+public static class Stages
+{
+	public const int Count = 5, Chapters = 5, DemoChapters = 3;
+
+	// Where the camera sees the board from while it is tracked (Vuforia moves the AR camera): far enough for the
+	// game's step-back check (Shockwave.Distance * 1.4) and looking at the board's centre.
+	public static Vector3 CameraPose = new Vector3(0f, 1.5f, -2f);
+
+	public static void Register()
+	{
+		GameObject go = EngineHost.MakePrefab(new GameObject("Stages"));
+		StagesDataManager manager = go.AddComponent<StagesDataManager>();
+		manager.Robots = Catalogue(Prefabs.Child("Robots", go));
+		manager.Fantasy = Catalogue(Prefabs.Child("Fantasy", go));
+		EngineHost.RegisterResource("Stages", go);
+
+		GameObject enemy = Enemy();
+		foreach (StageData stage in manager.Robots.Stages.Concat(new[] { manager.Robots.DemoStage }))
+		{
+			foreach (string chapter in stage.ChaptersNames)
+			{
+				EngineHost.RegisterResource("Stages/" + chapter, StagePrefab(chapter, enemy));
+			}
+		}
+		foreach (string hint in new[] { "Hint", "FirstHint", "RankHint", "Survival", "Multiplayer" })
+		{
+			HintGUI prefab = Prefabs.Register<HintGUI>("RobotsHints/" + hint);
+			prefab.hintLabel.text = prefab.hintMessage = hint;
+			prefab.loadingTime = 4f;
+		}
+		StageRewards rewards = ScriptableObject.CreateInstance<StageRewards>();
+		rewards.RewardList = Enumerable.Range(1, Count).Select(s => new StageReward { Stage = s, GemsReward = 100 * s, Rewards = new WeaponID[0] }).ToList();
+		// As Unity loads an asset: its data first, then Awake.
+		EngineHost.RegisterResource("StageRewards", Object.Instantiate(rewards));
+	}
+
+	// Resources "Stages": the stage catalogue of each game (StagesDataManager), as its prefab holds it. Five stages of
+	// five chapters (the classic crown is won on stage 5 chapter 5), stage 1 open in the demo, and the demo stage.
+	static StagesData Catalogue(GameObject go)
+	{
+		StagesData data = go.AddComponent<StagesData>();
+		data.Stages = Enumerable.Range(1, Count).Select(s => Stage("Stage" + s, s == 1, Chapters)).ToArray();
+		data.DemoStage = Stage("Demo", true, DemoChapters);
+		return data;
+	}
+
+	static StageData Stage(string name, bool demo, int chapters)
+	{
+		return new StageData(GameID.Robots, 0)
+		{
+			Name = name,
+			AvailableInDemo = demo,
+			ThumbnailResource = name,
+			ChaptersNames = Enumerable.Range(1, chapters).Select(c => name + "-" + c).ToArray(),
+			ChaptersVRNames = new string[0],
+			ChaptersBasicNames = new string[0]
+		};
+	}
+
+	// "Stages/<chapter name>": the Stage that CreateStageAsync instantiates, with its chapter and the gems it hands out.
+	static Stage StagePrefab(string name, GameObject enemy)
+	{
+		Stage stage = Asset<Stage>(name);
+		stage.Levels.Add(Chapter(name, enemy));
+		stage.MainGem = Asset<Coin>("Gem");
+		stage.BigGem = Asset<Coin>("BigGem");
+		stage.BigGem.Currency = 50;
+		stage.TimeScore = 60f;
+		stage.Exp = 100;
+		stage.totalLives = stage.Levels.Sum(c => c.Waves.Sum(w => w.Spawns.Count));
+		return stage;
+	}
+
+	static Chapter Chapter(string name, GameObject enemy)
+	{
+		Chapter chapter = Asset<Chapter>(name + " Chapter");
+		Wave wave = ScriptableObject.CreateInstance<Wave>();
+		// At the board's centre, where the camera's fixed pose aims.
+		wave.MaxSpawnRadius = 0f;
+		foreach (float delay in new[] { 0.5f, 1f })
+		{
+			WaveEntity entity = ScriptableObject.CreateInstance<WaveEntity>();
+			entity.Prefab = enemy;
+			entity.Delay = delay;
+			wave.Spawns.Add(entity);
+		}
+		chapter.Waves.Add(wave);
+		return chapter;
+	}
+
+	// The enemy of every wave, kept in one place: a ground enemy with the plain AI, placeholder art.
+	static GameObject Enemy()
+	{
+		Enemy e = Asset<Enemy>("Enemy");
+		e.FullHP = 30f;
+		e.side = Side.Bad;
+		BoxCollider box = e.gameObject.AddComponent<BoxCollider>();
+		box.size = Vector3.one * 0.4f;
+		box.center = Vector3.up * 0.2f;
+		Prefabs.Add<MeshRenderer>("Body", e.gameObject);
+		Creature creature = e.gameObject.AddComponent<Creature>();
+		creature.dest = e;
+		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
+		e.creature = creature;
+		creature.ai = e.gameObject.AddComponent<SimpleAI>();
+		creature.ai.autoAttack = true;
+		creature.attack.Add(Gun(e.gameObject, Side.Bad, 5f, 1.5f));
+		creature.attack[0].origin = Prefabs.Child("Muzzle", e.gameObject).transform;
+		creature.attack[0].origin.localPosition = Vector3.up * 0.3f;
+		return e.gameObject;
+	}
+
+	// A gun that shoots bullets of its side (placeholder art): what the enemies and the player fire.
+	public static AttackScript Gun(GameObject owner, Side side, float damage, float cooldown)
+	{
+		NormalWeapon bullet = Asset<NormalWeapon>("Bullet");
+		bullet.Side = side;
+		bullet.Damage = damage;
+		bullet.Speed = 500f;
+		bullet.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		bullet.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
+		AttackScript attack = owner.AddComponent<AttackScript>();
+		attack.weapon = bullet;
+		attack.Cooldown = attack.MaxCooldown = cooldown;
+		return attack;
+	}
+
+	// A prefab of T alone: what it refers to is set by its builder.
+	static T Asset<T>(string name) where T : Component
+	{
+		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+	}
+
+	// The camera finds or loses the printed board: Vuforia reports the status and, while the board is tracked, places
+	// the AR camera where it sees the board from.
+	public static void See(bool found, Vector3? pose = null)
+	{
+		if (found && GameManager.Instance)
+		{
+			Transform camera = GameManager.Instance.arCamera.transform;
+			camera.position = pose ?? CameraPose;
+			camera.LookAt(Vector3.zero);
+		}
+		foreach (TrackableBehaviour tb in Object.FindObjectsOfType<TrackableBehaviour>())
+		{
+			tb.SetStatus(found ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
+		}
+	}
+}
