@@ -1,5 +1,5 @@
 // The battle parts of the game's main scene, as the Unity scene held them: the in-game HUD (GameGUI, the pause
-// panel), the announcer, the loading hints, the scanner watch, the board's effects and the local player's weapon.
+// panel), the loading hints, the scanner watch, the board's effects and the local player's weapon.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -11,8 +11,6 @@ public static class Battle
 	public static void AddTo(GameManager game, GUIManager gui, Board board)
 	{
 		GameObject managers = game.gameObject;
-		game.Announcer = managers.AddComponent<Announcer>();
-		managers.AddComponent<AudioSource>();
 		managers.AddComponent<GameTime>();
 		managers.AddComponent<ScannerLost>().WaitTime = 2f;
 		managers.AddComponent<ShadowManager>().UseMeshRenderer = true;
@@ -27,8 +25,8 @@ public static class Battle
 		game.GobackLine = line.AddComponent<ARLine>();
 		game.GobackLine.rndr = line.AddComponent<MeshRenderer>();
 
-		gui.GameGUI = gui.GameGUINormal = HUD("GameGUI", gui.GuiParent);
-		gui.GameGUIVR = HUD("GameGUIVR", gui.GuiParent);
+		HUD(gui.GameGUINormal);
+		gui.GameGUIVR = Object.Instantiate(gui.GameGUINormal, gui.GuiParent.transform);
 		gui.DownPanel = Prefabs.Add<DownPanelGUI>("DownPanel", gui.GuiParent);
 		gui.DownPanel.gameObject.SetActive(false);
 		gui.shatterPrefab = EngineHost.MakePrefab(new GameObject("Shatters")).AddComponent<ShattersGUI>();
@@ -64,21 +62,15 @@ public static class Battle
 		hints.RanksHints = new List<HintManager.RankHint> { new HintManager.RankHint { hint = "RankHint", rank = 1 } };
 	}
 
-	// The in-game HUD window: its own references filled, plus what its code reads from them.
-	static GameGUI HUD(string name, GameObject parent)
+	// The in-game HUD window: what its code reads from its references.
+	static void HUD(GameGUI hud)
 	{
-		GameGUI hud = Prefabs.Add<GameGUI>(name, parent);
-		Prefabs.Fill(hud, 0);
-		hud.multiplayer = Prefabs.Add<MultiplayerGUI>("Multiplayer", hud.gameObject);
-		Prefabs.Fill(hud.multiplayer, 1);
 		hud.SecondaryWeapon.gameObject.AddComponent<BoxCollider>();
 		hud.GemsLabel.gameObject.AddComponent<TweenScale>();
 		hud.GemsGlow.gameObject.AddComponent<TweenAlpha>();
 		hud.HealthBar.gameObject.AddComponent<TweenScale>();
 		hud.HealthBar.HPBars = Enumerable.Range(1, 12).Select(i => Prefabs.Add<UISprite>("Bar" + i, hud.HealthBar.gameObject)).ToArray();
 		hud.HealthBar.BarStatuses = new[] { "Green", "Yellow", "Red" };
-		hud.gameObject.SetActive(false);
-		return hud;
 	}
 
 	// The local player's campaign weapon (one gun with its crosshair) and its hit points.
