@@ -16,7 +16,6 @@ public class EffectsTests : EngineTest
 		ogger.dest = dest;
 		ogger.animatorRoot = go.transform;
 		ogger.hitAnimations = ogger.deadAnimations = ogger.wakeAnimations = 0;
-		go.AddComponent<SimpleAI>();
 		MeshRenderer body = Prefabs.Add<MeshRenderer>("Body", go);
 		body.material = new Material(Shader.Find("Mobile/Diffuse"));
 		go.AddComponent<GridEffectNew>();
