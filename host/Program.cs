@@ -63,7 +63,9 @@ public static class Program
 			case "press":
 				string[] target = words[1].Split('.');
 				Component c = Find(target[0]);
-				c.GetType().GetMethod(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(c, null);
+				// A button's method; parameters the button does not bind get their defaults (TopGUI.Goback(int)).
+				MethodInfo method = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(m => m.Name == target[1]).OrderBy(m => m.GetParameters().Length).First();
+				method.Invoke(c, method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
 				return true;
 			case "type":
 				string[] field = words[1].Split('.');
@@ -124,6 +126,10 @@ public static class Program
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
 				Console.WriteLine("[window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);
 			}
+		}
+		if (InfoBox.Instance && InfoBox.Instance.PopupParent.activeSelf)
+		{
+			Console.WriteLine("[info] " + InfoBox.Instance.MessageLabel.text);
 		}
 	}
 }

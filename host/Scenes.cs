@@ -70,12 +70,17 @@ public static class Scenes
 		gui.AddComponent<UIPanel>();
 		GameObject blur = Child("Blur", uiRoot);
 		blur.AddComponent<UIPanel>().alpha = 0f;
+		InfoBox info = Add<InfoBox>("InfoBox", uiRoot);
+		Prefabs.Fill(info, 0);
+		info.Loading.AddComponent<UIWidget>();
+		info.MessageSprite.gameObject.AddComponent<BoxCollider>();
 
 		GameObject managers = Root("GameManager");
 		GameManager game = managers.AddComponent<GameManager>();
 		GUIManager guiManager = managers.AddComponent<GUIManager>();
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
+		managers.AddComponent<ControllerListener>().ui_cameras = new[] { guiCamera.GetComponent<UICamera>(), center.GetComponent<UICamera>() };
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();
