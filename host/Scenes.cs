@@ -80,6 +80,7 @@ public static class Scenes
 		GUIManager guiManager = managers.AddComponent<GUIManager>();
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
+		managers.AddComponent<PowerManager>();
 		managers.AddComponent<ControllerListener>().ui_cameras = new[] { guiCamera.GetComponent<UICamera>(), center.GetComponent<UICamera>() };
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
