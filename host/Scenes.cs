@@ -74,6 +74,7 @@ public static class Scenes
 		Prefabs.Fill(info, 0);
 		info.Loading.AddComponent<UIWidget>();
 		info.MessageSprite.gameObject.AddComponent<BoxCollider>();
+		info.PopupParent.SetActive(false);
 
 		GameObject managers = Root("GameManager");
 		GameManager game = managers.AddComponent<GameManager>();
@@ -110,6 +111,7 @@ public static class Scenes
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		guiManager.shatterPrefab = Prefabs.Build<ShattersGUI>();
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));
@@ -138,6 +140,11 @@ public static class Scenes
 		manager.Robots = Catalogue(Child("Robots", go));
 		manager.Fantasy = Catalogue(Child("Fantasy", go));
 		EngineHost.RegisterResource("Stages", go);
+		// Each stage's thumbnail "GUI/<ThumbnailResource>", blank art that StagesGUI loads untyped.
+		foreach (StageData stage in manager.Robots.Stages.Concat(new[] { manager.Robots.DemoStage }))
+		{
+			EngineHost.RegisterResource("GUI/" + stage.ThumbnailResource, new Texture2D(2, 2) { name = stage.ThumbnailResource });
+		}
 	}
 
 	static StagesData Catalogue(GameObject go)
