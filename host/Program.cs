@@ -100,10 +100,12 @@ public static class Program
 		return c;
 	}
 
+	// A field, or one element of an array field ("Languages[1]").
 	static void SetField(Component c, string name, string text)
 	{
-		FieldInfo f = c.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-		object value = f.GetValue(c);
+		string[] parts = name.TrimEnd(']').Split('[');
+		FieldInfo f = c.GetType().GetField(parts[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		object value = parts.Length > 1 ? ((Array)f.GetValue(c)).GetValue(int.Parse(parts[1])) : f.GetValue(c);
 		if (value is UIInput input)
 		{
 			input.value = text;
@@ -111,6 +113,10 @@ public static class Program
 		else if (value is UILabel label)
 		{
 			label.text = text;
+		}
+		else if (value is UIToggle toggle)
+		{
+			toggle.value = bool.Parse(text);
 		}
 		else
 		{

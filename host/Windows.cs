@@ -68,6 +68,7 @@ public static class Windows
 		Slide(top.SettingPanel.gameObject);
 		Slide(top.SidePandel.gameObject);
 		top.modesSprites = new[] { "Glasses", "Gyro", "AR" }.Select(n => Prefabs.Add<UIWidget>(n, top.gameObject)).ToArray();
+		top.MusicToggle.onChange.Add(new EventDelegate(top, "ToggleMusic"));
 
 		LanguageGUI languages = Get<LanguageGUI>("LanguagesGUI");
 		languages.LanguagesStrings = new[] { "English", "Hebrew", "Arabic" };

@@ -107,10 +107,7 @@ public class MenuTests : EngineTest
 		Assert.Equal(User.Current.Gems.ToString(), top.CoinLabel.text);
 		Assert.False(menu.classicCrown.activeSelf);
 
-		foreach (ChapterData chapter in User.Current.GetGameData(GameID.Robots).stages.SelectMany(s => s.chapters))
-		{
-			chapter.Wins = 1;
-		}
+		WinEveryChapter();
 		menu.Settings();
 		EngineHost.RunSeconds(1f);
 		Assert.Equal("SettingsGUI", GUIManager.Instance.MainWindow.name);
@@ -121,9 +118,33 @@ public class MenuTests : EngineTest
 		Assert.True(menu.classicCrown.activeSelf);
 
 		top.MusicToggle.value = false;
-		top.ToggleMusic();
 		Assert.True(MusicManager.Instace.GetComponent<AudioSource>().mute);
 		Assert.True(AudioListener.pause);
+	}
+
+	static void WinEveryChapter()
+	{
+		foreach (ChapterData chapter in User.Current.GetGameData(GameID.Robots).stages.SelectMany(s => s.chapters))
+		{
+			chapter.Wins = 1;
+		}
+	}
+
+	[Fact]
+	public void ClosingTheCampaignsEndStampsTheCrownOnTheMenu()
+	{
+		Menu();
+		WinEveryChapter();
+		GUIManager.Instance.CloseAll();
+		GUIManager.Instance.ShowClassicEnd();
+		EngineHost.RunSeconds(1f);
+		Active<ClassicEndGUI>().Close();
+		EngineHost.RunSeconds(2f);
+
+		MenuGUI menu = Active<MenuGUI>();
+		Assert.False(menu.classicCrown.activeSelf);
+		Assert.True(menu.classicCrownStamp.activeSelf);
+		Assert.True(menu.classicCrownParticle.activeSelf);
 	}
 
 	[Fact]
