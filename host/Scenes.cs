@@ -108,6 +108,7 @@ public static class Scenes
 		guiManager.GUICameraLeft = Add<Camera>("GUICameraLeft", center);
 		guiManager.GUICameraRight = Add<Camera>("GUICameraRight", center);
 		guiManager.VRParent = Child("VRParent", uiRoot).transform;
+		Child("VRWindows", guiManager.VRParent.gameObject);
 		guiManager.guiScaler = gui.transform;
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);

@@ -38,7 +38,8 @@ public static class Windows
 		"LobbyGUI", "MPSettingsGUI", "DifficultyWindow", "StoreGUI", "CodeWindow", "WelcomeGUI", "WelcomeRegGUI", "LoginGUI", "RegisterGUI", "PasswordResetGUI"
 	};
 
-	// Registers every window link's prefab, then gives the windows whose code needs more their own lines.
+	// Registers every window link's prefab (the in-out windows with the GameViewChanger that moves them under VRParent for
+	// the glasses), then gives the windows whose code needs more their own lines.
 	public static void Register()
 	{
 		foreach (KeyValuePair<string, Type> link in links)
@@ -48,6 +49,10 @@ public static class Windows
 			if (window is InGameMessageGUI)
 			{
 				window.gameObject.AddComponent<Animator>();
+			}
+			if (window is InOutWindowGUI)
+			{
+				window.gameObject.AddComponent<GameViewChanger>();
 			}
 			EngineHost.RegisterResource("GUI/Tablet/" + link.Key, window);
 		}

@@ -82,6 +82,7 @@ public class MenuTests : EngineTest
 		Assert.Null(Active<MessageBox>());
 		Assert.Equal(mode == GameModeManager.GameMode.VR, GUIManager.Instance.GUICameraCenter.gameObject.activeSelf);
 		Assert.Equal(mode == GameModeManager.GameMode.VR, Active<MenuGUI>().isVR);
+		Assert.Equal(mode == GameModeManager.GameMode.VR, Active<MenuGUI>().transform.parent == GUIManager.Instance.VRParent.GetChild(0));
 	}
 
 	[Theory]
