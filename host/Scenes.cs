@@ -22,6 +22,8 @@ public static class Scenes
 		RegisterStages();
 		Windows.Register();
 		Effects.Register();
+		Unfinished.Register();
+		Multiplayer.Register();
 	}
 
 	static void Splash()
@@ -114,6 +116,7 @@ public static class Scenes
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
 		guiManager.shatterPrefab = Prefabs.Build<ShattersGUI>();
+		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));

@@ -337,6 +337,7 @@ namespace UnityEngine
 			Coroutines.Resume(Phase.EndOfFrame);
 			FlushDestroys();
 			SceneManagement.SceneManager.LoadPending();
+			EngineHost.RaiseFrameDone();
 		}
 
 		internal static void Reset()
