@@ -84,7 +84,9 @@ public static class Program
 			case "press":
 				string[] target = words[1].Split('.');
 				Component c = Find(target[0], words.Length > 2 ? int.Parse(words[2]) : 1);
-				c.GetType().GetMethod(target[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(c, null);
+				// A button's method; parameters the button does not bind get their defaults (TopGUI.Goback(int)).
+				MethodInfo method = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Where(m => m.Name == target[1]).OrderBy(m => m.GetParameters().Length).First();
+				method.Invoke(c, method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
 				return true;
 			case "type":
 				string[] field = words[1].Split('.');
@@ -114,10 +116,12 @@ public static class Program
 		return c;
 	}
 
+	// A field, or one element of an array field ("Languages[1]").
 	static void SetField(Component c, string name, string text)
 	{
-		FieldInfo f = c.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-		object value = f.GetValue(c);
+		string[] parts = name.TrimEnd(']').Split('[');
+		FieldInfo f = c.GetType().GetField(parts[0], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		object value = parts.Length > 1 ? ((Array)f.GetValue(c)).GetValue(int.Parse(parts[1])) : f.GetValue(c);
 		if (value is UIInput input)
 		{
 			input.value = text;
@@ -147,6 +151,10 @@ public static class Program
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
 				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);
 			}
+		}
+		if (InfoBox.Instance && InfoBox.Instance.PopupParent.activeSelf)
+		{
+			Console.WriteLine("[info] " + InfoBox.Instance.MessageLabel.text);
 		}
 	}
 }

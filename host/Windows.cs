@@ -38,7 +38,8 @@ public static class Windows
 		"LobbyGUI", "MPSettingsGUI", "DifficultyWindow", "StoreGUI", "CodeWindow", "WelcomeGUI", "WelcomeRegGUI", "LoginGUI", "RegisterGUI", "PasswordResetGUI"
 	};
 
-	// Registers every window link's prefab, then gives the windows whose code needs more their own lines.
+	// Registers every window link's prefab (the in-out windows with the GameViewChanger that moves them under VRParent for
+	// the glasses), then gives the windows whose code needs more their own lines.
 	public static void Register()
 	{
 		foreach (KeyValuePair<string, Type> link in links)
@@ -48,6 +49,10 @@ public static class Windows
 			if (window is InGameMessageGUI)
 			{
 				window.gameObject.AddComponent<Animator>();
+			}
+			if (window is InOutWindowGUI)
+			{
+				window.gameObject.AddComponent<GameViewChanger>();
 			}
 			EngineHost.RegisterResource("GUI/Tablet/" + link.Key, window);
 		}
@@ -68,6 +73,7 @@ public static class Windows
 		Slide(top.SettingPanel.gameObject);
 		Slide(top.SidePandel.gameObject);
 		top.modesSprites = new[] { "Glasses", "Gyro", "AR" }.Select(n => Prefabs.Add<UIWidget>(n, top.gameObject)).ToArray();
+		top.MusicToggle.onChange.Add(new EventDelegate(top, "ToggleMusic"));
 
 		LanguageGUI languages = Get<LanguageGUI>("LanguagesGUI");
 		languages.LanguagesStrings = new[] { "English", "Hebrew", "Arabic" };
