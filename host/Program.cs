@@ -128,5 +128,9 @@ public static class Program
 				Console.WriteLine("[window] " + m.GetType().Name + ": " + labels);
 			}
 		}
+		if (InfoBox.Instance && InfoBox.Instance.PopupParent.activeSelf)
+		{
+			Console.WriteLine("[info] " + InfoBox.Instance.MessageLabel.text);
+		}
 	}
 }

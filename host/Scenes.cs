@@ -77,6 +77,9 @@ public static class Scenes
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
 		managers.AddComponent<PowerManager>();
+		managers.AddComponent<MenuMessages>();
+		managers.AddComponent<OfflineListener>();
+		managers.AddComponent<CodeManager>();
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();
@@ -105,6 +108,13 @@ public static class Scenes
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		// The message strip over the windows: its label, a clickable sprite and a loading mark that fades.
+		InfoBox info = Add<InfoBox>("InfoBox", gui);
+		Prefabs.Fill(info, 0);
+		info.Loading.AddComponent<UIWidget>();
+		info.MessageSprite.gameObject.AddComponent<BoxCollider>();
+		info.PopupParent.SetActive(false);
+		info.BlockCollider.SetActive(false);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));

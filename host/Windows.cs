@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public static class Windows
+public static partial class Windows
 {
 	static readonly Dictionary<string, Type> links = new Dictionary<string, Type>
 	{
@@ -64,6 +64,7 @@ public static class Windows
 			Prefabs.Add<UILabel>("Label", toggle.gameObject).text = l;
 			return toggle;
 		}).ToArray();
+		AccountWindows();
 	}
 
 	public static T Get<T>(string link) where T : Component

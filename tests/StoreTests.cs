@@ -66,27 +66,12 @@ public class StoreTests : EngineTest
 		Assert.True(MessageShown());
 	}
 
-	// The menu with the store window opened by the game, and the message box it answers in, as their prefabs hold them.
+	// The menu with the store window opened by the game.
 	static IAPStoreGUI OpenStore()
 	{
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
 		EngineHost.RunSeconds(1f);
-
-		IAPStoreGUI storePrefab = Window<IAPStoreGUI>("StoreGUI");
-		storePrefab.priceLabel = Add<UILabel>("Price", storePrefab.gameObject);
-		MessageBox box = Window<MessageBox>("MessageBox");
-		box.Title = Add<UILabel>("Title", box.gameObject);
-		box.Message = Add<UILabel>("Message", box.gameObject);
-		box.SideText = Add<UILabel>("SideText", box.gameObject);
-		box.ButtonMiddle = Add<UIWidget>("Middle", box.gameObject).gameObject;
-		box.ButtonLeft = Add<UIWidget>("Left", box.gameObject).gameObject;
-		box.ButtonRight = Add<UIWidget>("Right", box.gameObject).gameObject;
-		box.ButtonMiddleLabel = Add<UILabel>("Label", box.ButtonMiddle);
-		box.SeperatorLeft = Add<UIWidget>("SeperatorLeft", box.gameObject).gameObject;
-		box.SeperatorRight = Add<UIWidget>("SeperatorRight", box.gameObject).gameObject;
-		box.Particle = EngineHost.MakePrefab(new GameObject("Particle"));
-
 		GUIManager.Instance.OpenStore();
 		EngineHost.RunSeconds(1f);
 		IAPStoreGUI store = Object.FindObjectsOfType<IAPStoreGUI>()[0];
@@ -98,19 +83,5 @@ public class StoreTests : EngineTest
 	{
 		MessageBox[] boxes = Object.FindObjectsOfType<MessageBox>();
 		return boxes.Length > 0 && boxes[0].gameObject.activeInHierarchy;
-	}
-
-	static T Window<T>(string name) where T : InOutWindowGUI
-	{
-		T window = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
-		EngineHost.RegisterResource("GUI/Tablet/" + name, window);
-		return window;
-	}
-
-	static T Add<T>(string name, GameObject parent) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
 	}
 }

@@ -106,10 +106,6 @@ public sealed class GameServer : IDisposable
 				status = 500;
 				body = Encoding.UTF8.GetBytes(e.Message);
 			}
-			if (Log != null)
-			{
-				Log("[server] " + context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " -> " + status);
-			}
 			try
 			{
 				context.Response.StatusCode = status;
@@ -152,6 +148,10 @@ public sealed class GameServer : IDisposable
 			return 404;
 		}
 		body = JsonSerializer.SerializeToUtf8Bytes(answer);
+		if (Log != null)
+		{
+			Log("[server] " + path.Substring(8) + " -> " + status + (answer.ContainsKey("response_text") ? " " + answer["response_code"] + " " + answer["response_text"] : ""));
+		}
 		return status;
 	}
 
@@ -177,6 +177,10 @@ public sealed class GameServer : IDisposable
 			case "send_reset_password":
 				// No mail leaves this machine: a known address is answered as sent.
 				return Find(f, "email", a => a.Email) == null ? Refuse(404, "No user with this email") : Ok();
+			case "sign_out":
+				// Nothing to end for an unknown session, and a session's token stays valid until the next login replaces
+				// it: the game sends its last progress along with sign_out.
+				return Ok();
 			case "sign_in":
 				return Refuse(403, "Facebook sign-in is not available");
 			case "check_code":
@@ -204,9 +208,6 @@ public sealed class GameServer : IDisposable
 			case "handshake":
 			case "is_token_valid":
 				return Ok("is_valid", true);
-			case "sign_out":
-				// The token stays valid until the next login replaces it: the game sends its last progress along.
-				return Ok();
 			case "update_stats":
 				account.Gems = long.Parse(f["gems"]);
 				account.Language = Get(f, "language");
