@@ -33,7 +33,7 @@ public sealed class GameServer : IDisposable
 	sealed class Account
 	{
 		public long Id;
-		public string Token, Nickname, Email, Password, Gender, FirstName, LastName, Language, DeviceCode;
+		public string Token, Nickname, Email, Password, Gender, FirstName, LastName;
 		public double Difficulty = 1;
 		public long Gems = NewAccountGems;
 		public DateTime Created = DateTime.UtcNow, Updated = DateTime.UtcNow;
@@ -172,7 +172,6 @@ public sealed class GameServer : IDisposable
 					return Refuse(401, "Invalid nickname or password");
 				}
 				user.Token = Guid.NewGuid().ToString("N");
-				user.DeviceCode = Get(f, "last_device_code");
 				return Ok("user", UserJson(user, false));
 			case "send_reset_password":
 				// No mail leaves this machine: a known address is answered as sent.
@@ -210,9 +209,7 @@ public sealed class GameServer : IDisposable
 				return Ok("is_valid", true);
 			case "update_stats":
 				account.Gems = long.Parse(f["gems"]);
-				account.Language = Get(f, "language");
 				account.Difficulty = double.Parse(f["difficulty"], CultureInfo.InvariantCulture);
-				account.DeviceCode = Get(f, "last_device_code");
 				account.Updated = DateTime.UtcNow;
 				return Ok("ok", "ok");
 			case "update_chapter_data":
@@ -260,8 +257,7 @@ public sealed class GameServer : IDisposable
 			Password = f["password"],
 			Gender = Get(f, "gender") ?? "M",
 			FirstName = Get(f, "first_name") ?? "",
-			LastName = Get(f, "last_name") ?? "",
-			DeviceCode = Get(f, "last_device_code")
+			LastName = Get(f, "last_name") ?? ""
 		};
 		accounts.Add(account);
 		return Ok("user", UserJson(account, true));
