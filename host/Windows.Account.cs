@@ -12,13 +12,6 @@ public static partial class Windows
 			input.label = Prefabs.Add<UILabel>("Label", input.gameObject);
 		}
 
-		// The message box sizes its buttons as widgets.
-		MessageBox box = Get<MessageBox>("MessageBox");
-		foreach (GameObject button in new[] { box.ButtonLeft, box.ButtonMiddle, box.ButtonRight })
-		{
-			button.AddComponent<UIWidget>();
-		}
-
 		// The store's stage carousel centres the next stage's picture in its scroll view.
 		IAPStoreGUI store = Get<IAPStoreGUI>("StoreGUI");
 		store.secondTexture.transform.SetParent(Prefabs.Add<UICenterOnChild>("Grid", store.ScrollView.gameObject).transform, false);

@@ -331,11 +331,13 @@ namespace UnityEngine
 			Coroutines.Resume(Phase.Update);
 			Coroutines.TickOperations();
 			Broadcast("LateUpdate");
+			Camera.RenderAll();
 			EngineHost.RaiseFrame();
 			Broadcast("OnGUI");
 			Coroutines.Resume(Phase.EndOfFrame);
 			FlushDestroys();
 			SceneManagement.SceneManager.LoadPending();
+			EngineHost.RaiseFrameDone();
 		}
 
 		internal static void Reset()

@@ -28,6 +28,8 @@ namespace UnityEngine
 		public static bool LogToConsole { get; set; } = true;
 		public static int ErrorCount { get; private set; }
 		public static event Action<string, string> Logged;
+		// Raised after each frame: the host runs another engine of the process (a second player's device) in step with it.
+		public static event Action FrameDone;
 
 		internal static event Action<float> FixedStep;
 		internal static event Action Frame;
@@ -109,6 +111,7 @@ namespace UnityEngine
 			SceneManager.LoadNow(name, LoadSceneMode.Single);
 		}
 
+		// A prefab is kept as its GameObject, as Unity keeps it: Load(path) gives the object, Load(path, type) its component.
 		public static void RegisterResource(string path, Object asset)
 		{
 			GameObject go = asset as GameObject ?? (asset as Component)?.gameObject;
@@ -116,7 +119,7 @@ namespace UnityEngine
 			{
 				MakePrefab(go);
 			}
-			Resources.assets[path.Replace('\\', '/').Trim('/')] = asset;
+			Resources.assets[path.Replace('\\', '/').Trim('/')] = go != null ? go : asset;
 		}
 
 		public static GameObject MakePrefab(GameObject go)
@@ -200,6 +203,11 @@ namespace UnityEngine
 		internal static void RaiseFrame()
 		{
 			Guard(() => Frame?.Invoke());
+		}
+
+		internal static void RaiseFrameDone()
+		{
+			FrameDone?.Invoke();
 		}
 
 		static void Guard(Action a)
