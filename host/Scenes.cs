@@ -87,6 +87,9 @@ public static class Scenes
 		managers.AddComponent<PoolManager>();
 		managers.AddComponent<PowerManager>();
 		managers.AddComponent<ControllerListener>().ui_cameras = new[] { guiCamera.GetComponent<UICamera>(), center.GetComponent<UICamera>() };
+		managers.AddComponent<MenuMessages>();
+		managers.AddComponent<OfflineListener>();
+		managers.AddComponent<CodeManager>();
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();

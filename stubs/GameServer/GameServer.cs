@@ -33,7 +33,7 @@ public sealed class GameServer : IDisposable
 	sealed class Account
 	{
 		public long Id;
-		public string Token, Nickname, Email, Password, Gender, FirstName, LastName, Language, DeviceCode;
+		public string Token, Nickname, Email, Password, Gender, FirstName, LastName;
 		public double Difficulty = 1;
 		public long Gems = NewAccountGems;
 		public DateTime Created = DateTime.UtcNow, Updated = DateTime.UtcNow;
@@ -106,10 +106,6 @@ public sealed class GameServer : IDisposable
 				status = 500;
 				body = Encoding.UTF8.GetBytes(e.Message);
 			}
-			if (Log != null)
-			{
-				Log("[server] " + context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " -> " + status);
-			}
 			try
 			{
 				context.Response.StatusCode = status;
@@ -152,6 +148,10 @@ public sealed class GameServer : IDisposable
 			return 404;
 		}
 		body = JsonSerializer.SerializeToUtf8Bytes(answer);
+		if (Log != null)
+		{
+			Log("[server] " + path.Substring(8) + " -> " + status + (answer.ContainsKey("response_text") ? " " + answer["response_code"] + " " + answer["response_text"] : ""));
+		}
 		return status;
 	}
 
@@ -172,11 +172,14 @@ public sealed class GameServer : IDisposable
 					return Refuse(401, "Invalid nickname or password");
 				}
 				user.Token = Guid.NewGuid().ToString("N");
-				user.DeviceCode = Get(f, "last_device_code");
 				return Ok("user", UserJson(user, false));
 			case "send_reset_password":
 				// No mail leaves this machine: a known address is answered as sent.
 				return Find(f, "email", a => a.Email) == null ? Refuse(404, "No user with this email") : Ok();
+			case "sign_out":
+				// Nothing to end for an unknown session, and a session's token stays valid until the next login replaces
+				// it: the game sends its last progress along with sign_out.
+				return Ok();
 			case "sign_in":
 				return Refuse(403, "Facebook sign-in is not available");
 			case "check_code":
@@ -204,14 +207,9 @@ public sealed class GameServer : IDisposable
 			case "handshake":
 			case "is_token_valid":
 				return Ok("is_valid", true);
-			case "sign_out":
-				// The token stays valid until the next login replaces it: the game sends its last progress along.
-				return Ok();
 			case "update_stats":
 				account.Gems = long.Parse(f["gems"]);
-				account.Language = Get(f, "language");
 				account.Difficulty = double.Parse(f["difficulty"], CultureInfo.InvariantCulture);
-				account.DeviceCode = Get(f, "last_device_code");
 				account.Updated = DateTime.UtcNow;
 				return Ok("ok", "ok");
 			case "update_chapter_data":
@@ -259,8 +257,7 @@ public sealed class GameServer : IDisposable
 			Password = f["password"],
 			Gender = Get(f, "gender") ?? "M",
 			FirstName = Get(f, "first_name") ?? "",
-			LastName = Get(f, "last_name") ?? "",
-			DeviceCode = Get(f, "last_device_code")
+			LastName = Get(f, "last_name") ?? ""
 		};
 		accounts.Add(account);
 		return Ok("user", UserJson(account, true));
