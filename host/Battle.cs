@@ -1,5 +1,6 @@
 // The battle parts of the game's main scene, as the Unity scene held them: the in-game HUD (GameGUI, the pause
-// panel), the loading hints, the scanner watch, the board's effects and the local player's weapon.
+// panel), the loading hints, the scanner watch, the board's effects, the local player's weapons (host/Weapons.cs) and
+// the supports and pickups (host/Supports.cs).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -51,7 +52,8 @@ public static class Battle
 		close.Particle = Prefabs.Child("Particle", close.gameObject);
 		board.CloseEffectsPrefab = close.gameObject;
 
-		Loadout(game.LocalPlayer);
+		Weapons.AddTo(game.LocalPlayer, gui);
+		Supports.AddTo(game, gui);
 	}
 
 	// HintManager's lists: per stage number (0 unused) a first-play hint and a stage hint, one rank hint.
@@ -71,34 +73,5 @@ public static class Battle
 		hud.HealthBar.gameObject.AddComponent<TweenScale>();
 		hud.HealthBar.HPBars = Enumerable.Range(1, 12).Select(i => Prefabs.Add<UISprite>("Bar" + i, hud.HealthBar.gameObject)).ToArray();
 		hud.HealthBar.BarStatuses = new[] { "Green", "Yellow", "Red" };
-	}
-
-	// The local player's campaign weapon (one gun with its crosshair) and its hit points.
-	static void Loadout(Player player)
-	{
-		player.FullHP = player.HP = 100f;
-		player.side = Side.Good;
-		player.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
-		player.AudioFire = player.gameObject.AddComponent<AudioSource>();
-		player.ScreenHitWidget = Prefabs.Add<UIWidget>("ScreenHit", player.gameObject);
-		player.ScreenBigEffect = EngineHost.MakePrefab(new GameObject("ScreenBigEffect"));
-
-		WeaponConfig config = Prefabs.Add<WeaponConfig>("RobotCampaign", player.gameObject);
-		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Gun", config.gameObject);
-		gun.attackCooldown = 0.2f;
-		gun.ClipSize = 100;
-		AttackScript attack = Stages.Gun(gun.gameObject, Side.Good, 10f, 0.2f);
-		attack.weapon.tag = "PlayerShoot";
-		attack.weapon.gameObject.AddComponent<ReportShoot>();
-		gun.Attacks = new[] { attack };
-		Crosshair crosshair = EngineHost.MakePrefab(new GameObject("Crosshair")).AddComponent<Crosshair>();
-		crosshair.Sprite = Prefabs.Add<UIWidget>("Sprite", crosshair.gameObject);
-		crosshair.Scaler = crosshair.Sprite.transform;
-		config.Firsts = new[] { new WeaponConfig.WConfig { Name = "Shotgun", ID = WeaponID.Shotgun, Weapon = gun, GUISprite = "Shotgun", Crosshair = crosshair, inDemo = true } };
-		config.Secondaries = new WeaponConfig.WConfig[0];
-		player.weaponConfig = config;
-
-		PlayerWeaponManager weapons = player.gameObject.AddComponent<PlayerWeaponManager>();
-		weapons.RobotCampaign = weapons.RobotCampaignVR = weapons.RobotsMultiplayer = config;
 	}
 }

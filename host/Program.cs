@@ -152,6 +152,11 @@ public static class Program
 				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);
 			}
 		}
+		if (GameManager.InBattle && Player.Instance)
+		{
+			Player player = Player.Instance;
+			Console.WriteLine("[" + tag + "player] HP " + player.HP + "/" + player.FullHP + " | " + player.firstConfig?.Name + " | special " + (player.secondaryConfig?.Name ?? "none") + " | gems " + User.Current.Gems + " supporters " + player.Supporters.Count);
+		}
 		if (InfoBox.Instance && InfoBox.Instance.PopupParent.activeSelf)
 		{
 			Console.WriteLine("[info] " + InfoBox.Instance.MessageLabel.text);

@@ -20,6 +20,8 @@ public static class Scenes
 		EngineHost.RegisterScene("Menu", MainScene);
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
 		Stages.Register();
+		Weapons.Register();
+		Supports.Register();
 		Windows.Register();
 		StageWindows.Register();
 		Effects.Register();

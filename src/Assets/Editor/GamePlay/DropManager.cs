@@ -157,8 +157,9 @@ public class DropManager : MonoBehaviour
             SpawnerContainer.transform.localScale = Vector3.one;
         }
 
-        DropLevel level = GetLevel(GameManager.Instance.StageNumber, GameManager.Instance.CurrentStage.LevelIndex);
         Drops.Clear();
+        if (GameManager.Instance.StageNumber < 1) return;
+        DropLevel level = GetLevel(GameManager.Instance.StageNumber, GameManager.Instance.CurrentStage.LevelIndex + 1);
 
         foreach (var drop in level.Drops)
         {

@@ -304,6 +304,7 @@ public partial class GameGUI : InOutWindowGUI
 		}
 		bool up = this.oldVertical < 0.5f && Input.GetAxis("Vertical") >= 0.5f;
 		bool down = this.oldVertical > -0.9f && Input.GetAxis("Vertical") <= -0.9f && Mathf.Abs(Input.GetAxis("Horizontal")) <= 0.3f;
+		bool back = this.oldVertical <= -0.9f && Input.GetAxis("Vertical") > -0.9f;
 		if (Input.GetButtonDown("SwitchF") || up)
 		{
 			this.SwitchWeapon();
@@ -313,7 +314,7 @@ public partial class GameGUI : InOutWindowGUI
 		{
 			this.SpecialPress();
 		}
-		else
+		else if (back)
 		{
 			this.SpecialRelease();
 		}

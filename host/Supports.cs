@@ -1,0 +1,212 @@
+// The player's support units and the battle's pickups, as the main scene held them: the battle HUD's forces panel
+// (ForcesGUI) with the paid calls its buttons send (CallHelicopter, CallSquad, CallTanks, CallAirstrike: gems for a
+// gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings (SupportAI); the
+// spawn manager that floats health bubbles over the board in any battle and the drop manager that drops them in the
+// campaign's stages (both collect what is left on a win); the prize wheel window. Art stays a blank placeholder.
+using System.Linq;
+using UnityEngine;
+
+public static class Supports
+{
+	public const int SquadCost = 100, TanksCost = 200, GunshipCost = 300, AirstrikeCost = 150;
+
+	public static void Register()
+	{
+		WheelGUI wheel = Prefabs.Build<WheelGUI>("WheelGUI");
+		wheel.gameObject.AddComponent<AudioSource>();
+		wheel.WheelSides = 6;
+		wheel.Speed = 720f;
+		wheel.minRounds = 1;
+		wheel.maxRounds = 3;
+		wheel.Rewards = new[] { 5, 10, 20, 50, 100, 200 };
+		wheel.RewardsLabels = wheel.Rewards.Select(r => Prefabs.Add<UILabel>("Reward" + r, wheel.Wheel.gameObject)).ToArray();
+		EngineHost.RegisterResource("GUI/Tablet/WheelGUI", wheel);
+	}
+
+	public static void AddTo(GameManager game, GUIManager gui)
+	{
+		Forces(gui.GameGUINormal);
+		Forces(gui.GameGUIVR);
+
+		SpawnManager spawns = game.gameObject.AddComponent<SpawnManager>();
+		Spawnable bubble = HealthBubble().gameObject.AddComponent<Spawnable>();
+		bubble.MinLevel = bubble.MaxLevel = -1;
+		bubble.StartDelay = 3f;
+		bubble.MaxDelay = 6f;
+		bubble.Delay = 10f;
+		bubble.MaxSpawns = 2;
+		bubble.Min = new Vector3(-1f, 0f, -1f);
+		bubble.Max = new Vector3(1f, 0f, 1f);
+		bubble.FarFromCenter = 0.6f;
+		spawns.Spawns = new[] { bubble };
+
+		DropManager drops = game.gameObject.AddComponent<DropManager>();
+		drops.gameManager = game;
+		Bubble drop = HealthBubble();
+		for (int stage = 1; stage <= Stages.Count; stage++)
+		{
+			drops.Add(drop.gameObject, stage, 1);
+			DropRule rule = drops.GetLevel(stage, 1).Drops[0].Rule;
+			rule.Amount = 2;
+			rule.DelayMin = 5f;
+			rule.DelayMax = 10f;
+			rule.RadiusMin = 1.5f;
+			rule.RadiusMax = 2.5f;
+		}
+	}
+
+	// The forces panel and its paid calls, one button each.
+	static void Forces(GameGUI hud)
+	{
+		ForcesGUI forces = Prefabs.Add<ForcesGUI>("Forces", hud.gameObject);
+		Prefabs.Fill(forces, 0);
+		CallSquad squad = Call<CallSquad>("Squad", forces, SquadCost, 10f);
+		squad.Prefab = Squad();
+		CallTanks tanks = Call<CallTanks>("Tanks", forces, TanksCost, 20f);
+		tanks.Prefab = Tank();
+		CallHelicopter gunship = Call<CallHelicopter>("Gunship", forces, GunshipCost, 30f);
+		gunship.Prefab = Gunship();
+		CallAirstrike airstrike = Call<CallAirstrike>("Airstrike", forces, AirstrikeCost, 20f);
+		airstrike.callSound = new AudioClip("Airstrike", 1f);
+		airstrike.planePrefab = EngineHost.MakePrefab(new GameObject("Plane"));
+		airstrike.plane2Prefab = EngineHost.MakePrefab(new GameObject("Plane2"));
+		airstrike.weapon = Bomb();
+	}
+
+	static T Call<T>(string name, ForcesGUI forces, int cost, float cooldown) where T : PaidActionScript
+	{
+		T call = Prefabs.Add<T>(name, forces.gameObject);
+		call.Currency = cost;
+		call.Cooldown = cooldown;
+		return call;
+	}
+
+	// The mech ally (CallMech): runs to its post, guards it with a countdown, shoots the enemies it sees, then leaves.
+	public static GameObject Mech()
+	{
+		SupportAI ai = Ally<SupportAI>("SupportMech", 150f);
+		ai.textMesh = Prefabs.Add<TextMesh>("Countdown", ai.gameObject);
+		ai.creature.move.speed = 1f;
+		return ai.gameObject;
+	}
+
+	// An allied creature: good side, no animations, one gun.
+	static T Ally<T>(string name, float hp) where T : AI
+	{
+		GameObject go = EngineHost.MakePrefab(new GameObject(name));
+		Destroyable dest = go.AddComponent<Destroyable>();
+		dest.FullHP = hp;
+		dest.side = Side.Good;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = Vector3.one * 0.3f;
+		box.center = Vector3.up * 0.15f;
+		Prefabs.Add<MeshRenderer>("Body", go);
+		Creature creature = go.AddComponent<Creature>();
+		creature.dest = dest;
+		creature.animator = go.AddComponent<Animator>();
+		creature.move = go.AddComponent<MovementScript>();
+		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
+		creature.attack.Add(Gun(go, 10f, 0.5f));
+		return go.AddComponent<T>();
+	}
+
+	// The squad (CallSquad): soldiers who run in, lie down and fire at the enemies for a while.
+	static GameObject Squad()
+	{
+		Solider soldier = Unit<Solider>("Squad");
+		soldier.Turrent = soldier.transform;
+		soldier.animator = soldier.gameObject.AddComponent<Animator>();
+		soldier.move = soldier.gameObject.AddComponent<MovementScript>();
+		soldier.move.speed = 1f;
+		soldier.attack = Gun(soldier.gameObject, 10f, 0.5f);
+		return soldier.gameObject;
+	}
+
+	// The tanks (CallTanks): drive to the board and fire their turrets.
+	static GameObject Tank()
+	{
+		Tank tank = Unit<Tank>("Tank");
+		tank.Turrent = Prefabs.Child("Turret", tank.gameObject).transform;
+		tank.move = tank.gameObject.AddComponent<MovementScript>();
+		tank.move.speed = 1f;
+		tank.attack = Gun(tank.Turrent.gameObject, 20f, 1f);
+		return tank.gameObject;
+	}
+
+	// The gunship (CallHelicopter): hovers over the board, fires twice at it and flies away.
+	static GameObject Gunship()
+	{
+		Helicopter gunship = Unit<Helicopter>("Gunship");
+		gunship.gameObject.AddComponent<Animation>();
+		GameObject gun = Prefabs.Child("Gun", gunship.gameObject);
+		gun.transform.localPosition = new Vector3(0f, 1.2f, -1.5f);
+		gunship.attack = Gun(gun, 30f, 1f);
+		return gunship.gameObject;
+	}
+
+	static T Unit<T>(string name) where T : Destroyable
+	{
+		T unit = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		unit.FullHP = 100f;
+		unit.side = Side.Good;
+		unit.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
+		Prefabs.Add<MeshRenderer>("Body", unit.gameObject);
+		return unit;
+	}
+
+	static AttackScript Gun(GameObject owner, float damage, float cooldown)
+	{
+		AttackScript attack = owner.AddComponent<AttackScript>();
+		attack.weapon = Bullet(damage, 300f);
+		attack.Cooldown = attack.MaxCooldown = cooldown;
+		return attack;
+	}
+
+	// An ally's shot (not the player's: no report to the Grader).
+	static NormalWeapon Bullet(float damage, float speed)
+	{
+		NormalWeapon bullet = EngineHost.MakePrefab(new GameObject("AllyBullet")).AddComponent<NormalWeapon>();
+		bullet.Side = Side.Good;
+		bullet.Damage = damage;
+		bullet.Speed = speed;
+		bullet.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		bullet.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
+		bullet.gameObject.AddComponent<AutoDestory>().Seconds = 3f;
+		return bullet;
+	}
+
+	// The airstrike's bomb: falls with gravity and damages the enemies around where it lands.
+	static Granade Bomb()
+	{
+		Granade bomb = EngineHost.MakePrefab(new GameObject("Bomb")).AddComponent<Granade>();
+		bomb.Side = Side.Good;
+		bomb.Damage = 1f;
+		bomb.AreaDamage = 40f;
+		bomb.MinDistance = bomb.MaxDistance = 1f;
+		bomb.Speed = 100f;
+		bomb.gameObject.AddComponent<Rigidbody>();
+		bomb.gameObject.AddComponent<SphereCollider>().radius = 0.1f;
+		bomb.gameObject.AddComponent<AutoDestory>().Seconds = 5f;
+		return bomb;
+	}
+
+	// A bubble floating over the board with a health pickup inside: shooting it lets the pickup out to the player.
+	public static Bubble HealthBubble()
+	{
+		Bubble bubble = EngineHost.MakePrefab(new GameObject("HealthBubble")).AddComponent<Bubble>();
+		bubble.FullHP = 10f;
+		bubble.side = Side.Neutral;
+		SphereCollider ball = bubble.gameObject.AddComponent<SphereCollider>();
+		ball.radius = 0.12f;
+		ball.center = Vector3.up * 0.3f;
+		GameObject body = Prefabs.Child("Body", bubble.gameObject);
+		body.AddComponent<MeshRenderer>();
+		bubble.gameObject.AddComponent<DestroyOnDeath>().Target = body;
+		Health health = Prefabs.Add<Health>("Health", bubble.gameObject);
+		health.HP = 25;
+		health.transform.localPosition = Vector3.up * 0.3f;
+		bubble.pickable = health;
+		bubble.gameObject.AddComponent<AutoDestory>().Seconds = 20f;
+		return bubble;
+	}
+}

@@ -1,0 +1,257 @@
+// The local player's weapons, as the main scene's player held them: PlayerWeaponManager's loadouts (one WeaponConfig for
+// the campaign, also used with the glasses, and one for multiplayer), each primary weapon (shotgun, sniper, laser) and
+// secondary one (missile launcher, homing missiles, burst missiles, the mech call) a HoldAttackScript of the game's with
+// its attacks, the shot it fires and its crosshair; the damage comes from PowerManager's weapons table
+// (PowerWeaponConfigAdjustment), the cooldowns follow its cooldown column. The shots and their sparks go through the
+// scene's PoolManager, which holds no node for them (a shot that misses never comes back to a pool: it ends itself).
+// The HUD parts that show the player and the enemies (the low-HP popup, the enemies' HP bars) sit in the battle HUDs.
+// Art stays a blank placeholder.
+using System.Linq;
+using UnityEngine;
+
+public static class Weapons
+{
+	// The stage from which each weapon may be equipped (WeaponConfig.MinStage: the stage after the one whose reward names
+	// it, WeaponConfig.WeaponRewardNames), and whether the demo has it.
+	public static readonly (WeaponID id, int minStage, bool demo)[] Primaries = { (WeaponID.Shotgun, 1, true), (WeaponID.Sniper, 3, false), (WeaponID.Laser, 4, false) };
+	public static readonly (WeaponID id, int minStage, bool demo)[] Secondaries =
+	{
+		(WeaponID.Mech, 1, true), (WeaponID.Missle, 2, false), (WeaponID.HommingMissles, 4, false), (WeaponID.BrustMissles, 5, false)
+	};
+
+	static GameObject spark;
+
+	// Each chapter's stage prefab hints the newest weapons its stage allows (HintWeapon): at the battle's start the
+	// secondary is equipped, a second later the primary; the demo stage's are the demo's.
+	public static void Register()
+	{
+		StagesData robots = Resources.Load<StagesDataManager>("Stages").Robots;
+		foreach (StageData stage in robots.Stages.Concat(new[] { robots.DemoStage }))
+		{
+			int number = stage == robots.DemoStage ? 1 : System.Array.IndexOf(robots.Stages, stage) + 1;
+			foreach (string chapter in stage.ChaptersNames)
+			{
+				HintWeapon hint = Resources.Load<Stage>("Stages/" + chapter).gameObject.AddComponent<HintWeapon>();
+				hint.WeaponType = Primaries.Last(w => w.minStage <= number).id;
+				hint.SecondaryType = Secondaries.Last(w => w.minStage <= number).id;
+			}
+		}
+	}
+
+	public static void AddTo(Player player, GUIManager gui)
+	{
+		player.FullHP = player.HP = 100f;
+		player.side = Side.Good;
+		player.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+		player.AudioFire = player.gameObject.AddComponent<AudioSource>();
+		player.ScreenHitWidget = Prefabs.Add<UIWidget>("ScreenHit", player.gameObject);
+		player.ScreenHitWidget.gameObject.SetActive(false);
+		player.ScreenBigHitWidget = Prefabs.Add<UIWidget>("ScreenBigHit", player.gameObject);
+		player.ScreenBigHitWidget.gameObject.SetActive(false);
+		player.ScreenBigEffect = EngineHost.MakePrefab(new GameObject("ScreenBigEffect"));
+		player.switchWeaponSound = new KAudioClip();
+
+		spark = EngineHost.MakePrefab(new GameObject("Spark"));
+		spark.AddComponent<ParticleSystem>();
+		spark.AddComponent<AutoDestory>().Seconds = 0.5f;
+
+		WeaponConfig campaign = Config("RobotCampaign", player.gameObject);
+		PlayerWeaponManager weapons = player.gameObject.AddComponent<PlayerWeaponManager>();
+		weapons.RobotCampaign = weapons.RobotCampaignVR = campaign;
+		weapons.RobotsMultiplayer = Config("RobotsMultiplayer", player.gameObject);
+		player.weaponConfig = campaign;
+
+		HUD(gui.GameGUINormal);
+		HUD(gui.GameGUIVR);
+	}
+
+	// A loadout: its weapons under it, its balance adjustment beside it.
+	static WeaponConfig Config(string name, GameObject player)
+	{
+		WeaponConfig config = Prefabs.Add<WeaponConfig>(name, player);
+		config.powerAdjustment = config.gameObject.AddComponent<PowerWeaponConfigAdjustment>();
+		config.powerAdjustment.gameID = GameID.Robots;
+		config.powerAdjustment.weaponConfig = config;
+		config.Firsts = new[]
+		{
+			Slot(Primaries[0], Shotgun(config.gameObject), Crosshair<CrosshairPistol>("ShotgunCrosshair")),
+			Slot(Primaries[1], Sniper(config.gameObject), Crosshair<CrosshairSniper>("SniperCrosshair")),
+			Slot(Primaries[2], Laser(config.gameObject), LaserCrosshair())
+		};
+		config.Secondaries = new[]
+		{
+			Slot(Secondaries[0], Mech(config.gameObject), null),
+			Slot(Secondaries[1], Launcher(config.gameObject), MissileCrosshair()),
+			Slot(Secondaries[2], Missiles<BrustAttackScript>("HommingMissles", config.gameObject, 4, 10f), MissileCrosshair()),
+			Slot(Secondaries[3], BurstMissiles(config.gameObject), MissileCrosshair())
+		};
+		return config;
+	}
+
+	static WeaponConfig.WConfig Slot((WeaponID id, int minStage, bool demo) unlock, HoldAttackScript weapon, Crosshair crosshair)
+	{
+		return new WeaponConfig.WConfig { Name = unlock.id.ToString(), ID = unlock.id, Weapon = weapon, MinStage = unlock.minStage, inDemo = unlock.demo, GUISprite = unlock.id.ToString(), Crosshair = crosshair };
+	}
+
+	// The shotgun: three pellets a shot, a clip of four shots, then a reload.
+	static HoldAttackScript Shotgun(GameObject config)
+	{
+		BrustAttackScript gun = Prefabs.Add<BrustAttackScript>("Shotgun", config);
+		NormalWeapon pellet = Shot<NormalWeapon>("Pellet", 500f);
+		pellet.Accuracy = 95f;
+		pellet.ExplosionParticle = spark;
+		gun.Attacks = Enumerable.Range(0, 3).Select(i => Attack<AttackScript>(gun.gameObject, pellet, 0.4f)).ToArray();
+		gun.ClipSize = 12;
+		gun.attackCooldown = 1.5f;
+		return gun;
+	}
+
+	// The sniper: one shot at the point under the crosshair.
+	static HoldAttackScript Sniper(GameObject config)
+	{
+		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Sniper", config);
+		SniperWeapon bullet = Shot<SniperWeapon>("SniperShot", 0f);
+		bullet.GetComponent<Rigidbody>().isKinematic = true;
+		bullet.GetComponent<SphereCollider>().isTrigger = true;
+		bullet.GetComponent<AutoDestory>().Seconds = 0.5f;
+		gun.Attacks = new AttackScript[] { Attack<AttackSniperScript>(gun.gameObject, bullet, 1.2f) };
+		gun.ClipSize = 5;
+		gun.attackCooldown = 1.2f;
+		return gun;
+	}
+
+	// The laser: a beam that hits what the crosshair holds, while held.
+	static HoldAttackScript Laser(GameObject config)
+	{
+		HoldLaserScript gun = Prefabs.Add<HoldLaserScript>("Laser", config);
+		LaserWeapon beam = Shot<LaserWeapon>("Beam", 0f);
+		beam.directWeaponHit = true;
+		beam.start = Prefabs.Add<LineRenderer>("Start", beam.gameObject);
+		beam.middle = Prefabs.Add<LineRenderer>("Middle", beam.gameObject);
+		beam.end = Prefabs.Add<LineRenderer>("End", beam.gameObject);
+		beam.GetComponent<AutoDestory>().Seconds = 1f;
+		gun.Attacks = new[] { Attack<AttackScript>(gun.gameObject, beam, 0.1f) };
+		gun.ClipSize = 100;
+		gun.attackCooldown = 0.1f;
+		return gun;
+	}
+
+	// The missile launcher: two homing missiles at the crosshair's enemy on the first hold.
+	static HoldAttackScript Launcher(GameObject config)
+	{
+		LauncherAttackScript gun = Prefabs.Add<LauncherAttackScript>("Missle", config);
+		NormalWeapon missile = Missile();
+		gun.Attacks = Enumerable.Range(0, 2).Select(i => (AttackScript)Attack<MissleAttackScript>(gun.gameObject, missile, 8f)).ToArray();
+		gun.ClipSize = 2;
+		gun.attackCooldown = 8f;
+		return gun;
+	}
+
+	static HoldAttackScript Missiles<T>(string name, GameObject config, int count, float cooldown) where T : HoldAttackScript
+	{
+		T gun = Prefabs.Add<T>(name, config);
+		NormalWeapon missile = Missile();
+		gun.Attacks = Enumerable.Range(0, count).Select(i => (AttackScript)Attack<MissleAttackScript>(gun.gameObject, missile, 0.1f)).ToArray();
+		gun.fireRate = 0.2f;
+		gun.ClipSize = count;
+		gun.attackCooldown = cooldown;
+		return gun;
+	}
+
+	// The burst missiles: two racks fired together.
+	static HoldAttackScript BurstMissiles(GameObject config)
+	{
+		DoubleBrustAttackScript gun = (DoubleBrustAttackScript)Missiles<DoubleBrustAttackScript>("BrustMissles", config, 4, 10f);
+		gun.Attacks2 = Enumerable.Range(0, 4).Select(i => (AttackScript)Attack<MissleAttackScript>(gun.gameObject, gun.Attacks[0].weapon, 0.1f)).ToArray();
+		gun.ClipSize = 8;
+		gun.ReloadTime = 10f;
+		return gun;
+	}
+
+	// The mech call: an allied mech (SupportAI) guards the board for a while.
+	static HoldAttackScript Mech(GameObject config)
+	{
+		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Mech", config);
+		CallMech call = gun.gameObject.AddComponent<CallMech>();
+		call.Cooldown = call.MaxCooldown = 30f;
+		call.cooldown = 10f;
+		call.Prefab = Supports.Mech();
+		// The balance data's mech damage is its gun's.
+		call.weapon = call.Prefab.GetComponent<Creature>().attack[0].weapon;
+		gun.Attacks = new AttackScript[] { call };
+		gun.ClipSize = 1;
+		gun.attackCooldown = 30f;
+		return gun;
+	}
+
+	// A homing missile: pushed off, then steered at its target.
+	static NormalWeapon Missile()
+	{
+		NormalWeapon missile = Shot<NormalWeapon>("Missile", 0f);
+		missile.GetComponent<AutoDestory>().Seconds = 6f;
+		HommingMissle homing = missile.gameObject.AddComponent<HommingMissle>();
+		homing.StartForce = 2f;
+		homing.Force = 2f;
+		homing.MaxVelocity = 4f;
+		homing.MaxSteering = 10f;
+		return missile;
+	}
+
+	static T Attack<T>(GameObject gun, Weapon shot, float cooldown) where T : AttackScript
+	{
+		T attack = gun.AddComponent<T>();
+		attack.weapon = shot;
+		attack.Cooldown = attack.MaxCooldown = cooldown;
+		return attack;
+	}
+
+	// A player's shot: of the good side, reporting itself to the Grader, with a rigidbody and a small collider.
+	public static T Shot<T>(string name, float speed) where T : Weapon
+	{
+		T shot = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		shot.Side = Side.Good;
+		shot.Speed = speed;
+		shot.tag = "PlayerShoot";
+		shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		shot.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
+		shot.gameObject.AddComponent<ReportShoot>();
+		shot.gameObject.AddComponent<AutoDestory>().Seconds = 3f;
+		return shot;
+	}
+
+	static T Crosshair<T>(string name) where T : Crosshair
+	{
+		T crosshair = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		crosshair.Sprite = Prefabs.Add<UISprite>("Sprite", crosshair.gameObject);
+		crosshair.Scaler = crosshair.Sprite.transform;
+		crosshair.Speed = 30f;
+		return crosshair;
+	}
+
+	static Crosshair LaserCrosshair()
+	{
+		CrosshairLaser crosshair = Crosshair<CrosshairLaser>("LaserCrosshair");
+		crosshair.tweens = new UITweener[] { Prefabs.Add<TweenScale>("Pulse", crosshair.gameObject) };
+		return crosshair;
+	}
+
+	// The missile lock: its ring tweens in when locked and out when not.
+	static Crosshair MissileCrosshair()
+	{
+		CrosshairMissle crosshair = Crosshair<CrosshairMissle>("MissileCrosshair");
+		TweenScale ring = Prefabs.Add<TweenScale>("Ring", crosshair.gameObject);
+		ring.from = Vector3.one * 2f;
+		ring.to = Vector3.one;
+		ring.duration = 0.3f;
+		ring.enabled = false;
+		return crosshair;
+	}
+
+	// The HUD's low-HP popup and the enemies' HP bars.
+	static void HUD(GameGUI hud)
+	{
+		Prefabs.Fill(Prefabs.Add<HPPopupGUI>("HPPopup", hud.gameObject), 0);
+		EnemyManagerGUI bars = Prefabs.Add<EnemyManagerGUI>("EnemyBars", hud.gameObject);
+		bars.BarPrefab = EngineHost.MakePrefab(new GameObject("HPBar")).AddComponent<UISprite>();
+	}
+}
