@@ -74,6 +74,11 @@ public static class Scenes
 		gui.AddComponent<UIPanel>();
 		GameObject blur = Child("Blur", uiRoot);
 		blur.AddComponent<UIPanel>().alpha = 0f;
+		InfoBox info = Add<InfoBox>("InfoBox", uiRoot);
+		Prefabs.Fill(info, 0);
+		info.Loading.AddComponent<UIWidget>();
+		info.MessageSprite.gameObject.AddComponent<BoxCollider>();
+		info.PopupParent.SetActive(false);
 
 		GameObject managers = Root("GameManager");
 		GameManager game = managers.AddComponent<GameManager>();
@@ -81,6 +86,10 @@ public static class Scenes
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
 		managers.AddComponent<PowerManager>();
+		managers.AddComponent<ControllerListener>().ui_cameras = new[] { guiCamera.GetComponent<UICamera>(), center.GetComponent<UICamera>() };
+		managers.AddComponent<MenuMessages>();
+		managers.AddComponent<OfflineListener>();
+		managers.AddComponent<CodeManager>();
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();
@@ -105,10 +114,12 @@ public static class Scenes
 		guiManager.GUICameraLeft = Add<Camera>("GUICameraLeft", center);
 		guiManager.GUICameraRight = Add<Camera>("GUICameraRight", center);
 		guiManager.VRParent = Child("VRParent", uiRoot).transform;
+		Child("VRWindows", guiManager.VRParent.gameObject);
 		guiManager.guiScaler = gui.transform;
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		guiManager.shatterPrefab = Prefabs.Build<ShattersGUI>();
 		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{

@@ -30,6 +30,8 @@ public static class Stages
 			{
 				EngineHost.RegisterResource("Stages/" + chapter, StagePrefab(chapter, enemy));
 			}
+			// The stage's thumbnail "GUI/<ThumbnailResource>", blank art that StagesGUI loads untyped.
+			EngineHost.RegisterResource("GUI/" + stage.ThumbnailResource, new Texture2D(2, 2) { name = stage.ThumbnailResource });
 		}
 		foreach (string hint in new[] { "Hint", "FirstHint", "RankHint", "Survival", "Multiplayer" })
 		{
