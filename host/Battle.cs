@@ -16,6 +16,7 @@ public static class Battle
 		managers.AddComponent<ShadowManager>().UseMeshRenderer = true;
 		Hints(managers.AddComponent<HintManager>());
 
+		game.arCamera.gameObject.AddComponent<AutoFocus>();
 		GameObject video = Prefabs.Child("BackgroundPlane", game.arCamera.gameObject);
 		video.AddComponent<MeshRenderer>();
 		video.AddComponent<VideoTextureBehaviour>().back = video;

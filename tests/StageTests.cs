@@ -13,13 +13,15 @@ public class StageTests : EngineTest
 		User.BoardShown = false;
 	}
 
-	// The menu after the first start's language choice.
+	// The menu after the first start's language choice, its welcome gift collected.
 	static void Menu()
 	{
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
 		EngineHost.RunSeconds(2f);
 		Window<LanguageGUI>().LangChoose();
+		Assert.True(EngineHost.RunUntil(() => Window<GemGUI>(), 5f));
+		Window<GemGUI>().Collect();
 		EngineHost.RunSeconds(1f);
 	}
 
