@@ -23,7 +23,7 @@ public static partial class Windows
 		{ "EndStageWindow", typeof(EndLevelGUI) }, { "VersusEndWindow", typeof(VersusEndLevelGUI) },
 		{ "TutorialClearedGUI", typeof(TutorialClearedGUI) }, { "ClassicEnd", typeof(ClassicEndGUI) },
 		{ "ArcadeUnlock", typeof(ArcadeUnlcokedGUI) }, { "ArcadeEnd", typeof(ArcadeEndGUI) }, { "RewardGUI", typeof(RewardGUI) },
-		{ "LanguagesGUI", typeof(LanguageGUI) }, { "RevivalGUI", typeof(InOutWindowGUI) }, { "GameModeWindow", typeof(GameModeGUI) },
+		{ "LanguagesGUI", typeof(LanguageGUI) }, { "RevivalGUI", typeof(RevivalGUI) }, { "GameModeWindow", typeof(GameModeGUI) },
 		{ "LobbyGUI", typeof(LobbyGUI) }, { "MPSettingsGUI", typeof(MultiplayerSettingsGUI) }, { "DifficultyWindow", typeof(DifficultyGUI) },
 		{ "ExapnsionGUI", typeof(ExpansionBuyGUI) }, { "NewVersionGUI", typeof(NewVersionGUI) },
 		{ "SurvivalFailedGUI", typeof(SurvivalFailedGUI) }, { "SurvivalWinGUI", typeof(SurvivalClearedGUI) },

@@ -301,7 +301,15 @@ public class StageTests : EngineTest
 		{
 			Assert.InRange(Grader.Progress(), 0f, 1f);
 			Assert.Equal(1, User.Current.GetChapterData(GameID.Robots, -4, 2).Loses);
+			return;
 		}
+		((RevivalGUI)GUIManager.Instance.GetWindow(GUIManager.Instance.RevivalGUI)).Revive();
+		Assert.Equal(gems - PowerManager.GetReviveCost(GameID.Robots), User.Current.Gems);
+		Assert.False(Player.Instance.dead);
+		Assert.Equal(Player.Instance.FullHP, Player.Instance.HP);
+		EngineHost.RunSeconds(1f);
+		Assert.False(Open(GUIManager.Instance.RevivalGUI));
+		Assert.Equal(Stage.EndState.Playing, Stage.Current.State);
 	}
 
 	// One revival in single player, two in co-op, none without the gems (in versus too).
