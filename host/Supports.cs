@@ -1,8 +1,8 @@
 // The player's support units and the battle's pickups, as the main scene held them: the battle HUD's forces panel
 // (ForcesGUI) with the paid calls its buttons send (CallHelicopter, CallSquad, CallTanks, CallAirstrike: gems for a
 // gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings (SupportAI); the
-// spawn manager that floats health bubbles over the board in any battle and the drop manager that drops them in the
-// campaign's stages (both collect what is left on a win); the prize wheel window. Art stays a blank placeholder.
+// spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board in any battle and the drop
+// manager that drops health bubbles in the campaign's stages (both collect what is left on a win); the prize wheel window. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -29,16 +29,7 @@ public static class Supports
 		Forces(gui.GameGUIVR);
 
 		SpawnManager spawns = game.gameObject.AddComponent<SpawnManager>();
-		Spawnable bubble = HealthBubble().gameObject.AddComponent<Spawnable>();
-		bubble.MinLevel = bubble.MaxLevel = -1;
-		bubble.StartDelay = 3f;
-		bubble.MaxDelay = 6f;
-		bubble.Delay = 10f;
-		bubble.MaxSpawns = 2;
-		bubble.Min = new Vector3(-1f, 0f, -1f);
-		bubble.Max = new Vector3(1f, 0f, 1f);
-		bubble.FarFromCenter = 0.6f;
-		spawns.Spawns = new[] { bubble };
+		spawns.Spawns = new[] { Spawn(HealthBubble(), 3f, 60), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
 
 		DropManager drops = game.gameObject.AddComponent<DropManager>();
 		drops.gameManager = game;
@@ -190,10 +181,35 @@ public static class Supports
 		return bomb;
 	}
 
+	// A power-up the spawn manager floats over the board now and then, away from its centre, in any stage.
+	static Spawnable Spawn(Bubble bubble, float delay, int chance)
+	{
+		Spawnable spawn = bubble.gameObject.AddComponent<Spawnable>();
+		spawn.MinLevel = spawn.MaxLevel = -1;
+		spawn.StartDelay = delay;
+		spawn.MaxDelay = delay * 2f;
+		spawn.Delay = 10f;
+		spawn.MaxSpawns = 2;
+		spawn.RandomSpawn = true;
+		spawn.Chance = chance;
+		spawn.Min = new Vector3(-1f, 0f, -1f);
+		spawn.Max = new Vector3(1f, 0f, 1f);
+		spawn.FarFromCenter = 0.6f;
+		return spawn;
+	}
+
 	// A bubble floating over the board with a health pickup inside: shooting it lets the pickup out to the player.
 	public static Bubble HealthBubble()
 	{
-		Bubble bubble = EngineHost.MakePrefab(new GameObject("HealthBubble")).AddComponent<Bubble>();
+		Health health = EngineHost.MakePrefab(new GameObject("Health")).AddComponent<Health>();
+		health.HP = 25;
+		return Bubble(health);
+	}
+
+	// A bubble holding a pickup.
+	static Bubble Bubble(Pickable pickable)
+	{
+		Bubble bubble = EngineHost.MakePrefab(new GameObject(pickable.name + "Bubble")).AddComponent<Bubble>();
 		bubble.FullHP = 10f;
 		bubble.side = Side.Neutral;
 		SphereCollider ball = bubble.gameObject.AddComponent<SphereCollider>();
@@ -202,11 +218,31 @@ public static class Supports
 		GameObject body = Prefabs.Child("Body", bubble.gameObject);
 		body.AddComponent<MeshRenderer>();
 		bubble.gameObject.AddComponent<DestroyOnDeath>().Target = body;
-		Health health = Prefabs.Add<Health>("Health", bubble.gameObject);
-		health.HP = 25;
-		health.transform.localPosition = Vector3.up * 0.3f;
-		bubble.pickable = health;
+		pickable.transform.SetParent(bubble.transform, false);
+		pickable.transform.localPosition = Vector3.up * 0.3f;
+		bubble.pickable = pickable;
 		bubble.gameObject.AddComponent<AutoDestory>().Seconds = 20f;
 		return bubble;
+	}
+
+	// The freeze power-up: everything but the player stands still for five seconds.
+	static Special Freeze()
+	{
+		Special special = EngineHost.MakePrefab(new GameObject("Freeze")).AddComponent<Special>();
+		special.Ability = EngineHost.MakePrefab(new GameObject("FreezeAbility")).AddComponent<Freeze>();
+		special.Ability.gameObject.AddComponent<AudioSource>();
+		return special;
+	}
+
+	// The drain power-up: the wave's hit points run down over four seconds.
+	static Special Drain()
+	{
+		Special special = EngineHost.MakePrefab(new GameObject("Drain")).AddComponent<Special>();
+		SpecialAbillity drain = EngineHost.MakePrefab(new GameObject("DrainAbility")).AddComponent<SpecialAbillity>();
+		drain.Damage = 0.5f;
+		drain.StopTime = 4f;
+		drain.Prefab = EngineHost.MakePrefab(new GameObject("DrainEffect"));
+		special.Ability = drain;
+		return special;
 	}
 }

@@ -1,0 +1,179 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// The player's loadout and weapons (J22-J25): what may be equipped, the crosshair, the shots and the special weapons.
+public class WeaponTests : EngineTest
+{
+	public WeaponTests()
+	{
+		SaveTests.ForgetUser();
+		GameModeManager.Mode = GameModeManager.GameMode.AR;
+	}
+
+	// The main scene's player as a stage starts it (GameManager.LoadingGame), its campaign loadout current.
+	static Player Loadout()
+	{
+		EngineHost.LoadScene("Loading");
+		EngineHost.RunSeconds(1f);
+		Player player = GameManager.Instance.LocalPlayer;
+		player.gameObject.SetActive(true);
+		Player.Instance = player;
+		EngineHost.RunFrames(1);
+		return player;
+	}
+
+	static string Cycle(Player player, System.Func<WeaponConfig.WConfig> weapon, System.Action next)
+	{
+		var names = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 4 && !names.Contains(weapon().Name); i++)
+		{
+			names.Add(weapon().Name);
+			next();
+		}
+		return string.Join(" ", names);
+	}
+
+	[Theory]
+	[InlineData(false, 0, 1, "Shotgun", "Mech")]
+	[InlineData(true, 0, 1, "Shotgun", "Mech")]
+	[InlineData(true, 0, 4, "Shotgun Sniper Laser", "Mech Missle HommingMissles")]
+	[InlineData(false, -5, 1, "Shotgun Sniper Laser", "Mech Missle HommingMissles BrustMissles")]
+	public void J22_SwitchingGoesThroughTheWeaponsTheStageTheDemoOrVersusAllow(bool fullGame, int stageNumber, int stage, string primaries, string secondaries)
+	{
+		Player player = Loadout();
+		if (fullGame)
+		{
+			UnityPurchasing.MarkBoughtForTest("full_game_device");
+			User.ActiveUser();
+		}
+		for (int s = 1; s < stage; s++)
+		{
+			for (int c = 1; c <= Stages.Chapters; c++)
+			{
+				User.Current.UpdateEndLevel(GameID.Robots, s, c, true, 30, 3);
+			}
+		}
+		GameManager.Instance.StageNumber = stageNumber;
+		player.weaponConfig.MakeCurrent();
+		player.EquipWeapon(player.weaponConfig.First(), false);
+		player.EquipSecondary(player.weaponConfig.Secondaries[0], false);
+
+		Assert.Equal(primaries, Cycle(player, () => player.firstConfig, () => player.SwitchWeapon(false)));
+		Assert.Equal(secondaries, Cycle(player, () => player.secondaryConfig, () => player.SwitchSecondary(false)));
+		Assert.Same(player.firstConfig.Weapon, player.attack);
+		Assert.Equal(10f, player.weaponConfig.Firsts[0].Weapon.Attacks[0].weapon.Damage);
+	}
+
+	static GameGUI HUD
+	{
+		get { return GUIManager.Instance.GameGUI; }
+	}
+
+	[Fact]
+	public void J23_TheCrosshairTurnsOnTheEnemyItHoldsItsBarShowsAndTheSniperZooms()
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		Player player = Player.Instance;
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(CrosshairState.Target, Crosshair.State);
+		Enemy held = Assert.IsType<Enemy>(Crosshair.TargetEnemy);
+		Assert.Contains(held, wave);
+		Assert.Equal(Crosshair.TargetColor.ToString(), player.crosshair.Sprite.color.ToString());
+		held.TakeDamage(null, held.FullHP / 2f, null);
+		EngineHost.RunSeconds(0.5f);
+		EnemyManagerGUI bars = PlayerTests.Active<EnemyManagerGUI>();
+		Assert.Equal(2, bars.HPBarMap.Count);
+		Assert.Equal(150, bars.HPBarMap.Single(b => b.Value == held).Key.width);
+
+		Transform camera = GameManager.Instance.arCamera.transform;
+		camera.LookAt(new Vector3(5f, 1.5f, -2f));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(CrosshairState.Normal, Crosshair.State);
+		Assert.Null(Crosshair.TargetEnemy);
+
+		player.EquipWeapon(WeaponID.Sniper);
+		CrosshairSniper sniper = Assert.IsType<CrosshairSniper>(player.crosshair);
+		float lens = GameManager.Instance.mainCamera.projectionMatrix.m11;
+		sniper.ZoomIn();
+		EngineHost.RunSeconds(0.5f);
+		Assert.InRange(GameManager.Instance.mainCamera.projectionMatrix.m11 / lens, 4f, 7f);
+		sniper.ZoomOut();
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(lens, GameManager.Instance.mainCamera.projectionMatrix.m11, 3);
+
+		var missile = (CrosshairMissle)Object.Instantiate(player.weaponConfig.FindWeaponByID(WeaponID.Missle).Crosshair, HUD.CrosshairParent.transform);
+		Transform ring = missile.GetComponentInChildren<TweenScale>().transform;
+		missile.LockIn();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(Vector3.one, ring.localScale);
+		missile.LockOut();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(Vector3.one * 2f, ring.localScale);
+	}
+
+	[Fact]
+	public void J24_APressFiresTheClipWhosePelletsHitTheWaveWithEventsSparksAndAccuracy()
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		int hits = 0, deaths = 0;
+		foreach (Enemy e in wave)
+		{
+			e.HitEvent += (w, c) => hits++;
+			e.DeathEvent += (w, c) => deaths++;
+		}
+		float hp = wave.Sum(e => e.HP);
+		BrustAttackScript shotgun = Assert.IsType<BrustAttackScript>(Player.Instance.attack);
+		HUD.FirePress();
+		EngineHost.RunFrames(1);
+		HUD.FireRelease();
+		Assert.Equal(shotgun.ClipSize - 3, shotgun.Ammo);
+		EngineHost.RunSeconds(0.35f);
+		Assert.Equal(3, hits);
+		Assert.Equal(hp - 30f, wave.Sum(e => e.HP));
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Spark(Clone)");
+		Assert.Equal(100f, Grader.Accuracy());
+
+		EngineHost.RunSeconds(4f);
+		Assert.Equal(2, deaths);
+		Assert.InRange(Grader.Accuracy(), 1f, 99f);
+	}
+
+	[Theory]
+	[InlineData(Side.Bad, 80f)]
+	[InlineData(Side.Neutral, 80f)]
+	[InlineData(Side.Good, 100f)]
+	public void APlayersShotHitsOnlyTheOtherSides(Side side, float hp)
+	{
+		Player player = Loadout();
+		Destroyable dest = new GameObject("Target").AddComponent<Destroyable>();
+		dest.FullHP = dest.HP = 100f;
+		dest.side = side;
+		Weapon beam = Object.Instantiate(player.weaponConfig.FindWeaponByID(WeaponID.Laser).Weapon.Attacks[0].weapon);
+		beam.Hit(dest, dest.gameObject.AddComponent<BoxCollider>(), null);
+		Assert.Equal(hp, dest.HP);
+		Assert.Equal(side == Side.Good, beam.GetComponent<Collider>().enabled);
+	}
+
+	[Theory]
+	[InlineData(false, 880f)]
+	[InlineData(true, 760f)]
+	public void TheSniperDoublesItsDamageOnAHeadshot(bool head, float hp)
+	{
+		Player player = Loadout();
+		Destroyable dest = new GameObject("Target").AddComponent<Destroyable>();
+		dest.FullHP = dest.HP = 1000f;
+		dest.side = Side.Bad;
+		GameObject part = head ? Prefabs.Child("Head", dest.gameObject) : dest.gameObject;
+		if (head)
+		{
+			part.AddComponent<HeadshotCollider>();
+			part.AddComponent<MainTarget>().MainObject = dest.gameObject;
+		}
+		Weapon shot = Object.Instantiate(player.weaponConfig.FindWeaponByID(WeaponID.Sniper).Weapon.Attacks[0].weapon);
+		shot.Hit(dest, part.AddComponent<BoxCollider>(), null);
+		Assert.Equal(hp, dest.HP);
+		Assert.Equal(120f, shot.Damage);
+	}
+}
