@@ -75,6 +75,9 @@ public static class Stages
 		stage.Levels.Add(Chapter(name, enemy));
 		stage.MainGem = Asset<Coin>("Gem");
 		stage.BigGem = Asset<Coin>("BigGem");
+		// A Coin's own Awake hides Pickable's, which would set the transform it spins.
+		stage.MainGem.objTransform = stage.MainGem.transform;
+		stage.BigGem.objTransform = stage.BigGem.transform;
 		stage.BigGem.Currency = 50;
 		stage.TimeScore = 60f;
 		stage.Exp = 100;

@@ -81,7 +81,7 @@ public static class Supports
 		return ai.gameObject;
 	}
 
-	// An allied creature: good side, no animations, one gun.
+	// An allied creature (the game's ally creature, which answers the AI's Ready): good side, no animations, one gun.
 	static T Ally<T>(string name, float hp) where T : AI
 	{
 		GameObject go = EngineHost.MakePrefab(new GameObject(name));
@@ -92,7 +92,7 @@ public static class Supports
 		box.size = Vector3.one * 0.3f;
 		box.center = Vector3.up * 0.15f;
 		Prefabs.Add<MeshRenderer>("Body", go);
-		Creature creature = go.AddComponent<Creature>();
+		Creature creature = go.AddComponent<KChopper>();
 		creature.dest = dest;
 		creature.animator = go.AddComponent<Animator>();
 		creature.move = go.AddComponent<MovementScript>();
@@ -129,9 +129,8 @@ public static class Supports
 	{
 		Helicopter gunship = Unit<Helicopter>("Gunship");
 		gunship.gameObject.AddComponent<Animation>();
-		GameObject gun = Prefabs.Child("Gun", gunship.gameObject);
-		gun.transform.localPosition = new Vector3(0f, 1.2f, -1.5f);
-		gunship.attack = Gun(gun, 30f, 1f);
+		gunship.attack = Gun(gunship.gameObject, 30f, 1f);
+		gunship.attack.origin.localPosition = new Vector3(0f, 1.2f, -1.5f);
 		return gunship.gameObject;
 	}
 
@@ -145,11 +144,14 @@ public static class Supports
 		return unit;
 	}
 
+	// A gun firing from a muzzle above its owner's feet.
 	static AttackScript Gun(GameObject owner, float damage, float cooldown)
 	{
 		AttackScript attack = owner.AddComponent<AttackScript>();
 		attack.weapon = Bullet(damage, 300f);
 		attack.Cooldown = attack.MaxCooldown = cooldown;
+		attack.origin = Prefabs.Child("Muzzle", owner).transform;
+		attack.origin.localPosition = Vector3.up * 0.25f;
 		return attack;
 	}
 

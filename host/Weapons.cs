@@ -112,8 +112,6 @@ public static class Weapons
 		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Sniper", config);
 		SniperWeapon bullet = Shot<SniperWeapon>("SniperShot", 0f);
 		bullet.GetComponent<Rigidbody>().isKinematic = true;
-		bullet.GetComponent<SphereCollider>().isTrigger = true;
-		bullet.GetComponent<AutoDestory>().Seconds = 0.5f;
 		gun.Attacks = new AttackScript[] { Attack<AttackSniperScript>(gun.gameObject, bullet, 1.2f) };
 		gun.ClipSize = 5;
 		gun.attackCooldown = 1.2f;
@@ -205,7 +203,8 @@ public static class Weapons
 		return attack;
 	}
 
-	// A player's shot: of the good side, reporting itself to the Grader, with a rigidbody and a small collider.
+	// A player's shot: of the good side, reporting itself to the Grader, with a rigidbody and a small trigger; one that
+	// hits nothing ends itself (its miss reported) before it leaves the board far behind.
 	public static T Shot<T>(string name, float speed) where T : Weapon
 	{
 		T shot = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
@@ -213,9 +212,11 @@ public static class Weapons
 		shot.Speed = speed;
 		shot.tag = "PlayerShoot";
 		shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
-		shot.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
+		SphereCollider collider = shot.gameObject.AddComponent<SphereCollider>();
+		collider.radius = 0.05f;
+		collider.isTrigger = true;
 		shot.gameObject.AddComponent<ReportShoot>();
-		shot.gameObject.AddComponent<AutoDestory>().Seconds = 3f;
+		shot.gameObject.AddComponent<AutoDestory>().Seconds = 0.5f;
 		return shot;
 	}
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 // The player in battle (J21): the HUD's buttons, the weapons' holds, clips and cooldowns, the player hit and killed.
@@ -10,18 +11,25 @@ public class PlayerTests : EngineTest
 		SaveTests.ForgetUser();
 	}
 
-	// A new user in battle on the demo's first chapter, from the start's menu: the wave of two stands at the board's
-	// centre, which the player faces.
-	internal static Enemy[] Battle()
+	// A new user in battle on the first chapter of the demo stage (of a campaign stage: the full game bought), from the
+	// start's menu: the wave of two stands at the board's centre, which the player faces.
+	internal static Enemy[] Battle(int stage = -4)
 	{
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
 		EngineHost.RunSeconds(2f);
 		Active<LanguageGUI>().LangChoose();
 		EngineHost.RunSeconds(1f);
+		if (stage > 0)
+		{
+			UnityPurchasing.MarkBoughtForTest("full_game_device");
+			User.ActiveUser();
+		}
 		Active<MenuGUI>().PlayClick();
 		EngineHost.RunSeconds(2f);
-		Object.FindObjectsOfType<ChapterButtonGUI>()[0].EnterPress();
+		Object.FindObjectsOfType<ChapterButtonGUI>().First(c => c.stage == stage && c.chapter == 1).EnterPress();
+		EngineHost.RunSeconds(1f);
+		Active<DifficultyGUI>()?.Medium();
 		Assert.True(EngineHost.RunUntil(() => Active<InOutWindowGUI>("ScannerGUI"), 20f));
 		Stages.See(true);
 		Assert.True(EngineHost.RunUntil(() => GameManager.InBattle && Object.FindObjectsOfType<Enemy>().Count(e => e.creature.WokeUp) == 2, 10f));
@@ -56,5 +64,43 @@ public class PlayerTests : EngineTest
 		HUD.FireRelease();
 		EngineHost.RunFrames(2);
 		Assert.False(player.isFiring);
+	}
+
+	[Fact]
+	public void TheShotgunFiresItsClipInBlastsThenWaitsOutItsReloadBeforeTheNext()
+	{
+		foreach (Enemy e in Battle())
+		{
+			e.FullHP = e.HP = 1000f;
+		}
+		BrustAttackScript shotgun = Assert.IsType<BrustAttackScript>(Player.Instance.attack);
+		int shots = 0;
+		shotgun.OnShot += () => shots++;
+		HUD.FirePress();
+		EngineHost.RunSeconds(1.3f);
+		Assert.Equal(shotgun.ClipSize, shots);
+		Assert.Equal(shotgun.ClipSize, shotgun.Ammo);
+		Assert.InRange(shotgun.CooldownPrecent(), 0f, 0.1f);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(shotgun.ClipSize, shots);
+		Assert.InRange(shotgun.CooldownPrecent(), 0.6f, 0.8f);
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(shotgun.ClipSize + 3, shots);
+		HUD.FireRelease();
+	}
+
+	[Fact]
+	public void AKilledPlayerShowsTheBigCrackAndIsOfferedARevival()
+	{
+		Battle();
+		Player player = Player.Instance;
+		player.TakeDamage(null, player.FullHP - 10f, null);
+		EngineHost.RunFrames(2);
+		Assert.True(PlayerTests.Active<HPPopupGUI>().popup.activeSelf);
+		player.TakeDamage(null, 10f, null);
+		Assert.True(player.dead);
+		EngineHost.RunSeconds(1f);
+		Assert.True(player.ScreenBigHitWidget.gameObject.activeSelf);
+		Assert.True(GUIManager.Instance.GetWindow(GUIManager.Instance.RevivalGUI));
 	}
 }

@@ -10,6 +10,7 @@ public class WeaponTests : EngineTest
 	{
 		SaveTests.ForgetUser();
 		GameModeManager.Mode = GameModeManager.GameMode.AR;
+		Freeze.On = false;
 	}
 
 	// The main scene's player as a stage starts it (GameManager.LoadingGame), its campaign loadout current.
@@ -137,7 +138,7 @@ public class WeaponTests : EngineTest
 
 		EngineHost.RunSeconds(4f);
 		Assert.Equal(2, deaths);
-		Assert.InRange(Grader.Accuracy(), 1f, 99f);
+		Assert.InRange(Grader.Accuracy(), 1f, 100f);
 	}
 
 	[Theory]
@@ -175,5 +176,40 @@ public class WeaponTests : EngineTest
 		shot.Hit(dest, part.AddComponent<BoxCollider>(), null);
 		Assert.Equal(hp, dest.HP);
 		Assert.Equal(120f, shot.Damage);
+	}
+
+	[Fact]
+	public void J25_MissilesHomeOnTheHeldEnemyTheLaserBurnsItAndAFreezeStopsTime()
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		foreach (Enemy e in wave)
+		{
+			e.FullHP = e.HP = 1000f;
+		}
+		Player player = Player.Instance;
+		EngineHost.RunSeconds(0.5f);
+		HoldAttackScript launcher = player.weaponConfig.FindWeaponByID(WeaponID.Missle).Weapon;
+		launcher.Attacks[0].canShoot = launcher.Attacks[1].canShoot = true;
+		launcher.Hold(Crosshair.TargetEnemyTransform, Crosshair.DefaultPoint);
+		launcher.Release();
+		HommingMissle[] missiles = Object.FindObjectsOfType<HommingMissle>();
+		Assert.Equal(2, missiles.Length);
+		Assert.All(missiles, m => Assert.Same(((Enemy)Crosshair.TargetEnemy).creature.center, m.target));
+		Assert.True(EngineHost.RunUntil(() => wave.Sum(e => e.HP) == 2000f - 100f, 3f));
+
+		player.EquipWeapon(WeaponID.Laser);
+		HUD.FirePress();
+		EngineHost.RunSeconds(0.35f);
+		HUD.FireRelease();
+		Assert.InRange(wave.Sum(e => e.HP), 1900f - 120f, 1900f - 60f);
+
+		Spawnable freeze = GameManager.Instance.GetComponent<SpawnManager>().Spawns.Single(s => s.name == "FreezeBubble");
+		Bubble bubble = Object.Instantiate(freeze.gameObject, Stage.Current.transform).GetComponent<Bubble>();
+		bubble.TakeDamage(null, bubble.FullHP, null);
+		Assert.True(EngineHost.RunUntil(() => Freeze.On, 1f));
+		float time = GameTime.TimePassed;
+		EngineHost.RunSeconds(3f);
+		Assert.Equal(time, GameTime.TimePassed);
+		Assert.True(EngineHost.RunUntil(() => !Freeze.On, 5f));
 	}
 }

@@ -19,7 +19,7 @@ public class MissleAttackScript : AttackScript
         // Align to target
         if (transformTarget)
         {
-            Creature creature = transformTarget.GetComponent<Creature>();
+            Creature creature = transformTarget.GetComponentInParent<Creature>();
             if (creature)
                 hom.target = creature.center.transform;
         }

@@ -118,6 +118,8 @@ public class WheelGUI : InOutWindowGUI
     public void Done()
     {
         this.done = true;
+        this.finished = true;
+        User.Current.Gems += this.Rewards[this.reward];
         base.GetComponent<AudioSource>().Stop();
         Extender.Play(this.WinSound);
         Extender.Play(this.WinSound2);
