@@ -21,6 +21,7 @@ public static class Scenes
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
 		RegisterStages();
 		Windows.Register();
+		Creatures.Register();
 	}
 
 	static void Splash()

@@ -571,7 +571,6 @@ public class Creature : NetworkBehaviour
 	public virtual IEnumerator Dead(float time) {
 		if (!dest.dead) {
 			dest.TakeDamage(null, dest.FullHP, null);
-		} else {
 			yield break;
 		}
 		if (deadAnimations > 0) {

@@ -32,6 +32,10 @@ namespace UnityEngine
 
 		public float speed = 1f;
 		public bool applyRootMotion;
+		public RuntimeAnimatorController runtimeAnimatorController;
+		AnimationClip clip;
+		float clipTime;
+		int clipEvent;
 		Dictionary<int, float> values = new Dictionary<int, float>();
 		int state, next;
 		float stateTime, nextTime, fadeTime, fadeLength;
@@ -40,6 +44,42 @@ namespace UnityEngine
 		void Update()
 		{
 			Advance(Time.deltaTime * speed);
+			PlayClip(Time.deltaTime * speed);
+		}
+
+		// A parameter set: the controller's state for its value, if it has one, starts its clip (a trigger is used up).
+		void Enter(int id, int value, bool trigger)
+		{
+			AnimationClip found = runtimeAnimatorController != null ? runtimeAnimatorController.Find(id, value) : null;
+			if (found != null)
+			{
+				clip = found;
+				clipTime = 0f;
+				clipEvent = 0;
+				if (trigger)
+				{
+					values[id] = 0f;
+				}
+			}
+		}
+
+		void PlayClip(float dt)
+		{
+			if (clip == null)
+			{
+				return;
+			}
+			AnimationClip playing = clip;
+			clipTime += dt;
+			while (clip == playing && clipEvent < playing.eventList.Count && playing.eventList[clipEvent].time <= clipTime)
+			{
+				AnimationEvent evt = playing.eventList[clipEvent++];
+				gameObject.SendMessage(evt.functionName, evt.intParameter, SendMessageOptions.DontRequireReceiver);
+			}
+			if (clip == playing && clipTime >= playing.length)
+			{
+				clip = null;
+			}
 		}
 
 		public static int StringToHash(string name)
@@ -85,12 +125,13 @@ namespace UnityEngine
 
 		public void SetInteger(string name, int value)
 		{
-			values[StringToHash(name)] = value;
+			SetInteger(StringToHash(name), value);
 		}
 
 		public void SetInteger(int id, int value)
 		{
 			values[id] = value;
+			Enter(id, value, false);
 		}
 
 		public int GetInteger(string name)
@@ -101,11 +142,13 @@ namespace UnityEngine
 		public void SetBool(string name, bool value)
 		{
 			values[StringToHash(name)] = value ? 1f : 0f;
+			Enter(StringToHash(name), value ? 1 : 0, false);
 		}
 
 		public void SetTrigger(string name)
 		{
 			values[StringToHash(name)] = 1f;
+			Enter(StringToHash(name), 1, true);
 		}
 
 		public void ResetTrigger(string name)

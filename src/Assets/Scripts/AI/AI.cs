@@ -16,8 +16,10 @@ public class AI : MonoBehaviour
 	public Vector3 target;
 	public Vector3 targetPoint;
 	public Vector3 center;
-	public GameObject rock;
-	public GameObject shield, shieldPrefab;
+	// What the AI took cover behind or raised, found or made at run time.
+	[HideInInspector]
+	public GameObject rock, shield;
+	public GameObject shieldPrefab;
 	public GameObject Particle;
 	public List<Vector3> Points = new List<Vector3>(), DrawPoints = new List<Vector3>();
 	public IEnumerator<Vector3> bezier;
@@ -31,7 +33,8 @@ public class AI : MonoBehaviour
 	public Vector3 lastHole;
 	public GameObject ScanLine;
 
-	// Older names of states, still used by ChopperAI (state != State.Default) and SupportAI (state != States.Idle).
+	// Older names of the state of an AI not yet started (both callers clear the queue of a unit that is already busy
+	// when it is called in: ChopperAI state != State.Default, SupportAI state != States.Idle).
 	public static class State
 	{
 		public const EntityState Default = EntityState.Null;
@@ -39,11 +42,11 @@ public class AI : MonoBehaviour
 
 	public static class States
 	{
-		public const EntityState Idle = EntityState.Idle;
+		public const EntityState Idle = EntityState.Null;
 	}
 
 	Creature _creature;
-	BehaviourTree commands;
+	BehaviourTree commands, wakingTree;
 	Targetable targetable;
 	float steps;
 
@@ -66,7 +69,15 @@ public class AI : MonoBehaviour
 		get { return commands ?? (commands = new BehaviourTree(this)); }
 	}
 
-	// Called again by subclasses to re-initialise.
+	BehaviourTree Waking
+	{
+		get { return wakingTree ?? (wakingTree = new BehaviourTree(this)); }
+	}
+
+	// Called again by subclasses to re-initialise ("ClearAndStop(); Awake();" in their Start): the queue is emptied and
+	// the creature (hidden by Creature.Start) wakes up alongside it, in state Starting, then Idle. The wake-up does not
+	// hold the queue: some never end (Goblin and KMummy keep turning to the stage). An AI that wakes its creature its
+	// own way (GolemAI, GolemBossAI) clears it in Start and does not call Awake again.
 	public virtual void Awake()
 	{
 		if (creature && !creature.ai)
@@ -77,6 +88,16 @@ public class AI : MonoBehaviour
 		{
 			random = new System.Random(Random.Range(int.MinValue, int.MaxValue));
 		}
+		ClearAndStop();
+		if (creature)
+		{
+			Waking.Add(Sequence(SetState(EntityState.Starting), WakeUp(), SetState(EntityState.Idle)));
+		}
+	}
+
+	IEnumerator WakeUp()
+	{
+		yield return creature.WakeUp(0f, 0f);
 	}
 
 	public virtual void Update()
@@ -93,6 +114,7 @@ public class AI : MonoBehaviour
 	{
 		for (steps += timeScale; steps >= 1f; steps--)
 		{
+			Waking.Tick();
 			Commands.Tick();
 		}
 	}
@@ -103,8 +125,8 @@ public class AI : MonoBehaviour
 		return creature && !creature.dest.dead && GameManager.Tracked();
 	}
 
-	// Queues a command after the others. The callers pass false or nothing as the second argument; it is never
-	// true in the game and its meaning is not shown, so it changes nothing.
+	// Queues a command after the others. The callers pass false or nothing as the second argument (none passes true,
+	// and nothing reads it back), so only its false case is used: a plain queued command.
 	public void Add(IEnumerator command, bool flag = false)
 	{
 		Commands.Add(command);
@@ -115,10 +137,11 @@ public class AI : MonoBehaviour
 		return Commands.Count;
 	}
 
-	// Drops the queued commands and stops the running one.
+	// Drops the queued commands and stops the running one (and the wake-up).
 	public void ClearAndStop()
 	{
 		Commands.Clear();
+		Waking.Clear();
 	}
 
 	BehaviourTree Run(IEnumerator routine)
