@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Creatures
 {
@@ -18,7 +19,40 @@ public static class Creatures
 		{ "TRex", s => Turning<KTrexBox>("TRex", EnemyID.TRex, s, 2) },
 		{ "Golem", s => Done(Golem<GolemAI>("Golem", EnemyID.Golem, s)) },
 		{ "GolemBoss", GolemBoss },
-		{ "ExplosiveBarrel", s => ExplosiveBarrel() }
+		{ "Ogger", Ogger },
+		{ "Gargoyle", s => Gargoyle<GargoyleAI>("Gargoyle", s) },
+		{ "GargoyleCrawl", s => Gargoyle<GargoyleCrawlAI>("GargoyleCrawl", s) },
+		{ "Gremlin", Gremlin },
+		{ "Archer", s => Archer<ArcherAI>("Archer", EnemyID.Archer, s) },
+		{ "ArcherBoss", s => Archer<ArcherBossAI>("ArcherBoss", EnemyID.ArcherBoss, s) },
+		{ "Skeleton", s => Skeleton<KSkeleton, ArcherAI>("Skeleton", EnemyID.Skeleton, s) },
+		{ "Cover", s => Skeleton<KSkeleton2, SimpleCoverAI>("Cover", EnemyID.Cover, s) },
+		{ "SkeletonMage", s => Skeleton<KSkeletonMage, ArcherAI>("SkeletonMage", EnemyID.SkeletonMage, s) },
+		{ "Suicide", Suicide },
+		{ "Fly", Fly },
+		{ "SphereBot", s => SphereBot("SphereBot", EnemyID.SphereBot, typeof(SphereEnemy), s) },
+		{ "EmpBot", s => SphereBot("EmpBot", EnemyID.EmpBot, typeof(SphereEMPEnemy), s) },
+		{ "SolidSphereBot", s => Ball<SolidSphereBot, SimpleAI>("SolidSphereBot", EnemyID.SolidSphereBot, s) },
+		{ "BilliardBall", s => Ball<BilliardBall, BilliardBallAI>("BilliardBall", EnemyID.BilliardBall, s) },
+		{ "Hover", Hover },
+		{ "Bomber", s => Steering<AirBomber>("Bomber", EnemyID.Bomber, s) },
+		{ "AirFighter", s => Steering<AirFighter>("AirFighter", EnemyID.AirFighter, s) },
+		{ "Kamikaze", Kamikaze },
+		{ "Vortex", s => Dragon<VortexAI>("Vortex", EnemyID.Vortex, s) },
+		{ "Dragon", s => Dragon<DragonAI>("Dragon", EnemyID.Dragon, s) },
+		{ "SpaceShip", SpaceShip },
+		{ "SmallMech", s => Mech<SmallMech, SmallMechAI>("SmallMech", EnemyID.SmallMech, s) },
+		{ "MechTwin", s => Mech<MechTwin, MechTwinAI>("MechTwin", EnemyID.MechTwin, s) },
+		{ "MechBoss", MechBoss },
+		{ "Turret", s => Turret<TurretAI>("Turret", EnemyID.Turret, s) },
+		{ "TurretBoss", s => Turret<TurretBossAI>("TurretBoss", EnemyID.TurretBoss, s) },
+		{ "Gladiator", Gladiator },
+		{ "GladiatorBoss", GladiatorBoss },
+		{ "RobotGem", RobotGem },
+		{ "ExplosiveBarrel", s => ExplosiveBarrel() },
+		{ "Pillar", s => Pillar() },
+		{ "PitStone", s => PitStone() },
+		{ "CoverRock", s => CoverRock() }
 	};
 
 	static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
@@ -28,10 +62,15 @@ public static class Creatures
 		get { return builders.Keys; }
 	}
 
-	// Forgets the prefabs of the last world and registers what the creatures load from Resources (their grid-out death).
+	// Forgets the prefabs of the last world and registers what the creatures load from Resources (their grid-in and
+	// grid-out effects and materials).
 	public static void Register()
 	{
 		built.Clear();
+		foreach (string path in new[] { "GridMat", "GridOutMat" })
+		{
+			EngineHost.RegisterResource(path, new Material(Shader.Find("Standard")) { name = path });
+		}
 		foreach (string path in new[] { "GridOut", "GridOutRed" })
 		{
 			GridOutEffect grid = Prefabs.Build<GridOutEffect>(path);
@@ -68,7 +107,7 @@ public static class Creatures
 		public RuntimeAnimatorController controller;
 	}
 
-	static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null)
+	static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
 		where TCreature : Creature where TAI : AI
 	{
 		var k = new Kit { go = EngineHost.MakePrefab(new GameObject(name)), controller = new RuntimeAnimatorController() };
@@ -84,11 +123,11 @@ public static class Creatures
 		k.creature.ai = k.ai;
 		k.creature.animator = animator;
 		k.creature.attack = new List<AttackScript>();
-		k.creature.move = k.go.AddComponent<MovementScript>();
+		k.creature.move = (MovementScript)k.go.AddComponent(movement ?? typeof(MovementScript));
 		k.creature.move.speed = speed;
 		GameObject body = Prefabs.Child("Body", k.go);
-		body.transform.localPosition = new Vector3(0f, 0.5f, 0f);
-		body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 0.5f);
+		body.transform.localPosition = new Vector3(0f, 0.55f, 0f);
+		body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.9f, 0.5f);
 		body.AddComponent<MeshRenderer>();
 		k.creature.center = Prefabs.Child("center", k.go).transform;
 		k.creature.center.localPosition = new Vector3(0f, 0.5f, 0f);
@@ -99,12 +138,16 @@ public static class Creatures
 		return k;
 	}
 
+	// References the prefabs leave empty: what the code finds or sets at run time (the network sync of a networked
+	// enemy, the AI's own creature and hole, an optional collision predictor).
+	static readonly string[] found = { "networkEnemy", "ship", "turret", "currentHole", "predictor" };
+
 	// The builder fills what the kit and the caller left unset.
 	static GameObject Done(Kit k)
 	{
 		foreach (Component c in new Component[] { k.enemy, k.creature, k.ai })
 		{
-			Prefabs.Fill(c, 0);
+			Prefabs.Fill(c, 0, found);
 		}
 		return k.go;
 	}
@@ -137,6 +180,19 @@ public static class Creatures
 		return clip;
 	}
 
+	// A clip whose curves raise the animator's float parameters to 1 at its middle and back to 0 at its end: the
+	// "Ready" and "ArrowReady" curves that time a shot inside an attack animation.
+	static AnimationClip Curves(Kit k, string parameter, int value, float length, params string[] floats)
+	{
+		var clip = new AnimationClip { length = length };
+		foreach (string f in floats)
+		{
+			clip.SetCurve("", typeof(Animator), f, new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(length / 2f, 1f), new Keyframe(length, 0f)));
+		}
+		k.controller.AddState(parameter, value, clip);
+		return clip;
+	}
+
 	// A projectile prefab: a trigger sphere on a rigidbody without gravity, fired at its target (Weapon.Fire gives it
 	// Speed * 0.02 / mass units a second).
 	static T Projectile<T>(string name, float damage = 10f, float speed = 5f) where T : Weapon
@@ -161,11 +217,27 @@ public static class Creatures
 		return bullet;
 	}
 
-	// Goblin and mummy: run to an explosive barrel and set it off (GoblinAI); a hand attack.
+	// A laser: drawn from the origin to the target point and hitting the target at once.
+	static LaserWeapon Laser()
+	{
+		LaserWeapon laser = Prefabs.Build<LaserWeapon>("Laser");
+		laser.Side = Side.Bad;
+		laser.Damage = 10f;
+		laser.directWeaponHit = true;
+		laser.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		return laser;
+	}
+
+	// Goblin and mummy: run to an explosive barrel and set it off (GoblinAI); a hand attack; a laser burns the goblin up
+	// (LaserEffect).
 	static GameObject Goblin<T>(string name, EnemyID id, int stage) where T : Creature
 	{
 		Kit k = New<T, GoblinAI>(name, id, stage);
 		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		if (k.creature is Goblin)
+		{
+			Prefabs.Fill(k.go.AddComponent<LaserEffect>(), 0);
+		}
 		GoblinAI ai = (GoblinAI)k.ai;
 		ai.run = true;
 		Done(k);
@@ -202,6 +274,8 @@ public static class Creatures
 		Clip(k, "Attack", 4, 0.3f, "AttackAnimation", 3);
 		Clip(k, "Sleep", 1, 0.2f, "SleepStarting");
 		Golem golem = (Golem)k.creature;
+		Prefabs.Child("SittingCenter", k.go).transform.localPosition = k.creature.center.localPosition;
+		golem.AstroidParticle = Prefabs.Add<ParticleSystem>("AstroidParticle", k.go).gameObject;
 		golem.ImpactParticle = EngineHost.MakePrefab(new GameObject("AstroidHole"));
 		AstroidHole hole = golem.ImpactParticle.AddComponent<AstroidHole>();
 		Prefabs.Fill(hole, 0);
@@ -214,6 +288,7 @@ public static class Creatures
 		Kit k = Golem<GolemBossAI>("GolemBoss", EnemyID.GolemBoss, stage);
 		((GolemBossAI)k.ai).GolemPrefab = Prefab<Golem>("Golem", stage);
 		Clip(k, "Summon", 1, 0.3f, "Summon");
+		Clip(k, "Wake", 1, 1f, "WakeUpBoss");
 		return Done(k);
 	}
 
@@ -227,5 +302,455 @@ public static class Creatures
 		barrel.side = Side.Bad;
 		barrel.gameObject.AddComponent<BoxCollider>();
 		return point.gameObject;
+	}
+
+	// The ogre: jumps about the board and attacks; its power attack fans three lasers.
+	static GameObject Ogger(int stage)
+	{
+		Kit k = New<Ogger, OggerAI>("Ogger", EnemyID.Ogger, stage);
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		Attack<AttackScriptAnimated>(k, 2, Bullet());
+		Attack<AttackScript>(k, 3, Laser());
+		return Done(k);
+	}
+
+	// Gargoyles: ride the pit stone up and keep it between themselves and the player (GargoyleAI), or crawl out of the
+	// ground and attack (GargoyleCrawlAI); a fire and a claw attack.
+	static GameObject Gargoyle<TAI>(string name, int stage) where TAI : AI
+	{
+		Kit k = New<KGargoyle, TAI>(name, EnemyID.Gargoyle, stage);
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		Attack<AttackScriptAnimated>(k, 2, Bullet());
+		GargoyleAI ai = k.ai as GargoyleAI;
+		if (ai)
+		{
+			ai.rockRadius = 0.5f;
+		}
+		return Done(k);
+	}
+
+	// The stone in the gargoyles' pit, as their stage holds it: it sinks and rises with the gargoyle on board.
+	static GameObject PitStone()
+	{
+		global::PitStone stone = Prefabs.Build<global::PitStone>("PitStone");
+		stone.gameObject.AddComponent<AudioSource>();
+		stone.upHeight = 0.5f;
+		stone.isDown = true;
+		stone.Stone.gameObject.AddComponent<MeshRenderer>();
+		return stone.gameObject;
+	}
+
+	// The gremlin: digs a hole, pops out of it, shoots or throws, and hides again (GremlinAI); its clips: "Exit" (the
+	// jump into the hole, timed by Ready), "Dig" (the state "dig").
+	static GameObject Gremlin(int stage)
+	{
+		Kit k = New<Gremlin, GremlinAI>("Gremlin", EnemyID.Gremlin, stage);
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		Attack<AttackScript>(k, 2, Bullet());
+		Curves(k, "Exit", 1, 0.8f, "Ready");
+		Curves(k, "Dig", 1, 0.5f).name = "dig";
+		Hole hole = Prefabs.Build<Hole>("Hole");
+		hole.side = Side.Neutral;
+		hole.FullHP = 1f;
+		hole.crackles.AddComponent<MeshRenderer>();
+		hole.fadeOut = hole.cracklesFadeOut;
+		((GremlinAI)k.ai).holePrefab = hole;
+		return Done(k);
+	}
+
+	// Archers: take cover behind the stage's rocks (ArcherAI) or slide between them (ArcherBossAI); a volley of three
+	// arrows (clip curves ArrowReady, Ready) and a sword power attack along the ground.
+	static GameObject Archer<TAI>(string name, EnemyID id, int stage) where TAI : AI
+	{
+		Kit k = New<KArcher, TAI>(name, id, stage);
+		Attack<AttackScript>(k, 1, Bullet());
+		Attack<AttackScript>(k, 2, Bullet());
+		Curves(k, "Attack", 1, 0.8f, "ArrowReady", "Ready");
+		Curves(k, "Attack", 2, 0.8f, "Ready");
+		KArcher archer = (KArcher)k.creature;
+		archer.Sword = Prefabs.Add<MeshRenderer>("Sword", k.go).gameObject;
+		archer.GlitchParticle = Prefabs.Add<ParticleSystem>("GlitchParticle", k.go).gameObject;
+		archer.GlitchParticle.AddComponent<TrailRenderer>();
+		Cover(k.ai);
+		return Done(k);
+	}
+
+	static void Cover(AI ai)
+	{
+		ArcherAI archer = ai as ArcherAI;
+		if (archer)
+		{
+			archer.attackDelay = 1f;
+		}
+		ArcherBossAI boss = ai as ArcherBossAI;
+		if (boss)
+		{
+			boss.rockRadius = 0.5f;
+		}
+		SimpleCoverAI cover = ai as SimpleCoverAI;
+		if (cover)
+		{
+			cover.rockRadius = 0.5f;
+		}
+	}
+
+	// Skeletons: an archer (its bow timed by the clip curve Ready, or Arrow then Ready) and a mage; they take cover.
+	static GameObject Skeleton<T, TAI>(string name, EnemyID id, int stage) where T : Creature where TAI : AI
+	{
+		Kit k = New<T, TAI>(name, id, stage);
+		if (k.creature is KSkeletonMage)
+		{
+			Attack<AttackScriptAnimated>(k, 1, Bullet());
+		}
+		else
+		{
+			Attack<AttackScript>(k, 1, Bullet());
+			Curves(k, "Attack", 1, 0.8f, "Arrow", "Ready");
+		}
+		Cover(k.ai);
+		return Done(k);
+	}
+
+	// A rock of the stage that archers and cover shooters hide behind.
+	static GameObject CoverRock()
+	{
+		Cover cover = Prefabs.Build<global::Cover>("CoverRock");
+		cover.Radius = 0.5f;
+		cover.gameObject.AddComponent<BoxCollider>();
+		return cover.gameObject;
+	}
+
+	// The suicide runner: a robot that runs at the player, faster and faster, and turns into a fly (SuicideAI).
+	static GameObject Suicide(int stage)
+	{
+		Kit k = New<Bot, SuicideAI>("Suicide", EnemyID.Suicide, stage, 0.5f);
+		Robot(k);
+		((SuicideAI)k.ai).flyPrefab = Prefab<Enemy>("Fly", stage);
+		return Done(k);
+	}
+
+	// A robot (Bot) with its force field, which swells and fades when it dies.
+	static void Robot(Kit k)
+	{
+		Bot bot = (Bot)k.creature;
+		bot.AwakeAnimationTime = 0.5f;
+		bot.ForceField = Prefabs.Add<MeshRenderer>("ForceField", k.go).gameObject;
+	}
+
+	// The fly: flies at the player (FlyToPlayer, added by the runner) and hurts on contact.
+	static GameObject Fly(int stage)
+	{
+		Kit k = New<KFly, AI>("Fly", EnemyID.Fly, stage, 2f);
+		Attack<AttackScript>(k, 1, Bullet());
+		((KFly)k.creature).Damage = 15f;
+		return Done(k);
+	}
+
+	// Sphere robots: roll in, open their shell and shoot (moved by their chapter; SimpleAI attacks); shots hurt only an
+	// open sphere, the EMP bot only EMP shots.
+	static GameObject SphereBot(string name, EnemyID id, Type enemy, int stage)
+	{
+		Kit k = New<global::SphereBot, SimpleAI>(name, id, stage, 1f, enemy);
+		((global::SphereBot)k.creature).AwakeAnimationTime = 0.5f;
+		((global::SphereBot)k.creature).ForceField = Prefabs.Add<MeshRenderer>("ForceField", k.go).gameObject;
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		k.ai.autoAttack = true;
+		return Done(k);
+	}
+
+	// Balls rolled by physics: the solid sphere bot (stands up as a robot when it lies still and shoots) and the
+	// billiard ball.
+	static GameObject Ball<T, TAI>(string name, EnemyID id, int stage) where T : Creature where TAI : AI
+	{
+		Kit k = New<T, TAI>(name, id, stage, 1f, typeof(BilliardEnemy));
+		k.go.AddComponent<Rigidbody>();
+		k.go.AddComponent<SphereCollider>().center = k.creature.center.localPosition;
+		SolidSphereBot bot = k.creature as SolidSphereBot;
+		if (bot)
+		{
+			bot.DragPerHits = new[] { 1f, 2f, 4f };
+			Attack<AttackScriptAnimated>(k, 1, Bullet());
+			k.ai.autoAttack = true;
+		}
+		return Done(k);
+	}
+
+	// A body flying by forces: a rigidbody without gravity.
+	static Rigidbody Flying(Kit k)
+	{
+		Rigidbody body = k.go.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.drag = 1f;
+		body.angularDrag = 2f;
+		return body;
+	}
+
+	static AnimationCurve Rise()
+	{
+		return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+	}
+
+	// The hover drone: takes one of four slots around the board and fires in volleys (HoverAI).
+	static GameObject Hover(int stage)
+	{
+		Kit k = New<KChopper, HoverAI>("Hover", EnemyID.Hover, stage);
+		Flying(k);
+		HoverAI ai = (HoverAI)k.ai;
+		ai.MaxVelocity = 1f;
+		ai.MaxForce = 2f;
+		Attack<AttackScript>(k, 1, Bullet());
+		return Done(k);
+	}
+
+	// Flyers steered by forces: they seek the board, orbit it and turn to strafe the player (SteeringAI).
+	static GameObject Steering<T>(string name, EnemyID id, int stage) where T : Creature
+	{
+		Kit k = New<T, SteeringAI>(name, id, stage);
+		Flying(k).mass = 2f;
+		SteeringAI ai = (SteeringAI)k.ai;
+		ai.MaxVelocity = 1.5f;
+		ai.MaxForce = 3f;
+		ai.ForwardForce = 1f;
+		ai.TorqueForce = 1f;
+		ai.ZTorqueForce = 0.5f;
+		Attack<AttackScript>(k, 1, Bullet());
+		return Done(k);
+	}
+
+	// The kamikaze bomber the mothership launches: itself a weapon, it flies at the player (BomberAI).
+	static GameObject Kamikaze(int stage)
+	{
+		Kit k = New<AirBomber, BomberAI>("Kamikaze", EnemyID.Kamikaze, stage, 1f, null, typeof(KamikazeAdjustment));
+		Flying(k).drag = 0f;
+		Weapon weapon = k.go.AddComponent<Weapon>();
+		weapon.Side = Side.Bad;
+		((BomberAI)k.ai).ForwardForce = 1f;
+		return Done(k);
+	}
+
+	// Dragons and the vortex: fly up off the board and attack with dashes (DragonAI, VortexAI).
+	static GameObject Dragon<TAI>(string name, EnemyID id, int stage) where TAI : AI
+	{
+		Kit k = New<KDragon, TAI>(name, id, stage);
+		((KDragon)k.creature).isVortex = k.ai is VortexAI;
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		Attack<AttackScriptAnimated>(k, 2, Bullet());
+		DragonAI dragon = k.ai as DragonAI;
+		if (dragon)
+		{
+			dragon.HeightPointsUp = new List<float> { 1f, 1.2f };
+			dragon.HeightPointsDown = new List<float> { 1.2f, 1f };
+			dragon.radiuses = new[] { 1.2f, 1.5f };
+		}
+		VortexAI vortex = k.ai as VortexAI;
+		if (vortex)
+		{
+			vortex.HeightPointsUp = new List<float> { 1f, 1.2f };
+			vortex.HeightPointsDown = new List<float> { 1.2f, 1f };
+			vortex.radiuses = new[] { 1.2f, 1.5f };
+		}
+		return Done(k);
+	}
+
+	// The mothership: comes out of a portal, hovers over the board, fires from its three turrets (each an enemy of its
+	// own) and launches kamikaze bombers from its hangar; below its last hit points it escapes through a portal.
+	static GameObject SpaceShip(int stage)
+	{
+		Kit k = New<FatherShip, FatherShipAI>("SpaceShip", EnemyID.SpaceShip, stage, 1f, null, typeof(SpaceShipAdjustment));
+		Flying(k);
+		FatherShip ship = (FatherShip)k.creature;
+		FatherShipAI ai = (FatherShipAI)k.ai;
+		ai.MaxVelocity = 1f;
+		ai.MaxForce = 2f;
+		ai.bomberPrefab = Prefab<Enemy>("Kamikaze", stage);
+		var turrets = new Enemy[3];
+		for (int i = 0; i < 3; i++)
+		{
+			Enemy turret = turrets[i] = Prefabs.Add<Enemy>("Turret" + i, k.go);
+			turret.transform.localPosition = new Vector3(i - 1f, 0f, 0.3f);
+			turret.creature = ship;
+			turret.side = Side.Bad;
+			turret.FullHP = 30f;
+			turret.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
+			Attack<AttackScript>(k, i + 1, Bullet()).origin = Prefabs.Child("Cannon", turret.gameObject).transform;
+		}
+		ship.Turret = turrets[1];
+		ship.LeftTurret = turrets[0];
+		ship.RightTurret = turrets[2];
+		ship.BombersOrigins = new[] { Prefabs.Child("Hangar0", k.go).transform, Prefabs.Child("Hangar1", k.go).transform };
+		ship.BombersOriginsExtra = new[] { Prefabs.Child("Hangar2", k.go).transform };
+		PortalParticle portal = Prefabs.Build<PortalParticle>("Portal");
+		portal.openCurve = portal.closeCurve = Rise();
+		portal.particles = new GameObject[0];
+		ship.portalPrefab = ship.portalVRPrefab = portal;
+		return Done(k);
+	}
+
+	// A shield the mechs raise in front of themselves: stops the player's shots.
+	static GameObject Shield(string name)
+	{
+		Shield shield = Prefabs.Build<global::Shield>(name);
+		shield.side = Side.Bad;
+		shield.FullHP = 1f;
+		BoxCollider wall = shield.gameObject.AddComponent<BoxCollider>();
+		wall.size = new Vector3(1f, 1f, 0.1f);
+		wall.isTrigger = true;
+		shield.gridOut = null;
+		shield.tweener = null;
+		return shield.gameObject;
+	}
+
+	// Mechs: land as a meteor, walk by forces to their slot, shoot the player from their turret top and shield
+	// themselves; lasers shoot down the player's grenades. The small mech flies (HoverAI) once its legs are gone; twin
+	// mechs fly up together to fire a spinning laser.
+	static GameObject Mech<T, TAI>(string name, EnemyID id, int stage) where T : SmallMech where TAI : AI
+	{
+		Kit k = New<T, TAI>(name, id, stage);
+		Flying(k).drag = 3f;
+		SmallMech mech = (SmallMech)k.creature;
+		mech.TopLookAt = Prefabs.Child("TopLookAt", (mech.Top = Prefabs.Child("Top", k.go).transform).gameObject).transform;
+		mech.Top.localPosition = new Vector3(0f, 0.8f, 0f);
+		mech.AstroidParticle = Prefabs.Add<ParticleSystem>("AstroidParticle", k.go).gameObject;
+		mech.LeftArm = Part("LeftArm", mech.Top, new Vector3(-0.35f, 0f, 0f), Vector3.one * 0.3f);
+		mech.RightArm = Part("RightArm", mech.Top, new Vector3(0.35f, 0f, 0f), Vector3.one * 0.3f);
+		for (int i = 1; i <= 3; i++)
+		{
+			Attack<AttackScript>(k, i, Bullet()).transform.SetParent(mech.TopLookAt, false);
+		}
+		k.ai.shieldPrefab = Shield("MechShield");
+		k.ai.thrusters = new[] { Prefabs.Child("Thruster0", k.go), Prefabs.Child("Thruster1", k.go) };
+		SmallMechAI small = k.ai as SmallMechAI;
+		if (small)
+		{
+			small.FowardForce = 3f;
+			small.TorqueForce = 2f;
+			small.SteeringForce = 5f;
+			small.MaxVelocity = 0.8f;
+			HoverAI hover = k.go.AddComponent<HoverAI>();
+			hover.enabled = false;
+			hover.MaxVelocity = 1f;
+			hover.MaxForce = 2f;
+			small.hoverAI = hover;
+			small.Legs = Part("Legs", k.go.transform, new Vector3(0f, 0.3f, 0f), new Vector3(0.5f, 0.4f, 0.5f));
+		}
+		MechTwinAI twin = k.ai as MechTwinAI;
+		if (twin)
+		{
+			twin.forwardForce = 3f;
+			twin.torqueForce = 2f;
+			twin.steeringForce = 5f;
+			twin.maxVelocity = 0.8f;
+		}
+		Done(k);
+		k.ai.Thruster.SetActive(false);
+		foreach (GameObject thruster in k.ai.thrusters)
+		{
+			thruster.SetActive(false);
+		}
+		return k.go;
+	}
+
+	// A part of a mech that can be shot off: hit points of its own and a collider.
+	static Destroyable Part(string name, Transform parent, Vector3 at, Vector3 size)
+	{
+		Destroyable part = Prefabs.Add<Destroyable>(name, parent.gameObject);
+		part.transform.localPosition = at;
+		part.side = Side.Bad;
+		part.FullHP = 50f;
+		part.gameObject.AddComponent<BoxCollider>().size = size;
+		return part;
+	}
+
+	// The mech boss: an earthquake behind a shield until it is hit (its looping clip's EarthquakeEvent), a charged big
+	// shot and its normal attack (MechBossAI).
+	static GameObject MechBoss(int stage)
+	{
+		Kit k = New<global::MechBoss, MechBossAI>("MechBoss", EnemyID.MechBoss, stage);
+		Flying(k).drag = 5f;
+		global::MechBoss boss = (global::MechBoss)k.creature;
+		boss._awakeAnimationTime = 0.5f;
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		Attack<AttackScriptAnimated>(k, 2, Bullet());
+		Clip(k, "Attack1", 1, 0.2f, "ChargeShotEvent", 1);
+		var quake = new AnimationClip { length = 1f, wrapMode = WrapMode.Loop };
+		quake.AddEvent(new AnimationEvent { time = 0.5f, functionName = "EarthquakeEvent", intParameter = 1 });
+		k.controller.AddState("Earthquake", 1, quake);
+		GameObject shield = Shield("MechBossShield");
+		ShieldGenerator generator = shield.AddComponent<ShieldGenerator>();
+		Prefabs.Fill(generator, 0);
+		generator.curve = generator.curveRotation = Rise();
+		var controller = new RuntimeAnimatorController();
+		var raise = new AnimationClip { length = 0.5f };
+		raise.AddEvent(new AnimationEvent { time = 0f, functionName = "StartParticle" });
+		controller.AddState("", 0, raise);
+		shield.AddComponent<Animator>().runtimeAnimatorController = controller;
+		boss.shieldPrefab = shield;
+		k.go.AddComponent<SlowMotionDeath>();
+		return Done(k);
+	}
+
+	// Turrets: turn their cannon to the player and fire; with other turrets about they hide in turn (TurretAI); the boss
+	// alternates laser and missiles (TurretBossAI).
+	static GameObject Turret<TAI>(string name, EnemyID id, int stage) where TAI : TurretAI
+	{
+		Kit k = New<global::Turret, TAI>(name, id, stage);
+		global::Turret turret = (global::Turret)k.creature;
+		turret.IsBoss = typeof(TAI) == typeof(TurretBossAI);
+		turret.CannonLookAt = Prefabs.Child("Cannon", k.go).transform;
+		turret.CannonLookAt.localPosition = k.creature.center.localPosition;
+		Attack<AttackScript>(k, 1, turret.IsBoss ? (Weapon)Laser() : Bullet()).transform.SetParent(turret.CannonLookAt, false);
+		Attack<AttackScript>(k, 2, Bullet()).transform.SetParent(turret.CannonLookAt, false);
+		((TurretAI)k.ai).CanHide = !turret.IsBoss;
+		return Done(k);
+	}
+
+	// Gladiators: hide behind the pillars of their chapter, peek out to attack, run between pillars, fly up and strike
+	// (GladiatorAI).
+	static GameObject Gladiator(int stage)
+	{
+		Kit k = New<global::Gladiator, GladiatorAI>("Gladiator", EnemyID.Gladiator, stage, 1f, null, typeof(GladiatorAdjustment));
+		global::Gladiator gladiator = (global::Gladiator)k.creature;
+		gladiator.ShortFlightCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+		gladiator.ThrustersParticles = Prefabs.Add<ParticleSystem>("ThrustersParticles", k.go).gameObject;
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		GladiatorAI ai = (GladiatorAI)k.ai;
+		ai._canFlyUp = true;
+		return Done(k);
+	}
+
+	// A pillar of the gladiators' chapter, with the hiding and attack radiuses of its two slots.
+	static GameObject Pillar()
+	{
+		Pillar pillar = Prefabs.Build<global::Pillar>("Pillar");
+		pillar.Radiuses = new[] { 0.4f, 0.5f };
+		pillar.AttackRadiuses = new[] { 0.6f, 0.7f };
+		pillar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 1f, 0.3f);
+		return pillar.gameObject;
+	}
+
+	// The gladiator boss: hovers and wanders by forces, fires, rams the player, and teleports away when hit
+	// (GladiatorBossAI).
+	static GameObject GladiatorBoss(int stage)
+	{
+		Kit k = New<global::GladiatorBoss, GladiatorBossAI>("GladiatorBoss", EnemyID.GladiatorBoss, stage, 1f, null, typeof(GladiatorAdjustment));
+		GladiatorBossAI ai = (GladiatorBossAI)k.ai;
+		ai.rigid = Flying(k);
+		ai.boostParticles = new ParticleSystem[0];
+		Prefabs.Add<PShadow>("Shadow", k.go);
+		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		k.go.AddComponent<SlowMotionDeath>();
+		return Done(k);
+	}
+
+	// The gem robot: circles the board carrying gems, drops them when hit and runs away after enough hits (RobotGemAI).
+	static GameObject RobotGem(int stage)
+	{
+		Kit k = New<Bot, RobotGemAI>("RobotGem", EnemyID.RobotGem, stage, 0.5f, null, null, typeof(WalkingSim.Components.PhysicalMovement));
+		Robot(k);
+		((RobotGemAI)k.ai).radius = 1f;
+		GemDropper gems = k.go.AddComponent<GemDropper>();
+		gems.ByHits = 3;
+		Prefabs.Fill(gems, 0);
+		return Done(k);
 	}
 }

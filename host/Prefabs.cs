@@ -36,15 +36,16 @@ public static class Prefabs
 
 	// Fills the game's serialized GameObject, Transform and Component fields left unset (and shown in the inspector) with
 	// children of their types.
-	// A child's own game fields are filled one level down; the game's singletons (found at run time) are left unset.
-	public static void Fill(Component c, int depth)
+	// A child's own game fields are filled one level down; the game's singletons (found at run time) are left unset, and
+	// so are the fields named in leave (references the prefab leaves empty, set or found by the code at run time).
+	public static void Fill(Component c, int depth, params string[] leave)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				Type type = f.FieldType;
-				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+				if (Array.IndexOf(leave, f.Name) >= 0 || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))
 					|| !typeof(UnityEngine.Object).IsAssignableFrom(type) || (UnityEngine.Object)f.GetValue(c) != null)
 				{
 					continue;

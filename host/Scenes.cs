@@ -111,13 +111,20 @@ public static class Scenes
 			f.SetValue(guiManager, Link(f.Name));
 		}
 
-		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders.
+		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders (the
+		// ground and the board's slab: flat boxes whose tops are the board's plane).
 		GameObject boardGo = Root("Board");
 		Board board = boardGo.AddComponent<Board>();
 		Add<ImageTargetBehaviour>("dmx", boardGo).TrackableName = "dmx";
-		board.GroundCollider = Add<BoxCollider>("Ground", boardGo).gameObject;
+		BoxCollider ground = Add<BoxCollider>("Ground", boardGo);
+		ground.size = new Vector3(20f, 1f, 20f);
+		ground.center = new Vector3(0f, -0.5f, 0f);
+		board.GroundCollider = ground.gameObject;
 		board.GroundCollider.layer = LayerMask.NameToLayer("Ground");
-		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
+		BoxCollider slab = Add<BoxCollider>("BoardCollider", boardGo);
+		slab.size = new Vector3(5f, 0.1f, 5f);
+		slab.center = new Vector3(0f, -0.05f, 0f);
+		board.BoardCollider = slab.gameObject;
 
 		foreach (GameObject go in roots)
 		{

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J28: the creature framework, through enemy prefabs in a level (EnemyTest).
+// J28: the creature framework, through the enemies' prefabs in a level (EnemyTest).
 public class CreatureTests : EnemyTest
 {
 	[Fact]
@@ -11,9 +13,8 @@ public class CreatureTests : EnemyTest
 		EngineHost.RunFrames(1);
 		Assert.Equal(90f, spider.dest.FullHP);
 		Assert.Equal(8f * 0.6f, spider.attack[0].weapon.Damage, 3);
-		Assert.Equal(1.4f, spider.attack[0].Cooldown, 3);
 		Assert.False(spider.renderers[0].enabled && spider.WokeUp);
-		spider.dest.TakeDamage(null, 40f, null);
+		Shoot(spider, 40f);
 		Assert.Equal(90f, spider.dest.HP);
 
 		EngineHost.RunSeconds(2f);
@@ -22,12 +23,40 @@ public class CreatureTests : EnemyTest
 		Assert.True(spider.IsLookingAt(player.transform, 10f));
 		Assert.True(Shots() > 0);
 
-		spider.dest.TakeDamage(null, 40f, null);
+		Shoot(spider, 40f);
 		Assert.Equal(50f, spider.dest.HP);
-		spider.dest.TakeDamage(null, 60f, null);
+		Shoot(spider, 60f);
 		Assert.True(spider.dest.dead);
 		EngineHost.RunFrames(2);
 		Assert.True(spider == null);
+	}
+
+	public static IEnumerable<object[]> Enemies()
+	{
+		return Creatures.Names.Where(n => Creatures.Prefab<Creature>(n) && n != "Suicide").Select(n => new object[] { n });
+	}
+
+	// Each enemy of the stages (the suicide runner turns into a fly instead, GroundEnemyTests), from its prefab, with the
+	// stage objects it needs about: its HP from the balance data, awake, hit, and removed (or put away) by its death.
+	[Theory]
+	[MemberData(nameof(Enemies))]
+	public void EveryEnemyWakesIsHitAndDies(string name)
+	{
+		Spawn<PitStone>("PitStone", Vector3.zero);
+		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
+		Creature creature = Spawn<Creature>(name, new Vector3(0.3f, 0f, 0.3f));
+		EnemyData data = PowerManager.GetEnemyData(GameID.Robots, 1, creature.GetComponent<PowerAdjustment>().id);
+		Assert.Equal(data.hp, creature.dest.FullHP);
+		Assert.True(Until(() => creature.WokeUp, 8f));
+		Assert.Contains(creature.renderers, r => r.enabled);
+		EngineHost.RunSeconds(1.5f);
+
+		int hits = 0;
+		creature.dest.HitEvent += (w, c) => hits++;
+		Shoot(creature, 1f);
+		Assert.Equal(1, hits);
+		creature.dest.Kill();
+		Assert.True(Until(() => !creature || !creature.gameObject.activeInHierarchy, 8f));
 	}
 
 	[Fact]
@@ -54,5 +83,55 @@ public class CreatureTests : EnemyTest
 		EngineHost.RunSeconds(1.5f);
 		Assert.Equal(EntityState.Idle, ai.state);
 		Assert.Equal(0, ai.CommandsCount());
+	}
+
+	// PowerAdjustment: HP from the stage's row, the attack's damage and speed from its columns, scaled with the cooldown by
+	// the difficulty level of the chapter (stage 1 chapter 1: easy 1, medium 2, hard 3).
+	[Theory]
+	[InlineData(1, GameManager.Difficulty.Easy, 90f, 8f * 0.6f, 3f * 0.8f, 1.4f)]
+	[InlineData(1, GameManager.Difficulty.Hard, 90f, 8f, 3f, 1f)]
+	[InlineData(3, GameManager.Difficulty.Medium, 135f, 12f * 0.8f, 3f * 0.9f, 1.2f)]
+	public void BalanceComesFromTheStageRowAndTheDifficulty(int stageNumber, GameManager.Difficulty difficulty, float hp, float damage, float speed, float cooldown)
+	{
+		GameManager.Instance.difficulty = difficulty;
+		KSpider spider = Object.Instantiate(Creatures.Prefab<KSpider>("Spider", stageNumber));
+		Assert.Equal(hp, spider.dest.FullHP);
+		Assert.Equal(hp, spider.dest.HP);
+		Assert.Equal(damage, spider.attack[0].weapon.Damage, 3);
+		Assert.Equal(speed, spider.attack[0].weapon.Speed, 3);
+		Assert.Equal(cooldown, spider.attack[0].Cooldown, 3);
+	}
+
+	// The death handlers run by priority: the first that takes the death over ends the chain. A laser kill is the
+	// LaserEffect's (priority 0: the goblin burns red and bursts after a second), any other the creature's default
+	// (priority 5: the goblin drops at once).
+	[Theory]
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void ALaserDeathTakesOverTheDefaultDeath(bool laser, bool burning)
+	{
+		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
+		Goblin goblin = Spawn<Goblin>("Goblin", new Vector3(1f, 0f, 1f));
+		Assert.True(Until(() => goblin.WokeUp, 3f));
+		Weapon shot = laser ? new GameObject("Laser").AddComponent<LaserWeapon>() : new GameObject("Shot").AddComponent<Weapon>();
+		goblin.dest.TakeDamage(shot, 1000f, null);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(burning, goblin != null);
+		EngineHost.RunSeconds(1f);
+		Assert.True(goblin == null);
+	}
+
+	// A boss's SlowMotionDeath (priority -1) slows the game and gives the death on to the next handlers; time runs at full
+	// speed again a little later.
+	[Fact]
+	public void ABossDeathSlowsTheGameAndPassesTheDeathOn()
+	{
+		MechBoss boss = Spawn<MechBoss>("MechBoss", new Vector3(0f, 0f, 1f));
+		Assert.True(Until(() => boss.WokeUp, 5f));
+		boss.dest.Kill();
+		Assert.Equal(0.25f, Time.timeScale);
+		EngineHost.RunFrames(2);
+		Assert.True(boss == null);
+		Assert.True(Until(() => Time.timeScale == 1f, 5f));
 	}
 }

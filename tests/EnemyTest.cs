@@ -1,12 +1,14 @@
+using System.Linq;
 using UnityEngine;
 using Vuforia;
 
 // The level the enemies live in, as GameManager sets one up when a stage starts: the main scene with the board in view,
-// the local player at the camera, a stage and its chapter (stage 1, chapter 1, easy).
+// the local player at the camera, a stage (its lives and main gem as its prefab holds them) and its chapter (stage 1,
+// chapter 2, easy: chapter 1 is the tutorial).
 public abstract class EnemyTest : EngineTest
 {
 	protected readonly Stage stage;
-	protected readonly Chapter chapter;
+	protected Chapter chapter;
 	protected readonly Player player;
 
 	protected EnemyTest()
@@ -16,7 +18,8 @@ public abstract class EnemyTest : EngineTest
 		EngineHost.LoadScene("Loading");
 		EngineHost.RunFrames(2);
 		GameManager game = GameManager.Instance;
-		game.StageNumber = game.ChapterNumber = 1;
+		game.StageNumber = 1;
+		game.ChapterNumber = 2;
 		Board.Current = Object.FindObjectsOfType<Board>()[0];
 		Board.Current.Tracker = new GameObject("Seen").AddComponent<ImageTargetBehaviour>();
 		Board.Current.Tracker.SetStatus(TrackableBehaviour.Status.TRACKED);
@@ -24,14 +27,25 @@ public abstract class EnemyTest : EngineTest
 		game.LocalPlayer.gameObject.SetActive(true);
 		player = Player.Instance = game.Player = game.LocalPlayer;
 		stage = new GameObject("Stage").AddComponent<Stage>();
-		chapter = new GameObject("Chapter").AddComponent<Chapter>();
+		stage.totalLives = 10;
+		GameObject gem = new GameObject("Gem");
+		gem.SetActive(false);
+		stage.MainGem = gem.AddComponent<Coin>();
+		Stage.Current = stage;
+		Level(new GameObject("Chapter").AddComponent<Chapter>());
+	}
+
+	// The stage's current chapter.
+	protected void Level(Chapter level)
+	{
+		chapter = level;
 		chapter.transform.SetParent(stage.transform, false);
 		chapter.Enemies = new System.Collections.Generic.List<Enemy>();
-		Stage.Current = stage;
 		stage.CurrentLevel = chapter;
 	}
 
-	// The named enemy spawned in the chapter at a point of the board, facing the player, as Chapter.InternalSpawn does.
+	// The named enemy (or stage object) spawned in the chapter at a point of the board, facing the player, as
+	// Chapter.InternalSpawn does.
 	protected T Spawn<T>(string name, Vector3 at) where T : Component
 	{
 		GameObject go = Object.Instantiate(Creatures.Prefab(name));
@@ -48,14 +62,22 @@ public abstract class EnemyTest : EngineTest
 		return go.GetComponent<T>();
 	}
 
-	// The shots of the enemies' weapons flying now.
+	// A shot of the player's hitting the enemy.
+	protected static void Shoot(Creature creature, float damage)
+	{
+		Weapon shot = new GameObject("Shot").AddComponent<Weapon>();
+		creature.dest.TakeDamage(shot, damage, null);
+		Object.Destroy(shot.gameObject);
+	}
+
+	// The enemies' shots flying now (fired from an attack's origin).
 	protected static int Shots()
 	{
-		int n = 0;
-		foreach (Weapon w in Object.FindObjectsOfType<Weapon>())
-		{
-			n += w.Side == Side.Bad && w.GetComponent<Rigidbody>() && w.GetComponent<Rigidbody>().velocity.sqrMagnitude > 0f ? 1 : 0;
-		}
-		return n;
+		return Object.FindObjectsOfType<Weapon>().Count(w => w.Side == Side.Bad && w.Origin);
+	}
+
+	protected static bool Until(System.Func<bool> condition, float seconds)
+	{
+		return EngineHost.RunUntil(condition, seconds);
 	}
 }

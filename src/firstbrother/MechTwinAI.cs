@@ -204,7 +204,7 @@ public class MechTwinAI : AI {
 			if (canSync && FirstBrother == this) {
 				canSync = false;
 				bool firstBelow70 = FirstBrother && FirstBrother.creature.dest.HP / FirstBrother.creature.dest.FullHP < 0.7f;
-				bool secondBelow70 = SecondBrother && SecondBrother.creature.dest.HP / FirstBrother.creature.dest.FullHP < 0.7f;
+				bool secondBelow70 = SecondBrother && SecondBrother.creature.dest.HP / SecondBrother.creature.dest.FullHP < 0.7f;
 				if (!hp1) {
 					if (firstBelow70 || secondBelow70) {
 						hp1 = true;
@@ -212,7 +212,7 @@ public class MechTwinAI : AI {
 					}
 				}
 				bool firstBelow40 = FirstBrother && FirstBrother.creature.dest.HP / FirstBrother.creature.dest.FullHP < 0.4f;
-				bool secondBelow40 = SecondBrother && SecondBrother.creature.dest.HP / FirstBrother.creature.dest.FullHP < 0.4f;
+				bool secondBelow40 = SecondBrother && SecondBrother.creature.dest.HP / SecondBrother.creature.dest.FullHP < 0.4f;
 				if (!hp2) {
 					if (firstBelow40 || secondBelow40) {
 						hp2 = true;

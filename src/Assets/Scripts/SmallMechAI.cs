@@ -231,7 +231,7 @@ public class SmallMechAI : AI
 	{
 		while (gameObject)
 		{
-			if (GotLegs() && !attacksExists())
+			if (!GotLegs() && !attacksExists())
 			{
 				creature.dest.Kill();
 				break;
@@ -446,7 +446,6 @@ public class SmallMechAI : AI
 			{
 				return true;
 			}
-			break;
 		}
 		return false;
 	}

@@ -132,7 +132,7 @@ public class GremlinAI : AI {
         Hole hole = currentHole;
         if (creature.dest.dead) {
             if (hole)
-                Destroy(hole);
+                Destroy(hole.gameObject);
             return;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Animator: parameters held, the last state played with its time, cross-fades timed.
+// Stand-in for UnityEngine's Animator: parameters held, the last state played with its time, cross-fades timed, the
+// controller's clips played (AnimatorController.cs).
 using System.Collections.Generic;
 using System.Text;
 
@@ -35,11 +36,16 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController;
 		AnimationClip clip;
 		float clipTime;
-		int clipEvent;
+		int clipEvent, clipParameter, clipValue;
 		Dictionary<int, float> values = new Dictionary<int, float>();
 		int state, next;
 		float stateTime, nextTime, fadeTime, fadeLength;
 		bool fading;
+
+		void Start()
+		{
+			Enter(StringToHash(""), 0, false);
+		}
 
 		void Update()
 		{
@@ -56,6 +62,12 @@ namespace UnityEngine
 				clip = found;
 				clipTime = 0f;
 				clipEvent = 0;
+				clipParameter = id;
+				clipValue = value;
+				if (!string.IsNullOrEmpty(found.name))
+				{
+					Play(found.name, 0, 0f);
+				}
 				if (trigger)
 				{
 					values[id] = 0f;
@@ -71,6 +83,10 @@ namespace UnityEngine
 			}
 			AnimationClip playing = clip;
 			clipTime += dt;
+			foreach (KeyValuePair<string, AnimationCurve> curve in playing.parameterCurves)
+			{
+				SetFloat(curve.Key, curve.Value.Evaluate(Mathf.Min(clipTime, playing.length)));
+			}
 			while (clip == playing && clipEvent < playing.eventList.Count && playing.eventList[clipEvent].time <= clipTime)
 			{
 				AnimationEvent evt = playing.eventList[clipEvent++];
@@ -78,7 +94,15 @@ namespace UnityEngine
 			}
 			if (clip == playing && clipTime >= playing.length)
 			{
-				clip = null;
+				if (playing.wrapMode == WrapMode.Loop && (int)GetFloat(clipParameter) == clipValue)
+				{
+					clipTime -= playing.length;
+					clipEvent = 0;
+				}
+				else
+				{
+					clip = null;
+				}
 			}
 		}
 

@@ -1,6 +1,9 @@
-// Stand-in for the animator controller asset and its clips' animation events, which Unity's editor builds with a
-// prefab (here the host builds them): setting a parameter to a value enters the state that plays a clip, and each of
-// the clip's events calls its function on the animator's GameObject when the clip's time passes it.
+// Stand-in for the animator controller asset and its clips, which Unity's editor builds with a prefab (here the host
+// builds them): setting a parameter to a value enters the state (named as its clip) that plays a clip; each of the
+// clip's events calls its function on the animator's GameObject when the clip's time passes it, and its curves on
+// animator parameters drive those parameters while it plays; a looping clip plays again while the parameter keeps the
+// value. The state of the empty parameter ("") is the entry state, played when the animator starts.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,10 +15,21 @@ namespace UnityEngine
 		public int intParameter;
 	}
 
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
+		public WrapMode wrapMode;
 		internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+		internal readonly Dictionary<string, AnimationCurve> parameterCurves = new Dictionary<string, AnimationCurve>();
 
 		public AnimationEvent[] events
 		{
@@ -26,6 +40,15 @@ namespace UnityEngine
 		{
 			eventList.Add(evt);
 			eventList.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+
+		// Only curves on the animator's own parameters (type Animator, the parameter's name) are played here.
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (type == typeof(Animator))
+			{
+				parameterCurves[propertyName] = curve;
+			}
 		}
 	}
 

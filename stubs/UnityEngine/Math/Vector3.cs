@@ -104,12 +104,14 @@ namespace UnityEngine
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
+		// A zero vector is at a right angle to any other, as in the engine version the game was built with (its callers
+		// test the zero case apart: SimpleAI "angle < 30 || closeEnough", Creature.SmartMove).
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
 			if (d < 1E-15f)
 			{
-				return 0f;
+				return 90f;
 			}
 			return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}

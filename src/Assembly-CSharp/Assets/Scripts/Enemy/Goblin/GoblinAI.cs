@@ -71,10 +71,10 @@ public class GoblinAI : AI
 
     public void Strafe() {
         ClearAndStop();
-        if (Random.Range(0f, 100f) > 700f) {
-            Add(While(creature.Run(transform.position + transform.right * 300f, false, true), SpeedUp(3f)));
-        } else if (Random.Range(0f, 100f) > 700f) {
-            Add(While(creature.Run(transform.position - transform.right * 300f, false, true), SpeedUp(3f)));
+        if (Random.Range(0f, 100f) > 70f) {
+            Add(While(creature.Run(transform.position + transform.right * 300f / ROBOT_FANATASY_CONVERSTATION_RATIO, false, true), SpeedUp(3f)));
+        } else if (Random.Range(0f, 100f) > 70f) {
+            Add(While(creature.Run(transform.position - transform.right * 300f / ROBOT_FANATASY_CONVERSTATION_RATIO, false, true), SpeedUp(3f)));
         } else {
             Add(While(creature.Jump(transform.position - transform.forward * .5859375f, false), SpeedUp(3f)));
         }
