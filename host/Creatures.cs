@@ -62,22 +62,10 @@ public static class Creatures
 		get { return builders.Keys; }
 	}
 
-	// Forgets the prefabs of the last world and registers what the creatures load from Resources (their grid-in and
-	// grid-out effects and materials).
+	// Forgets the prefabs of the last world (the grid effects and materials the creatures load are Effects').
 	public static void Register()
 	{
 		built.Clear();
-		foreach (string path in new[] { "GridMat", "GridOutMat" })
-		{
-			EngineHost.RegisterResource(path, new Material(Shader.Find("Standard")) { name = path });
-		}
-		foreach (string path in new[] { "GridOut", "GridOutRed" })
-		{
-			GridOutEffect grid = Prefabs.Build<GridOutEffect>(path);
-			grid.GridOutMaterial = new Material(Shader.Find("Standard"));
-			grid.Effect.SetActive(false);
-			EngineHost.RegisterResource(path, grid.gameObject);
-		}
 	}
 
 	// The prefab of the named enemy, with the balance row of the given stage.

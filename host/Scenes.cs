@@ -19,8 +19,12 @@ public static class Scenes
 		EngineHost.RegisterScene("Loading", MainScene);
 		EngineHost.RegisterScene("Menu", MainScene);
 		EngineHost.RegisterScene("SceneLoader", () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
-		RegisterStages();
+		Stages.Register();
 		Windows.Register();
+		StageWindows.Register();
+		Effects.Register();
+		Unfinished.Register();
+		Multiplayer.Register();
 		Creatures.Register();
 	}
 
@@ -71,6 +75,11 @@ public static class Scenes
 		gui.AddComponent<UIPanel>();
 		GameObject blur = Child("Blur", uiRoot);
 		blur.AddComponent<UIPanel>().alpha = 0f;
+		InfoBox info = Add<InfoBox>("InfoBox", uiRoot);
+		Prefabs.Fill(info, 0);
+		info.Loading.AddComponent<UIWidget>();
+		info.MessageSprite.gameObject.AddComponent<BoxCollider>();
+		info.PopupParent.SetActive(false);
 
 		GameObject managers = Root("GameManager");
 		GameManager game = managers.AddComponent<GameManager>();
@@ -78,6 +87,10 @@ public static class Scenes
 		managers.AddComponent<ServerAPI>();
 		managers.AddComponent<PoolManager>();
 		managers.AddComponent<PowerManager>();
+		managers.AddComponent<ControllerListener>().ui_cameras = new[] { guiCamera.GetComponent<UICamera>(), center.GetComponent<UICamera>() };
+		managers.AddComponent<MenuMessages>();
+		managers.AddComponent<OfflineListener>();
+		managers.AddComponent<CodeManager>();
 		GameObject music = Root("Music");
 		music.AddComponent<AudioSource>();
 		music.AddComponent<MusicManager>();
@@ -102,29 +115,26 @@ public static class Scenes
 		guiManager.GUICameraLeft = Add<Camera>("GUICameraLeft", center);
 		guiManager.GUICameraRight = Add<Camera>("GUICameraRight", center);
 		guiManager.VRParent = Child("VRParent", uiRoot).transform;
+		Child("VRWindows", guiManager.VRParent.gameObject);
 		guiManager.guiScaler = gui.transform;
 		guiManager.BlurTexture = Add<UITexture>("BlurTexture", blur);
 		guiManager.BlackTexture = Add<UITexture>("BlackTexture", blur);
 		guiManager.ScreenShotWidget = Add<UIWidget>("ScreenShotWidget", gui);
+		guiManager.shatterPrefab = Prefabs.Build<ShattersGUI>();
+		Multiplayer.Scene(game, guiManager);
 		foreach (FieldInfo f in typeof(GUIManager).GetFields().Where(f => f.FieldType == typeof(SmartResourceLink)))
 		{
 			f.SetValue(guiManager, Link(f.Name));
 		}
 
-		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders (the
-		// ground and the board's slab: flat boxes whose tops are the board's plane).
+		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders.
 		GameObject boardGo = Root("Board");
 		Board board = boardGo.AddComponent<Board>();
 		Add<ImageTargetBehaviour>("dmx", boardGo).TrackableName = "dmx";
-		BoxCollider ground = Add<BoxCollider>("Ground", boardGo);
-		ground.size = new Vector3(20f, 1f, 20f);
-		ground.center = new Vector3(0f, -0.5f, 0f);
-		board.GroundCollider = ground.gameObject;
+		board.GroundCollider = Add<BoxCollider>("Ground", boardGo).gameObject;
 		board.GroundCollider.layer = LayerMask.NameToLayer("Ground");
-		BoxCollider slab = Add<BoxCollider>("BoardCollider", boardGo);
-		slab.size = new Vector3(5f, 0.1f, 5f);
-		slab.center = new Vector3(0f, -0.05f, 0f);
-		board.BoardCollider = slab.gameObject;
+		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
+		Battle.AddTo(game, guiManager, board);
 
 		foreach (GameObject go in roots)
 		{
@@ -132,44 +142,20 @@ public static class Scenes
 		}
 	}
 
-	// Resources "Stages": the stage catalogue of each game (StagesDataManager), as its prefab holds it. Five stages of
-	// five chapters (the classic crown is won on stage 5 chapter 5), stage 1 open in the demo, and the demo stage.
-	static void RegisterStages()
-	{
-		GameObject go = EngineHost.MakePrefab(new GameObject("Stages"));
-		StagesDataManager manager = go.AddComponent<StagesDataManager>();
-		manager.Robots = Catalogue(Child("Robots", go));
-		manager.Fantasy = Catalogue(Child("Fantasy", go));
-		EngineHost.RegisterResource("Stages", go);
-	}
-
-	static StagesData Catalogue(GameObject go)
-	{
-		StagesData data = go.AddComponent<StagesData>();
-		data.Stages = Enumerable.Range(1, 5).Select(s => Stage("Stage" + s, s == 1, 5)).ToArray();
-		data.DemoStage = Stage("Demo", true, 3);
-		return data;
-	}
-
-	static StageData Stage(string name, bool demo, int chapters)
-	{
-		return new StageData(GameID.Robots, 0)
-		{
-			Name = name,
-			AvailableInDemo = demo,
-			ThumbnailResource = name,
-			ChaptersNames = Enumerable.Range(1, chapters).Select(c => name + "-" + c).ToArray(),
-			ChaptersVRNames = new string[0],
-			ChaptersBasicNames = new string[0]
-		};
-	}
-
-	// A GUIManager window link as the inspector sets it: the prefab GUI/Tablet/<field name>, keyed by that name.
+	// A GUIManager window link as the inspector sets it: the prefab GUI/Tablet/<field name>, keyed by that name, and held
+	// preloaded, since ResourceLink.Prefab<WindowGUI> casts Resources.Load(path), the prefab's GameObject, to the window.
 	static SmartResourceLink Link(string name)
 	{
 		var link = new SmartResourceLink();
-		typeof(ResourceLink).GetField("path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, "Assets/Resources/GUI/Tablet/" + name + ".prefab");
-		typeof(ResourceLink).GetField("guid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, name);
+		WindowGUI prefab = Windows.Get<WindowGUI>(name);
+		var values = new Dictionary<string, object>
+		{
+			{ "path", "Assets/Resources/GUI/Tablet/" + name + ".prefab" }, { "guid", name }, { "preload", true }, { "preloaded", prefab }, { "preloadedMobile", prefab }
+		};
+		foreach (KeyValuePair<string, object> value in values)
+		{
+			typeof(SmartResourceLink).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, value.Value);
+		}
 		return link;
 	}
 

@@ -10,6 +10,7 @@ public class CreatureTests : EnemyTest
 	public void J28_EnemyWakesTakesItsBalanceAttacksIsHitAndIsRemovedWhenKilled()
 	{
 		KSpider spider = Spawn<KSpider>("Spider", new Vector3(1f, 0f, 1f));
+		Watch(spider);
 		EngineHost.RunFrames(1);
 		Assert.Equal(90f, spider.dest.FullHP);
 		Assert.Equal(8f * 0.6f, spider.attack[0].weapon.Damage, 3);
@@ -21,7 +22,8 @@ public class CreatureTests : EnemyTest
 		Assert.True(spider.WokeUp && spider.renderers[0].enabled);
 		Assert.Equal(EntityState.Idle, spider.ai.state);
 		Assert.True(spider.IsLookingAt(player.transform, 10f));
-		Assert.True(Shots() > 0);
+		Assert.True(fired > 0);
+		Assert.True(Until(() => player.HP < player.FullHP, 3f));
 
 		Shoot(spider, 40f);
 		Assert.Equal(50f, spider.dest.HP);
