@@ -127,13 +127,15 @@ public static class Scenes
 			f.SetValue(guiManager, Link(f.Name));
 		}
 
-		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders.
+		// The printed board: a Vuforia image target of the game's board ("dmx") under the Board, with its colliders (both
+		// ground: the solid sphere bot stands up on either).
 		GameObject boardGo = Root("Board");
 		Board board = boardGo.AddComponent<Board>();
 		Add<ImageTargetBehaviour>("dmx", boardGo).TrackableName = "dmx";
 		board.GroundCollider = Add<BoxCollider>("Ground", boardGo).gameObject;
 		board.GroundCollider.layer = LayerMask.NameToLayer("Ground");
 		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
+		board.BoardCollider.layer = board.GroundCollider.layer;
 		Battle.AddTo(game, guiManager, board);
 
 		foreach (GameObject go in roots)
