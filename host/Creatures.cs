@@ -510,6 +510,7 @@ public static class Creatures
 	{
 		Kit k = New<AirBomber, BomberAI>("Kamikaze", EnemyID.Kamikaze, stage, 1f, null, typeof(KamikazeAdjustment));
 		Flying(k).drag = 0f;
+		k.go.AddComponent<SphereCollider>().center = k.creature.center.localPosition;
 		Weapon weapon = k.go.AddComponent<Weapon>();
 		weapon.Side = Side.Bad;
 		((BomberAI)k.ai).ForwardForce = 1f;
