@@ -22,6 +22,7 @@ public static class Scenes
 		Stages.Register();
 		Windows.Register();
 		StageWindows.Register();
+		ArcadeMode.Register();
 		Effects.Register();
 		Unfinished.Register();
 		Multiplayer.Register();
@@ -134,6 +135,7 @@ public static class Scenes
 		board.GroundCollider.layer = LayerMask.NameToLayer("Ground");
 		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
 		Battle.AddTo(game, guiManager, board);
+		ArcadeMode.AddTo(guiManager);
 
 		foreach (GameObject go in roots)
 		{

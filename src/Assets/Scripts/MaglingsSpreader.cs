@@ -133,12 +133,6 @@ public class MaglingsSpreader : MonoBehaviour
                 nextSpawn = Maglings.First(e => e.Effect is TimeFreeze);
             }
         }
-
-        previousSpawns.Add(nextSpawn);
-        if (previousSpawns.Count > 10)
-        {
-            previousSpawns.RemoveRange(0, previousSpawns.Count - 10);
-        }
     }
 
     GameEffectDropper next(params System.Type[] except)

@@ -961,7 +961,11 @@ public partial class GUIManager : MonoBehaviour
 		{
 			OpenWindowAsync(TutorialClearedGUI, null);
 		}
-		else if(GameManager.Instance.IsSurvival() || GameManager.Instance.IsArcade)
+		else if(GameManager.Instance.IsArcade)
+		{
+			OpenWindowAsync(ArcadeEnd, null);
+		}
+		else if(GameManager.Instance.IsSurvival())
 		{
 			if(GameManager.Instance.Demo)
 			{

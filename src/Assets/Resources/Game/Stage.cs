@@ -9,7 +9,8 @@ public class ArcadeStage : Stage {
     ChapterData mChapter;
 
     public void Awake() {
-        var i = Mathf.Clamp((int)User.Current.GetArcadeChapter().difficulty , 0 , ArcadeDifficulties.Length - 1);
+        mChapter = User.Current.GetArcadeChapter();
+        var i = Mathf.Clamp((int)mChapter.difficulty , 0 , ArcadeDifficulties.Length - 1);
         Levels.Clear();
         Levels.Add(ArcadeDifficulties[i]);
     }
@@ -23,7 +24,14 @@ public class ArcadeStage : Stage {
 
     public override void OnStageStart() {
         Grader.Reset();
+        GameTime.TimePassed = 0f;
         StartLevel();
+    }
+
+    public override void OnStageEnd(EndState state) {
+        ArcadeGrader.ArcadeEnd(this, state);
+        UpdateArcadeScore();
+        User.Current.UpdateEndLevel(GameManager.Instance.selectedGame, StageNumber, ChapterNumber, true, Time.time - TimeStarted, ArcadeGrader.GetLast().FinalScore(), mChapter.difficulty);
     }
 
     void increaseDifficulty() {

@@ -199,6 +199,7 @@ public class IAPStoreGUI : InOutWindowGUI
             else
             if (itemID == "full_game_device")
 	        {
+		        User.ActiveUser();
 		        MessageBox.Open(Localization.Get("ActivationComplete_Title"),
 		            Localization.Get("ActivationComplete_Message"), b => this.Back());
                 MessageBox.ShowParticle();

@@ -71,6 +71,7 @@ public partial class TeleportMachine : MonoBehaviour
 
 	public static void Close()
 	{
+		instance.StartCoroutine(instance.close());
 	}
 	
 	IEnumerator close ()

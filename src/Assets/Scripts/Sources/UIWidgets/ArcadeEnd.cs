@@ -100,7 +100,7 @@ public partial class ArcadeEndGUI : InOutWindowGUI
         ArcadeGrader grader = ArcadeGrader.GetLast();
         grader.GetBonus(out third, out second, out first);
         int finalScore = grader.FinalScore();
-        oldScore = User.Current.ArcadeScore;
+        oldScore = grader.oldScore;
         GAW.NewEvent("Arcade:Score", finalScore);
         User.Current.Gems += grader.Gems();
         User.Save(false);

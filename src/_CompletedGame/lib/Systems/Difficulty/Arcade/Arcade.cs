@@ -341,7 +341,7 @@ public class Arcade : Chapter {
 
         int parallelIndex = Extender.CircularClamp(((endIndex+startIndex) /2) + (Slices / 2) , 0 , Slices);
         int displace = 0 , mode = 1;
-        while(IsEmpty(Extender.CircularClamp(parallelIndex + (displace * mode) , 0 , Slices)) == false) {
+        while(displace < Slices && IsEmpty(Extender.CircularClamp(parallelIndex + (displace * mode) , 0 , Slices)) == false) {
             if(mode == -1) {
                 displace++;
             }
@@ -388,8 +388,8 @@ public class Arcade : Chapter {
     public Vector3 GetLastSlice(Enemy e) {
         int mode = leftSpawn ? 1 : -1;
         int index = Extender.CircularClamp(lastSliceSpawn + mode , 0 , Slices);
-        while(IsEmpty(index) == false) {
-            index++;
+        for(int i = 0; i < Slices && IsEmpty(index) == false; i++) {
+            index = Extender.CircularClamp(index + 1 , 0 , Slices);
         }
         if(e != null) {
             slices[index] = SPair.New(e , e.GetComponent<CreatureRate>());

@@ -13,7 +13,6 @@ public class ArcadeAI : AI {
     bool dancing;
 
     public void Start() {
-        ClearAndStop();
         Add(Approach(), false);
     }
 

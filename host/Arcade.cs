@@ -1,0 +1,210 @@
+// The arcade from the host: the rank table (Resources "ArcadeRanks"), the arcade stage (Resources "Stages/VR", an
+// ArcadeStage holding one arcade chapter per difficulty: the spreader's graphs, the score rewarder, the magling spreader
+// and the teleport machine), its creatures (the rated monsters, the three maglings and their power-ups, the treasure),
+// the in-game score box of the main scene and the arcade windows' own lines. Art stays a blank placeholder.
+using System.Linq;
+using UnityEngine;
+
+public static class ArcadeMode
+{
+	// The ranks, from the first score up.
+	public static readonly int[] RankScores = { 0, 150, 300, 500, 800, 1200 };
+
+	public const int Difficulties = 5;
+
+	public static void Register()
+	{
+		ArcadeRanks ranks = ScriptableObject.CreateInstance<ArcadeRanks>();
+		ranks.RankRanks = (ArcadeRanks.ArcadeRank[])System.Enum.GetValues(typeof(ArcadeRanks.ArcadeRank));
+		ranks.RankSpriteNames = ranks.RankRanks.Select(r => r.ToString()).ToArray();
+		ranks.RankScores = RankScores;
+		EngineHost.RegisterResource("ArcadeRanks", ranks);
+		EngineHost.RegisterResource("Stages/VR", Stage());
+		ArcadeWindows();
+	}
+
+	// "Stages/VR": the stage that StartArcade loads; it plays the chapter of the user's arcade difficulty.
+	static ArcadeStage Stage()
+	{
+		ArcadeStage stage = Prefabs.Build<ArcadeStage>("VR");
+		stage.MainGem = EngineHost.MakePrefab(new GameObject("Gem")).AddComponent<Coin>();
+		stage.BigGem = EngineHost.MakePrefab(new GameObject("BigGem")).AddComponent<Coin>();
+		stage.BigGem.Currency = 50;
+		Enemy[] monsters = { Monster("Bug", ArcadeGrader.Type.Bug, 1, 1, 10), Monster("Bone", ArcadeGrader.Type.Bone, 2, 2, 20), Monster("Goblin", ArcadeGrader.Type.Goblin, 3, 3, 30) };
+		GameEffectDropper[] maglings = { Magling<PartyTime>("PartyMagling"), Magling<TimeFreeze>("FreezeMagling"), Magling<TeleportEffect>("BadMagling") };
+		stage.ArcadeDifficulties = Enumerable.Range(0, Difficulties).Select(d => Chapter(d, monsters, maglings)).ToArray();
+		return stage;
+	}
+
+	// An arcade chapter: the monsters come faster and more at a time as the difficulty (and the game graph over the
+	// time played) rises.
+	static ArcadeSurvival Chapter(int difficulty, Enemy[] monsters, GameEffectDropper[] maglings)
+	{
+		ArcadeSurvival arcade = EngineHost.MakePrefab(new GameObject("Arcade" + (difficulty + 1))).AddComponent<ArcadeSurvival>();
+		arcade.Slices = 10;
+		arcade.EnemiesPrefab = monsters;
+		arcade.GameGraph = AnimationCurve.Linear(0f, 0f, 120f, 1f);
+		arcade.Graphs = arcade.gameObject.AddComponent<ArcadeGraphs>();
+		arcade.Graphs.Monsters = AnimationCurve.Linear(0f, 2f + difficulty * 0.5f, 1f, 6f);
+		arcade.Graphs.WaveDelay = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+		arcade.Graphs.CloseChance = AnimationCurve.Linear(0f, 0f, 1f, 0.5f);
+		arcade.Graphs.AwakeDelay = AnimationCurve.Linear(0f, 2f - difficulty * 0.2f, 1f, 0.5f);
+		arcade.ChanceTimeline = maglings.Select(m => AnimationCurve.Linear(0f, 1f, 120f, 1f)).ToArray();
+		arcade.Particles = new GameObject[0];
+		arcade.ParticlesTime = new float[0];
+		arcade.TimeLimit = 60f;
+
+		MaglingsSpreader spreader = arcade.gameObject.AddComponent<MaglingsSpreader>();
+		spreader.Maglings = maglings.ToList();
+		spreader.MaglingsChances = new[] { 40f, 30f, 30f };
+
+		ScoreRewarder rewarder = arcade.gameObject.AddComponent<ScoreRewarder>();
+		rewarder.Arcade = arcade;
+		rewarder.BadEffect = Effect<TeleportEffect>("RedFlash");
+		rewarder.CarefulHint = Hint("CarefulHint", "Careful: do not let them reach the machine");
+		Prefabs.Fill(rewarder, 0);
+		foreach (GameObject popup in new[] { rewarder.Score, rewarder.ScoreRed, rewarder.MissedPopup })
+		{
+			Popup(popup);
+		}
+		foreach (GameObject combo in new[] { rewarder.Combo3, rewarder.Combo4, rewarder.Combo5, rewarder.Combo6, rewarder.Combo7 })
+		{
+			Popup(combo).AddComponent<ComboGUI>().ScoreLabel = combo.GetComponentInChildren<UILabel>();
+		}
+
+		TeleportMachine machine = Prefabs.Add<TeleportMachine>("TeleportMachine", arcade.gameObject);
+		machine.gameObject.AddComponent<Animator>();
+		machine.gameObject.AddComponent<GridEffect>();
+		machine.RayRenderer = Prefabs.Add<MeshRenderer>("Ray", machine.gameObject);
+		machine.RadioTweenIn = machine.RayRenderer.gameObject.AddComponent<MaterialTween>();
+		machine.RadioTweenOut = machine.RayRenderer.gameObject.AddComponent<MaterialTween>();
+		machine.RadioTweenIn.enabled = machine.RadioTweenOut.enabled = false;
+		machine.NoEntryHint = Hint("NoEntryHint", "Keep them away from the machine");
+		machine.ProtectHint = Hint("ProtectHint", "Protect the machine");
+		Prefabs.Fill(machine, 0);
+		machine.RotatingNoEntry.SetActive(false);
+		machine.Atom.SetActive(false);
+		return arcade;
+	}
+
+	// A popup over the board (GUIManager.Add3DGUI anchors its widget): a label that goes after a second.
+	static GameObject Popup(GameObject popup)
+	{
+		EngineHost.MakePrefab(popup).AddComponent<UIWidget>();
+		Prefabs.Add<UILabel>("Label", popup);
+		popup.AddComponent<DestroyOnAction>().Delay = 1f;
+		return popup;
+	}
+
+	// An in-game hint window that closes itself.
+	static WindowGUI Hint(string name, string text)
+	{
+		InGameMessageGUI hint = Prefabs.Build<InGameMessageGUI>(name);
+		hint.gameObject.AddComponent<Animator>();
+		Prefabs.Add<UILabel>("Label", hint.gameObject).text = text;
+		hint.gameObject.AddComponent<DestroyOnAction>().Delay = 2.5f;
+		return hint;
+	}
+
+	static T Effect<T>(string name) where T : GameEffect
+	{
+		T effect = Prefabs.Build<T>(name);
+		effect.gameObject.AddComponent<AudioSource>();
+		effect.Duration = 3f;
+		Shader vineat = Shader.Find("Vineat");
+		foreach (var f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Shader)))
+		{
+			f.SetValue(effect, vineat);
+		}
+		return effect;
+	}
+
+	// A rated arcade monster: walks from its slice to the teleport machine (ArcadeAI); its rate is its score.
+	static Enemy Monster(string name, ArcadeGrader.Type type, int hp, int speed, int rate)
+	{
+		Enemy enemy = Creature<Creature, ArcadeAI>(name);
+		CreatureRate rating = enemy.gameObject.AddComponent<CreatureRate>();
+		rating.HPRate = hp;
+		rating.SpeedRate = speed;
+		rating.Rate = rate;
+		enemy.gameObject.AddComponent<CreatureClassifier>().type = type;
+		enemy.gameObject.AddComponent<GridEffectNew>();
+		return enemy;
+	}
+
+	// A magling carrying its power-up; the teleport one is the bad magling that must not be shot.
+	static GameEffectDropper Magling<T>(string name) where T : GameEffect
+	{
+		Enemy enemy = typeof(T) == typeof(TeleportEffect) ? Creature<Magling, BadMagelingAI>(name) : Creature<Magling, MagelingAI>(name);
+		enemy.FullHP = 1f;
+		GameEffectDropper dropper = enemy.gameObject.AddComponent<GameEffectDropper>();
+		dropper.Effect = Effect<T>(typeof(T).Name);
+		return dropper;
+	}
+
+	static Enemy Creature<TCreature, TAI>(string name) where TCreature : Creature where TAI : AI
+	{
+		GameObject go = EngineHost.MakePrefab(new GameObject(name));
+		Enemy enemy = go.AddComponent<Enemy>();
+		enemy.FullHP = 1f;
+		enemy.side = Side.Bad;
+		Creature creature = go.AddComponent<TCreature>();
+		creature.animator = go.AddComponent<Animator>();
+		creature.dest = enemy;
+		enemy.creature = creature;
+		creature.ai = go.AddComponent<TAI>();
+		creature.move = go.AddComponent<MovementScript>();
+		creature.move.speed = 0.3f;
+		creature.attack = new System.Collections.Generic.List<AttackScript>();
+		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
+		BoxCollider box = Prefabs.Add<BoxCollider>("Body", go);
+		box.size = Vector3.one * 0.2f;
+		box.center = Vector3.up * 0.1f;
+		box.gameObject.AddComponent<MeshRenderer>();
+		creature.center = Prefabs.Child("center", go).transform;
+		creature.center.localPosition = Vector3.up * 0.1f;
+		Prefabs.Fill(creature, 0);
+		Prefabs.Fill(creature.ai, 0);
+		return enemy;
+	}
+
+	// The main scene's in-game score box (ArcadeGUI hides itself until the arcade shows it): the score, the best
+	// score and one cross per miss.
+	public static void AddTo(GUIManager gui)
+	{
+		ArcadeGUI box = Prefabs.Add<ArcadeGUI>("ArcadeGUI", gui.GuiParent);
+		box.gameObject.AddComponent<AudioSource>();
+		Prefabs.Fill(box, 0);
+		box.Lives = Enumerable.Range(0, 3).Select(i => Prefabs.Add<UISprite>("X" + i, box.Xesbox)).ToArray();
+	}
+
+	// The arcade windows' own lines: the menu's labels, the results window's bars, icons and tweens.
+	static void ArcadeWindows()
+	{
+		ArcadeEndGUI end = Windows.Get<ArcadeEndGUI>("ArcadeEnd");
+		end.gameObject.AddComponent<AudioSource>();
+		UIAtlas atlas = Prefabs.Add<UIAtlas>("Atlas", end.gameObject);
+		atlas.spriteList = System.Enum.GetNames(typeof(ArcadeGrader.Icon)).Select(n => new UISpriteData { name = n.ToLower(), width = 64, height = 64 }).ToList();
+		foreach (UISprite icon in new[] { end.Bar1Icon, end.Bar2Icon, end.Bar3Icon })
+		{
+			icon.atlas = atlas;
+			icon.height = 64;
+		}
+		foreach (Transform bar in new[] { end.Bar1Tweener, end.Bar2Tweener, end.Bar3Tweener })
+		{
+			bar.gameObject.AddComponent<UIWidget>();
+			bar.gameObject.AddComponent<TweenScale>();
+		}
+		end.ScoreLabel.gameObject.AddComponent<TweenScale>().duration = 0.3f;
+		// The hint under the results, opened by the window itself.
+		end.HintWindow.gameObject.SetActive(false);
+		Prefabs.Add<UILabel>("Label", end.HintWindow.gameObject).text = "Shoot the maglings for power-ups";
+		Label(Windows.Get<InOutWindowGUI>("Arcade60SecsGUI"), "60 seconds");
+	}
+
+	static void Label(InOutWindowGUI window, string text)
+	{
+		Prefabs.Add<UILabel>("Label", window.gameObject).text = text;
+		window.gameObject.AddComponent<DestroyOnAction>().Delay = 2.5f;
+	}
+}
