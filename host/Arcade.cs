@@ -196,6 +196,10 @@ public static class ArcadeMode
 			bar.gameObject.AddComponent<TweenScale>();
 		}
 		end.ScoreLabel.gameObject.AddComponent<TweenScale>().duration = 0.3f;
+		foreach (GameObject shown in new[] { end.Bar1Particle, end.Bar2Particle, end.Bar3Particle, end.ScoreParticle, end.NewRankLock, end.NewRankParticle })
+		{
+			shown.SetActive(false);
+		}
 		// The hint under the results, opened by the window itself.
 		end.HintWindow.gameObject.SetActive(false);
 		Prefabs.Add<UILabel>("Label", end.HintWindow.gameObject).text = "Shoot the maglings for power-ups";

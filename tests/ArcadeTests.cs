@@ -1,0 +1,152 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// The arcade (J20) and its creatures (J32) through the host's arcade stage ("Stages/VR"), started from the arcade menu
+// by a user who bought the full game (the billing stand-in takes the test's payment).
+public class ArcadeTests : EngineTest
+{
+	public ArcadeTests()
+	{
+		SaveTests.ForgetUser();
+		MenuMessages.CanShow = false;
+		ArcadeStage.ArcadeLoses = 0;
+	}
+
+	static T Window<T>() where T : MonoBehaviour
+	{
+		return AccountTests.Window<T>();
+	}
+
+	static bool Until(System.Func<bool> condition, float seconds)
+	{
+		return EngineHost.RunUntil(condition, seconds);
+	}
+
+	// The arcade menu, the full game bought first when asked.
+	static ArcadeMenuGUI Menu(bool full = true)
+	{
+		AccountTests.Menu();
+		if (full)
+		{
+			UnityPurchasing.MarkBoughtForTest("full_game_device");
+			GUIManager.Instance.OpenStore();
+			EngineHost.RunSeconds(1f);
+			Window<IAPStoreGUI>().BuyGame();
+			EngineHost.RunSeconds(1f);
+			Window<MessageBox>().MiddlePress();
+		}
+		GUIManager.Instance.ShowArcadeMenu();
+		EngineHost.RunSeconds(1f);
+		return Window<ArcadeMenuGUI>();
+	}
+
+	// From the menu's start to the battle: loading, the scanner, the board in view, the machine, get ready.
+	static ArcadeSurvival Battle(ArcadeMenuGUI menu)
+	{
+		menu.StartArcade();
+		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
+		Stages.See(true);
+		Assert.True(Until(() => GameManager.State == GameState.Battle, 30f));
+		return (ArcadeSurvival)Chapter.Current;
+	}
+
+	// The monsters standing on the board (awake, alive, not maglings).
+	static Enemy[] Monsters(Arcade arcade)
+	{
+		return arcade.Enemies.Where(e => e && !e.dead && e.enabled && !(e.creature is Magling)).ToArray();
+	}
+
+	static void Shoot(Enemy enemy, float damage = 100f)
+	{
+		enemy.TakeDamage(new GameObject("Shot").AddComponent<Weapon>(), damage, null);
+	}
+
+	[Fact]
+	public void J20_TheArcadeScoresKillsEndsAtTheThirdMissAndShowsBonusesGemsAndTheNewRank()
+	{
+		ArcadeMenuGUI menu = Menu();
+		Assert.Equal("0", menu.Score.text);
+		Assert.Equal(Localization.Get("Arcade_NextRank", "150"), menu.NextRank.text);
+		ArcadeSurvival arcade = Battle(menu);
+		ArcadeGrader grader = ArcadeGrader.GetCurrent();
+		Assert.True(ArcadeGUI.Instance.gameObject.activeInHierarchy);
+		Assert.True(Until(() => Monsters(arcade).Length >= 2, 10f));
+		// Each monster stands in a slice of its own.
+		Assert.Equal(Monsters(arcade).Length, Enumerable.Range(0, arcade.Slices * 2).Count(i => !arcade.IsEmpty(i)));
+
+		int gems = User.Current.Gems;
+		Assert.True(Until(() =>
+		{
+			Monsters(arcade).ToList().ForEach(e => Shoot(e));
+			return grader.Score() >= 150;
+		}, 60f));
+		Assert.True(Until(() => ArcadeGUI.Instance.scoreLabel.text == grader.Score().ToString(), 1f));
+		Assert.True(Until(() => ArcadeGrader.GetLast() == grader, 60f));
+		Assert.Equal(3, grader.MissedCount);
+
+		Assert.True(Until(() => Window<ArcadeEndGUI>() && Window<ArcadeEndGUI>().Bar3Title.text != "", 5f));
+		ArcadeEndGUI end = Window<ArcadeEndGUI>();
+		ArcadeGrader.MagicBonuses first, second, third;
+		grader.GetBonus(out first, out second, out third);
+		Assert.Equal(ArcadeGrader.GetDescription(first), end.Bar3Title.text);
+		Assert.Equal(ArcadeGrader.GetPoints(third).ToString(), end.Bar1Score.text);
+		Assert.True(grader.Gems() > 0);
+		Assert.Equal(gems + grader.Gems(), User.Current.Gems);
+		Assert.Equal(grader.FinalScore(), User.Current.ArcadeScore);
+		Assert.True(Until(() => Window<GemGUI>(), 20f));
+		Window<GemGUI>().Collect();
+		Assert.True(Until(() => end.NewRankLock.activeSelf, 5f));
+		Assert.Equal("Novice", end.CurrentRank.spriteName);
+
+		end.Back();
+		Assert.True(Until(() => Window<ArcadeMenuGUI>(), 5f));
+		menu = Window<ArcadeMenuGUI>();
+		Assert.Equal(grader.FinalScore().ToString(), menu.Score.text);
+		Assert.Equal("Novice", menu.Rank.spriteName);
+	}
+
+	[Fact]
+	public void ADemoUserIsStoppedAtTheBoardByTheCodeWindow()
+	{
+		Menu(false).StartArcade();
+		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
+		Stages.See(true);
+		Assert.True(Until(() => Window<UnlockGUI>(), 5f));
+		EngineHost.RunSeconds(5f);
+		Assert.NotEqual(GameState.Battle, GameManager.State);
+		Assert.Empty(Object.FindObjectsOfType<Enemy>());
+	}
+
+	[Theory]
+	[InlineData(0, "Rookie", 150)]
+	[InlineData(149, "Rookie", 150)]
+	[InlineData(150, "Novice", 300)]
+	[InlineData(799, "Expert", 800)]
+	[InlineData(5000, "God", -1)]
+	public void RanksFollowTheScoreThresholds(int score, string rank, int next)
+	{
+		int nextScore;
+		Assert.Equal(rank, ArcadeRanks.GetRankSprite(score, out nextScore));
+		Assert.Equal(next, nextScore);
+		Assert.Equal(rank, ArcadeRanks.GetRank(score).ToString());
+	}
+
+	[Theory]
+	[InlineData(100, 0, 0)]
+	[InlineData(0, 120, 200)]
+	[InlineData(300, 200, 0)]
+	[InlineData(300, 300, 400)]
+	public void GemsArePaidOnlyWhenTheBestScoreIsBeatenRoundedUpToAHundred(int best, int basic, int gems)
+	{
+		EngineHost.LoadScene("Loading");
+		EngineHost.RunFrames(2);
+		User.Current.GetArcadeChapter().SetScoreRaw(best);
+		ArcadeGrader.ArcadeStart(null);
+		ArcadeGrader grader = ArcadeGrader.GetCurrent();
+		grader.BasicScore = basic;
+		grader.MissedCount = 5;
+		Assert.Equal(gems, grader.Gems());
+	}
+}
