@@ -72,6 +72,7 @@ public static class Battle
 		hud.HealthBar.gameObject.AddComponent<TweenScale>();
 		hud.HealthBar.HPBars = Enumerable.Range(1, 12).Select(i => Prefabs.Add<UISprite>("Bar" + i, hud.HealthBar.gameObject)).ToArray();
 		hud.HealthBar.BarStatuses = new[] { "Green", "Yellow", "Red" };
+		Chapters.HUD(hud);
 	}
 
 	// The local player's campaign weapon (one gun with its crosshair) and its hit points.

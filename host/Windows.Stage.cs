@@ -18,6 +18,7 @@ public static class StageWindows
 		Label(Windows.Get<InOutWindowGUI>("GetBackGUI"), "Step back");
 		Label(Windows.Get<InOutWindowGUI>("StageFailedGUI"), "Stage failed");
 		Label(Windows.Get<InOutWindowGUI>("RevivalGUI"), "Revive");
+		Chapters.EndWindows();
 	}
 
 	// StagesGUI: the scroll view (a clipped panel) holding the grid of stage cards that it centres, the arrows, and

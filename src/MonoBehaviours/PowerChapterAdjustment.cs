@@ -52,6 +52,7 @@ public class PowerChapterAdjustment : MonoBehaviour
         if (chapter)
         {
             chapter.Waves = chapter.CopyWaves();
+            AdjustWaves(chapter);
         }
         else
         {

@@ -1172,6 +1172,7 @@ public class GameManager : MonoBehaviour {
 	bool tryOpen = false;
     if (Stage.Current is StageCrazy)
     {
+        Stage.Current.End(Stage.EndState.Lose);
         return false;
     }
     if (Stage.Current != null && Stage.Current.State != Stage.EndState.Playing)
