@@ -297,6 +297,7 @@ public static class Chapters
 	public static void HUD(GameGUI hud)
 	{
 		hud.FireButton.AddComponent<HintPoint>().point = HintPoint.Point.Primary;
+		hud.CrazyTimer.SetActive(false);
 		hud.CrazyTimer.AddComponent<TweenScale>();
 		hud.CrazyTimerLabel.transform.SetParent(hud.CrazyTimer.transform, false);
 		hud.CrazyTimerTweensOut = new UITweener[] { hud.CrazyTimer.AddComponent<TweenAlpha>() };

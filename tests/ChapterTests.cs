@@ -26,6 +26,12 @@ public class ChapterTests : EngineTest
 		Assert.True(EngineHost.RunUntil(() => GameManager.InBattle, 10f));
 	}
 
+	// Enough hit points for the player to outlast the enemies' shots while a test clears long runs of waves.
+	internal static void Outlast()
+	{
+		Player.Instance.FullHP = Player.Instance.HP = 10000f;
+	}
+
 	internal static Enemy[] Alive()
 	{
 		return Chapter.Current.Enemies.Where(e => e && !e.dead).ToArray();
