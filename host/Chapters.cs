@@ -1,7 +1,7 @@
 // The chapters, waves and modes that the stages hold, built from the game's own classes: which chapter class a
-// stage's chapter uses (the campaign's formation chapters, the tutorial, the special chapters), the survival stage
+// stage's chapter uses (the campaign's formation chapter, the tutorials, the special chapters), the survival stage
 // with its collections of chapters, and the crazy stage. The content is a stand-in (the real chapter prefabs are not
-// shipped): a few waves of the stages' enemy each, with placeholder art.
+// shipped): a few waves of the enemies of host/Creatures.cs each, with placeholder art.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,20 +13,17 @@ public static class Chapters
 	// The survival collections after the tutorial one: chapters of waves of one enemy each (the demo stops after 8).
 	public const int SurvivalCollections = 3, SurvivalWaves = 4;
 
-	static GameObject foe;
-
 	// The chapter each named stage chapter uses instead of the stages' plain one.
 	static readonly Dictionary<string, Func<Chapter>> special = new Dictionary<string, Func<Chapter>>
 	{
-		{ "Demo-3", Campaign }, { "Stage2-1", Air }, { "Stage2-2", Covers }, { "Stage2-3", Pillars }, { "Stage2-4", Golems },
-		{ "Stage2-5", Mechs }, { "Stage3-1", Crazy }, { "Stage3-2", Depth }, { "Stage3-3", Prototype }, { "Stage3-4", Turrets },
-		{ "Stage4-1", Endless }, { "Stage1-1", Tutorial }, { "Stage1-2", SecondTutorial }
+		{ "Demo-3", Campaign }, { "Stage1-1", Tutorial }, { "Stage1-2", SecondTutorial }, { "Stage2-1", Air }, { "Stage2-2", Covers },
+		{ "Stage2-3", Pillars }, { "Stage2-4", Golems }, { "Stage2-5", Mechs }, { "Stage3-1", Crazy }, { "Stage3-2", Depth },
+		{ "Stage3-3", Prototype }, { "Stage3-4", Turrets }, { "Stage4-1", Endless }
 	};
 
-	// Puts the chapters into the stages' chapter prefabs and registers the survival stage and its chapters.
-	public static void Register(GameObject enemy)
+	// Puts the chapters into the stages' chapter prefabs and registers the survival and crazy stages.
+	public static void Register()
 	{
-		foe = enemy;
 		foreach (KeyValuePair<string, Func<Chapter>> chapter in special)
 		{
 			Stage stage = Resources.Load<Stage>("Stages/" + chapter.Key);
@@ -37,25 +34,22 @@ public static class Chapters
 		CrazyStage(Resources.Load<Stage>("Stages/Stage3-1"));
 	}
 
-	// A campaign chapter (J15): two enemies on either side of the player's line to the board, then two waves side by
-	// side; the difficulty adds to the spawn delays.
+	// A campaign chapter (J15): two sphere bots on either side of the player's line to the board, then two waves side
+	// by side; the difficulty adds to the spawn delays.
 	static Chapter Campaign()
 	{
-		Chapter1 chapter = Asset<Chapter1>("Campaign");
+		Wave2 second = Wave<Wave2>("SphereBot", 0f, 0.1f, 0.5f);
+		second.ParallelWave = Wave<Wave2>("SphereBot", 0f, 0.1f, 1f);
+		Chapter1 chapter = Chapter<Chapter1>("Campaign", Wave<Wave2>("SphereBot", 0.05f, 0.15f, 0.5f, 1f), second);
 		chapter.gameObject.AddComponent<PowerChapterAdjustment>().game = GameID.Robots;
-		chapter.Waves.Add(Wave<Wave2>(0.05f, 0.15f, 0.5f, 1f));
-		Wave2 second = Wave<Wave2>(0f, 0.1f, 0.5f);
-		second.ParallelWave = Wave<Wave2>(0f, 0.1f, 1f);
-		chapter.Waves.Add(second);
 		return chapter;
 	}
 
 	// The tutorial (J17): arrows on the board to walk along, hints, the fire button and crosshair shown at its end.
 	static Chapter Tutorial()
 	{
-		Tutorial1 chapter = Asset<Tutorial1>("Tutorial");
-		GameGUIChanges hud = chapter.gameObject.AddComponent<GameGUIChanges>();
-		hud.Crosshair = false;
+		Tutorial1 chapter = Chapter<Tutorial1>("Tutorial", Wave<Wave2>("SphereBot", 0f, 0f, 0.5f, 1f));
+		chapter.gameObject.AddComponent<GameGUIChanges>().Crosshair = false;
 		chapter.ArrowPrefab = Arrow("Arrow", 90f);
 		chapter.ArrowPrefabHalf = Arrow("ArrowHalf", 45f);
 		chapter.Arrows = 2;
@@ -68,18 +62,16 @@ public static class Chapters
 		chapter.Fire = Hint("Fire", "Fire!");
 		chapter.Fire.gameObject.AddComponent<DestroyOnAction>().FireCheck = true;
 		chapter.Fire.gameObject.AddComponent<HintPointConnector>().point = HintPoint.Point.Primary;
-		chapter.Waves.Add(Wave<Wave2>(0f, 0f, 0.5f, 1f));
 		return chapter;
 	}
 
 	static Chapter SecondTutorial()
 	{
-		Tutorial2 chapter = Asset<Tutorial2>("SecondTutorial");
+		Tutorial2 chapter = Chapter<Tutorial2>("SecondTutorial", Wave<Wave2>("SphereBot", 0f, 0.1f, 0.5f, 1f));
 		chapter.ArrowPrefab = Arrow("Arrow", 90f);
 		chapter.ArrowPrefabHalf = Arrow("ArrowHalf", 45f);
 		chapter.Radius = 0.5f;
 		chapter.YouGotHit = Hint("YouGotHit", "You got hit: keep moving");
-		chapter.Waves.Add(Wave<Wave2>(0f, 0.1f, 0.5f, 1f));
 		return chapter;
 	}
 
@@ -118,102 +110,84 @@ public static class Chapters
 	// lives, mechs sent to their places, crazy waves, a floor, endless prototype spawns, turrets with extra lives.
 	static Chapter Air()
 	{
-		AirChapter chapter = Asset<AirChapter>("Air");
-		chapter.HolePrefab = Asset<Transform>("Hole").gameObject;
-		chapter.HolePrefabVR = Asset<Transform>("HoleVR").gameObject;
-		chapter.Waves.Add(Wave<Wave>(0f, 0f, 0.5f, 0.5f));
+		AirChapter chapter = Chapter<AirChapter>("Air", Wave<Wave>("Hover", 0f, 0f, 0.5f), Wave<Wave>("Bomber", 0f, 0f, 0.5f));
+		chapter.HolePrefab = Asset<MeshRenderer>("Hole").gameObject;
+		chapter.HolePrefabVR = Asset<MeshRenderer>("HoleVR").gameObject;
 		return chapter;
 	}
 
 	static Chapter Covers()
 	{
-		CoverChapter chapter = Asset<CoverChapter>("Covers");
-		Cover cover = Asset<Cover>("Cover");
-		cover.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.3f, 0.05f);
-		chapter.coversPrefab = new[] { cover.gameObject };
+		CoverChapter chapter = Chapter<CoverChapter>("Covers", Wave<Wave2>("Cover", 0.3f, 0.4f, 0.5f, 1f));
+		chapter.coversPrefab = new[] { Creatures.Prefab("CoverRock", 2) };
 		chapter.coversPositions = new[] { new Vector3(-0.3f, 0f, 0.2f), new Vector3(0.3f, 0f, 0.2f) };
-		chapter.Waves.Add(Wave<Wave2>(0f, 0.1f, 0.5f, 1f));
 		return chapter;
 	}
 
 	static Chapter Pillars()
 	{
-		PillarChapter chapter = Asset<PillarChapter>("Pillars");
-		chapter.pillarPrefab = Asset<Pillar>("Pillar");
-		chapter.pillarPrefab.Radiuses = new[] { 0.1f, 0.15f };
-		chapter.pillarPrefab.AttackRadiuses = new[] { 0.2f, 0.25f };
-		chapter.pillarPositions = new[] { new Vector3(-0.3f, 0f, 0f), new Vector3(0.3f, 0f, 0f) };
-		chapter.Waves.Add(Wave<Wave>(0f, 0f, 0.5f, 0.5f));
+		PillarChapter chapter = Chapter<PillarChapter>("Pillars", Wave<Wave>("Gladiator", 0f, 0.4f, 0.5f, 0.5f));
+		chapter.pillarPrefab = Creatures.Prefab<Pillar>("Pillar", 2);
+		chapter.pillarPositions = new[] { new Vector3(-0.4f, 0f, 0.2f), new Vector3(0.4f, 0f, 0.2f) };
 		return chapter;
 	}
 
 	static Chapter Golems()
 	{
-		GolemChapter chapter = Asset<GolemChapter>("Golems");
-		WaveGolem wave = Wave<WaveGolem>(0f, 0.2f, 0.5f, 1f);
+		WaveGolem wave = Wave<WaveGolem>("Golem", 0f, 0.2f, 0.5f, 1f);
 		wave.MaxAlive = 1;
 		wave.Lives = 3;
 		wave.Angle = 30f;
-		chapter.Waves.Add(wave);
-		return chapter;
+		return Chapter<GolemChapter>("Golems", wave);
 	}
 
 	static Chapter Mechs()
 	{
-		MechChapter chapter = Asset<MechChapter>("Mechs");
-		Wave2 wave = Wave<Wave2>(0.1f, 0.2f, 0.5f, 0.5f);
+		Wave2 wave = Wave<Wave2>("SmallMech", 0.3f, 0.4f, 0.5f, 0.5f);
 		wave.Angle = 40f;
 		wave.TargetRadius = 0.3f;
-		chapter.Waves.Add(wave);
-		return chapter;
+		return Chapter<MechChapter>("Mechs", wave);
 	}
 
 	static Chapter Crazy()
 	{
-		CrazyChapter chapter = Asset<CrazyChapter>("Crazy");
-		foreach (float height in new[] { 0f, 0.1f })
+		return Chapter<CrazyChapter>("Crazy", new[] { 0f, 0.1f }.Select(height =>
 		{
-			WaveCrazy wave = Wave<WaveCrazy>(0f, 0f, 0.5f, 0.5f);
+			WaveCrazy wave = Wave<WaveCrazy>("Spider", 0f, 0f, 0.5f, 0.5f);
 			wave.SpawnRadius = 0.3f;
 			wave.EnemyDistance = 0.2f;
 			wave.MinHeight = wave.MaxHeight = height;
-			chapter.Waves.Add(wave);
-		}
-		return chapter;
+			return wave;
+		}).ToArray());
 	}
 
 	static Chapter Depth()
 	{
-		DepthChapter chapter = Asset<DepthChapter>("Depth");
+		DepthChapter chapter = Chapter<DepthChapter>("Depth", Wave<Wave>("Spider", 0f, 0.3f, 0.5f));
 		chapter._floor = Asset<MeshRenderer>("Floor").gameObject;
-		chapter.Waves.Add(Wave<Wave>(0f, 0f, 0.5f));
 		return chapter;
 	}
 
 	static Chapter Prototype()
 	{
-		PrototypeChapter chapter = Asset<PrototypeChapter>("Prototype");
+		PrototypeChapter chapter = Chapter<PrototypeChapter>("Prototype", Wave<Wave>("SphereBot", 0f, 0.3f, 1f, 1f));
 		chapter.platform = Asset<MeshRenderer>("Platform").gameObject;
-		chapter.Waves.Add(Wave<Wave>(0f, 0.1f, 1f, 1f));
 		return chapter;
 	}
 
 	static Chapter Turrets()
 	{
-		TurretChapter chapter = Asset<TurretChapter>("Turrets");
-		TurretWave wave = Wave<TurretWave>(0f, 0f, 0.5f, 1f);
+		TurretWave wave = Wave<TurretWave>("Turret", 0f, 0f, 0.5f, 1f);
 		wave.Angle = 60f;
-		wave.TargetRadius = 0.2f;
+		wave.TargetRadius = 0.3f;
 		wave.ExtraLives = 2;
-		chapter.Waves.Add(wave);
-		return chapter;
+		return Chapter<TurretChapter>("Turrets", wave);
 	}
 
 	static Chapter Endless()
 	{
-		Chapter chapter = Asset<Chapter>("Endless");
+		Chapter chapter = Chapter<Chapter>("Endless", Wave<Wave>("SphereBot", 0f, 0f, 0.5f));
 		chapter.endless = true;
-		chapter.Waves.Add(Wave<Wave>(0f, 0f, 0.5f));
 		return chapter;
 	}
 
@@ -229,9 +203,7 @@ public static class Chapters
 		stage.totalLives = plain.totalLives;
 		stage.DamageMultipler = new[] { 1.5f, 2f };
 		stage.SpeedMultipler = new[] { 1.2f, 1.5f };
-		PitStone pit = Prefabs.Add<PitStone>("PitStone", stage.gameObject);
-		pit.gameObject.AddComponent<AudioSource>();
-		Prefabs.Fill(pit, 0);
+		UnityEngine.Object.Instantiate(Creatures.Prefab("PitStone", 3), stage.transform);
 		stage.endSound = Asset<AudioSource>("EndSound").gameObject;
 		stage.endTrigger = Asset<Transform>("EndTrigger").gameObject;
 		stage.endEffect = Asset<ParticleSystem>("EndEffect").gameObject;
@@ -267,28 +239,25 @@ public static class Chapters
 
 	static Chapter SurvivalChapter(int collection)
 	{
-		Chapter chapter = Asset<Chapter>("Survival" + collection);
+		Chapter chapter = Chapter<Chapter>("Survival" + collection, Enumerable.Range(0, SurvivalWaves).Select(w => Wave<Wave>("SphereBot", 0f, 0f, 1.5f)).ToArray());
 		chapter.gameObject.AddComponent<PowerChapterAdjustment>().game = GameID.Robots;
-		for (int i = 0; i < SurvivalWaves; i++)
-		{
-			chapter.Waves.Add(Wave<Wave>(0f, 0f, 1.5f));
-		}
 		return chapter;
 	}
 
-	// The older levels (J16), which no stage holds any more: rows of the stages' enemy running in at a radius, and of
-	// flyers at a height; each row's lives respawn it.
+	// The older levels (J16), which no stage holds any more: rows of spiders running in at a radius, and of hover drones
+	// at a height (done once they are shot down); each row's lives respawn it.
 	public static RunWave RunWave()
 	{
 		RunWave level = Asset<RunWave>("RunWave");
-		level.Rows = new[] { new RunWave.Row { EnemiesPrefab = new[] { foe }, Lives = new[] { 2 }, Radius = 0.2f, MaxSpawnRadius = 0.1f, SpawnDelay = 0.5f } };
+		level.Rows = new[] { new RunWave.Row { EnemiesPrefab = new[] { Creatures.Prefab("Spider") }, Lives = new[] { 2 }, Radius = 0.3f, MaxSpawnRadius = 0.6f, SpawnDelay = 0.5f } };
 		return level;
 	}
 
 	public static FlyWave FlyWave()
 	{
 		FlyWave level = Asset<FlyWave>("FlyWave");
-		level.Rows = new[] { new FlyWave.Row { EnemiesPrefab = new[] { foe }, Lives = new[] { 2 }, SpawnRadius = 0.2f, MinHeight = 0.3f, MaxHeight = 0.5f } };
+		level.waitForDeath = false;
+		level.Rows = new[] { new FlyWave.Row { EnemiesPrefab = new[] { Creatures.Prefab("Hover") }, Lives = new[] { 2 }, SpawnRadius = 0.4f, MinHeight = 0.3f, MaxHeight = 0.5f } };
 		return level;
 	}
 
@@ -303,8 +272,16 @@ public static class Chapters
 		hud.CrazyTimerTweensOut = new UITweener[] { hud.CrazyTimer.AddComponent<TweenAlpha>() };
 	}
 
-	// A wave of the stages' enemy, one spawn per delay, within the radii around the board's centre.
-	static T Wave<T>(float min, float max, params float[] delays) where T : Wave
+	// A chapter prefab of T with its waves.
+	static T Chapter<T>(string name, params Wave[] waves) where T : Chapter
+	{
+		T chapter = Asset<T>(name);
+		chapter.Waves.AddRange(waves);
+		return chapter;
+	}
+
+	// A wave of the named enemy, one spawn per delay, within the radii around the board's centre.
+	static T Wave<T>(string enemy, float min, float max, params float[] delays) where T : Wave
 	{
 		T wave = ScriptableObject.CreateInstance<T>();
 		wave.MinSpawnRadius = min;
@@ -312,7 +289,7 @@ public static class Chapters
 		foreach (float delay in delays)
 		{
 			WaveEntity entity = ScriptableObject.CreateInstance<WaveEntity>();
-			entity.Prefab = foe;
+			entity.Prefab = Creatures.Prefab(enemy);
 			entity.Delay = delay;
 			wave.Spawns.Add(entity);
 		}

@@ -33,7 +33,7 @@ public static class Stages
 			// The stage's thumbnail "GUI/<ThumbnailResource>", blank art that StagesGUI loads untyped.
 			EngineHost.RegisterResource("GUI/" + stage.ThumbnailResource, new Texture2D(2, 2) { name = stage.ThumbnailResource });
 		}
-		global::Chapters.Register(enemy);
+		global::Chapters.Register();
 		foreach (string hint in new[] { "Hint", "FirstHint", "RankHint", "Survival", "Multiplayer" })
 		{
 			HintGUI prefab = Prefabs.Register<HintGUI>("RobotsHints/" + hint);

@@ -43,8 +43,20 @@ public class ChapterTests : EngineTest
 		Assert.True(EngineHost.RunUntil(() => Alive().Length == count, 10f));
 		foreach (Enemy e in Alive())
 		{
-			e.TakeDamage(null, e.HP, null);
+			Shoot(e);
 		}
+	}
+
+	// The player's shots at the enemy until it is dead (it takes no damage while it wakes up, nor a sphere bot's closed shell).
+	internal static void Shoot(Enemy e)
+	{
+		Weapon shot = new GameObject("Shot").AddComponent<Weapon>();
+		Assert.True(EngineHost.RunUntil(() =>
+		{
+			e.TakeDamage(shot, e.HP, null);
+			return e.dead;
+		}, 5f));
+		Object.Destroy(shot.gameObject);
 	}
 
 	[Fact]
@@ -77,7 +89,7 @@ public class ChapterTests : EngineTest
 		Play(-4, 3);
 		KillWave(2);
 		Assert.True(EngineHost.RunUntil(() => Alive().Length == 2, 3f));
-		Alive()[0].TakeDamage(null, 1000f, null);
+		Shoot(Alive()[0]);
 		EngineHost.RunSeconds(3f);
 		Assert.Single(Alive());
 		Assert.Equal(GameState.Battle, GameManager.State);

@@ -35,6 +35,67 @@ public class ModeTests : EngineTest
 		return (int)User.Current.GetSurvivalChapter().GetScore(GameManager.Difficulty.Medium);
 	}
 
+	static bool Shown(string hint)
+	{
+		return Object.FindObjectsOfType<InGameMessageGUI>().Any(w => w.name == hint && w.gameObject.activeInHierarchy);
+	}
+
+	// Walks around the board to where the tutorial's arrow points, from the given angle: the arrow is done.
+	static float Walk(float from)
+	{
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<SmartArrow>().Length == 1, 5f));
+		SmartArrow arrow = Object.FindObjectsOfType<SmartArrow>()[0];
+		Assert.True(arrow.GetComponentInChildren<SmartShoes>(true));
+		float to = from - arrow.Angle;
+		Stages.See(true, Quaternion.Euler(0f, to, 0f) * Stages.CameraPose);
+		Assert.True(EngineHost.RunUntil(() => !arrow, 2f));
+		return to;
+	}
+
+	// The tutorial (stage 1, chapter 1) on the board: its crosshair hidden until it teaches firing.
+	static void Tutorial(string board)
+	{
+		ChapterTests.Play(1, 1, board);
+		EngineHost.RunFrames(2);
+		Assert.False(GameGUI.Instance.CrosshairParent.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J17_TheTutorialHasThePlayerWalkAlongItsArrowsAndKeepsItAlive()
+	{
+		Tutorial("dmx");
+		Assert.True(EngineHost.RunUntil(() => Shown("HintMoveAround"), 5f));
+		float at = Walk(0f);
+		Assert.True(EngineHost.RunUntil(() => Shown("KeepMoving"), 5f));
+		Walk(at);
+		Assert.True(EngineHost.RunUntil(() => Shown("YouTry"), 6f));
+
+		Player.Instance.HP = Player.Instance.FullHP;
+		Player.Instance.TakeDamage(null, Player.Instance.FullHP - 10f, null);
+		EngineHost.RunFrames(1);
+		Assert.Equal(20f, Player.Instance.HP);
+		Assert.True(EngineHost.RunUntil(() => Shown("YouGotHit"), 1f));
+	}
+
+	// On a small board the tutorial skips the arrows: the sphere bots open, the fire button shows with its hint, which
+	// firing closes; the tutorial won, its window leads a demo user to the code screen.
+	[Fact]
+	public void OnASmallBoardTheTutorialTeachesFiringThenItsClearedWindowAsksForTheCode()
+	{
+		Tutorial("card");
+		Assert.True(EngineHost.RunUntil(() => Shown("Fire"), 5f));
+		Assert.True(GameGUI.Instance.FireButton.activeSelf && GameGUI.Instance.CrosshairParent.gameObject.activeSelf);
+		Assert.All(ChapterTests.Alive(), e => Assert.True(((SphereEnemy)e).Opened));
+		GUIManager.Instance.GameGUI.FirePress();
+		Assert.True(EngineHost.RunUntil(() => !Shown("Fire"), 2f));
+		GUIManager.Instance.GameGUI.FireRelease();
+
+		ChapterTests.KillWave(2);
+		Assert.True(EngineHost.RunUntil(() => MenuTests.Active<TutorialClearedGUI>(), 10f));
+		Assert.True(EngineHost.RunUntil(() => MenuTests.Active<UnlockGUI>(), 10f));
+		Assert.True(User.Current.GetChapterData(GameID.Robots, 1, 1).Wins > 0);
+	}
+
 	[Fact]
 	public void J18_SurvivalCountsWavesRainsGemsAfterACollectionAndSavesTheBestWave()
 	{
@@ -82,9 +143,10 @@ public class ModeTests : EngineTest
 		Assert.False(GameGUI.Instance.CrazyTimer.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => ChapterTests.Alive().Length == 1, 2f));
 		Weapon weapon = ChapterTests.Alive()[0].creature.attack[0].weapon;
-		Weapon prefab = crazy.Levels[0].Waves[0].Spawns[0].Prefab.GetComponent<Creature>().attack[0].weapon;
-		Assert.Equal(prefab.Damage * crazy.DamageMultipler[0], weapon.Damage);
-		Assert.Equal(prefab.Speed * crazy.SpeedMultipler[0], weapon.Speed);
+		Weapon plain = Object.Instantiate(crazy.Levels[0].Waves[0].Spawns[0].Prefab).GetComponent<Creature>().attack[0].weapon;
+		Assert.Equal(plain.Damage * crazy.DamageMultipler[0], weapon.Damage, 3);
+		Assert.Equal(plain.Speed * crazy.SpeedMultipler[0], weapon.Speed, 3);
+		Object.Destroy(plain.transform.root.gameObject);
 		Assert.True(EngineHost.RunUntil(() => GameGUI.Instance.CrazyTimer.activeSelf, 7f));
 		Assert.InRange(GameTime.TimePassed, 0f, 0.1f);
 
