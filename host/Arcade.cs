@@ -45,7 +45,7 @@ public static class ArcadeMode
 		arcade.EnemiesPrefab = monsters;
 		arcade.GameGraph = AnimationCurve.Linear(0f, 0f, 120f, 1f);
 		arcade.Graphs = arcade.gameObject.AddComponent<ArcadeGraphs>();
-		arcade.Graphs.Monsters = AnimationCurve.Linear(0f, 2f + difficulty * 0.5f, 1f, 6f);
+		arcade.Graphs.Monsters = AnimationCurve.Linear(0f, 3.5f + difficulty * 0.5f, 1f, 6f);
 		arcade.Graphs.WaveDelay = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 		arcade.Graphs.CloseChance = AnimationCurve.Linear(0f, 0f, 1f, 0.5f);
 		arcade.Graphs.AwakeDelay = AnimationCurve.Linear(0f, 2f - difficulty * 0.2f, 1f, 0.5f);
@@ -139,6 +139,18 @@ public static class ArcadeMode
 		enemy.FullHP = 1f;
 		GameEffectDropper dropper = enemy.gameObject.AddComponent<GameEffectDropper>();
 		dropper.Effect = Effect<T>(typeof(T).Name);
+		TeleportEffect teleport = dropper.Effect as TeleportEffect;
+		if (teleport)
+		{
+			teleport.KillCreatures = true;
+		}
+		PartyTime party = dropper.Effect as PartyTime;
+		if (party)
+		{
+			party.BackLine = 4;
+			party.FrontLine = 3;
+			party.Duration = 30f;
+		}
 		return dropper;
 	}
 

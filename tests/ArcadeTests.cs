@@ -55,7 +55,7 @@ public class ArcadeTests : EngineTest
 	// The monsters standing on the board (awake, alive, not maglings).
 	static Enemy[] Monsters(Arcade arcade)
 	{
-		return arcade.Enemies.Where(e => e && !e.dead && e.enabled && !(e.creature is Magling)).ToArray();
+		return arcade.Enemies.Where(e => e && !e.dead && e.creature.WokeUp && !(e.creature is Magling)).ToArray();
 	}
 
 	static void Shoot(Enemy enemy, float damage = 100f)
@@ -117,6 +117,99 @@ public class ArcadeTests : EngineTest
 		EngineHost.RunSeconds(5f);
 		Assert.NotEqual(GameState.Battle, GameManager.State);
 		Assert.Empty(Object.FindObjectsOfType<Enemy>());
+	}
+
+	// A running arcade of a user past the rookie rank (no machine hints).
+	static ArcadeSurvival Arcade()
+	{
+		ArcadeMenuGUI menu = Menu();
+		User.Current.GetArcadeChapter().SetScoreRaw(200);
+		return Battle(menu);
+	}
+
+	// The arcade's magling carrying that power-up, spawned as the magling spreader spawns one, and awake.
+	static Enemy Magling<T>(Arcade arcade) where T : GameEffect
+	{
+		MaglingsSpreader spreader = arcade.GetComponent<MaglingsSpreader>();
+		Enemy magling = spreader.Spawn(spreader.Maglings.First(m => m.Effect is T), arcade.TotalSpawns);
+		Assert.True(Until(() => magling.creature.WokeUp, 5f));
+		return magling;
+	}
+
+	[Fact]
+	public void J32_MonstersTakeTheirRatesAndClassesMaglingsLaughUntilTheWaveIsGoneAndTheBadOneLeavesInRed()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Assert.True(Until(() => Monsters(arcade).Length > 0, 10f));
+		Enemy monster = Monsters(arcade)[0];
+		CreatureRate rate = monster.GetComponent<CreatureRate>();
+		Assert.Equal(rate.HP, monster.FullHP);
+		Assert.Equal(rate.SpeedLevels[rate.SpeedRate - 1], monster.creature.move.speed);
+		Assert.Equal(monster.GetComponent<CreatureClassifier>().type, ArcadeGrader.GetCreatureType(monster));
+
+		Enemy good = Magling<TimeFreeze>(arcade), bad = Magling<TeleportEffect>(arcade);
+		Assert.True(Until(() =>
+		{
+			Monsters(arcade).ToList().ForEach(e => Shoot(e));
+			return good.dead && bad.dead;
+		}, 40f));
+		Assert.Equal(0, ArcadeGrader.GetCurrent().MagicCount.Values.Sum());
+		Assert.True(Until(() => !good && !bad, 5f));
+	}
+
+	[Fact]
+	public void PartyTimeKillsEveryMonsterForAComboThenTheNextRowDancesUntilShot()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Assert.True(Until(() => Monsters(arcade).Length >= 3, 20f));
+		ArcadeGrader grader = ArcadeGrader.GetCurrent();
+		int score = grader.Score();
+		Shoot(Magling<PartyTime>(arcade));
+		Assert.True(GameEffect.Exists<PartyTime>());
+		Assert.True(Until(() => grader.ComboCount.Any(c => c.Key != ArcadeGrader.Combo.None && c.Value > 0), 5f));
+		Assert.True(Until(() => grader.Score() > score, 2f));
+		Assert.Equal(1, grader.MagicCount[ArcadeGrader.Magic.Party]);
+
+		Assert.True(Until(() => Monsters(arcade).Length > 0, 5f));
+		Vector3[] row = Monsters(arcade).Select(e => e.transform.position).ToArray();
+		EngineHost.RunSeconds(3f);
+		Assert.Equal(row, Monsters(arcade).Select(e => e.transform.position).ToArray());
+		Assert.True(Until(() =>
+		{
+			Monsters(arcade).ToList().ForEach(e => Shoot(e));
+			return !GameEffect.Exists<PartyTime>();
+		}, 10f));
+	}
+
+	[Fact]
+	public void TimeFreezeSlowsTheMonstersForItsDurationAndAnotherAddsItsTime()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Assert.True(Until(() => Monsters(arcade).Length > 0, 20f));
+		Enemy monster = Monsters(arcade)[0];
+		float speed = monster.creature.move.speed;
+		Shoot(Magling<TimeFreeze>(arcade));
+		Assert.True(Until(() => monster.GetComponent<Freazer>(), 2f));
+		EngineHost.RunFrames(2);
+		Assert.Equal(speed * 0.1f, monster.creature.move.speed, 3);
+		TimeFreeze freeze = (TimeFreeze)GameEffect.GameEffects.Single();
+		float duration = freeze.Duration;
+		Shoot(Magling<TimeFreeze>(arcade));
+		Assert.Equal(2 * duration, freeze.Duration);
+		Assert.True(Until(() => !GameEffect.Exists<TimeFreeze>(), 2 * duration + 1f));
+		Assert.Equal(speed, monster.creature.move.speed);
+	}
+
+	[Fact]
+	public void ShootingTheBadMaglingTeleportsTheMonstersAwayAndCostsAMiss()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Assert.True(Until(() => Monsters(arcade).Length > 0, 20f));
+		Enemy[] monsters = Monsters(arcade);
+		Shoot(Magling<TeleportEffect>(arcade));
+		Assert.Equal(1, ArcadeGrader.GetCurrent().MissedCount);
+		Assert.True(Until(() => monsters.All(m => !m), 5f));
+		Assert.Equal(0, arcade.LimitTotal);
 	}
 
 	[Theory]
