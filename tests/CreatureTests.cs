@@ -1,93 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class CreatureTests : EngineTest
+// J28: the creature framework, through the enemies' prefabs in a level (EnemyTest).
+public class CreatureTests : EnemyTest
 {
-	// An enemy as a prefab holds it: hit points, the creature (no animator, no animations) and a real AI subclass.
-	static SimpleAI Goblin()
+	[Fact]
+	public void J28_EnemyWakesTakesItsBalanceAttacksIsHitAndIsRemovedWhenKilled()
 	{
-		GameObject go = new GameObject("Goblin");
-		go.SetActive(false);
-		Destroyable dest = go.AddComponent<Destroyable>();
-		dest.FullHP = 10f;
-		Creature creature = go.AddComponent<Creature>();
-		creature.dest = dest;
-		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
-		SimpleAI ai = go.AddComponent<SimpleAI>();
-		go.SetActive(true);
+		KSpider spider = Spawn<KSpider>("Spider", new Vector3(1f, 0f, 1f));
+		Watch(spider);
 		EngineHost.RunFrames(1);
-		return ai;
-	}
+		Assert.Equal(90f, spider.dest.FullHP);
+		Assert.Equal(8f * 0.6f, spider.attack[0].weapon.Damage, 3);
+		Assert.False(spider.renderers[0].enabled && spider.WokeUp);
+		Shoot(spider, 40f);
+		Assert.Equal(90f, spider.dest.HP);
 
-	static float AngleTo(Transform from, Transform to)
-	{
-		Vector3 diff = to.position - from.position;
-		diff.y = 0f;
-		return Vector3.Angle(from.forward, diff);
-	}
+		EngineHost.RunSeconds(2f);
+		Assert.True(spider.WokeUp && spider.renderers[0].enabled);
+		Assert.Equal(EntityState.Idle, spider.ai.state);
+		Assert.True(spider.IsLookingAt(player.transform, 10f));
+		Assert.True(fired > 0);
+		Assert.True(Until(() => player.HP < player.FullHP, 3f));
 
-	[Fact]
-	public void J28_CommandsWakeTurnThenDieThroughTheAI()
-	{
-		SimpleAI ai = Goblin();
-		Creature creature = ai.creature;
-		Transform player = new GameObject("Player").transform;
-		player.position = new Vector3(10f, 0f, 0f);
-		int deaths = 0;
-		creature.AddDeathHandle((w, c) => { deaths++; return false; });
-
-		ai.Add(creature.WakeUp(0f));
-		ai.Add(ai.While(ai.Wait(1f), creature.LookAt(player)));
-		ai.Add(ai.SetState(EntityState.Idle));
-		EngineHost.RunSeconds(0.5f);
-		Assert.True(creature.WokeUp);
-		Assert.Equal(EntityState.Null, ai.state);
-		Assert.InRange(AngleTo(creature.transform, player), 10f, 80f);
-
-		EngineHost.RunSeconds(0.7f);
-		Assert.Equal(EntityState.Idle, ai.state);
-		float angle = AngleTo(creature.transform, player);
-		Assert.True(angle < 20f);
-		EngineHost.RunSeconds(0.5f);
-		Assert.Equal(angle, AngleTo(creature.transform, player), 3);
-
-		creature.dest.TakeDamage(null, 4f, null);
-		Assert.Equal(6f, creature.dest.HP);
-		Assert.False(creature.dest.dead);
-
-		ai.Add(creature.Dead(0.5f));
+		Shoot(spider, 40f);
+		Assert.Equal(50f, spider.dest.HP);
+		Shoot(spider, 60f);
+		Assert.True(spider.dest.dead);
 		EngineHost.RunFrames(2);
-		Assert.True(creature.dest.dead);
-		Assert.Equal(0f, creature.dest.HP);
-		Assert.Equal(1, deaths);
-		Assert.True(creature != null);
-		EngineHost.RunSeconds(0.6f);
-		Assert.True(creature == null);
+		Assert.True(spider == null);
+	}
+
+	public static IEnumerable<object[]> Enemies()
+	{
+		return Creatures.Names.Where(n => Creatures.Prefab<Creature>(n) && n != "Suicide").Select(n => new object[] { n });
+	}
+
+	// Each enemy of the stages (the suicide runner turns into a fly instead, GroundEnemyTests), from its prefab, with the
+	// stage objects it needs about: its HP from the balance data, awake, hit, and removed (or put away) by its death.
+	[Theory]
+	[MemberData(nameof(Enemies))]
+	public void EveryEnemyWakesIsHitAndDies(string name)
+	{
+		Spawn<PitStone>("PitStone", Vector3.zero);
+		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
+		Creature creature = Spawn<Creature>(name, new Vector3(0.3f, 0f, 0.3f));
+		EnemyData data = PowerManager.GetEnemyData(GameID.Robots, 1, creature.GetComponent<PowerAdjustment>().id);
+		Assert.Equal(data.hp, creature.dest.FullHP);
+		Assert.True(Until(() => creature.WokeUp, 8f));
+		Assert.Contains(creature.renderers, r => r.enabled);
+		EngineHost.RunSeconds(1.5f);
+
+		int hits = 0;
+		creature.dest.HitEvent += (w, c) => hits++;
+		Shoot(creature, 1f);
+		Assert.Equal(1, hits);
+		creature.dest.Kill();
+		Assert.True(Until(() => !creature || !creature.gameObject.activeInHierarchy, 8f));
 	}
 
 	[Fact]
-	public void ASleepingCreatureTakesNoDamage()
+	public void AICommandsRunOneAfterAnotherAndCombine()
 	{
-		SimpleAI ai = Goblin();
-		ai.creature.dest.TakeDamage(null, 50f, null);
-		Assert.Equal(10f, ai.creature.dest.HP);
-		Assert.False(ai.creature.dest.dead);
-	}
-
-	[Fact]
-	public void FirstEndedStopsWithTheShortestAndClearDropsTheQueue()
-	{
-		SimpleAI ai = Goblin();
-		ai.Add(ai.FirstEnded(ai.Wait(0.5f), ai.Wait(5f)));
-		ai.Add(ai.SetState(EntityState.Idle));
-		EngineHost.RunSeconds(0.7f);
-		Assert.Equal(EntityState.Idle, ai.state);
-
-		ai.Add(ai.Wait(0.5f));
-		ai.Add(ai.SetState(EntityState.Dead));
+		GoblinAI ai = Spawn<GoblinAI>("Goblin", new Vector3(1f, 0f, 1f));
+		EngineHost.RunFrames(1);
 		ai.ClearAndStop();
-		EngineHost.RunSeconds(1f);
+		EntityState before = ai.state;
+		ai.Add(ai.Parallel(ai.Wait(0.5f), ai.Wait(1f)));
+		ai.Add(ai.SetState(EntityState.Dying));
+		ai.Add(ai.FirstEnded(ai.Wait(0.5f), ai.Wait(5f)));
+		ai.Add(ai.While(ai.Wait(0.5f), ai.SetState(EntityState.Idle)));
+		ai.Add(ai.Sequence(ai.Wait(0.5f), ai.SetState(EntityState.Dead)));
+		EngineHost.RunSeconds(0.8f);
+		Assert.Equal(before, ai.state);
+		EngineHost.RunSeconds(0.4f);
+		Assert.Equal(EntityState.Dying, ai.state);
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(EntityState.Idle, ai.state);
+		Assert.Equal(2, ai.CommandsCount());
+
+		ai.ClearAndStop();
+		EngineHost.RunSeconds(1.5f);
 		Assert.Equal(EntityState.Idle, ai.state);
 		Assert.Equal(0, ai.CommandsCount());
+	}
+
+	// PowerAdjustment: HP from the stage's row, the attack's damage and speed from its columns, scaled with the cooldown by
+	// the difficulty level of the chapter (stage 1 chapter 1: easy 1, medium 2, hard 3).
+	[Theory]
+	[InlineData(1, GameManager.Difficulty.Easy, 90f, 8f * 0.6f, 3f * 0.8f, 1.4f)]
+	[InlineData(1, GameManager.Difficulty.Hard, 90f, 8f, 3f, 1f)]
+	[InlineData(3, GameManager.Difficulty.Medium, 135f, 12f * 0.8f, 3f * 0.9f, 1.2f)]
+	public void BalanceComesFromTheStageRowAndTheDifficulty(int stageNumber, GameManager.Difficulty difficulty, float hp, float damage, float speed, float cooldown)
+	{
+		GameManager.Instance.difficulty = difficulty;
+		KSpider spider = Object.Instantiate(Creatures.Prefab<KSpider>("Spider", stageNumber));
+		Assert.Equal(hp, spider.dest.FullHP);
+		Assert.Equal(hp, spider.dest.HP);
+		Assert.Equal(damage, spider.attack[0].weapon.Damage, 3);
+		Assert.Equal(speed, spider.attack[0].weapon.Speed, 3);
+		Assert.Equal(cooldown, spider.attack[0].Cooldown, 3);
+	}
+
+	// The death handlers run by priority: the first that takes the death over ends the chain. A laser kill is the
+	// LaserEffect's (priority 0: the goblin burns red and bursts after a second), any other the creature's default
+	// (priority 5: the goblin drops at once).
+	[Theory]
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void ALaserDeathTakesOverTheDefaultDeath(bool laser, bool burning)
+	{
+		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
+		Goblin goblin = Spawn<Goblin>("Goblin", new Vector3(1f, 0f, 1f));
+		Assert.True(Until(() => goblin.WokeUp, 3f));
+		Weapon shot = laser ? new GameObject("Laser").AddComponent<LaserWeapon>() : new GameObject("Shot").AddComponent<Weapon>();
+		goblin.dest.TakeDamage(shot, 1000f, null);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(burning, goblin != null);
+		EngineHost.RunSeconds(1f);
+		Assert.True(goblin == null);
+	}
+
+	// A boss's SlowMotionDeath (priority -1) slows the game and gives the death on to the next handlers; time runs at full
+	// speed again a little later.
+	[Fact]
+	public void ABossDeathSlowsTheGameAndPassesTheDeathOn()
+	{
+		MechBoss boss = Spawn<MechBoss>("MechBoss", new Vector3(0f, 0f, 1f));
+		Assert.True(Until(() => boss.WokeUp, 5f));
+		boss.dest.Kill();
+		Assert.Equal(0.25f, Time.timeScale);
+		EngineHost.RunFrames(2);
+		Assert.True(boss == null);
+		Assert.True(Until(() => Time.timeScale == 1f, 5f));
 	}
 }
