@@ -74,5 +74,6 @@ public static class Battle
 		hud.HealthBar.gameObject.AddComponent<TweenScale>();
 		hud.HealthBar.HPBars = Enumerable.Range(1, 12).Select(i => Prefabs.Add<UISprite>("Bar" + i, hud.HealthBar.gameObject)).ToArray();
 		hud.HealthBar.BarStatuses = new[] { "Green", "Yellow", "Red" };
+		Chapters.HUD(hud);
 	}
 }
