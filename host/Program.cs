@@ -155,7 +155,7 @@ public static class Program
 		if (GameManager.InBattle && Player.Instance)
 		{
 			Player player = Player.Instance;
-			Console.WriteLine("[" + tag + "player] HP " + player.HP + "/" + player.FullHP + " | " + player.firstConfig?.Name + " | special " + (player.secondaryConfig?.Name ?? "none") + " | gems " + User.Current.Gems + " supporters " + player.Supporters.Count);
+			Console.WriteLine("[" + tag + "player] HP " + player.HP + "/" + player.FullHP + " | " + player.firstConfig?.Name + " " + player.attack?.Ammo + "/" + player.attack?.ClipSize + " | special " + (player.secondaryConfig?.Name ?? "none") + " | supporters " + player.Supporters.Count);
 		}
 		if (InfoBox.Instance && InfoBox.Instance.PopupParent.activeSelf)
 		{

@@ -29,7 +29,7 @@ public static class Supports
 		Forces(gui.GameGUIVR);
 
 		SpawnManager spawns = game.gameObject.AddComponent<SpawnManager>();
-		spawns.Spawns = new[] { Spawn(HealthBubble(), 3f, 60), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
+		spawns.Spawns = new[] { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
 
 		DropManager drops = game.gameObject.AddComponent<DropManager>();
 		drops.gameManager = game;
@@ -59,8 +59,10 @@ public static class Supports
 		gunship.Prefab = Gunship();
 		CallAirstrike airstrike = Call<CallAirstrike>("Airstrike", forces, AirstrikeCost, 20f);
 		airstrike.callSound = new AudioClip("Airstrike", 1f);
+		// The planes pass over the board's centre, where they drop their bombs.
 		airstrike.planePrefab = EngineHost.MakePrefab(new GameObject("Plane"));
 		airstrike.plane2Prefab = EngineHost.MakePrefab(new GameObject("Plane2"));
+		airstrike.planePrefab.transform.position = airstrike.plane2Prefab.transform.position = Vector3.up * 2f;
 		airstrike.weapon = Bomb();
 	}
 
@@ -192,7 +194,7 @@ public static class Supports
 		spawn.MaxDelay = delay * 2f;
 		spawn.Delay = 10f;
 		spawn.MaxSpawns = 2;
-		spawn.RandomSpawn = true;
+		spawn.RandomSpawn = chance < 100;
 		spawn.Chance = chance;
 		spawn.Min = new Vector3(-1f, 0f, -1f);
 		spawn.Max = new Vector3(1f, 0f, 1f);

@@ -14,7 +14,7 @@ public class PickupTests : EngineTest
 	[Fact]
 	public void J27_DroppedBubblesHealTheirShooterGemsAreCollectedAndAWinCollectsTheRest()
 	{
-		Enemy[] wave = PlayerTests.Battle(1);
+		Enemy[] wave = PlayerTests.Battle(1, 3);
 		Player player = Player.Instance;
 		player.GodMode = true;
 		player.HP = 40f;
@@ -26,9 +26,9 @@ public class PickupTests : EngineTest
 		Assert.Equal(65f, player.HP);
 
 		int gems = User.Current.Gems;
-		wave[0].gameObject.AddComponent<GemDropper>();
-		EngineHost.RunFrames(1);
-		wave[0].TakeDamage(null, 1f, null);
+		Enemy robot = Object.Instantiate(Creatures.Prefab("RobotGem"), Stage.Current.transform).GetComponent<Enemy>();
+		Assert.True(EngineHost.RunUntil(() => robot.creature.WokeUp, 5f));
+		robot.TakeDamage(null, 1f, null);
 		Coin gem = Object.FindObjectsOfType<Coin>().Single();
 		Assert.True(EngineHost.RunUntil(() => !gem, 2f));
 		Assert.Equal(gems + gem.Currency, User.Current.Gems);

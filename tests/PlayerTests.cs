@@ -11,9 +11,10 @@ public class PlayerTests : EngineTest
 		SaveTests.ForgetUser();
 	}
 
-	// A new user in battle on the first chapter of the demo stage (of a campaign stage: the full game bought), from the
-	// start's menu: the wave of two stands at the board's centre, which the player faces.
-	internal static Enemy[] Battle(int stage = -4)
+	// A new user in battle on the first chapter of the demo stage (on a plain campaign chapter: the full game bought and
+	// the chapters before it won), from the start's menu: the wave of two stands at the board's centre, which the player
+	// faces.
+	internal static Enemy[] Battle(int stage = -4, int chapter = 1)
 	{
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
@@ -24,10 +25,14 @@ public class PlayerTests : EngineTest
 		{
 			UnityPurchasing.MarkBoughtForTest("full_game_device");
 			User.ActiveUser();
+			for (int c = 1; c < chapter; c++)
+			{
+				User.Current.UpdateEndLevel(GameID.Robots, stage, c, true, 30, 3);
+			}
 		}
 		Active<MenuGUI>().PlayClick();
 		EngineHost.RunSeconds(2f);
-		Object.FindObjectsOfType<ChapterButtonGUI>().First(c => c.stage == stage && c.chapter == 1).EnterPress();
+		Object.FindObjectsOfType<ChapterButtonGUI>().First(c => c.stage == stage && c.chapter == chapter).EnterPress();
 		EngineHost.RunSeconds(1f);
 		Active<DifficultyGUI>()?.Medium();
 		Assert.True(EngineHost.RunUntil(() => Active<InOutWindowGUI>("ScannerGUI"), 20f));

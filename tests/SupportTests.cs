@@ -51,4 +51,17 @@ public class SupportTests : EngineTest
 		Assert.Equal(called ? gems - Supports.TanksCost : gems, User.Current.Gems);
 		Assert.Equal(called ? 2 : 0, Object.FindObjectsOfType<Tank>().Length);
 	}
+
+	[Fact]
+	public void TheAirstrikesBombsDamageTheEnemiesAroundWhereTheyLand()
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		foreach (Enemy e in wave)
+		{
+			e.FullHP = e.HP = 100f;
+		}
+		Call<CallAirstrike>().Do();
+		Assert.True(EngineHost.RunUntil(() => wave.All(e => e.HP == 60f), 3f));
+		Assert.True(EngineHost.RunUntil(() => wave.All(e => e.HP == 20f), 2f));
+	}
 }

@@ -212,4 +212,52 @@ public class WeaponTests : EngineTest
 		Assert.Equal(time, GameTime.TimePassed);
 		Assert.True(EngineHost.RunUntil(() => !Freeze.On, 5f));
 	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AShieldEatsThePlayersShotsButNotThoseThatIgnoreShields(bool ignore)
+	{
+		Player player = Loadout();
+		Shield shield = Object.Instantiate(Creatures.Prefab("SmallMech").GetComponent<AI>().shieldPrefab).GetComponent<Shield>();
+		Weapon beam = Object.Instantiate(player.weaponConfig.FindWeaponByID(WeaponID.Laser).Weapon.Attacks[0].weapon);
+		if (ignore)
+		{
+			beam.gameObject.AddComponent<IgnoreShield>();
+		}
+		beam.Hit(shield, shield.GetComponent<Collider>(), null);
+		EngineHost.RunFrames(1);
+		Assert.Equal(ignore, (bool)beam);
+		Assert.False(shield.dead);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AZoneBurnsTheOtherSideAndAHealingZoneHealsItsOwnOnceLoaded(bool healer)
+	{
+		Loadout();
+		GameObject zone = new GameObject("Zone");
+		zone.AddComponent<SphereCollider>().isTrigger = true;
+		zone.AddComponent<Rigidbody>().isKinematic = true;
+		Weapon weapon = healer ? (Weapon)zone.AddComponent<HealerWeapon>() : zone.AddComponent<LoadedWeapon>();
+		weapon.Side = Side.Good;
+		weapon.Damage = 10f;
+		Destroyable[] targets = new[] { Side.Good, Side.Bad }.Select(side =>
+		{
+			Destroyable dest = new GameObject(side.ToString()).AddComponent<Destroyable>();
+			dest.gameObject.AddComponent<BoxCollider>();
+			dest.FullHP = 100f;
+			dest.HP = 50f;
+			dest.side = side;
+			return dest;
+		}).ToArray();
+		weapon.Fire(null, Vector3.zero);
+		EngineHost.RunSeconds(0.9f);
+		Assert.All(targets, t => Assert.Equal(50f, t.HP));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(healer, targets[0].HP > 50f);
+		Assert.Equal(!healer, targets[1].HP < 50f);
+		Assert.Equal(50f, targets[healer ? 1 : 0].HP);
+	}
 }

@@ -29,7 +29,7 @@ public class HealerWeapon : Weapon {
 			return;
 		var component = Destroyable.GetDestroyable(colider.gameObject);
 
-		if (component && !component.dead && component.side != Side) {
+		if (component && !component.dead && component.side == Side) {
 			lastTriggerEnter = Time.time;
 			component.HP = Mathf.Min(component.FullHP, component.HP + Damage);
 		}
@@ -37,7 +37,7 @@ public class HealerWeapon : Weapon {
 
 	public void OnTriggerStay(Collider colider) {
 		var component = Destroyable.GetDestroyable(colider.gameObject);
-		if (component && !component.dead && component.side != Side) {
+		if (component && !component.dead && component.side == Side) {
 			float val = HealingPerSecond * Time.fixedDeltaTime;
 			component.HP = Mathf.Min(component.FullHP, component.HP + val);
 		}
