@@ -1,8 +1,9 @@
-// The player's support units and the battle's pickups, as the main scene held them: the battle HUD's forces panel
+// The player's support units and the battle's pickups, as the main scene and the stages held them: the battle HUD's forces panel
 // (ForcesGUI) with the paid calls its buttons send (CallHelicopter, CallSquad, CallTanks, CallAirstrike: gems for a
-// gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings (SupportAI); the
-// spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board in any battle and the drop
-// manager that drops health bubbles in the campaign's stages (both collect what is left on a win); the prize wheel window. Art stays a blank placeholder.
+// gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings (SupportAI); each
+// chapter's spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board and the main scene's
+// drop manager that drops health bubbles in the campaign's stages (both collect what is left on a win); the prize wheel
+// window. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -21,15 +22,19 @@ public static class Supports
 		wheel.Rewards = new[] { 5, 10, 20, 50, 100, 200 };
 		wheel.RewardsLabels = wheel.Rewards.Select(r => Prefabs.Add<UILabel>("Reward" + r, wheel.Wheel.gameObject)).ToArray();
 		EngineHost.RegisterResource("GUI/Tablet/WheelGUI", wheel);
+
+		// Each chapter's stage floats its power-ups over the board while it lasts.
+		Spawnable[] powerUps = { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
+		foreach ((Stage prefab, int stage) in Weapons.ChapterPrefabs())
+		{
+			prefab.gameObject.AddComponent<SpawnManager>().Spawns = powerUps;
+		}
 	}
 
 	public static void AddTo(GameManager game, GUIManager gui)
 	{
 		Forces(gui.GameGUINormal);
 		Forces(gui.GameGUIVR);
-
-		SpawnManager spawns = game.gameObject.AddComponent<SpawnManager>();
-		spawns.Spawns = new[] { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
 
 		DropManager drops = game.gameObject.AddComponent<DropManager>();
 		drops.gameManager = game;

@@ -6,6 +6,7 @@
 // scene's PoolManager, which holds no node for them (a shot that misses never comes back to a pool: it ends itself).
 // The HUD parts that show the player and the enemies (the low-HP popup, the enemies' HP bars) sit in the battle HUDs.
 // Art stays a blank placeholder.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -25,15 +26,24 @@ public static class Weapons
 	// secondary is equipped, a second later the primary; the demo stage's are the demo's.
 	public static void Register()
 	{
+		foreach ((Stage prefab, int stage) in ChapterPrefabs())
+		{
+			HintWeapon hint = prefab.gameObject.AddComponent<HintWeapon>();
+			hint.WeaponType = Primaries.Last(w => w.minStage <= stage).id;
+			hint.SecondaryType = Secondaries.Last(w => w.minStage <= stage).id;
+		}
+	}
+
+	// The stage prefab of each campaign and demo chapter, with its stage's number (the demo's counts as the first).
+	public static IEnumerable<(Stage prefab, int stage)> ChapterPrefabs()
+	{
 		StagesData robots = Resources.Load<StagesDataManager>("Stages").Robots;
 		foreach (StageData stage in robots.Stages.Concat(new[] { robots.DemoStage }))
 		{
 			int number = stage == robots.DemoStage ? 1 : System.Array.IndexOf(robots.Stages, stage) + 1;
 			foreach (string chapter in stage.ChaptersNames)
 			{
-				HintWeapon hint = Resources.Load<Stage>("Stages/" + chapter).gameObject.AddComponent<HintWeapon>();
-				hint.WeaponType = Primaries.Last(w => w.minStage <= number).id;
-				hint.SecondaryType = Secondaries.Last(w => w.minStage <= number).id;
+				yield return (Resources.Load<Stage>("Stages/" + chapter), number);
 			}
 		}
 	}

@@ -203,7 +203,7 @@ public class WeaponTests : EngineTest
 		HUD.FireRelease();
 		Assert.InRange(wave.Sum(e => e.HP), 1900f - 120f, 1900f - 60f);
 
-		Spawnable freeze = GameManager.Instance.GetComponent<SpawnManager>().Spawns.Single(s => s.name == "FreezeBubble");
+		Spawnable freeze = Stage.Current.GetComponent<SpawnManager>().Spawns.Single(s => s.name == "FreezeBubble");
 		Bubble bubble = Object.Instantiate(freeze.gameObject, Stage.Current.transform).GetComponent<Bubble>();
 		bubble.TakeDamage(null, bubble.FullHP, null);
 		Assert.True(EngineHost.RunUntil(() => Freeze.On, 1f));
@@ -259,5 +259,37 @@ public class WeaponTests : EngineTest
 		Assert.Equal(healer, targets[0].HP > 50f);
 		Assert.Equal(!healer, targets[1].HP < 50f);
 		Assert.Equal(50f, targets[healer ? 1 : 0].HP);
+	}
+
+	// The gravity gun (no loadout holds one: no WeaponID names it) pulls the flyer under the crosshair in front of the
+	// player while the fire button is held and throws it forward on release.
+	[Fact]
+	public void TheGravityGunHoldsTheFlyerUnderTheCrosshairAndThrowsItOnRelease()
+	{
+		PlayerTests.Battle();
+		Player player = Player.Instance;
+		GameObject go = Prefabs.Child("GravityGun", player.gameObject);
+		WeaponGravity pull = go.AddComponent<WeaponGravity>();
+		pull.soundPull = go.AddComponent<AudioSource>();
+		pull.gravityParticle = new GameObject("Pull");
+		pull.distanceToHold = 1f;
+		pull.shouldTransparent = false;
+		player.attack = go.AddComponent<HoldAttackGravityScript>();
+		Transform fighter = Object.Instantiate(Creatures.Prefab("AirFighter"), Stage.Current.transform).transform;
+		Assert.True(EngineHost.RunUntil(() => fighter.GetComponent<Creature>().WokeUp, 5f));
+		fighter.position = new Vector3(0f, 1f, -0.5f);
+		GameManager.Instance.arCamera.transform.LookAt(fighter.position);
+		player.crosshair.UpdateTarget();
+		Assert.Same(fighter.GetComponent<AirFighter>().dest, Crosshair.TargetEnemy);
+
+		GUIManager.Instance.GameGUI.FirePress();
+		EngineHost.RunSeconds(1f);
+		Vector3 hold = player.transform.position + player.transform.forward;
+		Assert.InRange(Vector3.Distance(fighter.GetComponent<Creature>().center.position, hold), 0f, 0.2f);
+		Rigidbody body = fighter.GetComponent<Rigidbody>();
+		GUIManager.Instance.GameGUI.FireRelease();
+		EngineHost.RunFrames(3);
+		Assert.Null(pull.objectHeld);
+		Assert.True(Vector3.Dot(body.velocity, player.transform.forward) > 1f);
 	}
 }
