@@ -117,6 +117,7 @@ public static class Creatures
 		body.transform.localPosition = new Vector3(0f, 0.55f, 0f);
 		body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.9f, 0.5f);
 		body.AddComponent<MeshRenderer>();
+		body.AddComponent<MainTarget>().MainObject = k.go;
 		k.creature.center = Prefabs.Child("center", k.go).transform;
 		k.creature.center.localPosition = new Vector3(0f, 0.5f, 0f);
 		PowerAdjustment power = (PowerAdjustment)k.go.AddComponent(adjustment ?? typeof(PowerAdjustment));
