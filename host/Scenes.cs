@@ -22,6 +22,7 @@ public static class Scenes
 		Stages.Register();
 		Windows.Register();
 		StageWindows.Register();
+		ArcadeMode.Register();
 		Effects.Register();
 		Unfinished.Register();
 		Multiplayer.Register();
@@ -137,6 +138,7 @@ public static class Scenes
 		board.BoardCollider = Add<BoxCollider>("BoardCollider", boardGo).gameObject;
 		board.BoardCollider.layer = board.GroundCollider.layer;
 		Battle.AddTo(game, guiManager, board);
+		ArcadeMode.AddTo(guiManager);
 
 		foreach (GameObject go in roots)
 		{
