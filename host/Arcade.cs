@@ -10,7 +10,7 @@ public static class ArcadeMode
 	// The ranks, from the first score up.
 	public static readonly int[] RankScores = { 0, 150, 300, 500, 800, 1200 };
 
-	public const int Difficulties = 5;
+	public const int Difficulties = 5, StageNumber = -3;
 
 	public static void Register()
 	{
@@ -19,18 +19,18 @@ public static class ArcadeMode
 		ranks.RankSpriteNames = ranks.RankRanks.Select(r => r.ToString()).ToArray();
 		ranks.RankScores = RankScores;
 		EngineHost.RegisterResource("ArcadeRanks", ranks);
-		EngineHost.RegisterResource("Stages/VR", Stage());
+		EngineHost.RegisterResource("Stages/VR", StagePrefab());
 		ArcadeWindows();
 	}
 
 	// "Stages/VR": the stage that StartArcade loads; it plays the chapter of the user's arcade difficulty.
-	static ArcadeStage Stage()
+	static ArcadeStage StagePrefab()
 	{
 		ArcadeStage stage = Prefabs.Build<ArcadeStage>("VR");
 		stage.MainGem = EngineHost.MakePrefab(new GameObject("Gem")).AddComponent<Coin>();
 		stage.BigGem = EngineHost.MakePrefab(new GameObject("BigGem")).AddComponent<Coin>();
 		stage.BigGem.Currency = 50;
-		Enemy[] monsters = { Monster("Bug", ArcadeGrader.Type.Bug, 1, 1, 10), Monster("Bone", ArcadeGrader.Type.Bone, 2, 2, 20), Monster("Goblin", ArcadeGrader.Type.Goblin, 3, 3, 30) };
+		Enemy[] monsters = { Monster("Bug", EnemyID.Spider, ArcadeGrader.Type.Bug, 1, 1, 10), Monster("Bone", EnemyID.Skeleton, ArcadeGrader.Type.Bone, 2, 2, 20), Monster("Goblin", EnemyID.Goblin, ArcadeGrader.Type.Goblin, 3, 3, 30) };
 		GameEffectDropper[] maglings = { Magling<PartyTime>("PartyMagling"), Magling<TimeFreeze>("FreezeMagling"), Magling<TeleportEffect>("BadMagling") };
 		stage.ArcadeDifficulties = Enumerable.Range(0, Difficulties).Select(d => Chapter(d, monsters, maglings)).ToArray();
 		return stage;
@@ -119,25 +119,27 @@ public static class ArcadeMode
 		return effect;
 	}
 
-	// A rated arcade monster: walks from its slice to the teleport machine (ArcadeAI); its rate is its score.
-	static Enemy Monster(string name, ArcadeGrader.Type type, int hp, int speed, int rate)
+	// A rated arcade monster (the kit of Creatures, its balance row the arcade's): walks from its slice to the teleport
+	// machine (ArcadeAI); its rate sets its hit points and speed and is its score; its class counts for the bonuses.
+	static Enemy Monster(string name, EnemyID id, ArcadeGrader.Type type, int hp, int speed, int rate)
 	{
-		Enemy enemy = Creature<Creature, ArcadeAI>(name);
-		CreatureRate rating = enemy.gameObject.AddComponent<CreatureRate>();
+		Creatures.Kit k = Creatures.New<Creature, ArcadeAI>(name, id, StageNumber);
+		CreatureRate rating = k.go.AddComponent<CreatureRate>();
 		rating.HPRate = hp;
 		rating.SpeedRate = speed;
 		rating.Rate = rate;
-		enemy.gameObject.AddComponent<CreatureClassifier>().type = type;
-		enemy.gameObject.AddComponent<GridEffectNew>();
-		return enemy;
+		k.go.AddComponent<CreatureClassifier>().type = type;
+		k.go.AddComponent<GridEffectNew>().GridInTime = 0.5f;
+		Creatures.Done(k);
+		return k.enemy;
 	}
 
 	// A magling carrying its power-up; the teleport one is the bad magling that must not be shot.
 	static GameEffectDropper Magling<T>(string name) where T : GameEffect
 	{
-		Enemy enemy = typeof(T) == typeof(TeleportEffect) ? Creature<Magling, BadMagelingAI>(name) : Creature<Magling, MagelingAI>(name);
-		enemy.FullHP = 1f;
-		GameEffectDropper dropper = enemy.gameObject.AddComponent<GameEffectDropper>();
+		bool bad = typeof(T) == typeof(TeleportEffect);
+		Creatures.Kit k = bad ? Creatures.New<Magling, BadMagelingAI>(name, EnemyID.BadMageling, StageNumber) : Creatures.New<Magling, MagelingAI>(name, EnemyID.Mageling, StageNumber);
+		GameEffectDropper dropper = k.go.AddComponent<GameEffectDropper>();
 		dropper.Effect = Effect<T>(typeof(T).Name);
 		TeleportEffect teleport = dropper.Effect as TeleportEffect;
 		if (teleport)
@@ -151,33 +153,18 @@ public static class ArcadeMode
 			party.FrontLine = 3;
 			party.Duration = 30f;
 		}
+		Creatures.Done(k);
 		return dropper;
 	}
 
-	static Enemy Creature<TCreature, TAI>(string name) where TCreature : Creature where TAI : AI
+	// The treasure: runs arcs about the board laughing, drops a gem when hit and poofs away after its hits.
+	public static Treasure Treasure()
 	{
-		GameObject go = EngineHost.MakePrefab(new GameObject(name));
-		Enemy enemy = go.AddComponent<Enemy>();
-		enemy.FullHP = 1f;
-		enemy.side = Side.Bad;
-		Creature creature = go.AddComponent<TCreature>();
-		creature.animator = go.AddComponent<Animator>();
-		creature.dest = enemy;
-		enemy.creature = creature;
-		creature.ai = go.AddComponent<TAI>();
-		creature.move = go.AddComponent<MovementScript>();
-		creature.move.speed = 0.3f;
-		creature.attack = new System.Collections.Generic.List<AttackScript>();
-		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
-		BoxCollider box = Prefabs.Add<BoxCollider>("Body", go);
-		box.size = Vector3.one * 0.2f;
-		box.center = Vector3.up * 0.1f;
-		box.gameObject.AddComponent<MeshRenderer>();
-		creature.center = Prefabs.Child("center", go).transform;
-		creature.center.localPosition = Vector3.up * 0.1f;
-		Prefabs.Fill(creature, 0);
-		Prefabs.Fill(creature.ai, 0);
-		return enemy;
+		Creatures.Kit k = Creatures.New<Treasure, TreasureAI>("Treasure", EnemyID.Treasure, StageNumber);
+		k.go.AddComponent<GemDropper>().ByHits = 3;
+		k.ai.PuffParticle = EngineHost.MakePrefab(new GameObject("Puff"));
+		Creatures.Done(k);
+		return (Treasure)k.creature;
 	}
 
 	// The main scene's in-game score box (ArcadeGUI hides itself until the arcade shows it): the score, the best

@@ -86,7 +86,7 @@ public static class Creatures
 	}
 
 	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Fill.
-	class Kit
+	internal class Kit
 	{
 		public GameObject go;
 		public Creature creature;
@@ -95,7 +95,7 @@ public static class Creatures
 		public RuntimeAnimatorController controller;
 	}
 
-	static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
+	internal static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
 		where TCreature : Creature where TAI : AI
 	{
 		var k = new Kit { go = EngineHost.MakePrefab(new GameObject(name)), controller = new RuntimeAnimatorController() };
@@ -131,7 +131,7 @@ public static class Creatures
 	static readonly string[] found = { "networkEnemy", "ship", "turret", "currentHole", "predictor" };
 
 	// The builder fills what the kit and the caller left unset.
-	static GameObject Done(Kit k)
+	internal static GameObject Done(Kit k)
 	{
 		foreach (Component c in new Component[] { k.enemy, k.creature, k.ai })
 		{

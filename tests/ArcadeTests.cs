@@ -58,13 +58,20 @@ public class ArcadeTests : EngineTest
 		return arcade.Enemies.Where(e => e && !e.dead && e.creature.WokeUp && !(e.creature is Magling)).ToArray();
 	}
 
+	// The next wave, all spawned and awake.
+	static Enemy[] Wave(Arcade arcade)
+	{
+		Assert.True(Until(() => arcade.TotalPoints == 0 && Monsters(arcade).Length >= 3 && Monsters(arcade).Length == arcade.Monsters(), 10f));
+		return Monsters(arcade);
+	}
+
 	static void Shoot(Enemy enemy, float damage = 100f)
 	{
 		enemy.TakeDamage(new GameObject("Shot").AddComponent<Weapon>(), damage, null);
 	}
 
 	[Fact]
-	public void J20_TheArcadeScoresKillsEndsAtTheThirdMissAndShowsBonusesGemsAndTheNewRank()
+	public void J20_TheArcadeScoresKillsEndsAtTheMissesAndShowsBonusesGemsAndTheNewRank()
 	{
 		ArcadeMenuGUI menu = Menu();
 		Assert.Equal("0", menu.Score.text);
@@ -83,8 +90,13 @@ public class ArcadeTests : EngineTest
 			return grader.Score() >= 150;
 		}, 60f));
 		Assert.True(Until(() => ArcadeGUI.Instance.scoreLabel.text == grader.Score().ToString(), 1f));
-		Assert.True(Until(() => ArcadeGrader.GetLast() == grader, 60f));
-		Assert.Equal(3, grader.MissedCount);
+		// The second miss offers a revival: the player gives it up.
+		Assert.True(Until(() =>
+		{
+			Window<RevivalGUI>()?.GiveUp();
+			return ArcadeGrader.GetLast() == grader;
+		}, 60f));
+		Assert.InRange(grader.MissedCount, 2, 3);
 
 		Assert.True(Until(() => Window<ArcadeEndGUI>() && Window<ArcadeEndGUI>().Bar3Title.text != "", 5f));
 		ArcadeEndGUI end = Window<ArcadeEndGUI>();
@@ -210,6 +222,104 @@ public class ArcadeTests : EngineTest
 		Assert.Equal(1, ArcadeGrader.GetCurrent().MissedCount);
 		Assert.True(Until(() => monsters.All(m => !m), 5f));
 		Assert.Equal(0, arcade.LimitTotal);
+	}
+
+	[Fact]
+	public void TheTreasureDropsAGemWhenHitAndRunsOffAfterItsHits()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Treasure treasure = Object.Instantiate(ArcadeMode.Treasure(), arcade.transform);
+		treasure.transform.localPosition = new Vector3(0.8f, 0f, 0f);
+		Assert.True(Until(() => treasure.WokeUp, 5f));
+		Shoot(treasure.dest as Enemy, 1f);
+		Assert.Single(Stage.Current.GetComponentsInChildren<Coin>());
+		for (int hit = 2; hit <= 3; hit++)
+		{
+			EngineHost.RunSeconds(0.6f);
+			Shoot(treasure.dest as Enemy, 1f);
+		}
+		Assert.True(Until(() => !treasure, 1f));
+		Assert.False(treasure.dest.dead);
+		Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Puff(Clone)");
+	}
+
+	[Fact]
+	public void KillsWithinAnInstantAreAComboAndCombosWithinTheBlitzTimeAreABlitz()
+	{
+		ArcadeSurvival arcade = Arcade();
+		ArcadeGrader grader = ArcadeGrader.GetCurrent();
+		int score = grader.Score();
+		var combos = new ArcadeGrader.Combo[2];
+		for (int wave = 0; wave < 2; wave++)
+		{
+			Enemy[] monsters = Wave(arcade);
+			score += monsters.Sum(m => m.GetComponent<CreatureRate>().Rate);
+			combos[wave] = (ArcadeGrader.Combo)System.Enum.Parse(typeof(ArcadeGrader.Combo), "Combo" + monsters.Length);
+			monsters.ToList().ForEach(m => Shoot(m));
+			Assert.True(Until(() => grader.ComboCount.Values.Sum() == wave + 2, 0.5f));
+			Assert.Equal(wave, grader.BlitzCount[ArcadeGrader.Blitz.Blitz2]);
+		}
+		Assert.Equal(score, grader.Score());
+		EngineHost.RunSeconds(1.6f);
+		Assert.Equal(score + (int)combos[0] + (int)combos[1] + (int)ArcadeGrader.Blitz.Blitz2, grader.Score());
+
+		foreach (Enemy monster in Wave(arcade))
+		{
+			Shoot(monster);
+			EngineHost.RunSeconds(0.1f);
+		}
+		Assert.Equal(3, grader.ComboCount.Values.Sum());
+	}
+
+	[Fact]
+	public void TheSecondMissOffersOneRevivalBackToOneMissThenTheSecondMissEndsTheArcade()
+	{
+		ArcadeSurvival arcade = Arcade();
+		ArcadeGrader grader = ArcadeGrader.GetCurrent();
+		Assert.True(Until(() => grader.MissedCount == 2, 60f));
+		Assert.True(Until(() =>
+		{
+			Monsters(arcade).ToList().ForEach(e => Shoot(e));
+			return Window<RevivalGUI>();
+		}, 5f));
+		Window<RevivalGUI>().Revive();
+		EngineHost.RunSeconds(1.1f);
+		Assert.Equal(1, grader.MissedCount);
+		Assert.True(Until(() => ArcadeGrader.GetLast() == grader, 60f));
+		Assert.InRange(grader.MissedCount, 2, 3);
+		Assert.Null(Window<RevivalGUI>());
+	}
+
+	[Fact]
+	public void WithEverySliceTakenTheSlicesForMaglingsAreStillFound()
+	{
+		ArcadeSurvival arcade = Arcade();
+		for (int i = 0; i < arcade.Slices * 2; i++)
+		{
+			arcade.FindEmptySliceRand(Object.Instantiate(arcade.EnemiesPrefab[0]));
+		}
+		Assert.False(arcade.EmptySliceExists());
+		Assert.True(System.Threading.Tasks.Task.Run(() => arcade.FindEmptySliceParallel(null, 3)).Wait(1000));
+		Assert.Equal(1f, arcade.GetLastSlice(null).magnitude, 3);
+	}
+
+	[Theory]
+	[InlineData(120f, 0, 1, 2)]
+	[InlineData(100f, 1, 2, 2)]
+	[InlineData(60f, 0, 2, 2)]
+	[InlineData(60f, 1, 2, 1)]
+	public void TheArcadeTakesTheUsersDifficultyHarderAfterALongRunEasierAfterTwoShortOnes(float seconds, int loses, int difficulty, int next)
+	{
+		EngineHost.LoadScene("Loading");
+		EngineHost.RunFrames(2);
+		User.Current.GetArcadeChapter().difficulty = difficulty;
+		ArcadeStage.ArcadeLoses = loses;
+		ArcadeStage stage = (ArcadeStage)Object.Instantiate(StagesData.Prefab(ArcadeMode.StageNumber, 1));
+		Assert.Equal("Arcade" + (difficulty + 1), stage.Levels.Single().name);
+		ArcadeGrader.ArcadeStart(stage);
+		GameTime.TimePassed = seconds;
+		stage.OnStageEnd(Stage.EndState.Lose);
+		Assert.Equal(next, User.Current.GetArcadeChapter().difficulty);
 	}
 
 	[Theory]
