@@ -494,13 +494,15 @@ public static class Creatures
 	static GameObject Steering<T>(string name, EnemyID id, int stage) where T : Creature
 	{
 		Kit k = New<T, SteeringAI>(name, id, stage);
-		Flying(k).mass = 2f;
+		Rigidbody body = Flying(k);
+		body.mass = 2f;
+		body.angularDrag = 3f;
 		SteeringAI ai = (SteeringAI)k.ai;
-		ai.MaxVelocity = 1.5f;
-		ai.MaxForce = 3f;
+		ai.MaxVelocity = 1f;
+		ai.MaxForce = 6f;
 		ai.ForwardForce = 1f;
-		ai.TorqueForce = 1f;
-		ai.ZTorqueForce = 0.5f;
+		ai.TorqueForce = 8f;
+		ai.ZTorqueForce = 1f;
 		Attack<AttackScript>(k, 1, Bullet());
 		return Done(k);
 	}

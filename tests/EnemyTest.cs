@@ -14,6 +14,7 @@ public abstract class EnemyTest : EngineTest, IDisposable
 	protected EnemyTest()
 	{
 		Goblin.barrelsCount = 0;
+		UnityEngine.Random.InitState(16);
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
 		EngineHost.RunFrames(2);

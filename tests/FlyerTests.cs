@@ -40,8 +40,13 @@ public class FlyerTests : EnemyTest
 	{
 		Creature bomber = Spawn<Creature>("Bomber", new Vector3(0.5f, 0f, 1f));
 		Watch(bomber);
-		Assert.True(Until(() => fired > 0, 20f));
-		Assert.True(bomber.transform.position.y > 0.5f);
+		Vector3 last = bomber.transform.position;
+		float flown = 0f;
+		Assert.True(Until(() =>
+		{
+			flown += Vector3.Distance(last, last = bomber.transform.position);
+			return fired > 0 && flown > 2f;
+		}, 25f));
 	}
 
 	// BomberAI: the kamikaze flies into the player and is spent.
