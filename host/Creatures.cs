@@ -18,13 +18,13 @@ public static class Creatures
 		{ "Spider", s => Turning<KSpider>("Spider", EnemyID.Spider, s, 1) },
 		{ "TRex", s => Turning<KTrexBox>("TRex", EnemyID.TRex, s, 2) },
 		{ "Golem", s => Done(Golem<GolemAI>("Golem", EnemyID.Golem, s)) },
-		{ "GolemBoss", GolemBoss },
+		{ "GolemBoss", s => Boss(GolemBoss(s)) },
 		{ "Ogger", Ogger },
 		{ "Gargoyle", s => Gargoyle<GargoyleAI>("Gargoyle", s) },
 		{ "GargoyleCrawl", s => Gargoyle<GargoyleCrawlAI>("GargoyleCrawl", s) },
 		{ "Gremlin", Gremlin },
 		{ "Archer", s => Archer<ArcherAI>("Archer", EnemyID.Archer, s) },
-		{ "ArcherBoss", s => Archer<ArcherBossAI>("ArcherBoss", EnemyID.ArcherBoss, s) },
+		{ "ArcherBoss", s => Boss(Archer<ArcherBossAI>("ArcherBoss", EnemyID.ArcherBoss, s)) },
 		{ "Skeleton", s => Skeleton<KSkeleton, ArcherAI>("Skeleton", EnemyID.Skeleton, s) },
 		{ "Cover", s => Skeleton<KSkeleton2, SimpleCoverAI>("Cover", EnemyID.Cover, s) },
 		{ "SkeletonMage", s => Skeleton<KSkeletonMage, ArcherAI>("SkeletonMage", EnemyID.SkeletonMage, s) },
@@ -40,14 +40,14 @@ public static class Creatures
 		{ "Kamikaze", Kamikaze },
 		{ "Vortex", s => Dragon<VortexAI>("Vortex", EnemyID.Vortex, s) },
 		{ "Dragon", s => Dragon<DragonAI>("Dragon", EnemyID.Dragon, s) },
-		{ "SpaceShip", SpaceShip },
+		{ "SpaceShip", s => Boss(SpaceShip(s)) },
 		{ "SmallMech", s => Mech<SmallMech, SmallMechAI>("SmallMech", EnemyID.SmallMech, s) },
-		{ "MechTwin", s => Mech<MechTwin, MechTwinAI>("MechTwin", EnemyID.MechTwin, s) },
-		{ "MechBoss", MechBoss },
+		{ "MechTwin", s => Boss(Mech<MechTwin, MechTwinAI>("MechTwin", EnemyID.MechTwin, s)) },
+		{ "MechBoss", s => Boss(MechBoss(s)) },
 		{ "Turret", s => Turret<TurretAI>("Turret", EnemyID.Turret, s) },
-		{ "TurretBoss", s => Turret<TurretBossAI>("TurretBoss", EnemyID.TurretBoss, s) },
+		{ "TurretBoss", s => Boss(Turret<TurretBossAI>("TurretBoss", EnemyID.TurretBoss, s)) },
 		{ "Gladiator", Gladiator },
-		{ "GladiatorBoss", GladiatorBoss },
+		{ "GladiatorBoss", s => Boss(GladiatorBoss(s)) },
 		{ "RobotGem", RobotGem },
 		{ "ExplosiveBarrel", s => ExplosiveBarrel() },
 		{ "Pillar", s => Pillar() },
@@ -83,6 +83,13 @@ public static class Creatures
 	public static T Prefab<T>(string name, int stage = 1) where T : Component
 	{
 		return Prefab(name, stage).GetComponent<T>();
+	}
+
+	// A boss, as the Grader and the chapters (MechChapter's twins) tell one.
+	static GameObject Boss(GameObject prefab)
+	{
+		prefab.GetComponent<Enemy>().enemyType = EnemyType.Boss;
+		return prefab;
 	}
 
 	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Fill.
@@ -597,7 +604,9 @@ public static class Creatures
 	static GameObject Mech<T, TAI>(string name, EnemyID id, int stage) where T : SmallMech where TAI : AI
 	{
 		Kit k = New<T, TAI>(name, id, stage);
-		Flying(k).drag = 3f;
+		Rigidbody body = Flying(k);
+		body.drag = 3f;
+		body.angularDrag = 4f;
 		SmallMech mech = (SmallMech)k.creature;
 		mech.TopLookAt = Prefabs.Child("TopLookAt", (mech.Top = Prefabs.Child("Top", k.go).transform).gameObject).transform;
 		mech.Top.localPosition = new Vector3(0f, 0.8f, 0f);
@@ -614,7 +623,7 @@ public static class Creatures
 		if (small)
 		{
 			small.FowardForce = 3f;
-			small.TorqueForce = 2f;
+			small.TorqueForce = 8f;
 			small.SteeringForce = 5f;
 			small.MaxVelocity = 0.8f;
 			HoverAI hover = k.go.AddComponent<HoverAI>();
@@ -628,7 +637,7 @@ public static class Creatures
 		if (twin)
 		{
 			twin.forwardForce = 3f;
-			twin.torqueForce = 2f;
+			twin.torqueForce = 8f;
 			twin.steeringForce = 5f;
 			twin.maxVelocity = 0.8f;
 		}
@@ -662,7 +671,7 @@ public static class Creatures
 		boss._awakeAnimationTime = 0.5f;
 		Attack<AttackScriptAnimated>(k, 1, Bullet());
 		Attack<AttackScriptAnimated>(k, 2, Bullet());
-		Clip(k, "Attack1", 1, 0.2f, "ChargeShotEvent", 1);
+		Clip(k, "Attack1", 1, 0.5f, "AttackEvent", 1).AddEvent(new AnimationEvent { time = 0.2f, functionName = "ChargeShotEvent", intParameter = 1 });
 		var quake = new AnimationClip { length = 1f, wrapMode = WrapMode.Loop };
 		quake.AddEvent(new AnimationEvent { time = 0.5f, functionName = "EarthquakeEvent", intParameter = 1 });
 		k.controller.AddState("Earthquake", 1, quake);

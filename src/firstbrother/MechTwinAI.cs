@@ -83,7 +83,7 @@ public class MechTwinAI : AI {
 		Add(While(KillAll(), AttackRockets()), false);
 	}
 
-	public void SetTarget(Vector3 target) {
+	public void SetTargetPosition(Vector3 target) {
 		this.target = target;
 	}
 
