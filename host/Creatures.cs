@@ -147,14 +147,15 @@ public static class Creatures
 		return k.go;
 	}
 
-	// An attack: its script on a child at the creature's hand, a weapon prefab; an animated one is fired by its clip's
-	// AttackEvent (Creature.AttackEvent) when its trigger "Attack<index>" is set.
-	static T Attack<T>(Kit k, int index, Weapon weapon, float damage = 10f) where T : AttackScript
+	// An attack: its script on a child at the creature's hand, a weapon prefab (its muzzle flash filled by the builder); an
+	// animated one is fired by its clip's AttackEvent (Creature.AttackEvent) when its trigger "Attack<index>" is set.
+	static T Attack<T>(Kit k, int index, Weapon weapon) where T : AttackScript
 	{
 		T attack = Prefabs.Add<T>("Attack" + index, k.go);
 		attack.transform.localPosition = new Vector3(0f, 0.6f, 0.4f);
 		attack.origin = attack.transform;
 		attack.weapon = weapon;
+		attack.Muzzle = Prefabs.Add<ParticleSystem>("Muzzle", attack.gameObject).gameObject;
 		attack.type = (AttackScript.AttackType)(index - 1);
 		k.creature.attack.Add(attack);
 		AttackScriptAnimated animated = attack as AttackScriptAnimated;
@@ -493,7 +494,7 @@ public static class Creatures
 		HoverAI ai = (HoverAI)k.ai;
 		ai.MaxVelocity = 1f;
 		ai.MaxForce = 2f;
-		Attack<AttackScript>(k, 1, Bullet());
+		Attack<AttackScriptAnimatedMuzzle>(k, 1, Bullet()).Cache = true;
 		return Done(k);
 	}
 
@@ -613,7 +614,10 @@ public static class Creatures
 		mech.AstroidParticle = Prefabs.Add<ParticleSystem>("AstroidParticle", k.go).gameObject;
 		mech.LeftArm = Part("LeftArm", mech.Top, new Vector3(-0.35f, 0f, 0f), Vector3.one * 0.3f);
 		mech.RightArm = Part("RightArm", mech.Top, new Vector3(0.35f, 0f, 0f), Vector3.one * 0.3f);
-		for (int i = 1; i <= 3; i++)
+		AttackScriptBrustAnimatedMuzzleManual guns = Attack<AttackScriptBrustAnimatedMuzzleManual>(k, 1, Bullet());
+		guns.transform.SetParent(mech.TopLookAt, false);
+		guns.TrueOrigins = new[] { Prefabs.Child("Muzzle", mech.LeftArm.gameObject).transform, Prefabs.Child("Muzzle", mech.RightArm.gameObject).transform };
+		for (int i = 2; i <= 3; i++)
 		{
 			Attack<AttackScript>(k, i, Bullet()).transform.SetParent(mech.TopLookAt, false);
 		}
@@ -669,7 +673,9 @@ public static class Creatures
 		Flying(k).drag = 5f;
 		global::MechBoss boss = (global::MechBoss)k.creature;
 		boss._awakeAnimationTime = 0.5f;
-		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		AttackScriptSplit big = Attack<AttackScriptSplit>(k, 1, Bullet());
+		big.TrueOrigins = new[] { big.transform };
+		big.Bullets = 1;
 		Attack<AttackScriptAnimated>(k, 2, Bullet());
 		Clip(k, "Attack1", 1, 0.5f, "AttackEvent", 1).AddEvent(new AnimationEvent { time = 0.2f, functionName = "ChargeShotEvent", intParameter = 1 });
 		var quake = new AnimationClip { length = 1f, wrapMode = WrapMode.Loop };
@@ -698,7 +704,10 @@ public static class Creatures
 		turret.IsBoss = typeof(TAI) == typeof(TurretBossAI);
 		turret.CannonLookAt = Prefabs.Child("Cannon", k.go).transform;
 		turret.CannonLookAt.localPosition = k.creature.center.localPosition;
-		Attack<AttackScript>(k, 1, turret.IsBoss ? (Weapon)Laser() : Bullet()).transform.SetParent(turret.CannonLookAt, false);
+		AttackScriptBrustAnimatedMuzzle cannon = Attack<AttackScriptBrustAnimatedMuzzle>(k, 1, turret.IsBoss ? (Weapon)Laser() : Bullet());
+		cannon.transform.SetParent(turret.CannonLookAt, false);
+		cannon.TrueOrigins = new[] { Prefabs.Child("Barrel0", cannon.gameObject).transform, Prefabs.Child("Barrel1", cannon.gameObject).transform };
+		cannon.Cache = true;
 		Attack<AttackScript>(k, 2, Bullet()).transform.SetParent(turret.CannonLookAt, false);
 		((TurretAI)k.ai).CanHide = !turret.IsBoss;
 		return Done(k);

@@ -87,6 +87,58 @@ public class CreatureTests : EnemyTest
 		Assert.Equal(0, ai.CommandsCount());
 	}
 
+	// MovementScript: a creature walks to a point at its speed, in the time MoveTime gives, and stops its walk there.
+	[Fact]
+	public void ACreatureWalksToAPointAtItsSpeed()
+	{
+		KSpider spider = Spawn<KSpider>("Spider", new Vector3(1f, 0f, 1f));
+		spider.ai.enabled = false;
+		Vector3 to = new Vector3(-1f, 0f, 1f);
+		float time = spider.move.MoveTime(to, true);
+		Assert.Equal(2f / spider.move.speed, time, 3);
+		spider.StartCoroutine(spider.Move(to, true));
+		EngineHost.RunSeconds(time / 2f);
+		Assert.Equal(1f, Vector3.Distance(spider.transform.localPosition, to), 1);
+		Assert.Equal(spider.move.WalkIndex, spider.animator.GetInteger("Walk"));
+		EngineHost.RunSeconds(time / 2f + 0.1f);
+		Assert.Equal(to, spider.transform.localPosition);
+		Assert.Equal(0, spider.animator.GetInteger("Walk"));
+	}
+
+	// The attack scripts, fired as Creature.Attack fires them: a burst shoots from its origins in turn (the turret's two
+	// barrels; the mech's two arms, each shot a half of the attack's damage), a split shot fans out three or five shots,
+	// and an attack waits out its cooldown.
+	[Fact]
+	public void AttacksBurstFromTheirOriginsSplitAndCoolDown()
+	{
+		Turret turret = Spawn<Turret>("Turret", new Vector3(-1f, 0f, 1f));
+		SmallMech mech = Spawn<SmallMech>("SmallMech", new Vector3(1f, 0f, 1f));
+		MechBoss boss = Spawn<MechBoss>("MechBoss", new Vector3(0f, 0f, 1.5f));
+		var origins = new List<Transform>();
+		foreach (Creature c in new Creature[] { turret, mech, boss })
+		{
+			c.ai.enabled = false;
+			c.attack[0].shotEvent += (a, w, t, p, d) => origins.Add(a.origin);
+		}
+
+		turret.StartCoroutine(turret.attack[0].Attack(player.transform));
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(((AttackScriptBrustAnimatedMuzzle)turret.attack[0]).TrueOrigins, origins);
+		Assert.False(turret.attack[0].canShoot);
+		Assert.True(Until(() => turret.attack[0].canShoot, turret.attack[0].Cooldown));
+
+		origins.Clear();
+		var guns = (AttackScriptBrustAnimatedMuzzleManual)mech.attack[0];
+		mech.StartCoroutine(guns.Attack(player.transform));
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(guns.TrueOrigins, origins);
+		Assert.Equal(PowerManager.GetEnemyData(GameID.Robots, 1, EnemyID.SmallMech).attack_damage[0] * 0.6f / 2f, guns.weapon.Damage, 3);
+
+		int before = Object.FindObjectsOfType<Weapon>().Length;
+		boss.attack[0].Do(player.transform);
+		Assert.Contains(Object.FindObjectsOfType<Weapon>().Length - before, new[] { 3, 5 });
+	}
+
 	// PowerAdjustment: HP from the stage's row, the attack's damage and speed from its columns, scaled with the cooldown by
 	// the difficulty level of the chapter (stage 1 chapter 1: easy 1, medium 2, hard 3).
 	[Theory]
