@@ -714,7 +714,7 @@ public static class Creatures
 	}
 
 	// Gladiators: hide behind the pillars of their chapter, peek out to attack, run between pillars, fly up and strike
-	// (GladiatorAI).
+	// (GladiatorAI); a death without a weapon's hit makes a ragdoll of them (RagdollEffect).
 	static GameObject Gladiator(int stage)
 	{
 		Kit k = New<global::Gladiator, GladiatorAI>("Gladiator", EnemyID.Gladiator, stage, 1f, null, typeof(GladiatorAdjustment));
@@ -724,13 +724,21 @@ public static class Creatures
 		Attack<AttackScriptAnimated>(k, 1, Bullet());
 		GladiatorAI ai = (GladiatorAI)k.ai;
 		ai._canFlyUp = true;
+		RagdollEffect ragdoll = k.go.AddComponent<RagdollEffect>();
+		ragdoll.RigidTime = 1f;
+		Prefabs.Fill(ragdoll, 0);
 		return Done(k);
 	}
 
-	// A pillar of the gladiators' chapter, with the hiding and attack radiuses of its two slots.
+	// A pillar of the gladiators' chapter, with the hiding and attack radiuses of its two slots; it falls down into place
+	// (FalldownEffect).
 	static GameObject Pillar()
 	{
 		Pillar pillar = Prefabs.Build<global::Pillar>("Pillar");
+		FalldownEffect fall = pillar.gameObject.AddComponent<FalldownEffect>();
+		fall.curve = Rise();
+		fall.time = 1f;
+		Prefabs.Fill(fall, 0);
 		pillar.Radiuses = new[] { 0.4f, 0.5f };
 		pillar.AttackRadiuses = new[] { 0.6f, 0.7f };
 		pillar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 1f, 0.3f);

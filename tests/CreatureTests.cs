@@ -87,9 +87,10 @@ public class CreatureTests : EnemyTest
 		Assert.Equal(0, ai.CommandsCount());
 	}
 
-	// MovementScript: a creature walks to a point at its speed, in the time MoveTime gives, and stops its walk there.
+	// MovementScript: a creature walks to a point at its speed, in the time MoveTime gives, and stops its walk there; a
+	// Freazer (the arcade's time freeze) slows it until it is restored.
 	[Fact]
-	public void ACreatureWalksToAPointAtItsSpeed()
+	public void ACreatureWalksToAPointAtItsSpeedAndAFreazerSlowsIt()
 	{
 		KSpider spider = Spawn<KSpider>("Spider", new Vector3(1f, 0f, 1f));
 		spider.ai.enabled = false;
@@ -103,6 +104,16 @@ public class CreatureTests : EnemyTest
 		EngineHost.RunSeconds(time / 2f + 0.1f);
 		Assert.Equal(to, spider.transform.localPosition);
 		Assert.Equal(0, spider.animator.GetInteger("Walk"));
+
+		float speed = spider.move.speed;
+		Freazer freeze = spider.gameObject.AddComponent<Freazer>();
+		freeze.SpeedScaler = 0.25f;
+		EngineHost.RunFrames(1);
+		Assert.Equal(speed / 4f, spider.move.speed, 3);
+		freeze.Restore();
+		EngineHost.RunFrames(1);
+		Assert.Equal(speed, spider.move.speed);
+		Assert.Null(spider.GetComponent<Freazer>());
 	}
 
 	// The attack scripts, fired as Creature.Attack fires them: a burst shoots from its origins in turn (the turret's two
@@ -157,22 +168,23 @@ public class CreatureTests : EnemyTest
 	}
 
 	// The death handlers run by priority: the first that takes the death over ends the chain. A laser kill is the
-	// LaserEffect's (priority 0: the goblin burns red and bursts after a second), any other the creature's default
-	// (priority 5: the goblin drops at once).
+	// goblin's LaserEffect's (priority 0: it burns red and bursts after a second), a death without a hit the
+	// gladiator's RagdollEffect's (priority 1: a ragdoll, then grid-out), any other their default (priority 5: they drop
+	// at once).
 	[Theory]
-	[InlineData(true, true)]
-	[InlineData(false, false)]
-	public void ALaserDeathTakesOverTheDefaultDeath(bool laser, bool burning)
+	[InlineData("Goblin", typeof(LaserWeapon), true)]
+	[InlineData("Goblin", typeof(Weapon), false)]
+	[InlineData("Gladiator", null, true)]
+	[InlineData("Gladiator", typeof(Weapon), false)]
+	public void ADeathEffectTakesOverTheDefaultDeath(string name, System.Type weapon, bool takenOver)
 	{
 		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
-		Goblin goblin = Spawn<Goblin>("Goblin", new Vector3(1f, 0f, 1f));
-		Assert.True(Until(() => goblin.WokeUp, 3f));
-		Weapon shot = laser ? new GameObject("Laser").AddComponent<LaserWeapon>() : new GameObject("Shot").AddComponent<Weapon>();
-		goblin.dest.TakeDamage(shot, 1000f, null);
+		Creature creature = Spawn<Creature>(name, new Vector3(1f, 0f, 1f));
+		Assert.True(Until(() => creature.WokeUp, 3f));
+		creature.dest.TakeDamage(weapon == null ? null : (Weapon)new GameObject("Shot").AddComponent(weapon), 1000f, null);
 		EngineHost.RunSeconds(0.5f);
-		Assert.Equal(burning, goblin != null);
-		EngineHost.RunSeconds(1f);
-		Assert.True(goblin == null);
+		Assert.Equal(takenOver, creature != null);
+		Assert.True(Until(() => !creature || !creature.gameObject.activeInHierarchy, 4f));
 	}
 
 	// A boss's SlowMotionDeath (priority -1) slows the game and gives the death on to the next handlers; time runs at full

@@ -110,6 +110,7 @@ public class MechTests : EnemyTest
 		pillars.gameObject.SetActive(true);
 		pillars.StartCoroutine(pillars.Begin());
 		Assert.True(Until(() => pillars.Enemies.Count == 1, 5f));
+		Assert.All(pillars.pillars, p => Assert.Equal(0f, p.transform.localPosition.y));
 		Gladiator enemy = (Gladiator)pillars.Enemies[0].creature;
 		Watch(enemy);
 		Assert.True(Until(() => pillars.pillars.Any(p => p.EnemyIndex((Enemy)enemy.dest) >= 0), 1f));
