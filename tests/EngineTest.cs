@@ -14,6 +14,8 @@ public abstract class EngineTest : IDisposable
 	protected EngineTest()
 	{
 		EngineHost.Reset();
+		// The same random draws on every run, so that a test's outcome does not depend on the clock.
+		UnityEngine.Random.InitState(1);
 		EngineHost.DataPath = DataDir;
 		ServerAPI.ServerURL = Server.Url;
 		Scenes.Register();
