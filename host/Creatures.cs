@@ -18,13 +18,13 @@ public static class Creatures
 		{ "Spider", s => Turning<KSpider>("Spider", EnemyID.Spider, s, 1) },
 		{ "TRex", s => Turning<KTrexBox>("TRex", EnemyID.TRex, s, 2) },
 		{ "Golem", s => Done(Golem<GolemAI>("Golem", EnemyID.Golem, s)) },
-		{ "GolemBoss", GolemBoss },
+		{ "GolemBoss", s => Boss(GolemBoss(s)) },
 		{ "Ogger", Ogger },
 		{ "Gargoyle", s => Gargoyle<GargoyleAI>("Gargoyle", s) },
 		{ "GargoyleCrawl", s => Gargoyle<GargoyleCrawlAI>("GargoyleCrawl", s) },
 		{ "Gremlin", Gremlin },
 		{ "Archer", s => Archer<ArcherAI>("Archer", EnemyID.Archer, s) },
-		{ "ArcherBoss", s => Archer<ArcherBossAI>("ArcherBoss", EnemyID.ArcherBoss, s) },
+		{ "ArcherBoss", s => Boss(Archer<ArcherBossAI>("ArcherBoss", EnemyID.ArcherBoss, s)) },
 		{ "Skeleton", s => Skeleton<KSkeleton, ArcherAI>("Skeleton", EnemyID.Skeleton, s) },
 		{ "Cover", s => Skeleton<KSkeleton2, SimpleCoverAI>("Cover", EnemyID.Cover, s) },
 		{ "SkeletonMage", s => Skeleton<KSkeletonMage, ArcherAI>("SkeletonMage", EnemyID.SkeletonMage, s) },
@@ -40,14 +40,14 @@ public static class Creatures
 		{ "Kamikaze", Kamikaze },
 		{ "Vortex", s => Dragon<VortexAI>("Vortex", EnemyID.Vortex, s) },
 		{ "Dragon", s => Dragon<DragonAI>("Dragon", EnemyID.Dragon, s) },
-		{ "SpaceShip", SpaceShip },
+		{ "SpaceShip", s => Boss(SpaceShip(s)) },
 		{ "SmallMech", s => Mech<SmallMech, SmallMechAI>("SmallMech", EnemyID.SmallMech, s) },
-		{ "MechTwin", s => Mech<MechTwin, MechTwinAI>("MechTwin", EnemyID.MechTwin, s) },
-		{ "MechBoss", MechBoss },
+		{ "MechTwin", s => Boss(Mech<MechTwin, MechTwinAI>("MechTwin", EnemyID.MechTwin, s)) },
+		{ "MechBoss", s => Boss(MechBoss(s)) },
 		{ "Turret", s => Turret<TurretAI>("Turret", EnemyID.Turret, s) },
-		{ "TurretBoss", s => Turret<TurretBossAI>("TurretBoss", EnemyID.TurretBoss, s) },
+		{ "TurretBoss", s => Boss(Turret<TurretBossAI>("TurretBoss", EnemyID.TurretBoss, s)) },
 		{ "Gladiator", Gladiator },
-		{ "GladiatorBoss", GladiatorBoss },
+		{ "GladiatorBoss", s => Boss(GladiatorBoss(s)) },
 		{ "RobotGem", RobotGem },
 		{ "ExplosiveBarrel", s => ExplosiveBarrel() },
 		{ "Pillar", s => Pillar() },
@@ -85,8 +85,15 @@ public static class Creatures
 		return Prefab(name, stage).GetComponent<T>();
 	}
 
+	// A boss, as the Grader and the chapters (MechChapter's twins) tell one.
+	static GameObject Boss(GameObject prefab)
+	{
+		prefab.GetComponent<Enemy>().enemyType = EnemyType.Boss;
+		return prefab;
+	}
+
 	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Fill.
-	class Kit
+	internal class Kit
 	{
 		public GameObject go;
 		public Creature creature;
@@ -95,7 +102,7 @@ public static class Creatures
 		public RuntimeAnimatorController controller;
 	}
 
-	static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
+	internal static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
 		where TCreature : Creature where TAI : AI
 	{
 		var k = new Kit { go = EngineHost.MakePrefab(new GameObject(name)), controller = new RuntimeAnimatorController() };
@@ -117,6 +124,7 @@ public static class Creatures
 		body.transform.localPosition = new Vector3(0f, 0.55f, 0f);
 		body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.9f, 0.5f);
 		body.AddComponent<MeshRenderer>();
+		body.AddComponent<MainTarget>().MainObject = k.go;
 		k.creature.center = Prefabs.Child("center", k.go).transform;
 		k.creature.center.localPosition = new Vector3(0f, 0.5f, 0f);
 		PowerAdjustment power = (PowerAdjustment)k.go.AddComponent(adjustment ?? typeof(PowerAdjustment));
@@ -131,7 +139,7 @@ public static class Creatures
 	static readonly string[] found = { "networkEnemy", "ship", "turret", "currentHole", "predictor" };
 
 	// The builder fills what the kit and the caller left unset.
-	static GameObject Done(Kit k)
+	internal static GameObject Done(Kit k)
 	{
 		foreach (Component c in new Component[] { k.enemy, k.creature, k.ai })
 		{
@@ -140,14 +148,15 @@ public static class Creatures
 		return k.go;
 	}
 
-	// An attack: its script on a child at the creature's hand, a weapon prefab; an animated one is fired by its clip's
-	// AttackEvent (Creature.AttackEvent) when its trigger "Attack<index>" is set.
-	static T Attack<T>(Kit k, int index, Weapon weapon, float damage = 10f) where T : AttackScript
+	// An attack: its script on a child at the creature's hand, a weapon prefab (its muzzle flash filled by the builder); an
+	// animated one is fired by its clip's AttackEvent (Creature.AttackEvent) when its trigger "Attack<index>" is set.
+	static T Attack<T>(Kit k, int index, Weapon weapon) where T : AttackScript
 	{
 		T attack = Prefabs.Add<T>("Attack" + index, k.go);
 		attack.transform.localPosition = new Vector3(0f, 0.6f, 0.4f);
 		attack.origin = attack.transform;
 		attack.weapon = weapon;
+		attack.Muzzle = Prefabs.Add<ParticleSystem>("Muzzle", attack.gameObject).gameObject;
 		attack.type = (AttackScript.AttackType)(index - 1);
 		k.creature.attack.Add(attack);
 		AttackScriptAnimated animated = attack as AttackScriptAnimated;
@@ -486,7 +495,7 @@ public static class Creatures
 		HoverAI ai = (HoverAI)k.ai;
 		ai.MaxVelocity = 1f;
 		ai.MaxForce = 2f;
-		Attack<AttackScript>(k, 1, Bullet());
+		Attack<AttackScriptAnimatedMuzzle>(k, 1, Bullet()).Cache = true;
 		return Done(k);
 	}
 
@@ -494,13 +503,15 @@ public static class Creatures
 	static GameObject Steering<T>(string name, EnemyID id, int stage) where T : Creature
 	{
 		Kit k = New<T, SteeringAI>(name, id, stage);
-		Flying(k).mass = 2f;
+		Rigidbody body = Flying(k);
+		body.mass = 2f;
+		body.angularDrag = 3f;
 		SteeringAI ai = (SteeringAI)k.ai;
-		ai.MaxVelocity = 1.5f;
-		ai.MaxForce = 3f;
+		ai.MaxVelocity = 1f;
+		ai.MaxForce = 6f;
 		ai.ForwardForce = 1f;
-		ai.TorqueForce = 1f;
-		ai.ZTorqueForce = 0.5f;
+		ai.TorqueForce = 8f;
+		ai.ZTorqueForce = 1f;
 		Attack<AttackScript>(k, 1, Bullet());
 		return Done(k);
 	}
@@ -595,14 +606,19 @@ public static class Creatures
 	static GameObject Mech<T, TAI>(string name, EnemyID id, int stage) where T : SmallMech where TAI : AI
 	{
 		Kit k = New<T, TAI>(name, id, stage);
-		Flying(k).drag = 3f;
+		Rigidbody body = Flying(k);
+		body.drag = 3f;
+		body.angularDrag = 4f;
 		SmallMech mech = (SmallMech)k.creature;
 		mech.TopLookAt = Prefabs.Child("TopLookAt", (mech.Top = Prefabs.Child("Top", k.go).transform).gameObject).transform;
 		mech.Top.localPosition = new Vector3(0f, 0.8f, 0f);
 		mech.AstroidParticle = Prefabs.Add<ParticleSystem>("AstroidParticle", k.go).gameObject;
 		mech.LeftArm = Part("LeftArm", mech.Top, new Vector3(-0.35f, 0f, 0f), Vector3.one * 0.3f);
 		mech.RightArm = Part("RightArm", mech.Top, new Vector3(0.35f, 0f, 0f), Vector3.one * 0.3f);
-		for (int i = 1; i <= 3; i++)
+		AttackScriptBrustAnimatedMuzzleManual guns = Attack<AttackScriptBrustAnimatedMuzzleManual>(k, 1, Bullet());
+		guns.transform.SetParent(mech.TopLookAt, false);
+		guns.TrueOrigins = new[] { Prefabs.Child("Muzzle", mech.LeftArm.gameObject).transform, Prefabs.Child("Muzzle", mech.RightArm.gameObject).transform };
+		for (int i = 2; i <= 3; i++)
 		{
 			Attack<AttackScript>(k, i, Bullet()).transform.SetParent(mech.TopLookAt, false);
 		}
@@ -612,7 +628,7 @@ public static class Creatures
 		if (small)
 		{
 			small.FowardForce = 3f;
-			small.TorqueForce = 2f;
+			small.TorqueForce = 8f;
 			small.SteeringForce = 5f;
 			small.MaxVelocity = 0.8f;
 			HoverAI hover = k.go.AddComponent<HoverAI>();
@@ -626,7 +642,7 @@ public static class Creatures
 		if (twin)
 		{
 			twin.forwardForce = 3f;
-			twin.torqueForce = 2f;
+			twin.torqueForce = 8f;
 			twin.steeringForce = 5f;
 			twin.maxVelocity = 0.8f;
 		}
@@ -658,9 +674,11 @@ public static class Creatures
 		Flying(k).drag = 5f;
 		global::MechBoss boss = (global::MechBoss)k.creature;
 		boss._awakeAnimationTime = 0.5f;
-		Attack<AttackScriptAnimated>(k, 1, Bullet());
+		AttackScriptSplit big = Attack<AttackScriptSplit>(k, 1, Bullet());
+		big.TrueOrigins = new[] { big.transform };
+		big.Bullets = 1;
 		Attack<AttackScriptAnimated>(k, 2, Bullet());
-		Clip(k, "Attack1", 1, 0.2f, "ChargeShotEvent", 1);
+		Clip(k, "Attack1", 1, 0.5f, "AttackEvent", 1).AddEvent(new AnimationEvent { time = 0.2f, functionName = "ChargeShotEvent", intParameter = 1 });
 		var quake = new AnimationClip { length = 1f, wrapMode = WrapMode.Loop };
 		quake.AddEvent(new AnimationEvent { time = 0.5f, functionName = "EarthquakeEvent", intParameter = 1 });
 		k.controller.AddState("Earthquake", 1, quake);
@@ -687,14 +705,17 @@ public static class Creatures
 		turret.IsBoss = typeof(TAI) == typeof(TurretBossAI);
 		turret.CannonLookAt = Prefabs.Child("Cannon", k.go).transform;
 		turret.CannonLookAt.localPosition = k.creature.center.localPosition;
-		Attack<AttackScript>(k, 1, turret.IsBoss ? (Weapon)Laser() : Bullet()).transform.SetParent(turret.CannonLookAt, false);
+		AttackScriptBrustAnimatedMuzzle cannon = Attack<AttackScriptBrustAnimatedMuzzle>(k, 1, turret.IsBoss ? (Weapon)Laser() : Bullet());
+		cannon.transform.SetParent(turret.CannonLookAt, false);
+		cannon.TrueOrigins = new[] { Prefabs.Child("Barrel0", cannon.gameObject).transform, Prefabs.Child("Barrel1", cannon.gameObject).transform };
+		cannon.Cache = true;
 		Attack<AttackScript>(k, 2, Bullet()).transform.SetParent(turret.CannonLookAt, false);
 		((TurretAI)k.ai).CanHide = !turret.IsBoss;
 		return Done(k);
 	}
 
 	// Gladiators: hide behind the pillars of their chapter, peek out to attack, run between pillars, fly up and strike
-	// (GladiatorAI).
+	// (GladiatorAI); a death without a weapon's hit makes a ragdoll of them (RagdollEffect).
 	static GameObject Gladiator(int stage)
 	{
 		Kit k = New<global::Gladiator, GladiatorAI>("Gladiator", EnemyID.Gladiator, stage, 1f, null, typeof(GladiatorAdjustment));
@@ -704,13 +725,21 @@ public static class Creatures
 		Attack<AttackScriptAnimated>(k, 1, Bullet());
 		GladiatorAI ai = (GladiatorAI)k.ai;
 		ai._canFlyUp = true;
+		RagdollEffect ragdoll = k.go.AddComponent<RagdollEffect>();
+		ragdoll.RigidTime = 1f;
+		Prefabs.Fill(ragdoll, 0);
 		return Done(k);
 	}
 
-	// A pillar of the gladiators' chapter, with the hiding and attack radiuses of its two slots.
+	// A pillar of the gladiators' chapter, with the hiding and attack radiuses of its two slots; it falls down into place
+	// (FalldownEffect).
 	static GameObject Pillar()
 	{
 		Pillar pillar = Prefabs.Build<global::Pillar>("Pillar");
+		FalldownEffect fall = pillar.gameObject.AddComponent<FalldownEffect>();
+		fall.curve = Rise();
+		fall.time = 1f;
+		Prefabs.Fill(fall, 0);
 		pillar.Radiuses = new[] { 0.4f, 0.5f };
 		pillar.AttackRadiuses = new[] { 0.6f, 0.7f };
 		pillar.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 1f, 0.3f);

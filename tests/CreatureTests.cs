@@ -87,6 +87,69 @@ public class CreatureTests : EnemyTest
 		Assert.Equal(0, ai.CommandsCount());
 	}
 
+	// MovementScript: a creature walks to a point at its speed, in the time MoveTime gives, and stops its walk there; a
+	// Freazer (the arcade's time freeze) slows it until it is restored.
+	[Fact]
+	public void ACreatureWalksToAPointAtItsSpeedAndAFreazerSlowsIt()
+	{
+		KSpider spider = Spawn<KSpider>("Spider", new Vector3(1f, 0f, 1f));
+		spider.ai.enabled = false;
+		Vector3 to = new Vector3(-1f, 0f, 1f);
+		float time = spider.move.MoveTime(to, true);
+		Assert.Equal(2f / spider.move.speed, time, 3);
+		spider.StartCoroutine(spider.Move(to, true));
+		EngineHost.RunSeconds(time / 2f);
+		Assert.Equal(1f, Vector3.Distance(spider.transform.localPosition, to), 1);
+		Assert.Equal(spider.move.WalkIndex, spider.animator.GetInteger("Walk"));
+		EngineHost.RunSeconds(time / 2f + 0.1f);
+		Assert.Equal(to, spider.transform.localPosition);
+		Assert.Equal(0, spider.animator.GetInteger("Walk"));
+
+		float speed = spider.move.speed;
+		Freazer freeze = spider.gameObject.AddComponent<Freazer>();
+		freeze.SpeedScaler = 0.25f;
+		EngineHost.RunFrames(1);
+		Assert.Equal(speed / 4f, spider.move.speed, 3);
+		freeze.Restore();
+		EngineHost.RunFrames(1);
+		Assert.Equal(speed, spider.move.speed);
+		Assert.Null(spider.GetComponent<Freazer>());
+	}
+
+	// The attack scripts, fired as Creature.Attack fires them: a burst shoots from its origins in turn (the turret's two
+	// barrels; the mech's two arms, each shot a half of the attack's damage), a split shot fans out three or five shots,
+	// and an attack waits out its cooldown.
+	[Fact]
+	public void AttacksBurstFromTheirOriginsSplitAndCoolDown()
+	{
+		Turret turret = Spawn<Turret>("Turret", new Vector3(-1f, 0f, 1f));
+		SmallMech mech = Spawn<SmallMech>("SmallMech", new Vector3(1f, 0f, 1f));
+		MechBoss boss = Spawn<MechBoss>("MechBoss", new Vector3(0f, 0f, 1.5f));
+		var origins = new List<Transform>();
+		foreach (Creature c in new Creature[] { turret, mech, boss })
+		{
+			c.ai.enabled = false;
+			c.attack[0].shotEvent += (a, w, t, p, d) => origins.Add(a.origin);
+		}
+
+		turret.StartCoroutine(turret.attack[0].Attack(player.transform));
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(((AttackScriptBrustAnimatedMuzzle)turret.attack[0]).TrueOrigins, origins);
+		Assert.False(turret.attack[0].canShoot);
+		Assert.True(Until(() => turret.attack[0].canShoot, turret.attack[0].Cooldown));
+
+		origins.Clear();
+		var guns = (AttackScriptBrustAnimatedMuzzleManual)mech.attack[0];
+		mech.StartCoroutine(guns.Attack(player.transform));
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(guns.TrueOrigins, origins);
+		Assert.Equal(PowerManager.GetEnemyData(GameID.Robots, 1, EnemyID.SmallMech).attack_damage[0] * 0.6f / 2f, guns.weapon.Damage, 3);
+
+		int before = Object.FindObjectsOfType<Weapon>().Length;
+		boss.attack[0].Do(player.transform);
+		Assert.Contains(Object.FindObjectsOfType<Weapon>().Length - before, new[] { 3, 5 });
+	}
+
 	// PowerAdjustment: HP from the stage's row, the attack's damage and speed from its columns, scaled with the cooldown by
 	// the difficulty level of the chapter (stage 1 chapter 1: easy 1, medium 2, hard 3).
 	[Theory]
@@ -105,22 +168,23 @@ public class CreatureTests : EnemyTest
 	}
 
 	// The death handlers run by priority: the first that takes the death over ends the chain. A laser kill is the
-	// LaserEffect's (priority 0: the goblin burns red and bursts after a second), any other the creature's default
-	// (priority 5: the goblin drops at once).
+	// goblin's LaserEffect's (priority 0: it burns red and bursts after a second), a death without a hit the
+	// gladiator's RagdollEffect's (priority 1: a ragdoll, then grid-out), any other their default (priority 5: they drop
+	// at once).
 	[Theory]
-	[InlineData(true, true)]
-	[InlineData(false, false)]
-	public void ALaserDeathTakesOverTheDefaultDeath(bool laser, bool burning)
+	[InlineData("Goblin", typeof(LaserWeapon), true)]
+	[InlineData("Goblin", typeof(Weapon), false)]
+	[InlineData("Gladiator", null, true)]
+	[InlineData("Gladiator", typeof(Weapon), false)]
+	public void ADeathEffectTakesOverTheDefaultDeath(string name, System.Type weapon, bool takenOver)
 	{
 		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
-		Goblin goblin = Spawn<Goblin>("Goblin", new Vector3(1f, 0f, 1f));
-		Assert.True(Until(() => goblin.WokeUp, 3f));
-		Weapon shot = laser ? new GameObject("Laser").AddComponent<LaserWeapon>() : new GameObject("Shot").AddComponent<Weapon>();
-		goblin.dest.TakeDamage(shot, 1000f, null);
+		Creature creature = Spawn<Creature>(name, new Vector3(1f, 0f, 1f));
+		Assert.True(Until(() => creature.WokeUp, 3f));
+		creature.dest.TakeDamage(weapon == null ? null : (Weapon)new GameObject("Shot").AddComponent(weapon), 1000f, null);
 		EngineHost.RunSeconds(0.5f);
-		Assert.Equal(burning, goblin != null);
-		EngineHost.RunSeconds(1f);
-		Assert.True(goblin == null);
+		Assert.Equal(takenOver, creature != null);
+		Assert.True(Until(() => !creature || !creature.gameObject.activeInHierarchy, 4f));
 	}
 
 	// A boss's SlowMotionDeath (priority -1) slows the game and gives the death on to the next handlers; time runs at full
