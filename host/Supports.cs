@@ -1,9 +1,9 @@
-// The player's support units and the battle's pickups, as the main scene and the stages held them: the battle HUD's forces panel
-// (ForcesGUI) with the paid calls its buttons send (CallHelicopter, CallSquad, CallTanks, CallAirstrike: gems for a
-// gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings (SupportAI); each
-// chapter's spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board and the main scene's
-// drop manager that drops health bubbles in the campaign's stages (both collect what is left on a win); the prize wheel
-// window. Art stays a blank placeholder.
+// The player's support units and the battle's pickups, as the main scene and the stages held them: the battle HUD's
+// forces panel (ForcesGUI) with the paid calls its buttons send (CallHelicopter, CallSquad, CallTanks, CallAirstrike:
+// gems for a gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings
+// (SupportAI); each chapter's spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board and
+// the main scene's drop manager that drops health bubbles in the campaign's stages (both collect what is left on a
+// win); the prize wheel window. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -25,9 +25,9 @@ public static class Supports
 
 		// Each chapter's stage floats its power-ups over the board while it lasts.
 		Spawnable[] powerUps = { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
-		foreach ((Stage prefab, int stage) in Weapons.ChapterPrefabs())
+		foreach (var chapter in Weapons.ChapterPrefabs())
 		{
-			prefab.gameObject.AddComponent<SpawnManager>().Spawns = powerUps;
+			chapter.prefab.gameObject.AddComponent<SpawnManager>().Spawns = powerUps;
 		}
 	}
 
@@ -79,21 +79,13 @@ public static class Supports
 		return call;
 	}
 
-	// The mech ally (CallMech): runs to its post, guards it with a countdown, shoots the enemies it sees, then leaves.
+	// The mech ally (CallMech), with the game's ally creature (which answers the AI's Ready): good side, no animations,
+	// one gun; it runs to its post, guards it with a countdown, shoots the enemies it sees, then leaves.
 	public static GameObject Mech()
 	{
-		SupportAI ai = Ally<SupportAI>("SupportMech", 150f);
-		ai.textMesh = Prefabs.Add<TextMesh>("Countdown", ai.gameObject);
-		ai.creature.move.speed = 1f;
-		return ai.gameObject;
-	}
-
-	// An allied creature (the game's ally creature, which answers the AI's Ready): good side, no animations, one gun.
-	static T Ally<T>(string name, float hp) where T : AI
-	{
-		GameObject go = EngineHost.MakePrefab(new GameObject(name));
+		GameObject go = EngineHost.MakePrefab(new GameObject("SupportMech"));
 		Destroyable dest = go.AddComponent<Destroyable>();
-		dest.FullHP = hp;
+		dest.FullHP = 150f;
 		dest.side = Side.Good;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = Vector3.one * 0.3f;
@@ -103,12 +95,14 @@ public static class Supports
 		creature.dest = dest;
 		creature.animator = go.AddComponent<Animator>();
 		creature.move = go.AddComponent<MovementScript>();
+		creature.move.speed = 1f;
 		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
 		creature.attack.Add(Gun(go, 10f, 0.5f));
-		return go.AddComponent<T>();
+		go.AddComponent<SupportAI>().textMesh = Prefabs.Add<TextMesh>("Countdown", go);
+		return go;
 	}
 
-	// The squad (CallSquad): soldiers who run in, lie down and fire at the enemies for a while.
+	// The squad (CallSquad): runs in, lies down and fires at the enemies for a while.
 	static GameObject Squad()
 	{
 		Solider soldier = Unit<Solider>("Squad");

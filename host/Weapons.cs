@@ -13,7 +13,8 @@ using UnityEngine;
 public static class Weapons
 {
 	// The stage from which each weapon may be equipped (WeaponConfig.MinStage: the stage after the one whose reward names
-	// it, WeaponConfig.WeaponRewardNames), and whether the demo has it.
+	// it in WeaponConfig.WeaponRewardNames, missiles to burst missiles after stages 1 to 4; the laser's and the mech's are
+	// stand-ins), and whether the demo has it.
 	public static readonly (WeaponID id, int minStage, bool demo)[] Primaries = { (WeaponID.Shotgun, 1, true), (WeaponID.Sniper, 3, false), (WeaponID.Laser, 4, false) };
 	public static readonly (WeaponID id, int minStage, bool demo)[] Secondaries =
 	{

@@ -11,6 +11,7 @@ public class WeaponTests : EngineTest
 		SaveTests.ForgetUser();
 		GameModeManager.Mode = GameModeManager.GameMode.AR;
 		Freeze.On = false;
+		SpecialAbillity.Abilities = 0;
 	}
 
 	// The main scene's player as a stage starts it (GameManager.LoadingGame), its campaign loadout current.
@@ -291,5 +292,19 @@ public class WeaponTests : EngineTest
 		EngineHost.RunFrames(3);
 		Assert.Null(pull.objectHeld);
 		Assert.True(Vector3.Dot(body.velocity, player.transform.forward) > 1f);
+	}
+
+	[Fact]
+	public void TheDrainPowerUpRunsTheWavesHitPointsDownOverItsTime()
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		Spawnable drain = Stage.Current.GetComponent<SpawnManager>().Spawns.Single(s => s.name == "DrainBubble");
+		Bubble bubble = Object.Instantiate(drain.gameObject, Stage.Current.transform).GetComponent<Bubble>();
+		bubble.TakeDamage(null, bubble.FullHP, null);
+		EngineHost.RunSeconds(2.5f);
+		Assert.All(wave, e => Assert.InRange(e.HP, 8f, 20f));
+		EngineHost.RunSeconds(2.5f);
+		Assert.All(wave, e => Assert.InRange(e.HP, 0.1f, 5f));
+		Assert.Equal(0, SpecialAbillity.Abilities);
 	}
 }
