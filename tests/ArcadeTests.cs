@@ -12,6 +12,10 @@ public class ArcadeTests : EngineTest
 		SaveTests.ForgetUser();
 		MenuMessages.CanShow = false;
 		ArcadeStage.ArcadeLoses = 0;
+		if (ArcadeGrader.GetCurrent() != null)
+		{
+			ArcadeGrader.ArcadeEnd(null, Stage.EndState.Quit);
+		}
 	}
 
 	static T Window<T>() where T : MonoBehaviour
@@ -299,7 +303,9 @@ public class ArcadeTests : EngineTest
 			arcade.FindEmptySliceRand(Object.Instantiate(arcade.EnemiesPrefab[0]));
 		}
 		Assert.False(arcade.EmptySliceExists());
-		Assert.True(System.Threading.Tasks.Task.Run(() => arcade.FindEmptySliceParallel(null, 3)).Wait(1000));
+		var search = new System.Threading.Thread(() => arcade.FindEmptySliceParallel(null, 3)) { IsBackground = true };
+		search.Start();
+		Assert.True(search.Join(1000));
 		Assert.Equal(1f, arcade.GetLastSlice(null).magnitude, 3);
 	}
 

@@ -29,6 +29,9 @@ public class ArcadeStage : Stage {
     }
 
     public override void OnStageEnd(EndState state) {
+        if (ArcadeGrader.GetCurrent() == null) {
+            return;
+        }
         ArcadeGrader.ArcadeEnd(this, state);
         UpdateArcadeScore();
         User.Current.UpdateEndLevel(GameManager.Instance.selectedGame, StageNumber, ChapterNumber, true, Time.time - TimeStarted, ArcadeGrader.GetLast().FinalScore(), mChapter.difficulty);
