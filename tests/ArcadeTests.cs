@@ -1,10 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using Vuforia;
 using Xunit;
 
-// The arcade (J20) and its creatures (J32) through the host's arcade stage ("Stages/VR"), started from the arcade menu
-// by a user who bought the full game (the billing stand-in takes the test's payment).
+// The arcade (J20) and its creatures (J32) through the host's arcade stage ("Stages/VR"), started from the arcade menu.
 public class ArcadeTests : EngineTest
 {
 	public ArcadeTests()
@@ -28,11 +28,11 @@ public class ArcadeTests : EngineTest
 		return EngineHost.RunUntil(condition, seconds);
 	}
 
-	// The arcade menu, the full game bought first when asked.
-	static ArcadeMenuGUI Menu(bool full = true)
+	// The arcade menu, the full game bought first when asked (the billing stand-in takes the test's payment).
+	static ArcadeMenuGUI Menu(bool bought = false)
 	{
 		AccountTests.Menu();
-		if (full)
+		if (bought)
 		{
 			UnityPurchasing.MarkBoughtForTest("full_game_device");
 			GUIManager.Instance.OpenStore();
@@ -46,11 +46,13 @@ public class ArcadeTests : EngineTest
 		return Window<ArcadeMenuGUI>();
 	}
 
-	// From the menu's start to the battle: loading, the scanner, the board in view, the machine, get ready.
-	static ArcadeSurvival Battle(ArcadeMenuGUI menu)
+	// From the menu's start to the battle: loading, the scanner, the board in view (the teaser board lets a demo user
+	// play the arcade), the machine, get ready.
+	static ArcadeSurvival Battle(ArcadeMenuGUI menu, string board = "teaser")
 	{
 		menu.StartArcade();
 		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
+		Object.FindObjectsOfType<ImageTargetBehaviour>()[0].TrackableName = board;
 		Stages.See(true);
 		Assert.True(Until(() => GameManager.State == GameState.Battle, 30f));
 		return (ArcadeSurvival)Chapter.Current;
@@ -123,16 +125,17 @@ public class ArcadeTests : EngineTest
 		Assert.Equal("Novice", menu.Rank.spriteName);
 	}
 
-	[Fact]
-	public void ADemoUserIsStoppedAtTheBoardByTheCodeWindow()
+	// On the game's board the arcade needs the full game: a demo user gets the code window, a bought game plays.
+	[Theory]
+	[InlineData(false, false)]
+	[InlineData(true, true)]
+	public void OnTheGamesBoardTheArcadeNeedsTheFullGame(bool bought, bool plays)
 	{
-		Menu(false).StartArcade();
+		Menu(bought).StartArcade();
 		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
 		Stages.See(true);
-		Assert.True(Until(() => Window<UnlockGUI>(), 5f));
-		EngineHost.RunSeconds(5f);
-		Assert.NotEqual(GameState.Battle, GameManager.State);
-		Assert.Empty(Object.FindObjectsOfType<Enemy>());
+		Assert.Equal(plays, Until(() => GameManager.State == GameState.Battle, 20f));
+		Assert.Equal(!plays, Window<UnlockGUI>() != null);
 	}
 
 	// A running arcade of a user past the rookie rank (no machine hints).
