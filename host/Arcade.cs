@@ -1,7 +1,7 @@
 // The arcade from the host: the rank table (Resources "ArcadeRanks"), the arcade stage (Resources "Stages/VR", an
 // ArcadeStage holding one arcade chapter per difficulty: the spreader's graphs, the score rewarder, the magling spreader
 // and the teleport machine), its creatures (the rated monsters, the three maglings and their power-ups, the treasure),
-// the in-game score box of the main scene and the arcade windows' own lines. Art stays a blank placeholder.
+// the in-game score box of the main scene and the results window's own lines. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -52,7 +52,6 @@ public static class ArcadeMode
 		arcade.ChanceTimeline = maglings.Select(m => AnimationCurve.Linear(0f, 1f, 120f, 1f)).ToArray();
 		arcade.Particles = new GameObject[0];
 		arcade.ParticlesTime = new float[0];
-		arcade.TimeLimit = 60f;
 
 		MaglingsSpreader spreader = arcade.gameObject.AddComponent<MaglingsSpreader>();
 		spreader.Maglings = maglings.ToList();
@@ -177,7 +176,8 @@ public static class ArcadeMode
 		box.Lives = Enumerable.Range(0, 3).Select(i => Prefabs.Add<UISprite>("X" + i, box.Xesbox)).ToArray();
 	}
 
-	// The arcade windows' own lines: the menu's labels, the results window's bars, icons and tweens.
+	// The results window's own lines: its sound, the bonus bars' icons (an atlas of the bonus icons) and tweens, what it
+	// shows only as it counts (particles, the new rank's lock) and the hint it opens.
 	static void ArcadeWindows()
 	{
 		ArcadeEndGUI end = Windows.Get<ArcadeEndGUI>("ArcadeEnd");
@@ -202,12 +202,5 @@ public static class ArcadeMode
 		// The hint under the results, opened by the window itself.
 		end.HintWindow.gameObject.SetActive(false);
 		Prefabs.Add<UILabel>("Label", end.HintWindow.gameObject).text = "Shoot the maglings for power-ups";
-		Label(Windows.Get<InOutWindowGUI>("Arcade60SecsGUI"), "60 seconds");
-	}
-
-	static void Label(InOutWindowGUI window, string text)
-	{
-		Prefabs.Add<UILabel>("Label", window.gameObject).text = text;
-		window.gameObject.AddComponent<DestroyOnAction>().Delay = 2.5f;
 	}
 }

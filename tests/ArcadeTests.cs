@@ -48,11 +48,11 @@ public class ArcadeTests : EngineTest
 
 	// From the menu's start to the battle: loading, the scanner, the board in view (the teaser board lets a demo user
 	// play the arcade), the machine, get ready.
-	static ArcadeSurvival Battle(ArcadeMenuGUI menu, string board = "teaser")
+	static ArcadeSurvival Battle(ArcadeMenuGUI menu)
 	{
 		menu.StartArcade();
 		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
-		Object.FindObjectsOfType<ImageTargetBehaviour>()[0].TrackableName = board;
+		Object.FindObjectsOfType<ImageTargetBehaviour>()[0].TrackableName = "teaser";
 		Stages.See(true);
 		Assert.True(Until(() => GameManager.State == GameState.Battle, 30f));
 		return (ArcadeSurvival)Chapter.Current;
