@@ -1,10 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using Vuforia;
 using Xunit;
 
-// The arcade (J20) and its creatures (J32) through the host's arcade stage ("Stages/VR"), started from the arcade menu
-// by a user who bought the full game (the billing stand-in takes the test's payment).
+// The arcade (J20) and its creatures (J32) through the host's arcade stage ("Stages/VR"), started from the arcade menu.
 public class ArcadeTests : EngineTest
 {
 	public ArcadeTests()
@@ -12,6 +12,10 @@ public class ArcadeTests : EngineTest
 		SaveTests.ForgetUser();
 		MenuMessages.CanShow = false;
 		ArcadeStage.ArcadeLoses = 0;
+		if (ArcadeGrader.GetCurrent() != null)
+		{
+			ArcadeGrader.ArcadeEnd(null, Stage.EndState.Quit);
+		}
 	}
 
 	static T Window<T>() where T : MonoBehaviour
@@ -24,11 +28,11 @@ public class ArcadeTests : EngineTest
 		return EngineHost.RunUntil(condition, seconds);
 	}
 
-	// The arcade menu, the full game bought first when asked.
-	static ArcadeMenuGUI Menu(bool full = true)
+	// The arcade menu, the full game bought first when asked (the billing stand-in takes the test's payment).
+	static ArcadeMenuGUI Menu(bool bought = false)
 	{
 		AccountTests.Menu();
-		if (full)
+		if (bought)
 		{
 			UnityPurchasing.MarkBoughtForTest("full_game_device");
 			GUIManager.Instance.OpenStore();
@@ -42,11 +46,13 @@ public class ArcadeTests : EngineTest
 		return Window<ArcadeMenuGUI>();
 	}
 
-	// From the menu's start to the battle: loading, the scanner, the board in view, the machine, get ready.
+	// From the menu's start to the battle: loading, the scanner, the board in view (the teaser board lets a demo user
+	// play the arcade), the machine, get ready.
 	static ArcadeSurvival Battle(ArcadeMenuGUI menu)
 	{
 		menu.StartArcade();
 		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
+		Object.FindObjectsOfType<ImageTargetBehaviour>()[0].TrackableName = "teaser";
 		Stages.See(true);
 		Assert.True(Until(() => GameManager.State == GameState.Battle, 30f));
 		return (ArcadeSurvival)Chapter.Current;
@@ -119,16 +125,17 @@ public class ArcadeTests : EngineTest
 		Assert.Equal("Novice", menu.Rank.spriteName);
 	}
 
-	[Fact]
-	public void ADemoUserIsStoppedAtTheBoardByTheCodeWindow()
+	// On the game's board the arcade needs the full game: a demo user gets the code window, a bought game plays.
+	[Theory]
+	[InlineData(false, false)]
+	[InlineData(true, true)]
+	public void OnTheGamesBoardTheArcadeNeedsTheFullGame(bool bought, bool plays)
 	{
-		Menu(false).StartArcade();
+		Menu(bought).StartArcade();
 		Assert.True(Until(() => GUIManager.Instance.GetWindow(GUIManager.Instance.ScannerGUI), 20f));
 		Stages.See(true);
-		Assert.True(Until(() => Window<UnlockGUI>(), 5f));
-		EngineHost.RunSeconds(5f);
-		Assert.NotEqual(GameState.Battle, GameManager.State);
-		Assert.Empty(Object.FindObjectsOfType<Enemy>());
+		Assert.Equal(plays, Until(() => GameManager.State == GameState.Battle, 20f));
+		Assert.Equal(!plays, Window<UnlockGUI>() != null);
 	}
 
 	// A running arcade of a user past the rookie rank (no machine hints).
@@ -299,7 +306,9 @@ public class ArcadeTests : EngineTest
 			arcade.FindEmptySliceRand(Object.Instantiate(arcade.EnemiesPrefab[0]));
 		}
 		Assert.False(arcade.EmptySliceExists());
-		Assert.True(System.Threading.Tasks.Task.Run(() => arcade.FindEmptySliceParallel(null, 3)).Wait(1000));
+		var search = new System.Threading.Thread(() => arcade.FindEmptySliceParallel(null, 3)) { IsBackground = true };
+		search.Start();
+		Assert.True(search.Join(1000));
 		Assert.Equal(1f, arcade.GetLastSlice(null).magnitude, 3);
 	}
 
