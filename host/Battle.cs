@@ -43,6 +43,8 @@ public static class Battle
 			box.center = Vector3.down * 0.05f;
 			box.size = new Vector3(3f, 0.1f, 3f);
 		}
+		// The board's own collider, which Chest's shot ignores; off here, the ground being the two slabs.
+		board.gameObject.AddComponent<BoxCollider>().enabled = false;
 		board.ShockWavePrefab = EngineHost.MakePrefab(new GameObject("Shockwave")).AddComponent<Shockwave>();
 		board.ShockWavePrefab.Distance = 1f;
 		board.ShockWavePrefab.ColliderCurve = AnimationCurve.Linear(0f, 0f, board.ShockWavePrefab.HitTimeEnd, 1f);

@@ -24,7 +24,7 @@ public static class Supports
 		EngineHost.RegisterResource("GUI/Tablet/WheelGUI", wheel);
 
 		// Each chapter's stage floats its power-ups over the board while it lasts.
-		Spawnable[] powerUps = { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) };
+		Spawnable[] powerUps = new[] { Spawn(HealthBubble(), 3f, 100), Spawn(Bubble(Freeze()), 8f, 30), Spawn(Bubble(Drain()), 8f, 30) }.Concat(Props.Spawns()).ToArray();
 		foreach (var chapter in Weapons.ChapterPrefabs())
 		{
 			chapter.prefab.gameObject.AddComponent<SpawnManager>().Spawns = powerUps;
@@ -62,6 +62,7 @@ public static class Supports
 		tanks.Prefab = Tank();
 		CallHelicopter gunship = Call<CallHelicopter>("Gunship", forces, GunshipCost, 30f);
 		gunship.Prefab = Gunship();
+		gunship.callSound = new AudioClip("Gunship", 1f);
 		CallAirstrike airstrike = Call<CallAirstrike>("Airstrike", forces, AirstrikeCost, 20f);
 		airstrike.callSound = new AudioClip("Airstrike", 1f);
 		// The planes pass over the board's centre, where they drop their bombs.
@@ -83,23 +84,11 @@ public static class Supports
 	// one gun; it runs to its post, guards it with a countdown, shoots the enemies it sees, then leaves.
 	public static GameObject Mech()
 	{
-		GameObject go = EngineHost.MakePrefab(new GameObject("SupportMech"));
-		Destroyable dest = go.AddComponent<Destroyable>();
-		dest.FullHP = 150f;
-		dest.side = Side.Good;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = Vector3.one * 0.3f;
-		box.center = Vector3.up * 0.15f;
-		Prefabs.Add<MeshRenderer>("Body", go);
-		Creature creature = go.AddComponent<KChopper>();
-		creature.dest = dest;
-		creature.animator = go.AddComponent<Animator>();
-		creature.move = go.AddComponent<MovementScript>();
-		creature.move.speed = 1f;
-		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
-		creature.attack.Add(Gun(go, 10f, 0.5f));
-		go.AddComponent<SupportAI>().textMesh = Prefabs.Add<TextMesh>("Countdown", go);
-		return go;
+		Creature creature = Allies.Unit<KChopper>("SupportMech", 1f);
+		creature.dest.FullHP = 150f;
+		creature.attack.Add(Gun(creature.gameObject, 10f, 0.5f));
+		creature.gameObject.AddComponent<SupportAI>().textMesh = Prefabs.Add<TextMesh>("Countdown", creature.gameObject);
+		return creature.gameObject;
 	}
 
 	// The squad (CallSquad): runs in, lies down and fires at the enemies for a while.
@@ -126,7 +115,7 @@ public static class Supports
 	}
 
 	// The gunship (CallHelicopter): hovers over the board, fires twice at it and flies away.
-	static GameObject Gunship()
+	public static GameObject Gunship()
 	{
 		Helicopter gunship = Unit<Helicopter>("Gunship");
 		gunship.gameObject.AddComponent<Animation>();
@@ -210,7 +199,7 @@ public static class Supports
 	}
 
 	// A bubble holding a pickup.
-	static Bubble Bubble(Pickable pickable)
+	public static Bubble Bubble(Pickable pickable)
 	{
 		Bubble bubble = EngineHost.MakePrefab(new GameObject(pickable.name + "Bubble")).AddComponent<Bubble>();
 		bubble.FullHP = 10f;
@@ -238,7 +227,7 @@ public static class Supports
 	}
 
 	// The drain power-up: the wave's hit points run down over four seconds.
-	static Special Drain()
+	public static Special Drain()
 	{
 		Special special = EngineHost.MakePrefab(new GameObject("Drain")).AddComponent<Special>();
 		SpecialAbillity drain = EngineHost.MakePrefab(new GameObject("DrainAbility")).AddComponent<SpecialAbillity>();

@@ -20,6 +20,13 @@ public static class Weapons
 	{
 		(WeaponID.Mech, 1, true), (WeaponID.Missle, 2, false), (WeaponID.HommingMissles, 4, false), (WeaponID.BrustMissles, 5, false)
 	};
+	// The other special calls, after those (no stage reward names them: their stages are stand-ins). The stage hints
+	// (HintWeapon) name only the weapons above.
+	public static readonly (WeaponID id, int minStage, bool demo)[] Calls =
+	{
+		(WeaponID.Artillery, 2, false), (WeaponID.Drone, 2, false), (WeaponID.Support, 3, false), (WeaponID.SupportJeep, 3, false),
+		(WeaponID.Chopper, 4, false), (WeaponID.God, 5, false)
+	};
 
 	static GameObject spark;
 
@@ -94,7 +101,13 @@ public static class Weapons
 			Slot(Secondaries[0], Mech(config.gameObject), null),
 			Slot(Secondaries[1], Launcher(config.gameObject), MissileCrosshair()),
 			Slot(Secondaries[2], Missiles<BrustAttackScript>("HommingMissles", config.gameObject, 4, 10f), MissileCrosshair()),
-			Slot(Secondaries[3], BurstMissiles(config.gameObject), MissileCrosshair())
+			Slot(Secondaries[3], BurstMissiles(config.gameObject), MissileCrosshair()),
+			Slot(Calls[0], Artillery(config.gameObject), null),
+			Slot(Calls[1], Drone(config.gameObject), null),
+			Slot(Calls[2], Support(config.gameObject), null),
+			Slot(Calls[3], Jeep(config.gameObject), null),
+			Slot(Calls[4], Chopper(config.gameObject), null),
+			Slot(Calls[5], Call<CallGod>("God", config.gameObject, 60f, null), null)
 		};
 		return config;
 	}
@@ -180,16 +193,83 @@ public static class Weapons
 	// The mech call: an allied mech (SupportAI) guards the board for a while.
 	static HoldAttackScript Mech(GameObject config)
 	{
-		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>("Mech", config);
-		CallMech call = gun.gameObject.AddComponent<CallMech>();
-		call.Cooldown = call.MaxCooldown = 30f;
+		HoldAttackScript gun = Call<CallMech>("Mech", config, 30f, Supports.Mech());
+		CallMech call = (CallMech)gun.Attacks[0];
 		call.cooldown = 10f;
-		call.Prefab = Supports.Mech();
 		// The balance data's mech damage is its gun's.
 		call.weapon = call.Prefab.GetComponent<Creature>().attack[0].weapon;
+		return gun;
+	}
+
+	// A special that calls in support (the call's Prefab): one call a press, then its cooldown.
+	static HoldAttackScript Call<T>(string name, GameObject config, float cooldown, GameObject prefab) where T : AttackScript
+	{
+		HoldAttackScript gun = Prefabs.Add<HoldAttackScript>(name, config);
+		T call = gun.gameObject.AddComponent<T>();
+		call.Cooldown = call.MaxCooldown = cooldown;
+		call.Prefab = prefab;
+		Creature ally = prefab ? prefab.GetComponent<Creature>() : null;
+		if (ally)
+		{
+			// The balance data's damage is the ally's gun's.
+			call.weapon = ally.attack[0].weapon;
+		}
 		gun.Attacks = new AttackScript[] { call };
 		gun.ClipSize = 1;
-		gun.attackCooldown = 30f;
+		gun.attackCooldown = cooldown;
+		return gun;
+	}
+
+	// The artillery: two rows of two bombs across the board, at the side of the player.
+	static HoldAttackScript Artillery(GameObject config)
+	{
+		HoldAttackScript gun = Call<Artillery>("Artillery", config, 30f, null);
+		Artillery call = (Artillery)gun.Attacks[0];
+		call.Bombers = 4;
+		call.CallSound = new KAudioClip();
+		call.weapon = Allies.Bomb();
+		return gun;
+	}
+
+	// The drone call: the drone guards the board for ten seconds.
+	static HoldAttackScript Drone(GameObject config)
+	{
+		HoldAttackScript gun = Call<CallChopper>("Drone", config, 30f, Allies.Drone());
+		((CallChopper)gun.Attacks[0]).time = 10f;
+		return gun;
+	}
+
+	static HoldAttackScript Jeep(GameObject config)
+	{
+		HoldAttackScript gun = Call<CallSupportJeep>("SupportJeep", config, 30f, Allies.Jeep());
+		((CallSupportJeep)gun.Attacks[0]).callSounds = new[] { new KAudioClip() };
+		return gun;
+	}
+
+	// The support call: two soldiers, one from each side of the player.
+	static HoldAttackScript Support(GameObject config)
+	{
+		HoldAttackScript gun = Call<CallSupport>("Support", config, 30f, Allies.Soldier("SoldierLeft"));
+		CallSupport call = (CallSupport)gun.Attacks[0];
+		call.Prefab2 = Allies.Soldier("SoldierRight");
+		call.callSounds = new[] { new KAudioClip() };
+		return gun;
+	}
+
+	// The gunship as a special: the first hold makes the paid call (its gems spent); its ring follows the call's cooldown.
+	static HoldAttackScript Chopper(GameObject config)
+	{
+		HoldAttackWrapper gun = Prefabs.Add<HoldAttackWrapper>("Chopper", config);
+		CallHelicopter call = gun.gameObject.AddComponent<CallHelicopter>();
+		call.Currency = Supports.GunshipCost;
+		call.Cooldown = gun.attackCooldown = 30f;
+		call.Prefab = Supports.Gunship();
+		call.callSound = new AudioClip("Gunship", 1f);
+		AttackScript ring = gun.gameObject.AddComponent<AttackScript>();
+		ring.weapon = call.Prefab.GetComponent<Helicopter>().attack.weapon;
+		gun.Wrapper = call;
+		gun.Attacks = new[] { ring };
+		gun.ClipSize = 1;
 		return gun;
 	}
 

@@ -29,7 +29,7 @@ public class CallSupport : AttackScript {
 		lastShoot = Time.time;
 		HumanAI ai = Instantiate(prefab).GetComponent<HumanAI>();
 		ai.transform.parent = GameManager.Instance.CurrentStage.transform;
-		ai.transform.localScale = Prefab.transform.localScale;
+		ai.transform.localScale = prefab.transform.localScale;
 
 		ai.transform.position = GameManager.Instance.Player.transform.position;
 		var localPos = ai.transform.localPosition;

@@ -43,6 +43,44 @@ public class PickupTests : EngineTest
 		Assert.Equal(65f, player.HP);
 	}
 
+	// The stage props the spawn managers put on the board, shot open: the chest's gun fires at the player (a seed whose
+	// first draw is under the chest's 40 %), the pumpkin leaves a gem, the poison and the explosive hurt the wave, the skull
+	// costs hit points, the magic drains the wave, the grenade is only collected.
+	[Theory]
+	[InlineData("Chest", 3, false, false, 10f)]
+	[InlineData("Pumpkin", 1, true, false, 0f)]
+	[InlineData("Poison", 1, false, true, 0f)]
+	[InlineData("SkullBubble", 1, false, false, 10f)]
+	[InlineData("GranadeBubble", 1, false, false, 0f)]
+	[InlineData("ExplosiveBubble", 1, false, true, 0f)]
+	[InlineData("MagicBubble", 1, false, true, 0f)]
+	public void APropShotOpenLetsOutWhatItHolds(string name, int hits, bool gem, bool poison, float penalty)
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		foreach (Enemy e in wave)
+		{
+			e.FullHP = e.HP = 1000f;
+			e.creature.ai.enabled = false;
+		}
+		Player player = Player.Instance;
+		Destroyable prop = Object.Instantiate(Stage.Current.GetComponent<SpawnManager>().Spawns.Single(s => s.name == name).gameObject, Stage.Current.transform).GetComponent<Destroyable>();
+		prop.transform.position = new Vector3(0.3f, 0f, 0.8f);
+		EngineHost.RunSeconds(1.5f);
+		int gems = User.Current.Gems;
+		float hp = player.HP;
+		Random.InitState(3);
+		for (int i = 0; i < hits; i++)
+		{
+			Weapon beam = Object.Instantiate(player.weaponConfig.FindWeaponByID(WeaponID.Laser).Weapon.Attacks[0].weapon);
+			beam.Hit(prop, prop.GetComponent<Collider>(), null);
+		}
+		EngineHost.RunSeconds(3.5f);
+		Assert.Equal(gem, User.Current.Gems > gems);
+		Assert.Equal(poison, wave.All(e => e.HP < e.FullHP));
+		Assert.Equal(hp - penalty, player.HP);
+		Assert.False(prop is Bubble && ((Bubble)prop).pickable);
+	}
+
 	// The ticks on which a drop of that chance falls, from a seeded Random.
 	static int[] Drops(float chance, int seed)
 	{

@@ -37,6 +37,33 @@ public class SupportTests : EngineTest
 		Assert.True(EngineHost.RunUntil(() => wave.All(e => e.dead), 10f));
 	}
 
+	// The other specials, held and let go: each call brings its ally (the artillery its bombs, the god's levitation its
+	// blast) which hurts the wave; a cooldown call then waits out its cooldown, the gunship's wrapped paid call spends its gems.
+	[Theory]
+	[InlineData(WeaponID.Artillery, 0)]
+	[InlineData(WeaponID.Drone, 0)]
+	[InlineData(WeaponID.Support, 0)]
+	[InlineData(WeaponID.SupportJeep, 0)]
+	[InlineData(WeaponID.Chopper, Supports.GunshipCost)]
+	[InlineData(WeaponID.God, 0)]
+	public void ASpecialCallBringsItsAllyWhichHurtsTheWave(WeaponID id, int cost)
+	{
+		Enemy[] wave = PlayerTests.Battle();
+		Player.Instance.GodMode = true;
+		foreach (Enemy e in wave)
+		{
+			e.FullHP = e.HP = 1000f;
+		}
+		int gems = User.Current.Gems;
+		HoldAttackScript call = Player.Instance.weaponConfig.FindWeaponByID(id).Weapon;
+		call.Attacks[0].canShoot = true;
+		call.Hold(Crosshair.TargetEnemyTransform, Crosshair.DefaultPoint);
+		call.Release();
+		Assert.True(EngineHost.RunUntil(() => wave.Any(e => !e || e.HP < e.FullHP), 12f));
+		Assert.Equal(gems - cost, User.Current.Gems);
+		Assert.Equal(cost == 0, !call.Attacks[0].canShoot);
+	}
+
 	[Theory]
 	[InlineData(1000, true)]
 	[InlineData(Supports.TanksCost - 1, false)]

@@ -29,7 +29,7 @@ public class WeaponTests : EngineTest
 	static string Cycle(Player player, System.Func<WeaponConfig.WConfig> weapon, System.Action next)
 	{
 		var names = new System.Collections.Generic.List<string>();
-		for (int i = 0; i < 4 && !names.Contains(weapon().Name); i++)
+		for (int i = 0; i < 10 && !names.Contains(weapon().Name); i++)
 		{
 			names.Add(weapon().Name);
 			next();
@@ -40,8 +40,8 @@ public class WeaponTests : EngineTest
 	[Theory]
 	[InlineData(false, 0, 1, "Shotgun", "Mech")]
 	[InlineData(true, 0, 1, "Shotgun", "Mech")]
-	[InlineData(true, 0, 4, "Shotgun Sniper Laser", "Mech Missle HommingMissles")]
-	[InlineData(false, -5, 1, "Shotgun Sniper Laser", "Mech Missle HommingMissles BrustMissles")]
+	[InlineData(true, 0, 4, "Shotgun Sniper Laser", "Mech Missle HommingMissles Artillery Drone Support SupportJeep Chopper")]
+	[InlineData(false, -5, 1, "Shotgun Sniper Laser", "Mech Missle HommingMissles BrustMissles Artillery Drone Support SupportJeep Chopper God")]
 	public void J22_SwitchingGoesThroughTheWeaponsTheStageTheDemoOrVersusAllow(bool fullGame, int stageNumber, int stage, string primaries, string secondaries)
 	{
 		Player player = Loadout();
@@ -230,6 +230,43 @@ public class WeaponTests : EngineTest
 		EngineHost.RunFrames(1);
 		Assert.Equal(ignore, (bool)beam);
 		Assert.False(shield.dead);
+	}
+
+	// The allies' shots at the second of two enemies in a line: the drone's trail lands on its target the next frame from
+	// any distance, the jeep's flak goes on through what it hits, its bumper hits what it runs into once in its cooldown.
+	[Theory]
+	[InlineData("Drone", 1)]
+	[InlineData("Jeep", 2)]
+	[InlineData("Bumper", 1)]
+	public void AnAllysShotHitsAsItsKindDoes(string shot, int hit)
+	{
+		Loadout();
+		Destroyable[] line = Enumerable.Range(1, 2).Select(i =>
+		{
+			Destroyable dest = new GameObject("Enemy" + i).AddComponent<Destroyable>();
+			dest.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
+			dest.transform.position = new Vector3(0f, 0.25f, i * 0.5f);
+			dest.FullHP = dest.HP = 100f;
+			dest.side = Side.Bad;
+			return dest;
+		}).ToArray();
+		Creature ally = Object.Instantiate(shot == "Drone" ? Allies.Drone() : Allies.Jeep()).GetComponent<Creature>();
+		ally.transform.position = Vector3.back * (shot == "Drone" ? 50f : 1f);
+		EngineHost.RunFrames(1);
+		if (shot == "Bumper")
+		{
+			foreach (Destroyable target in line)
+			{
+				ally.transform.position = target.transform.position;
+				EngineHost.RunFrames(2);
+			}
+		}
+		else
+		{
+			ally.attack[0].Do(line[1].transform, line[1].transform.position);
+			EngineHost.RunSeconds(1f);
+		}
+		Assert.Equal(hit, line.Count(t => t.HP < t.FullHP));
 	}
 
 	[Theory]

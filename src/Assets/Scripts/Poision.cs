@@ -58,5 +58,6 @@ public class Poision : Breakable
                 item.OnHit(w, null, false);
             }
         }
+        Destroy(w.gameObject);
     }
 }

@@ -1,4 +1,6 @@
 // The player's weapons (WeaponConfig.WConfig.ID); PowerManager parses the names of the "weapon" column of its balance data.
+// After the mech, the other special calls: Artillery, Drone and Chopper as the older WeaponConfig.Weapons names them
+// (CallChopper's event is "Event:Drone"; the chopper is the gunship), Support, SupportJeep and God after their calls.
 public enum WeaponID
 {
 	None,
@@ -9,5 +11,11 @@ public enum WeaponID
 	Missle,
 	HommingMissles,
 	BrustMissles,
-	Mech
+	Mech,
+	Artillery,
+	Drone,
+	Chopper,
+	Support,
+	SupportJeep,
+	God
 }
