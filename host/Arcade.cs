@@ -1,7 +1,7 @@
 // The arcade from the host: the rank table (Resources "ArcadeRanks"), the arcade stage (Resources "Stages/VR", an
 // ArcadeStage holding one arcade chapter per difficulty: the spreader's graphs, the score rewarder, the magling spreader
 // and the teleport machine), its creatures (the rated monsters, the three maglings and their power-ups, the treasure),
-// the in-game score box of the main scene and the results window's own lines. Art stays a blank placeholder.
+// the in-game score box and the damage label of the main scene and the results window's own lines. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -119,7 +119,8 @@ public static class ArcadeMode
 	}
 
 	// A rated arcade monster (the kit of Creatures, its balance row the arcade's): walks from its slice to the teleport
-	// machine (ArcadeAI); its rate sets its hit points and speed and is its score; its class counts for the bonuses.
+	// machine (ArcadeAI); its rate sets its hit points and speed and is its score, shown over it (RateShow); its class
+	// counts for the bonuses.
 	static Enemy Monster(string name, EnemyID id, ArcadeGrader.Type type, int hp, int speed, int rate)
 	{
 		Creatures.Kit k = Creatures.New<Creature, ArcadeAI>(name, id, StageNumber);
@@ -128,6 +129,7 @@ public static class ArcadeMode
 		rating.SpeedRate = speed;
 		rating.Rate = rate;
 		k.go.AddComponent<CreatureClassifier>().type = type;
+		k.go.AddComponent<RateShow>();
 		k.go.AddComponent<GridEffectNew>().GridInTime = 0.5f;
 		Creatures.Done(k);
 		return k.enemy;
@@ -174,6 +176,9 @@ public static class ArcadeMode
 		box.gameObject.AddComponent<AudioSource>();
 		Prefabs.Fill(box, 0);
 		box.Lives = Enumerable.Range(0, 3).Select(i => Prefabs.Add<UISprite>("X" + i, box.Xesbox)).ToArray();
+		// The GUI's damage label, whose font and scale the monsters' rates take.
+		gui.DamageUI = Prefabs.Add<UILabel>("DamageUI", gui.GuiParent);
+		gui.DamageUI.gameObject.SetActive(false);
 	}
 
 	// The results window's own lines: its sound, the bonus bars' icons (an atlas of the bonus icons) and tweens, what it

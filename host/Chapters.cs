@@ -181,7 +181,11 @@ public static class Chapters
 		wave.Angle = 60f;
 		wave.TargetRadius = 0.3f;
 		wave.ExtraLives = 2;
-		return Chapter<TurretChapter>("Turrets", wave);
+		// First a surprise box at the centre, to shoot while the turrets come.
+		TurretWave box = ScriptableObject.CreateInstance<TurretWave>();
+		box.Spawns.Add(ScriptableObject.CreateInstance<WaveEntity>());
+		box.Spawns[0].Prefab = Props.SurpriseBox().gameObject;
+		return Chapter<TurretChapter>("Turrets", box, wave);
 	}
 
 	static Chapter Endless()

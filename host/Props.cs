@@ -1,8 +1,8 @@
 // The stage props that each chapter's spawn manager (host/Supports.cs) puts on the board now and then, as their prefabs
 // held them: the breakables (a chest that may hold a gun that shoots at the player, a pumpkin holding gems, a poison
-// flask that poisons the wave) and the bubbles of the other pickups (a skull that costs hit points and time, a grenade,
-// an explosive that blasts the stage, a magic that drains the wave). Which stage has them (the fifth), their delays and
-// numbers are stand-ins; art stays a blank placeholder.
+// flask that poisons the wave, a rock that never breaks) and the bubbles of the other pickups (a skull that costs hit
+// points and time, a grenade, an explosive that blasts the stage, a magic that drains the wave); and the turret chapter's
+// surprise box. Which stage has them (the fifth), their delays and numbers are stand-ins; art stays a blank placeholder.
 using UnityEngine;
 
 public static class Props
@@ -11,7 +11,7 @@ public static class Props
 	{
 		return new[]
 		{
-			Spawn(Chest(), 10f), Spawn(Pumpkin(), 15f), Spawn(Poison(), 20f),
+			Spawn(Chest(), 10f), Spawn(Pumpkin(), 15f), Spawn(Poison(), 20f), Spawn(Rock(), 5f),
 			Spawn(Supports.Bubble(Skull()), 12f), Spawn(Supports.Bubble(Grenade()), 18f), Spawn(Supports.Bubble(Explosive()), 25f),
 			Magic(Spawn(Supports.Bubble(Magic()), 30f))
 		};
@@ -46,6 +46,14 @@ public static class Props
 		box.size = Vector3.one * 0.25f;
 		box.center = Vector3.up * 0.125f;
 		return prop;
+	}
+
+	// A rock that takes the shots at it and never breaks.
+	static Unbreakable Rock()
+	{
+		Unbreakable rock = Breakable<Unbreakable>("Rock", 100f);
+		Prefabs.Add<MeshRenderer>("Body", rock.gameObject);
+		return rock;
 	}
 
 	// The chest: opens after three hits (its "open" clip), and may hold a gun that fires at the player as it opens.
@@ -112,6 +120,22 @@ public static class Props
 		flask.Breakable = Model(flask);
 		flask.PoisionAnnounce = new AudioClip("Poison", 1f);
 		return flask;
+	}
+
+	// The turret chapter's surprise box (TurretChapter puts it at the centre): shootable a second after it lands, it grids
+	// out after seven seconds unless shot first.
+	public static SupriseBox SurpriseBox()
+	{
+		SupriseBox box = EngineHost.MakePrefab(new GameObject("SupriseBox")).AddComponent<SupriseBox>();
+		box.FullHP = 20f;
+		box.side = Side.Neutral;
+		box.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.25f;
+		Prefabs.Add<MeshRenderer>("Body", box.gameObject);
+		box.gridOut = box.gameObject.AddComponent<GridEffectNew>();
+		box.gridOut.enabled = false;
+		box.destroyParticle = EngineHost.MakePrefab(new GameObject("BoxPuff"));
+		box.destroyParticle.AddComponent<ParticleSystem>();
+		return box;
 	}
 
 	static T Pickup<T>(string name) where T : Pickable

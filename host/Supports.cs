@@ -3,7 +3,7 @@
 // gems for a gunship, a squad, two tanks or an airstrike) and the allies they bring; the mech the mech call brings
 // (SupportAI); each chapter's spawn manager that floats power-up bubbles (health, freeze, HP drain) over the board and
 // the main scene's drop manager that drops health bubbles in the campaign's stages (both collect what is left on a
-// win); the prize wheel window. Art stays a blank placeholder.
+// win); the gem hints; the prize wheel window. Art stays a blank placeholder.
 using System.Linq;
 using UnityEngine;
 
@@ -35,6 +35,14 @@ public static class Supports
 	{
 		Forces(gui.GameGUINormal);
 		Forces(gui.GameGUIVR);
+		// The gem hints over the GUI, which show a gain ("+N") or a spend of gems for a few seconds; they block no input.
+		foreach (bool up in new[] { true, false })
+		{
+			GemHintGUI hint = Prefabs.Add<GemHintGUI>(up ? "GemHintUp" : "GemHintDown", gui.GuiParent);
+			hint.gameObject.AddComponent<InOutWindowGUI>().SwitchBlock = false;
+			hint.Up = up;
+			hint.GemLabel = Prefabs.Add<UILabel>("Gems", hint.gameObject);
+		}
 
 		DropManager drops = game.gameObject.AddComponent<DropManager>();
 		drops.gameManager = game;

@@ -165,6 +165,7 @@ public class ArcadeTests : EngineTest
 		Assert.Equal(rate.HP, monster.FullHP);
 		Assert.Equal(rate.SpeedLevels[rate.SpeedRate - 1], monster.creature.move.speed);
 		Assert.Equal(monster.GetComponent<CreatureClassifier>().type, ArcadeGrader.GetCreatureType(monster));
+		Assert.Contains(arcade.GetComponentsInChildren<UILabel>(), l => l.name == "Rate" && l.text == rate.Rate.ToString());
 
 		Enemy good = Magling<TimeFreeze>(arcade), bad = Magling<TeleportEffect>(arcade);
 		Assert.True(Until(() =>
@@ -264,6 +265,8 @@ public class ArcadeTests : EngineTest
 			combos[wave] = (ArcadeGrader.Combo)System.Enum.Parse(typeof(ArcadeGrader.Combo), "Combo" + monsters.Length);
 			monsters.ToList().ForEach(m => Shoot(m));
 			Assert.True(Until(() => grader.ComboCount.Values.Sum() == wave + 2, 0.5f));
+			int shown = (int)combos[wave] + wave * (int)ArcadeGrader.Blitz.Blitz2;
+			Assert.True(Until(() => Object.FindObjectsOfType<ComboGUI>().Any(c => c.ScoreLabel.text == shown.ToString()), 0.5f));
 			Assert.Equal(wave, grader.BlitzCount[ArcadeGrader.Blitz.Blitz2]);
 		}
 		Assert.Equal(score, grader.Score());

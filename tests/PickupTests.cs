@@ -32,6 +32,8 @@ public class PickupTests : EngineTest
 		Coin gem = Object.FindObjectsOfType<Coin>().Single();
 		Assert.True(EngineHost.RunUntil(() => !gem, 2f));
 		Assert.Equal(gems + gem.Currency, User.Current.Gems);
+		EngineHost.RunFrames(1);
+		Assert.Equal("+" + gem.Currency, Object.FindObjectsOfType<GemHintGUI>().Single(h => h.Up).GemLabel.text);
 
 		Assert.True(EngineHost.RunUntil(() => drops.SpawnerContainer.GetComponentsInChildren<Health>().Length == 1, 12f));
 		player.HP = 40f;
@@ -45,11 +47,12 @@ public class PickupTests : EngineTest
 
 	// The stage props the spawn managers put on the board, shot open: the chest's gun fires at the player (a seed whose
 	// first draw is under the chest's 40 %), the pumpkin leaves a gem, the poison and the explosive hurt the wave, the skull
-	// costs hit points, the magic drains the wave, the grenade is only collected.
+	// costs hit points, the magic drains the wave, the grenade is only collected; the rock stays.
 	[Theory]
 	[InlineData("Chest", 3, false, false, 10f)]
 	[InlineData("Pumpkin", 1, true, false, 0f)]
 	[InlineData("Poison", 1, false, true, 0f)]
+	[InlineData("Rock", 3, false, false, 0f)]
 	[InlineData("SkullBubble", 1, false, false, 10f)]
 	[InlineData("GranadeBubble", 1, false, false, 0f)]
 	[InlineData("ExplosiveBubble", 1, false, true, 0f)]
@@ -79,6 +82,7 @@ public class PickupTests : EngineTest
 		Assert.Equal(poison, wave.All(e => e.HP < e.FullHP));
 		Assert.Equal(hp - penalty, player.HP);
 		Assert.False(prop is Bubble && ((Bubble)prop).pickable);
+		Assert.Equal(prop is Unbreakable, prop && !prop.dead);
 	}
 
 	// The ticks on which a drop of that chance falls, from a seeded Random.

@@ -124,6 +124,12 @@ public class SpecialChapterTests : EngineTest
 	public void TurretChapterRespawnsItsTurretsWhileExtraLivesLast()
 	{
 		ChapterTests.Play(3, 4);
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<SupriseBox>().Length == 1, 2f));
+		SupriseBox box = Object.FindObjectsOfType<SupriseBox>()[0];
+		Assert.Equal(Vector3.zero, box.transform.localPosition);
+		EngineHost.RunFrames(1);
+		Assert.False(box.GetComponent<Collider>().enabled);
+		Assert.True(EngineHost.RunUntil(() => box.GetComponent<Collider>().enabled, 1.2f));
 		ChapterTests.KillWave(2);
 		ChapterTests.KillWave(1);
 		ChapterTests.KillWave(1);

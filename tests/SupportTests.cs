@@ -25,6 +25,9 @@ public class SupportTests : EngineTest
 		EngineHost.RunFrames(2);
 		Assert.Equal(gems - Supports.SquadCost, User.Current.Gems);
 		Assert.Contains(Object.FindObjectsOfType<Solider>().Single(), player.Supporters);
+		GemHintGUI spent = Object.FindObjectsOfType<GemHintGUI>().Single(h => !h.Up);
+		Assert.True(spent.GetComponent<WindowGUI>().visible);
+		Assert.Equal(Supports.SquadCost.ToString(), spent.GemLabel.text);
 
 		EngineHost.RunSeconds(1.5f);
 		Assert.Equal(WeaponID.Mech, player.secondaryConfig.ID);
