@@ -92,7 +92,7 @@ public static class Creatures
 		return prefab;
 	}
 
-	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Fill.
+	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Done fills the rest.
 	class Kit
 	{
 		public GameObject go;
