@@ -93,7 +93,7 @@ public static class Creatures
 	}
 
 	// The parts every enemy prefab has; the caller adds its attacks and own lines, then Done fills the rest.
-	class Kit
+	internal class Kit
 	{
 		public GameObject go;
 		public Creature creature;
@@ -102,7 +102,7 @@ public static class Creatures
 		public RuntimeAnimatorController controller;
 	}
 
-	static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
+	internal static Kit New<TCreature, TAI>(string name, EnemyID id, int stage, float speed = 1f, Type enemy = null, Type adjustment = null, Type movement = null)
 		where TCreature : Creature where TAI : AI
 	{
 		var k = new Kit { go = EngineHost.MakePrefab(new GameObject(name)), controller = new RuntimeAnimatorController() };
@@ -124,6 +124,7 @@ public static class Creatures
 		body.transform.localPosition = new Vector3(0f, 0.55f, 0f);
 		body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.9f, 0.5f);
 		body.AddComponent<MeshRenderer>();
+		body.AddComponent<MainTarget>().MainObject = k.go;
 		k.creature.center = Prefabs.Child("center", k.go).transform;
 		k.creature.center.localPosition = new Vector3(0f, 0.5f, 0f);
 		PowerAdjustment power = (PowerAdjustment)k.go.AddComponent(adjustment ?? typeof(PowerAdjustment));
@@ -138,7 +139,7 @@ public static class Creatures
 	static readonly string[] found = { "networkEnemy", "ship", "turret", "currentHole", "predictor" };
 
 	// The builder fills what the kit and the caller left unset.
-	static GameObject Done(Kit k)
+	internal static GameObject Done(Kit k)
 	{
 		foreach (Component c in new Component[] { k.enemy, k.creature, k.ai })
 		{
