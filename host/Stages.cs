@@ -15,6 +15,10 @@ public static class Stages
 	// game's step-back check (Shockwave.Distance * 1.4) and looking at the board's centre.
 	public static Vector3 CameraPose = new Vector3(0f, 1.5f, -2f);
 
+	// The enemy of each stage's plain chapters (the demo's is the first stage's), built with its stage's balance row: one
+	// that stays where its wave sets it, the sphere bots of the first stages, then the turrets of stage 3's turret chapter.
+	static readonly string[] Enemies = { "SphereBot", "SphereBot", "Turret", "Turret", "Turret" };
+
 	public static void Register()
 	{
 		GameObject go = EngineHost.MakePrefab(new GameObject("Stages"));
@@ -23,9 +27,10 @@ public static class Stages
 		manager.Fantasy = Catalogue(Prefabs.Child("Fantasy", go));
 		EngineHost.RegisterResource("Stages", go);
 
-		GameObject enemy = Enemy();
 		foreach (StageData stage in manager.Robots.Stages.Concat(new[] { manager.Robots.DemoStage }))
 		{
+			int number = stage == manager.Robots.DemoStage ? -4 : System.Array.IndexOf(manager.Robots.Stages, stage) + 1;
+			GameObject enemy = Creatures.Prefab(Enemies[Mathf.Max(number, 1) - 1], number);
 			foreach (string chapter in stage.ChaptersNames)
 			{
 				EngineHost.RegisterResource("Stages/" + chapter, StagePrefab(chapter, enemy));
@@ -101,43 +106,6 @@ public static class Stages
 		}
 		chapter.Waves.Add(wave);
 		return chapter;
-	}
-
-	// The enemy of every wave, kept in one place: a ground enemy with the plain AI, placeholder art.
-	static GameObject Enemy()
-	{
-		Enemy e = Asset<Enemy>("Enemy");
-		e.FullHP = 30f;
-		e.side = Side.Bad;
-		BoxCollider box = e.gameObject.AddComponent<BoxCollider>();
-		box.size = Vector3.one * 0.4f;
-		box.center = Vector3.up * 0.2f;
-		Prefabs.Add<MeshRenderer>("Body", e.gameObject);
-		Creature creature = e.gameObject.AddComponent<Creature>();
-		creature.dest = e;
-		creature.hitAnimations = creature.deadAnimations = creature.wakeAnimations = 0;
-		e.creature = creature;
-		creature.ai = e.gameObject.AddComponent<SimpleAI>();
-		creature.ai.autoAttack = true;
-		creature.attack.Add(Gun(e.gameObject, Side.Bad, 5f, 1.5f));
-		creature.attack[0].origin = Prefabs.Child("Muzzle", e.gameObject).transform;
-		creature.attack[0].origin.localPosition = Vector3.up * 0.3f;
-		return e.gameObject;
-	}
-
-	// A gun that shoots bullets of its side (placeholder art): what the enemies and the player fire.
-	public static AttackScript Gun(GameObject owner, Side side, float damage, float cooldown)
-	{
-		NormalWeapon bullet = Asset<NormalWeapon>("Bullet");
-		bullet.Side = side;
-		bullet.Damage = damage;
-		bullet.Speed = 500f;
-		bullet.gameObject.AddComponent<Rigidbody>().useGravity = false;
-		bullet.gameObject.AddComponent<SphereCollider>().radius = 0.05f;
-		AttackScript attack = owner.AddComponent<AttackScript>();
-		attack.weapon = bullet;
-		attack.Cooldown = attack.MaxCooldown = cooldown;
-		return attack;
 	}
 
 	// A prefab of T alone: what it refers to is set by its builder.

@@ -51,7 +51,8 @@ public class CreatureTests : EnemyTest
 		Assert.Equal(data.hp, creature.dest.FullHP);
 		Assert.True(Until(() => creature.WokeUp, 8f));
 		Assert.Contains(creature.renderers, r => r.enabled);
-		EngineHost.RunSeconds(1.5f);
+		// A second of its AI (the golem boss's wake clip calls WakeUpBoss, which its death needs, a second in).
+		EngineHost.RunSeconds(1f);
 
 		int hits = 0;
 		creature.dest.HitEvent += (w, c) => hits++;

@@ -75,7 +75,7 @@ public abstract class EnemyTest : EngineTest, IDisposable
 	}
 
 	// A shot of the player's hitting the enemy.
-	protected static void Shoot(Creature creature, float damage)
+	internal static void Shoot(Creature creature, float damage)
 	{
 		Weapon shot = new GameObject("Shot").AddComponent<Weapon>();
 		creature.dest.TakeDamage(shot, damage, null);

@@ -37,7 +37,7 @@ public class PickupTests : EngineTest
 		player.HP = 40f;
 		foreach (Enemy e in wave)
 		{
-			e.TakeDamage(null, e.FullHP, null);
+			ChapterTests.Shoot(e);
 		}
 		Assert.True(EngineHost.RunUntil(() => !drops.SpawnerContainer, 10f));
 		Assert.Equal(65f, player.HP);

@@ -56,8 +56,8 @@ public class PlayerTests : EngineTest
 	{
 		Enemy[] wave = Battle();
 		Player player = Player.Instance;
-		Assert.True(EngineHost.RunUntil(() => player.HP < player.FullHP, 10f));
-		Assert.True(player.ScreenHitWidget.gameObject.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => player.ScreenHitWidget.gameObject.activeSelf, 10f));
+		Assert.True(player.HP < player.FullHP);
 		Assert.True(EngineHost.VibrateCount > 0);
 		EngineHost.RunSeconds(1f);
 		Assert.True(HUD.HealthBar.HPBars.Last().alpha < 1f);

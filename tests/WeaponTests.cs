@@ -80,10 +80,10 @@ public class WeaponTests : EngineTest
 		Player player = Player.Instance;
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(CrosshairState.Target, Crosshair.State);
-		Enemy held = Assert.IsType<Enemy>(Crosshair.TargetEnemy);
+		Enemy held = Assert.IsAssignableFrom<Enemy>(Crosshair.TargetEnemy);
 		Assert.Contains(held, wave);
 		Assert.Equal(Crosshair.TargetColor.ToString(), player.crosshair.Sprite.color.ToString());
-		held.TakeDamage(null, held.FullHP / 2f, null);
+		EnemyTest.Shoot(held.creature, held.FullHP / 2f);
 		EngineHost.RunSeconds(0.5f);
 		EnemyManagerGUI bars = PlayerTests.Active<EnemyManagerGUI>();
 		Assert.Equal(2, bars.HPBarMap.Count);
@@ -302,9 +302,9 @@ public class WeaponTests : EngineTest
 		Bubble bubble = Object.Instantiate(drain.gameObject, Stage.Current.transform).GetComponent<Bubble>();
 		bubble.TakeDamage(null, bubble.FullHP, null);
 		EngineHost.RunSeconds(2.5f);
-		Assert.All(wave, e => Assert.InRange(e.HP, 8f, 20f));
+		Assert.All(wave, e => Assert.InRange(e.HP / e.FullHP, 0.5f, 0.8f));
 		EngineHost.RunSeconds(2.5f);
-		Assert.All(wave, e => Assert.InRange(e.HP, 0.1f, 5f));
+		Assert.All(wave, e => Assert.InRange(e.HP / e.FullHP, 0.1f, 0.4f));
 		Assert.Equal(0, SpecialAbillity.Abilities);
 	}
 }
