@@ -29,6 +29,7 @@ public static class Stages
 
 		foreach (StageData stage in manager.Robots.Stages.Concat(new[] { manager.Robots.DemoStage }))
 		{
+			// Its number as GameManager counts the stages (the demo's is -4).
 			int number = stage == manager.Robots.DemoStage ? -4 : System.Array.IndexOf(manager.Robots.Stages, stage) + 1;
 			GameObject enemy = Creatures.Prefab(Enemies[Mathf.Max(number, 1) - 1], number);
 			foreach (string chapter in stage.ChaptersNames)
