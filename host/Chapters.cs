@@ -283,13 +283,18 @@ public static class Chapters
 	// A wave of the named enemy, one spawn per delay, within the radii around the board's centre.
 	static T Wave<T>(string enemy, float min, float max, params float[] delays) where T : Wave
 	{
+		return Wave<T>(Creatures.Prefab(enemy), min, max, delays);
+	}
+
+	public static T Wave<T>(GameObject enemy, float min, float max, params float[] delays) where T : Wave
+	{
 		T wave = ScriptableObject.CreateInstance<T>();
 		wave.MinSpawnRadius = min;
 		wave.MaxSpawnRadius = max;
 		foreach (float delay in delays)
 		{
 			WaveEntity entity = ScriptableObject.CreateInstance<WaveEntity>();
-			entity.Prefab = Creatures.Prefab(enemy);
+			entity.Prefab = enemy;
 			entity.Delay = delay;
 			wave.Spawns.Add(entity);
 		}
@@ -302,7 +307,7 @@ public static class Chapters
 	}
 
 	// A ResourceLink as the inspector sets it, to the prefab registered under the path.
-	static ResourceLink Link(string path, Component prefab)
+	public static ResourceLink Link(string path, Component prefab)
 	{
 		EngineHost.RegisterResource(path, prefab);
 		var link = new ResourceLink();

@@ -20,6 +20,8 @@ public sealed class Device : AssemblyLoadContext, IDisposable
 		host.GetProperty("DataPath").SetValue(null, dataPath);
 		host.GetProperty("LogToConsole").SetValue(null, false);
 		host.GetEvent("Logged").AddEventHandler(null, (Action<string, string>)Log);
+		// The same game server as this phone's.
+		Type("Assembly-CSharp", "ServerAPI").GetField("ServerURL").SetValue(null, ServerAPI.ServerURL);
 		Call("host", "Scenes", "Register");
 		MethodInfo run = host.GetMethod("RunFrames");
 		step = () =>

@@ -1,5 +1,8 @@
 // The LAN multiplayer parts of the main scene and of the window prefabs: the game's network manager (GameManager.Network)
-// with its networked player, the battle HUD's multiplayer part, and the rows the lobby and the versus end window fill.
+// with its networked player, the battle HUD's multiplayer part, and the rows the lobby and the versus end window fill;
+// the versus and co-op stages ("Stages/Multiplayer", "Stages/MultiplayerCoop"). Their content is a stand-in (the real
+// prefabs are not shipped): chapters of networked sphere bots, magic boxes, traps and magic effects, placeholder art.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -20,9 +23,15 @@ public static class Multiplayer
 	{
 		GameObject player = EngineHost.MakePrefab(new GameObject("NetworkPlayer"));
 		player.AddComponent<NetworkIdentity>();
-		player.AddComponent<Player>();
+		Weapons.Arm(player.AddComponent<Player>());
 		player.AddComponent<Owner>();
 		player.AddComponent<NetworkPlayer>();
+		// Each primary weapon of the multiplayer loadout sends its shots to the other phones (NetworkPlayer.GetIDByAttack
+		// knows the primaries only).
+		foreach (WeaponConfig.WConfig weapon in player.GetComponent<PlayerWeaponManager>().RobotsMultiplayer.Firsts)
+		{
+			weapon.Weapon.gameObject.AddComponent<NetworkAttack>();
+		}
 		NetworkGame game = Prefabs.Build<NetworkGame>();
 		game.gameObject.AddComponent<NetworkManagerHUD>();
 		game.playerPrefab = player;
@@ -57,6 +66,105 @@ public static class Multiplayer
 		}).ToArray();
 		end.BackButton.AddComponent<UIButton>();
 		end.AgainButton.AddComponent<UIButton>();
+
+		List<MagicBox> boxes = new List<MagicBox> { Box<MagicBoxHealth>("HealthBox", 60f), Box<MagicBoxWeapon>("WeaponBox", 40f) };
+		((MagicBoxWeapon)boxes[1]).weapon = WeaponID.Laser;
+		List<MagicBox> traps = new List<MagicBox> { Box<MagicBoxTrap>("TrapBox", 100f) };
+		GameObject enemy = Enemy();
+		Stage<StageMultiplayer>("Multiplayer", boxes, traps, Enumerable.Range(1, VersusCollections).Select(c => Chapter("Versus" + c, enemy, 2)));
+		Stage<StageMultiplayerCoop>("MultiplayerCoop", boxes, traps, Enumerable.Range(1, CoopCollections).Select(c => Chapter("Coop" + c, enemy, 1)));
+	}
+
+	public const int VersusCollections = 2, CoopCollections = 2;
+
+	// A multiplayer stage: the multiplayer loadout, a collection per chapter (versus starts over after the last; co-op ends
+	// there), survival's gems raining between collections, the +N label of a kill, the boxes a kill may leave, the traps and
+	// the magic effects the meter draws from.
+	static void Stage<T>(string name, List<MagicBox> boxes, List<MagicBox> traps, IEnumerable<ResourceLink> chapters) where T : StageMultiplayer
+	{
+		StageSurvival survival = Resources.Load<StageSurvival>("Stages/Survival");
+		T stage = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		stage.WeaponSet = WeaponConfig.WeaponConfigSets.RobotsMultiplayer;
+		stage.MainGem = survival.MainGem;
+		stage.BigGem = survival.BigGem;
+		stage.TimeScore = survival.TimeScore;
+		stage.gemPrefab = survival.gemPrefab;
+		stage.gemSpawnParticle = Prefabs.Add<ParticleSystem>("GemSpawn", stage.gameObject);
+		stage.nextWaveSound = new KAudioClip();
+		stage.nextStageSound = new KAudioClip();
+		stage.pointUI = EngineHost.MakePrefab(new GameObject("PointUI"));
+		stage.pointUI.AddComponent<UIWidget>();
+		Prefabs.Add<UILabel>("Label", stage.pointUI);
+		stage.boxes = boxes;
+		stage.trapPrefabs = traps;
+		stage.effects = Effects(stage.gameObject);
+		stage.asyncLevels = chapters.Select(c => new StageAsync.ChapterAsyncCollection { asyncLevels = new List<ResourceLink> { c } }).ToList();
+		EngineHost.RegisterResource("Stages/" + name, stage);
+	}
+
+	// The magic effects, each with its icon and its chances for a player in the race and for one far behind.
+	static List<MagicEffect> Effects(GameObject stage)
+	{
+		var effects = new List<MagicEffect>();
+		T Effect<T>(string icon, float chance, float losingChance) where T : MagicEffect
+		{
+			T effect = Prefabs.Add<T>(icon, stage);
+			Prefabs.Fill(effect, 0);
+			MagicEffectSettings settings = effect.gameObject.AddComponent<MagicEffectSettings>();
+			settings.icon = icon;
+			settings.chance = chance;
+			settings.losingChance = losingChance;
+			settings.doubleChance = 20f;
+			effects.Add(effect);
+			return effect;
+		}
+		Effect<MagicEffectOneScore>("OneScore", 25f, 5f);
+		Effect<MagicEffectHealth>("Health", 15f, 10f);
+		Effect<MagicEffectSplash>("Splash", 15f, 5f).effect.useColorController = false;
+		Effect<MagicEffectWeapon>("Weapon", 10f, 10f).weapon = new List<WeaponID> { WeaponID.Sniper, WeaponID.Laser };
+		Effect<MagicEffectWeaponReset>("WeaponReset", 10f, 10f).breakEffects = new MagicEffectWeaponReset.BreakEffect[0];
+		Effect<MagicEffectTrap>("Trap", 10f, 5f);
+		Effect<MagicEffectTacticalTrap>("TacticalTrap", 5f, 5f);
+		Effect<MagicEffectRetarget>("Retarget", 5f, 15f).pickSound = new KAudioClip();
+		Effect<MagicEffectStar>("Star", 5f, 15f).musicFest = new KAudioClip { Clip = new AudioClip("Fest", 5f) };
+		Effect<MagicEffectDeath>("Death", 0f, 20f);
+		return effects;
+	}
+
+	// A box a kill may leave on the board: the player's crosshair picks it (a neutral target), the host spawns it.
+	static T Box<T>(string name, float chance) where T : MagicBox
+	{
+		T box = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		Prefabs.Fill(box, 0, "effect");
+		box.gameObject.AddComponent<NetworkIdentity>();
+		box.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+		box.side = Side.Neutral;
+		box.FullHP = 1f;
+		box.chance = chance;
+		box.pickSound = new KAudioClip();
+		return box;
+	}
+
+	// The enemy of every multiplayer wave: the sphere bot of the Creatures kit with survival's balance row, whose HP the
+	// host owns (NetworkEnemy) and whose moves it sends (NetworkInterpolatedTransform).
+	static GameObject Enemy()
+	{
+		GameObject enemy = Creatures.Prefab("SphereBot", -2);
+		enemy.AddComponent<NetworkIdentity>();
+		enemy.AddComponent<NetworkEnemy>();
+		enemy.AddComponent<NetworkInterpolatedTransform>().sendRate = 10;
+		return enemy;
+	}
+
+	// A chapter of waves of two bots each, which only the host spawns (NetworkChapter beside it).
+	static ResourceLink Chapter(string name, GameObject enemy, int waves)
+	{
+		Chapter chapter = EngineHost.MakePrefab(new GameObject(name)).AddComponent<Chapter>();
+		chapter.gameObject.AddComponent<NetworkIdentity>();
+		chapter.gameObject.AddComponent<NetworkChapter>();
+		chapter.gameObject.AddComponent<PowerChapterAdjustment>().game = GameID.Robots;
+		chapter.Waves.AddRange(Enumerable.Range(0, waves).Select(w => Chapters.Wave<Wave>(enemy, 0f, 0.3f, 1f, 1.5f)));
+		return Chapters.Link("Stages/Multiplayer/" + name, chapter);
 	}
 
 	// The main scene's network manager and battle HUD (hidden until a battle; its multiplayer part stays awake beside it),

@@ -143,10 +143,11 @@ public static class Program
 	// Prints the open windows and the labels they show.
 	static void Screen()
 	{
+		// The windows, and the multiplayer part of the battle HUD while it shows (the players' kills, the demo's timer).
 		Type window = Scenes.GameType("WindowGUI");
 		foreach (MonoBehaviour m in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if (window != null && window.IsInstanceOfType(m) && m.gameObject.activeInHierarchy)
+			if (window != null && (window.IsInstanceOfType(m) || m is MultiplayerGUI hud && hud.parent.gameObject.activeSelf) && m.gameObject.activeInHierarchy)
 			{
 				string labels = string.Join(" | ", m.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text));
 				Console.WriteLine("[" + tag + "window] " + m.GetType().Name + (m.name != m.GetType().Name ? " (" + m.name + ")" : "") + ": " + labels);

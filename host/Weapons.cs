@@ -50,6 +50,14 @@ public static class Weapons
 
 	public static void AddTo(Player player, GUIManager gui)
 	{
+		Arm(player);
+		HUD(gui.GameGUINormal);
+		HUD(gui.GameGUIVR);
+	}
+
+	// The player's body, hit widgets and loadouts (the main scene's player, and the networked player of a LAN match).
+	public static void Arm(Player player)
+	{
 		player.FullHP = player.HP = 100f;
 		player.side = Side.Good;
 		player.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
@@ -70,9 +78,6 @@ public static class Weapons
 		weapons.RobotCampaign = weapons.RobotCampaignVR = campaign;
 		weapons.RobotsMultiplayer = Config("RobotsMultiplayer", player.gameObject);
 		player.weaponConfig = campaign;
-
-		HUD(gui.GameGUINormal);
-		HUD(gui.GameGUIVR);
 	}
 
 	// A loadout: its weapons under it, its balance adjustment beside it.

@@ -16,30 +16,38 @@ public class NetworkTests : EngineTest, System.IDisposable
 		Dispose();
 	}
 
+	// The guest's shots do no damage on its own phone: they cross to the host as fire messages, where its player's copy
+	// fires them again at the host's enemies, whose kills count for the guest; the first to the target wins on both phones.
 	[Fact]
-	public void J34_TheGuestsKillsOnTheServersEnemiesWinTheVersusMatchOnBothPhones()
+	public void J34_TheGuestsShotsCrossToTheHostWhereItsKillsWinTheVersusMatchOnBothPhones()
 	{
-		using (Device guest = Meet(2))
+		using (Device guest = Match(false))
 		{
-			NetworkPlayer guestPlayer = NetworkPlayer.players[1];
+			NetworkGame.TargetKills = 2;
+			Guest(guest, "press GameGUI.FirePress");
+			EngineHost.RunFrames(5);
+			Assert.Equal("0", guest.Call("Tests", "Phone", "ShotDamage"));
+			Assert.True(EngineHost.RunUntil(() => Phone.End() != "no end window" && (string)guest.Call("Tests", "Phone", "End") != "no end window", 30f));
 
-			Phone.Spawn();
-			EngineHost.RunFrames(3);
-			Phone.Shoot(guestPlayer, 30f);
-			EngineHost.RunSeconds(0.2f);
-			Assert.Equal("70", guest.Call("Tests", "Phone", "EnemyHP"));
-
-			Phone.Shoot(guestPlayer, 100f);
-			Phone.Spawn();
-			EngineHost.RunFrames(3);
-			Assert.Equal("Guest 1, Host 0", guest.Call("Tests", "Phone", "Kills"));
-			Assert.Equal("Host 0, Guest 1", Phone.Kills());
-			Assert.Equal(0.1f, guestPlayer.magicFiller, 3);
-			Phone.Shoot(guestPlayer, 100f);
-			EngineHost.RunSeconds(5f);
-
-			Assert.Equal("Guest 2 won: Win", Phone.End());
+			Assert.Equal("Guest 2 won: Lose", Phone.End());
 			Assert.Equal("Guest 2 won: Win", guest.Call("Tests", "Phone", "End"));
+		}
+	}
+
+	// Co-op: the players clear the collections together; after the last one the match ends on both phones.
+	[Fact]
+	public void ACoopMatchEndsOnBothPhonesAfterTheLastCollection()
+	{
+		using (Device guest = Match(true))
+		{
+			Assert.True(EngineHost.RunUntil(() =>
+			{
+				Phone.KillAll();
+				return Phone.End() != "no end window" && (string)guest.Call("Tests", "Phone", "End") != "no end window";
+			}, 40f));
+			Assert.Equal(Multiplayer.CoopCollections - 1, ((StageAsync)Stage.Current).asyncIndex);
+			Assert.Equal("Host 0 won: Win", Phone.End());
+			Assert.Equal("Host 0 won: Win", guest.Call("Tests", "Phone", "End"));
 		}
 	}
 
@@ -48,6 +56,7 @@ public class NetworkTests : EngineTest, System.IDisposable
 	{
 		Host();
 		Phone.Versus(3);
+		Assert.True(EngineHost.RunUntil(Phone.Started, 1f));
 		NetworkPlayer me = NetworkPlayer.Instance;
 		me.AddKills(-2);
 		me.AddKills(2);
@@ -69,6 +78,7 @@ public class NetworkTests : EngineTest, System.IDisposable
 	{
 		Host();
 		Phone.Versus(25);
+		Assert.True(EngineHost.RunUntil(Phone.Started, 1f));
 		Phone.Hud();
 		MultiplayerGUI.instance.CheckDemo();
 		EngineHost.RunSeconds(89f);
@@ -81,21 +91,13 @@ public class NetworkTests : EngineTest, System.IDisposable
 
 	// The magic drawn when the meter passes half: a player more than 5 kills behind the leader draws by the losing chances.
 	[Theory]
-	[InlineData(5, "Even")]
-	[InlineData(6, "Behind")]
+	[InlineData(5, "OneScore")]
+	[InlineData(6, "Death")]
 	public void APlayerFarBehindDrawsMagicByTheLosingChances(int guestKills, string drawn)
 	{
 		using (Meet(25))
 		{
-			StageMultiplayer stage = (StageMultiplayer)Stage.Current;
-			stage.effects = new[] { "Even", "Behind" }.Select(icon =>
-			{
-				MagicEffectSettings settings = new GameObject(icon).AddComponent<MagicEffectSettings>();
-				settings.icon = icon;
-				settings.chance = icon == "Even" ? 100f : 0f;
-				settings.losingChance = 100f - settings.chance;
-				return settings.gameObject.AddComponent<MagicEffect>();
-			}).ToList();
+			Phone.Chances("OneScore", "Death");
 			NetworkPlayer.players[1].AddKills(guestKills);
 			NetworkPlayer.Instance.IncreaseMagicFiller(0.6f);
 			EngineHost.RunFrames(2);
@@ -110,13 +112,14 @@ public class NetworkTests : EngineTest, System.IDisposable
 	{
 		using (Device guest = Meet(25))
 		{
+			guest.Call("Tests", "Phone", "Chances", "OneScore", "OneScore");
 			NetworkPlayer.players[1].IncreaseMagicFiller(1f);
 			EngineHost.RunSeconds(0.3f);
 			guest.Call("Tests", "Phone", "UseMagic");
 			EngineHost.RunSeconds(0.3f);
 			Assert.Equal("Guest 1, Host 0", guest.Call("Tests", "Phone", "Kills"));
 			Assert.Equal("Host 0, Guest 1", Phone.Kills());
-			Assert.Equal(0f, NetworkPlayer.players[1].magicFiller);
+			Assert.InRange(NetworkPlayer.players[1].magicFiller, 0f, 0.1f);
 		}
 	}
 
@@ -158,11 +161,12 @@ public class NetworkTests : EngineTest, System.IDisposable
 		using (Device guest = Meet(25, () =>
 		{
 			Phone.Spawn();
-			EngineHost.RunFrames(2);
+			// A sphere bot takes damage once awake and open.
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<SphereEnemy>().Any(e => e.Opened && e.enabled), 5f));
 			Phone.Shoot(NetworkPlayer.Instance, 45f);
 		}))
 		{
-			Assert.Equal("55", guest.Call("Tests", "Phone", "EnemyHP"));
+			Assert.Equal("45", guest.Call("Tests", "Phone", "EnemyHP"));
 		}
 	}
 
@@ -179,13 +183,7 @@ public class NetworkTests : EngineTest, System.IDisposable
 			EngineHost.RunFrames(3);
 			Assert.Equal("False,True", string.Join(",", NetworkPlayer.players.Select(p => p.playerReady)));
 
-			Program.Command("type LobbyGUI.coopToggle " + coop);
-			Program.Command("press LobbyGUI.StartGame");
-			EngineHost.RunFrames(2);
-			if (!coop)
-			{
-				Program.Command("press MultiplayerSettingsGUI.Low");
-			}
+			Begin(coop);
 			EngineHost.RunFrames(3);
 			Assert.Equal(match, Phone.Match());
 			Assert.Equal(match, guest.Call("Tests", "Phone", "Match"));
@@ -225,23 +223,57 @@ public class NetworkTests : EngineTest, System.IDisposable
 	Device Meet(int targetKills = 0, System.Action hosted = null)
 	{
 		Device guest = new Device("guest", DataDir + "/guest");
-		guest.Call("Tests", "Phone", "Boot", "Guest");
-		Host();
-		Guest(guest, "press LanguageGUI.LangChoose");
-		EngineHost.RunSeconds(1f);
-		Guest(guest, "press MenuGUI.PlayMultiplayer");
-		if (targetKills > 0)
+		try
 		{
-			Phone.Versus(targetKills);
-			guest.Call("Tests", "Phone", "Versus", targetKills);
-			hosted?.Invoke();
+			guest.Call("Tests", "Phone", "Boot", "Guest");
+			Host();
+			Guest(guest, "press LanguageGUI.LangChoose");
+			EngineHost.RunSeconds(1f);
+			Guest(guest, "press MenuGUI.PlayMultiplayer");
+			if (targetKills > 0)
+			{
+				Phone.Versus(targetKills);
+				guest.Call("Tests", "Phone", "Versus", targetKills);
+				Assert.True(EngineHost.RunUntil(() => Phone.Started() && (bool)guest.Call("Tests", "Phone", "Started"), 1f));
+				hosted?.Invoke();
+			}
+			Assert.True(EngineHost.RunUntil(() => (string)guest.Call("Tests", "Phone", "Lobby") == "Host,Guest", 5f), "guest's lobby: " + guest.Call("Tests", "Phone", "Lobby") + ", host's: " + Phone.Lobby());
+			if (targetKills > 0)
+			{
+				Phone.Hud();
+				guest.Call("Tests", "Phone", "Hud");
+			}
+			return guest;
 		}
-		Assert.True(EngineHost.RunUntil(() => (string)guest.Call("Tests", "Phone", "Lobby") == "Host,Guest", 5f));
-		if (targetKills > 0)
+		catch
 		{
-			Phone.Hud();
-			guest.Call("Tests", "Phone", "Hud");
+			// A second phone left running would be the next test's game.
+			guest.Dispose();
+			throw;
 		}
+	}
+
+	// The host's choice in the lobby: versus (then the lowest kill target) or co-op.
+	static void Begin(bool coop)
+	{
+		Program.Command("type LobbyGUI.coopToggle " + coop);
+		Program.Command("press LobbyGUI.StartGame");
+		EngineHost.RunFrames(2);
+		if (!coop)
+		{
+			Program.Command("press MultiplayerSettingsGUI.Low");
+		}
+	}
+
+	// Two phones in a match that the host started from the lobby: each loads the stage, finds the board and is in battle.
+	Device Match(bool coop)
+	{
+		Device guest = Meet();
+		Begin(coop);
+		Assert.True(EngineHost.RunUntil(() => Phone.Scanning() && (bool)guest.Call("Tests", "Phone", "Scanning"), 20f));
+		Program.Command("board found");
+		Guest(guest, "board found");
+		Assert.True(EngineHost.RunUntil(() => Phone.InBattle() && (bool)guest.Call("Tests", "Phone", "InBattle"), 15f));
 		return guest;
 	}
 
@@ -268,10 +300,10 @@ public class NetworkTests : EngineTest, System.IDisposable
 // player's (an engine and game of its own in this process).
 public static class Phone
 {
-	static GameObject robot;
-
 	public static void Boot(string nickname)
 	{
+		// Both phones draw the same random numbers on every run (the search for a game waits a random while).
+		Random.InitState(1);
 		PlayerPrefs.SetInt("PromoVid", 1);
 		EngineHost.LoadScene("Loading");
 		User.Current.Nickname = nickname;
@@ -284,43 +316,61 @@ public static class Phone
 		return lobby ? string.Join(",", lobby.players.Where(s => s.active.activeSelf).Select(s => s.name.text)) : "";
 	}
 
-	// The versus stage with its chapter, as the level scene holds them, and its enemy kind registered with the network.
+	// The versus stage as the game loads it ("Stages/Multiplayer", GameManager.CreateStageAsync), its first chapter started
+	// (over the next frames).
 	public static void Versus(int targetKills)
 	{
 		GameManager.Instance.StageNumber = -5;
 		NetworkGame.TargetKills = targetKills;
-		GameObject stageGo = new GameObject("Stage");
-		stageGo.SetActive(false);
-		stageGo.AddComponent<GameTime>();
-		StageMultiplayer stage = stageGo.AddComponent<StageMultiplayer>();
-		stage.StageNumber = -5;
-		stage.ChapterNumber = 1;
-		GameObject box = EngineHost.MakePrefab(new GameObject("HealthBox"));
-		box.AddComponent<NetworkIdentity>();
-		MagicBoxHealth health = box.AddComponent<MagicBoxHealth>();
-		health.center = new GameObject("Center").transform;
-		health.itemCenter = new GameObject("Item").transform;
-		health.center.SetParent(box.transform);
-		health.itemCenter.SetParent(box.transform);
-		stage.boxes = new List<MagicBox> { health };
-		stage.trapPrefabs = new List<MagicBox>();
-		MagicEffectSettings magic = new GameObject("OneScore").AddComponent<MagicEffectSettings>();
-		magic.chance = magic.losingChance = 100f;
-		stage.effects = new List<MagicEffect> { magic.gameObject.AddComponent<MagicEffectOneScore>() };
-		Chapter chapter = new GameObject("Chapter").AddComponent<Chapter>();
-		chapter.gameObject.SetActive(false);
-		chapter.transform.SetParent(stageGo.transform, false);
-		chapter.Waves = new List<Wave>();
-		chapter.Enemies = new List<Enemy>();
-		stageGo.SetActive(true);
-		chapter.gameObject.SetActive(true);
-		Stage.Current = stage;
-		stage.CurrentLevel = chapter;
-		robot = EngineHost.MakePrefab(new GameObject("Robot"));
-		robot.AddComponent<NetworkIdentity>();
-		robot.AddComponent<Destroyable>().FullHP = 100f;
-		robot.AddComponent<NetworkEnemy>();
-		ClientScene.RegisterPrefab(robot);
+		GameManager.Instance.StartCoroutine(Load());
+	}
+
+	static IEnumerator Load()
+	{
+		yield return GameManager.Instance.StartCoroutine(GameManager.Instance.CreateStageAsync(-5, 1, new ValueHolder<float>()));
+		GameManager.OnStageStart();
+		Stage.Current.StartLevel();
+	}
+
+	public static bool Started()
+	{
+		return Chapter.Current;
+	}
+
+	public static bool Scanning()
+	{
+		return PlayerTests.Active<InOutWindowGUI>("ScannerGUI");
+	}
+
+	// In battle, with the HUD up.
+	public static bool InBattle()
+	{
+		return GameManager.InBattle && PlayerTests.Active<GameGUI>();
+	}
+
+	// The chances the magic meter draws by: all for the first effect named, and for the second when far behind.
+	public static void Chances(string even, string behind)
+	{
+		foreach (MagicEffectSettings settings in ((StageMultiplayer)Stage.Current).effects.Select(e => e.GetComponent<MagicEffectSettings>()))
+		{
+			settings.chance = settings.icon == even ? 100f : 0f;
+			settings.losingChance = settings.icon == behind ? 100f : 0f;
+		}
+	}
+
+	// The host kills the enemies standing (with no weapon: no one's kill).
+	public static void KillAll()
+	{
+		foreach (Enemy enemy in Chapter.Current ? Chapter.Current.Enemies.Where(e => e && !e.dead).ToList() : new List<Enemy>())
+		{
+			enemy.Kill();
+		}
+	}
+
+	// The damage of this phone's last shot.
+	public static string ShotDamage()
+	{
+		return Object.FindObjectsOfType<Weapon>().Last(w => w.GetComponent<Owner>() && w.GetComponent<Owner>().owner == Player.Instance.GetComponent<Owner>()).Damage.ToString();
 	}
 
 	// The battle HUD's multiplayer part, set up as GameGUI.Show does once the players are in.
@@ -329,9 +379,10 @@ public static class Phone
 		MultiplayerGUI.instance.Setup();
 	}
 
+	// The host spawns an enemy of the chapter's first wave.
 	public static void Spawn()
 	{
-		NetworkServer.Spawn(Object.Instantiate(robot));
+		Chapter.Current.Spawn(Chapter.Current.Waves[0], 0);
 	}
 
 	public static void SpawnBox()

@@ -336,7 +336,7 @@ public partial class NetworkPlayer : NetworkBehaviour
         Chapter.Current.running = false;
         this.GlobalDelayActionUnscaled(2f, ()=> {
             Time.timeScale = 1f;
-            if (gameObject == winner)
+            if (Instance.gameObject == winner)
             {
                 Stage.Current.EndStage(Stage.EndState.Win);
             }
