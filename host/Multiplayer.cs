@@ -39,6 +39,9 @@ public static class Multiplayer
 
 		hud = Prefabs.Build<GameGUI>();
 		hudMultiplayer = Prefabs.Build<MultiplayerGUI>();
+		// Hidden until a match sets it up (Setup, CheckDemo).
+		hudMultiplayer.parent.gameObject.SetActive(false);
+		hudMultiplayer.demoParent.gameObject.SetActive(false);
 		hudMultiplayer.playerGuis = Enumerable.Range(1, Players).Select(i =>
 		{
 			MultiplayerPlayerGUI row = Prefabs.Add<MultiplayerPlayerGUI>("Player" + i, hudMultiplayer.parent.gameObject);
