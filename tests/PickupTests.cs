@@ -45,7 +45,7 @@ public class PickupTests : EngineTest
 		Assert.Equal(65f, player.HP);
 	}
 
-	// The stage props the spawn managers put on the board, shot open: the chest's gun fires at the player (a seed whose
+	// The stage props the spawn managers put on the board (of a stage-5 chapter), shot open: the chest's gun fires at the player (a seed whose
 	// first draw is under the chest's 40 %), the pumpkin leaves a gem, the poison and the explosive hurt the wave, the skull
 	// costs hit points, the magic drains the wave, the grenade is only collected; the rock stays.
 	[Theory]
@@ -59,7 +59,9 @@ public class PickupTests : EngineTest
 	[InlineData("MagicBubble", 1, false, true, 0f)]
 	public void APropShotOpenLetsOutWhatItHolds(string name, int hits, bool gem, bool poison, float penalty)
 	{
-		Enemy[] wave = PlayerTests.Battle();
+		ChapterTests.Play(5, 1);
+		Assert.True(EngineHost.RunUntil(() => ChapterTests.Alive().Count(e => e.creature.WokeUp) == 2, 10f));
+		Enemy[] wave = ChapterTests.Alive();
 		foreach (Enemy e in wave)
 		{
 			e.FullHP = e.HP = 1000f;
