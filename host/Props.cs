@@ -3,18 +3,14 @@
 // flask that poisons the wave, a rock that never breaks) and the bubbles of the other pickups (a skull that costs hit
 // points and time, a grenade, an explosive that blasts the stage, a magic that drains the wave); and the turret chapter's
 // surprise box. Which stage has them (the fifth), their delays and numbers are stand-ins; art stays a blank placeholder.
+using System.Linq;
 using UnityEngine;
 
 public static class Props
 {
 	public static Spawnable[] Spawns()
 	{
-		return new[]
-		{
-			Spawn(Chest(), 10f), Spawn(Pumpkin(), 15f), Spawn(Poison(), 20f), Spawn(Rock(), 5f),
-			Spawn(Supports.Bubble(Skull()), 12f), Spawn(Supports.Bubble(Grenade()), 18f), Spawn(Supports.Bubble(Explosive()), 25f),
-			Magic(Spawn(Supports.Bubble(Magic()), 30f))
-		};
+		return new[] { Spawn(Chest(), 10f), Spawn(Pumpkin(), 15f), Spawn(Poison(), 20f), Spawn(Rock(), 5f) }.Concat(Bubbles()).ToArray();
 	}
 
 	// Once in a stage-5 chapter, somewhere on the board's far half.
@@ -26,13 +22,6 @@ public static class Props
 		spawn.MaxSpawns = 1;
 		spawn.Min = new Vector3(-1f, 0f, 0.6f);
 		spawn.Max = new Vector3(1f, 0f, 1f);
-		return spawn;
-	}
-
-	// Only one magic on the board at a time.
-	static Spawnable Magic(Spawnable spawn)
-	{
-		spawn.tag = "Magic";
 		return spawn;
 	}
 
@@ -143,34 +132,24 @@ public static class Props
 		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
 	}
 
-	static Skull Skull()
+	// The pickups in bubbles: a skull that costs 10 hit points and 5 seconds, a grenade (its spark), an explosive that blasts
+	// the stage's destroyables within 3 units for 100, a magic that drains the wave (as the drain power-up does).
+	static Spawnable[] Bubbles()
 	{
 		Skull skull = Pickup<Skull>("Skull");
 		skull.DamagePenalty = 10f;
 		skull.TimePenalty = 5f;
-		return skull;
-	}
-
-	static GranadeItem Grenade()
-	{
 		GranadeItem grenade = Pickup<GranadeItem>("Granade");
 		grenade.CollectParticle = EngineHost.MakePrefab(new GameObject("GranadeSpark"));
 		grenade.CollectParticle.AddComponent<ParticleSystem>();
-		return grenade;
-	}
-
-	static Explosive Explosive()
-	{
 		Explosive explosive = Pickup<Explosive>("Explosive");
 		explosive.Damage = 100f;
 		explosive.MaxDistance = 3f;
-		return explosive;
-	}
-
-	static MagicSpawn Magic()
-	{
 		MagicSpawn magic = Pickup<MagicSpawn>("Magic");
 		magic.MagicPrefab = Supports.Drain().Ability;
-		return magic;
+		// Only one magic on the board at a time.
+		Spawnable once = Spawn(Supports.Bubble(magic), 30f);
+		once.tag = "Magic";
+		return new[] { Spawn(Supports.Bubble(skull), 12f), Spawn(Supports.Bubble(grenade), 18f), Spawn(Supports.Bubble(explosive), 25f), once };
 	}
 }
