@@ -113,15 +113,8 @@ public static class Allies
 	// An ally's shot (not the player's: no report to the Grader): a trigger on a rigidbody without gravity that ends itself.
 	static T Shot<T>(string name, float damage, float speed) where T : Weapon
 	{
-		T shot = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
-		shot.Side = Side.Good;
+		T shot = Weapons.Projectile<T>(name, speed, 3f);
 		shot.Damage = damage;
-		shot.Speed = speed;
-		shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
-		SphereCollider collider = shot.gameObject.AddComponent<SphereCollider>();
-		collider.radius = 0.05f;
-		collider.isTrigger = true;
-		shot.gameObject.AddComponent<AutoDestory>().Seconds = 3f;
 		return shot;
 	}
 }

@@ -27,8 +27,8 @@ public static class ArcadeMode
 	static ArcadeStage StagePrefab()
 	{
 		ArcadeStage stage = Prefabs.Build<ArcadeStage>("VR");
-		stage.MainGem = EngineHost.MakePrefab(new GameObject("Gem")).AddComponent<Coin>();
-		stage.BigGem = EngineHost.MakePrefab(new GameObject("BigGem")).AddComponent<Coin>();
+		stage.MainGem = Prefabs.Asset<Coin>("Gem");
+		stage.BigGem = Prefabs.Asset<Coin>("BigGem");
 		stage.BigGem.Currency = 50;
 		Enemy[] monsters = { Monster("Bug", EnemyID.Spider, ArcadeGrader.Type.Bug, 1, 1, 10), Monster("Bone", EnemyID.Skeleton, ArcadeGrader.Type.Bone, 2, 2, 20), Monster("Goblin", EnemyID.Goblin, ArcadeGrader.Type.Goblin, 3, 3, 30) };
 		GameEffectDropper[] maglings = { Magling<PartyTime>("PartyMagling"), Magling<TimeFreeze>("FreezeMagling"), Magling<TeleportEffect>("BadMagling") };
@@ -40,7 +40,7 @@ public static class ArcadeMode
 	// time played) rises.
 	static ArcadeSurvival Chapter(int difficulty, Enemy[] monsters, GameEffectDropper[] maglings)
 	{
-		ArcadeSurvival arcade = EngineHost.MakePrefab(new GameObject("Arcade" + (difficulty + 1))).AddComponent<ArcadeSurvival>();
+		ArcadeSurvival arcade = Prefabs.Asset<ArcadeSurvival>("Arcade" + (difficulty + 1));
 		arcade.Slices = 10;
 		arcade.EnemiesPrefab = monsters;
 		arcade.GameGraph = AnimationCurve.Linear(0f, 0f, 120f, 1f);

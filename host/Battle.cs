@@ -31,7 +31,7 @@ public static class Battle
 		gui.GameGUIVR = Object.Instantiate(gui.GameGUINormal, gui.GuiParent.transform);
 		gui.DownPanel = Prefabs.Add<DownPanelGUI>("DownPanel", gui.GuiParent);
 		gui.DownPanel.gameObject.SetActive(false);
-		gui.shatterPrefab = EngineHost.MakePrefab(new GameObject("Shatters")).AddComponent<ShattersGUI>();
+		gui.shatterPrefab = Prefabs.Asset<ShattersGUI>("Shatters");
 		for (int i = 0; i < 4; i++)
 		{
 			Prefabs.Add<UIWidget>("Shard", gui.shatterPrefab.gameObject).transform.localPosition = Quaternion.Euler(0f, 0f, 90f * i) * Vector3.up * 200f;
@@ -45,11 +45,11 @@ public static class Battle
 		}
 		// The board's own collider, which Chest's shot ignores; off here, the ground being the two slabs.
 		board.gameObject.AddComponent<BoxCollider>().enabled = false;
-		board.ShockWavePrefab = EngineHost.MakePrefab(new GameObject("Shockwave")).AddComponent<Shockwave>();
+		board.ShockWavePrefab = Prefabs.Asset<Shockwave>("Shockwave");
 		board.ShockWavePrefab.Distance = 1f;
 		board.ShockWavePrefab.ColliderCurve = AnimationCurve.Linear(0f, 0f, board.ShockWavePrefab.HitTimeEnd, 1f);
 		board.OpenEffectsPrefab = EngineHost.MakePrefab(new GameObject("OpenEffects"));
-		CloseEffect close = EngineHost.MakePrefab(new GameObject("CloseEffects")).AddComponent<CloseEffect>();
+		CloseEffect close = Prefabs.Asset<CloseEffect>("CloseEffects");
 		close.gameObject.AddComponent<AudioSource>();
 		close.Movie = Prefabs.Add<VideoPlayer>("Movie", close.gameObject);
 		close.Particle = Prefabs.Child("Particle", close.gameObject);

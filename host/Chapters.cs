@@ -79,7 +79,7 @@ public static class Chapters
 	// the walking shoes on it.
 	static Enemy Arrow(string name, float angle)
 	{
-		Enemy arrow = Asset<Enemy>(name);
+		Enemy arrow = Prefabs.Asset<Enemy>(name);
 		TutArrow creature = arrow.gameObject.AddComponent<TutArrow>();
 		arrow.creature = creature;
 		creature.dest = arrow;
@@ -87,8 +87,8 @@ public static class Chapters
 		SmartArrow arc = arrow.gameObject.AddComponent<SmartArrow>();
 		arc.Count = 6;
 		arc.Angle = angle;
-		arc.BodyPrefab = Asset<MeshRenderer>("ArrowBody").gameObject;
-		arc.HeadPrefab = Asset<MeshRenderer>("ArrowHead").gameObject;
+		arc.BodyPrefab = Prefabs.Asset<MeshRenderer>("ArrowBody").gameObject;
+		arc.HeadPrefab = Prefabs.Asset<MeshRenderer>("ArrowHead").gameObject;
 		arrow.gameObject.AddComponent<ARVisible>();
 		SmartShoes shoes = Prefabs.Add<SmartShoes>("Shoes", arrow.gameObject);
 		shoes.Arrow = arc;
@@ -111,8 +111,8 @@ public static class Chapters
 	static Chapter Air()
 	{
 		AirChapter chapter = Chapter<AirChapter>("Air", Wave<Wave>("Hover", 0f, 0f, 0.5f), Wave<Wave>("Bomber", 0f, 0f, 0.5f));
-		chapter.HolePrefab = Asset<MeshRenderer>("Hole").gameObject;
-		chapter.HolePrefabVR = Asset<MeshRenderer>("HoleVR").gameObject;
+		chapter.HolePrefab = Prefabs.Asset<MeshRenderer>("Hole").gameObject;
+		chapter.HolePrefabVR = Prefabs.Asset<MeshRenderer>("HoleVR").gameObject;
 		return chapter;
 	}
 
@@ -164,14 +164,14 @@ public static class Chapters
 	static Chapter Depth()
 	{
 		DepthChapter chapter = Chapter<DepthChapter>("Depth", Wave<Wave>("Spider", 0f, 0.3f, 0.5f));
-		chapter._floor = Asset<MeshRenderer>("Floor").gameObject;
+		chapter._floor = Prefabs.Asset<MeshRenderer>("Floor").gameObject;
 		return chapter;
 	}
 
 	static Chapter Prototype()
 	{
 		PrototypeChapter chapter = Chapter<PrototypeChapter>("Prototype", Wave<Wave>("SphereBot", 0f, 0.3f, 1f, 1f));
-		chapter.platform = Asset<MeshRenderer>("Platform").gameObject;
+		chapter.platform = Prefabs.Asset<MeshRenderer>("Platform").gameObject;
 		return chapter;
 	}
 
@@ -199,7 +199,7 @@ public static class Chapters
 	// pit stone and the end's sound, trigger, effect and movie.
 	static void CrazyStage(Stage plain)
 	{
-		StageCrazy stage = Asset<StageCrazy>("Stage3-1");
+		StageCrazy stage = Prefabs.Asset<StageCrazy>("Stage3-1");
 		stage.Levels.Add(plain.Levels[0]);
 		stage.MainGem = plain.MainGem;
 		stage.BigGem = plain.BigGem;
@@ -208,10 +208,10 @@ public static class Chapters
 		stage.DamageMultipler = new[] { 1.5f, 2f };
 		stage.SpeedMultipler = new[] { 1.2f, 1.5f };
 		UnityEngine.Object.Instantiate(Creatures.Prefab("PitStone", 3), stage.transform);
-		stage.endSound = Asset<AudioSource>("EndSound").gameObject;
-		stage.endTrigger = Asset<Transform>("EndTrigger").gameObject;
-		stage.endEffect = Asset<ParticleSystem>("EndEffect").gameObject;
-		stage.endMovie = Asset<UnityEngine.Video.VideoPlayer>("EndMovie").gameObject;
+		stage.endSound = Prefabs.Asset<AudioSource>("EndSound").gameObject;
+		stage.endTrigger = Prefabs.Asset<Transform>("EndTrigger").gameObject;
+		stage.endEffect = Prefabs.Asset<ParticleSystem>("EndEffect").gameObject;
+		stage.endMovie = Prefabs.Asset<UnityEngine.Video.VideoPlayer>("EndMovie").gameObject;
 		EngineHost.RegisterResource("Stages/Stage3-1", stage);
 	}
 
@@ -225,7 +225,7 @@ public static class Chapters
 	// tutorial's; gems rain between collections.
 	static void Survival(Stage plain)
 	{
-		StageSurvival stage = Asset<StageSurvival>("Survival");
+		StageSurvival stage = Prefabs.Asset<StageSurvival>("Survival");
 		stage.MainGem = plain.MainGem;
 		stage.BigGem = plain.BigGem;
 		stage.TimeScore = plain.TimeScore;
@@ -252,14 +252,14 @@ public static class Chapters
 	// at a height (done once they are shot down); each row's lives respawn it.
 	public static RunWave RunWave()
 	{
-		RunWave level = Asset<RunWave>("RunWave");
+		RunWave level = Prefabs.Asset<RunWave>("RunWave");
 		level.Rows = new[] { new RunWave.Row { EnemiesPrefab = new[] { Creatures.Prefab("Spider") }, Lives = new[] { 2 }, Radius = 0.3f, MaxSpawnRadius = 0.6f, SpawnDelay = 0.5f } };
 		return level;
 	}
 
 	public static FlyWave FlyWave()
 	{
-		FlyWave level = Asset<FlyWave>("FlyWave");
+		FlyWave level = Prefabs.Asset<FlyWave>("FlyWave");
 		level.waitForDeath = false;
 		level.Rows = new[] { new FlyWave.Row { EnemiesPrefab = new[] { Creatures.Prefab("Hover") }, Lives = new[] { 2 }, SpawnRadius = 0.4f, MinHeight = 0.3f, MaxHeight = 0.5f } };
 		return level;
@@ -279,7 +279,7 @@ public static class Chapters
 	// A chapter prefab of T with its waves.
 	static T Chapter<T>(string name, params Wave[] waves) where T : Chapter
 	{
-		T chapter = Asset<T>(name);
+		T chapter = Prefabs.Asset<T>(name);
 		chapter.Waves.AddRange(waves);
 		return chapter;
 	}
@@ -317,10 +317,5 @@ public static class Chapters
 		var link = new ResourceLink();
 		typeof(ResourceLink).GetField("path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, "Assets/Resources/" + path + ".prefab");
 		return link;
-	}
-
-	static T Asset<T>(string name) where T : Component
-	{
-		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
 	}
 }

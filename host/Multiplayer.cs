@@ -86,7 +86,7 @@ public static class Multiplayer
 	static void Stage<T>(string name, List<MagicBox> boxes, List<MagicBox> traps, IEnumerable<ResourceLink> chapters) where T : StageMultiplayer
 	{
 		StageSurvival survival = Resources.Load<StageSurvival>("Stages/Survival");
-		T stage = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T stage = Prefabs.Asset<T>(name);
 		stage.WeaponSet = WeaponConfig.WeaponConfigSets.RobotsMultiplayer;
 		stage.MainGem = survival.MainGem;
 		stage.BigGem = survival.BigGem;
@@ -137,7 +137,7 @@ public static class Multiplayer
 	// A box a kill may leave on the board: the player's crosshair picks it (a neutral target), the host spawns it.
 	static T Box<T>(string name, float chance) where T : MagicBox
 	{
-		T box = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T box = Prefabs.Asset<T>(name);
 		Prefabs.Fill(box, 0, "effect");
 		box.gameObject.AddComponent<NetworkIdentity>();
 		box.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
@@ -162,7 +162,7 @@ public static class Multiplayer
 	// A chapter of waves of two bots each, which only the host spawns (NetworkChapter beside it).
 	static ResourceLink Chapter(string name, GameObject enemy, int waves)
 	{
-		Chapter chapter = EngineHost.MakePrefab(new GameObject(name)).AddComponent<Chapter>();
+		Chapter chapter = Prefabs.Asset<Chapter>(name);
 		chapter.gameObject.AddComponent<NetworkIdentity>();
 		chapter.gameObject.AddComponent<NetworkChapter>();
 		chapter.gameObject.AddComponent<PowerChapterAdjustment>().game = GameID.Robots;

@@ -26,6 +26,12 @@ public static class Prefabs
 		return c;
 	}
 
+	// A prefab of T alone, outside the scene: what it refers to is set by its builder.
+	public static T Asset<T>(string name) where T : Component
+	{
+		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+	}
+
 	// Builds the prefab and registers it under its Resources path.
 	public static T Register<T>(string path, string name = null) where T : Component
 	{

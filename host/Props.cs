@@ -28,7 +28,7 @@ public static class Props
 	// A breakable of the neutral side on the board, with its collider and placeholder body.
 	static T Breakable<T>(string name, float hp) where T : Breakable
 	{
-		T prop = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T prop = Prefabs.Asset<T>(name);
 		prop.FullHP = hp;
 		prop.side = Side.Neutral;
 		BoxCollider box = prop.gameObject.AddComponent<BoxCollider>();
@@ -58,7 +58,7 @@ public static class Props
 		gun.Speed = 100f;
 		gun.Particle = EngineHost.MakePrefab(new GameObject("Muzzle"));
 		gun.Particle.AddComponent<ParticleSystem>();
-		NormalWeapon bullet = EngineHost.MakePrefab(new GameObject("ChestBullet")).AddComponent<NormalWeapon>();
+		NormalWeapon bullet = Prefabs.Asset<NormalWeapon>("ChestBullet");
 		bullet.Side = Side.Bad;
 		bullet.Damage = 10f;
 		bullet.gameObject.AddComponent<Rigidbody>().useGravity = false;
@@ -96,7 +96,7 @@ public static class Props
 
 	static GameObject Gem(string name, int currency)
 	{
-		Coin gem = Pickup<Coin>(name);
+		Coin gem = Prefabs.Asset<Coin>(name);
 		gem.objTransform = gem.transform;
 		gem.Currency = currency;
 		return gem.gameObject;
@@ -115,7 +115,7 @@ public static class Props
 	// out after seven seconds unless shot first.
 	public static SupriseBox SurpriseBox()
 	{
-		SupriseBox box = EngineHost.MakePrefab(new GameObject("SupriseBox")).AddComponent<SupriseBox>();
+		SupriseBox box = Prefabs.Asset<SupriseBox>("SupriseBox");
 		box.FullHP = 20f;
 		box.side = Side.Neutral;
 		box.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.25f;
@@ -127,25 +127,20 @@ public static class Props
 		return box;
 	}
 
-	static T Pickup<T>(string name) where T : Pickable
-	{
-		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
-	}
-
 	// The pickups in bubbles: a skull that costs 10 hit points and 5 seconds, a grenade (its spark), an explosive that blasts
 	// the stage's destroyables within 3 units for 100, a magic that drains the wave (as the drain power-up does).
 	static Spawnable[] Bubbles()
 	{
-		Skull skull = Pickup<Skull>("Skull");
+		Skull skull = Prefabs.Asset<Skull>("Skull");
 		skull.DamagePenalty = 10f;
 		skull.TimePenalty = 5f;
-		GranadeItem grenade = Pickup<GranadeItem>("Granade");
+		GranadeItem grenade = Prefabs.Asset<GranadeItem>("Granade");
 		grenade.CollectParticle = EngineHost.MakePrefab(new GameObject("GranadeSpark"));
 		grenade.CollectParticle.AddComponent<ParticleSystem>();
-		Explosive explosive = Pickup<Explosive>("Explosive");
+		Explosive explosive = Prefabs.Asset<Explosive>("Explosive");
 		explosive.Damage = 100f;
 		explosive.MaxDistance = 3f;
-		MagicSpawn magic = Pickup<MagicSpawn>("Magic");
+		MagicSpawn magic = Prefabs.Asset<MagicSpawn>("Magic");
 		magic.MagicPrefab = Supports.Drain().Ability;
 		// Only one magic on the board at a time.
 		Spawnable once = Spawn(Supports.Bubble(magic), 30f);

@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Video;
 using Vuforia;
+using static Prefabs;
 
 public static class Scenes
 {
@@ -163,16 +164,6 @@ public static class Scenes
 			typeof(SmartResourceLink).GetField(value.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(link, value.Value);
 		}
 		return link;
-	}
-
-	static GameObject Child(string name, GameObject parent)
-	{
-		return Prefabs.Child(name, parent);
-	}
-
-	static T Add<T>(string name, GameObject parent) where T : Component
-	{
-		return Prefabs.Add<T>(name, parent);
 	}
 
 	public static Type GameType(string name)

@@ -78,10 +78,10 @@ public static class Stages
 	// "Stages/<chapter name>": the Stage that CreateStageAsync instantiates, with its chapter and the gems it hands out.
 	static Stage StagePrefab(string name, GameObject enemy)
 	{
-		Stage stage = Asset<Stage>(name);
+		Stage stage = Prefabs.Asset<Stage>(name);
 		stage.Levels.Add(Chapter(name, enemy));
-		stage.MainGem = Asset<Coin>("Gem");
-		stage.BigGem = Asset<Coin>("BigGem");
+		stage.MainGem = Prefabs.Asset<Coin>("Gem");
+		stage.BigGem = Prefabs.Asset<Coin>("BigGem");
 		// A Coin's own Awake hides Pickable's, which would set the transform it spins.
 		stage.MainGem.objTransform = stage.MainGem.transform;
 		stage.BigGem.objTransform = stage.BigGem.transform;
@@ -94,7 +94,7 @@ public static class Stages
 
 	static Chapter Chapter(string name, GameObject enemy)
 	{
-		Chapter chapter = Asset<Chapter>(name + " Chapter");
+		Chapter chapter = Prefabs.Asset<Chapter>(name + " Chapter");
 		Wave wave = ScriptableObject.CreateInstance<Wave>();
 		// At the board's centre, where the camera's fixed pose aims.
 		wave.MaxSpawnRadius = 0f;
@@ -107,12 +107,6 @@ public static class Stages
 		}
 		chapter.Waves.Add(wave);
 		return chapter;
-	}
-
-	// A prefab of T alone: what it refers to is set by its builder.
-	static T Asset<T>(string name) where T : Component
-	{
-		return EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
 	}
 
 	// The camera finds or loses the printed board: Vuforia reports the status and, while the board is tracked, places

@@ -134,7 +134,7 @@ public static class Supports
 
 	static T Unit<T>(string name) where T : Destroyable
 	{
-		T unit = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T unit = Prefabs.Asset<T>(name);
 		unit.FullHP = 100f;
 		unit.side = Side.Good;
 		unit.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
@@ -156,7 +156,7 @@ public static class Supports
 	// An ally's shot (not the player's: no report to the Grader).
 	static NormalWeapon Bullet(float damage, float speed)
 	{
-		NormalWeapon bullet = EngineHost.MakePrefab(new GameObject("AllyBullet")).AddComponent<NormalWeapon>();
+		NormalWeapon bullet = Prefabs.Asset<NormalWeapon>("AllyBullet");
 		bullet.Side = Side.Good;
 		bullet.Damage = damage;
 		bullet.Speed = speed;
@@ -169,7 +169,7 @@ public static class Supports
 	// The airstrike's bomb: falls with gravity and damages the enemies around where it lands.
 	static Granade Bomb()
 	{
-		Granade bomb = EngineHost.MakePrefab(new GameObject("Bomb")).AddComponent<Granade>();
+		Granade bomb = Prefabs.Asset<Granade>("Bomb");
 		bomb.Side = Side.Good;
 		bomb.Damage = 1f;
 		bomb.AreaDamage = 40f;
@@ -201,7 +201,7 @@ public static class Supports
 	// A bubble floating over the board with a health pickup inside: shooting it lets the pickup out to the player.
 	public static Bubble HealthBubble()
 	{
-		Health health = EngineHost.MakePrefab(new GameObject("Health")).AddComponent<Health>();
+		Health health = Prefabs.Asset<Health>("Health");
 		health.HP = 25;
 		return Bubble(health);
 	}
@@ -209,7 +209,7 @@ public static class Supports
 	// A bubble holding a pickup.
 	public static Bubble Bubble(Pickable pickable)
 	{
-		Bubble bubble = EngineHost.MakePrefab(new GameObject(pickable.name + "Bubble")).AddComponent<Bubble>();
+		Bubble bubble = Prefabs.Asset<Bubble>(pickable.name + "Bubble");
 		bubble.FullHP = 10f;
 		bubble.side = Side.Neutral;
 		SphereCollider ball = bubble.gameObject.AddComponent<SphereCollider>();
@@ -228,8 +228,8 @@ public static class Supports
 	// The freeze power-up: everything but the player stands still for five seconds.
 	static Special Freeze()
 	{
-		Special special = EngineHost.MakePrefab(new GameObject("Freeze")).AddComponent<Special>();
-		special.Ability = EngineHost.MakePrefab(new GameObject("FreezeAbility")).AddComponent<Freeze>();
+		Special special = Prefabs.Asset<Special>("Freeze");
+		special.Ability = Prefabs.Asset<Freeze>("FreezeAbility");
 		special.Ability.gameObject.AddComponent<AudioSource>();
 		return special;
 	}
@@ -237,8 +237,8 @@ public static class Supports
 	// The drain power-up: the wave's hit points run down over four seconds.
 	public static Special Drain()
 	{
-		Special special = EngineHost.MakePrefab(new GameObject("Drain")).AddComponent<Special>();
-		SpecialAbillity drain = EngineHost.MakePrefab(new GameObject("DrainAbility")).AddComponent<SpecialAbillity>();
+		Special special = Prefabs.Asset<Special>("Drain");
+		SpecialAbillity drain = Prefabs.Asset<SpecialAbillity>("DrainAbility");
 		drain.Damage = 0.5f;
 		drain.StopTime = 4f;
 		drain.Prefab = EngineHost.MakePrefab(new GameObject("DrainEffect"));

@@ -13,7 +13,7 @@ public static class Unfinished
 		Prefabs.Add<UIPanel>("FreeGemHint", freeGem.gameObject).gameObject.AddComponent<FreeGemHint>();
 
 		// The rows are prefabs of their own; the list scrolls up at its inspector speed, in a clipped panel.
-		LeaderBoardsGUI boards = EngineHost.MakePrefab(new GameObject("LeaderBoardsGUI")).AddComponent<LeaderBoardsGUI>();
+		LeaderBoardsGUI boards = Prefabs.Asset<LeaderBoardsGUI>("LeaderBoardsGUI");
 		boards.scrollItemPrefab = Prefabs.Build<LeaderBoardItemGUI>("LeaderBoardItem");
 		boards.scrollItemPrefabSmall = Prefabs.Build<LeaderBoardItemGUI>("LeaderBoardItemSmall");
 		boards.scrollItemPrefabBlur = Prefabs.Build<LeaderBoardItemGUI>("LeaderBoardItemBlur");

@@ -303,22 +303,29 @@ public static class Weapons
 	// hits nothing ends itself (its miss reported) before it leaves the board far behind.
 	public static T Shot<T>(string name, float speed) where T : Weapon
 	{
-		T shot = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T shot = Projectile<T>(name, speed, 0.5f);
+		shot.tag = "PlayerShoot";
+		shot.gameObject.AddComponent<ReportShoot>();
+		return shot;
+	}
+
+	// A shot of the good side: a small trigger on a rigidbody without gravity that ends itself after its seconds.
+	internal static T Projectile<T>(string name, float speed, float seconds) where T : Weapon
+	{
+		T shot = Prefabs.Asset<T>(name);
 		shot.Side = Side.Good;
 		shot.Speed = speed;
-		shot.tag = "PlayerShoot";
 		shot.gameObject.AddComponent<Rigidbody>().useGravity = false;
 		SphereCollider collider = shot.gameObject.AddComponent<SphereCollider>();
 		collider.radius = 0.05f;
 		collider.isTrigger = true;
-		shot.gameObject.AddComponent<ReportShoot>();
-		shot.gameObject.AddComponent<AutoDestory>().Seconds = 0.5f;
+		shot.gameObject.AddComponent<AutoDestory>().Seconds = seconds;
 		return shot;
 	}
 
 	static T Crosshair<T>(string name) where T : Crosshair
 	{
-		T crosshair = EngineHost.MakePrefab(new GameObject(name)).AddComponent<T>();
+		T crosshair = Prefabs.Asset<T>(name);
 		crosshair.Sprite = Prefabs.Add<UISprite>("Sprite", crosshair.gameObject);
 		crosshair.Scaler = crosshair.Sprite.transform;
 		crosshair.Speed = 30f;
@@ -349,6 +356,6 @@ public static class Weapons
 	{
 		Prefabs.Fill(Prefabs.Add<HPPopupGUI>("HPPopup", hud.gameObject), 0);
 		EnemyManagerGUI bars = Prefabs.Add<EnemyManagerGUI>("EnemyBars", hud.gameObject);
-		bars.BarPrefab = EngineHost.MakePrefab(new GameObject("HPBar")).AddComponent<UISprite>();
+		bars.BarPrefab = Prefabs.Asset<UISprite>("HPBar");
 	}
 }
