@@ -4,27 +4,27 @@ using UnityEngine;
 // board is tracked, as the Board does with what it already holds when tracking is found or lost.
 public class ARVisible : MonoBehaviour
 {
-	bool shown;
+    bool shown;
 
-	public void Start()
-	{
-		check();
-	}
+    public void Start()
+    {
+        check();
+    }
 
-	public void Update()
-	{
-		if (GameManager.Tracked() != shown)
-		{
-			check();
-		}
-	}
+    public void Update()
+    {
+        if (GameManager.Tracked() != shown)
+        {
+            check();
+        }
+    }
 
-	public void check()
-	{
-		shown = GameManager.Tracked();
-		foreach (Renderer rndr in gameObject.GetComponentsInChildren<Renderer>())
-		{
-			rndr.enabled = shown;
-		}
-	}
+    public void check()
+    {
+        shown = GameManager.Tracked();
+        foreach (Renderer rndr in gameObject.GetComponentsInChildren<Renderer>())
+        {
+            rndr.enabled = shown;
+        }
+    }
 }

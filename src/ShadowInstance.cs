@@ -4,20 +4,20 @@ using UnityEngine;
 // away at its last position once its owner is gone (t runs 0..1).
 public struct ShadowInstance
 {
-	public PShadow parent;
-	public Vector3 size;
-	public Vector3 currSize;
-	public Vector3 lastPosition;
-	public float alpha;
-	public float t;
+    public PShadow parent;
+    public Vector3 size;
+    public Vector3 currSize;
+    public Vector3 lastPosition;
+    public float alpha;
+    public float t;
 
-	public ShadowInstance(PShadow parent, Vector3 size, float alpha)
-	{
-		this.parent = parent;
-		this.size = size;
-		this.alpha = alpha;
-		currSize = Vector3.zero;
-		lastPosition = parent ? parent.transform.position : Vector3.zero;
-		t = 0f;
-	}
+    public ShadowInstance(PShadow parent, Vector3 size, float alpha)
+    {
+        this.parent = parent;
+        this.size = size;
+        this.alpha = alpha;
+        currSize = Vector3.zero;
+        lastPosition = parent ? parent.transform.position : Vector3.zero;
+        t = 0f;
+    }
 }

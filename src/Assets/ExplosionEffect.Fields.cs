@@ -3,5 +3,5 @@ using UnityEngine;
 // Fields of ExplosionEffect that its code uses but no part declared.
 public partial class ExplosionEffect
 {
-	public GameObject Effect;
+    public GameObject Effect;
 }

@@ -1,11 +1,11 @@
 // GameManager.State: the phase of the running game.
 public enum GameState
 {
-	WaitingForBoard,
-	Starting,
-	Battle,
-	Pause,
-	Ending,
-	Win,
-	Lose
+    WaitingForBoard,
+    Starting,
+    Battle,
+    Pause,
+    Ending,
+    Win,
+    Lose
 }

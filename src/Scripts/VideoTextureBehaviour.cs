@@ -5,45 +5,45 @@ using UnityEngine;
 // the original material back. `back` is the background plane behind it.
 public class VideoTextureBehaviour : MonoBehaviour
 {
-	public static VideoTextureBehaviour instance;
+    public static VideoTextureBehaviour instance;
 
-	public GameObject back;
+    public GameObject back;
 
-	Material original;
+    Material original;
 
-	public void Awake()
-	{
-		instance = this;
-		Renderer rndr = GetComponent<Renderer>();
-		if (rndr)
-		{
-			original = rndr.material;
-		}
-	}
+    public void Awake()
+    {
+        instance = this;
+        Renderer rndr = GetComponent<Renderer>();
+        if (rndr)
+        {
+            original = rndr.material;
+        }
+    }
 
-	public void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
+    public void OnDestroy()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
 
-	public static Texture Texture()
-	{
-		if (instance == null || instance.original == null)
-		{
-			return null;
-		}
-		return instance.original.mainTexture;
-	}
+    public static Texture Texture()
+    {
+        if (instance == null || instance.original == null)
+        {
+            return null;
+        }
+        return instance.original.mainTexture;
+    }
 
-	public static void Restore()
-	{
-		if (instance == null || instance.original == null)
-		{
-			return;
-		}
-		instance.GetComponent<Renderer>().material = instance.original;
-	}
+    public static void Restore()
+    {
+        if (instance == null || instance.original == null)
+        {
+            return;
+        }
+        instance.GetComponent<Renderer>().material = instance.original;
+    }
 }

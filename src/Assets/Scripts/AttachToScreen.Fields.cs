@@ -3,5 +3,5 @@ using UnityEngine;
 // Fields of AttachToScreen that its code uses but no part declared.
 public partial class AttachToScreen
 {
-	public Vector3 anchor;
+    public Vector3 anchor;
 }

@@ -4,11 +4,11 @@ using UnityEngine;
 // parts its subclasses animate when it breaks; hits, death and sounds are Destroyable's.
 public class Breakable : Destroyable
 {
-	public GameObject Shadow;
-	public GameObject[] Spawns;
-	public GameObject enemy;
-	public GameObject crackles;
-	public GameObject hole;
-	public GameObject createParticle;
-	public Vector3 particlePos;
+    public GameObject Shadow;
+    public GameObject[] Spawns;
+    public GameObject enemy;
+    public GameObject crackles;
+    public GameObject hole;
+    public GameObject createParticle;
+    public Vector3 particlePos;
 }

@@ -5,34 +5,34 @@ using UnityEngine;
 // Pieces vanish after a moment unless the breakage stays on the scene.
 public class BreakableObject : MonoBehaviour
 {
-	const float Force = 100000f, Radius = 1000f, PiecesLifeTime = 2f;
+    const float Force = 100000f, Radius = 1000f, PiecesLifeTime = 2f;
 
-	public void triggerBreak(bool stayOnScene)
-	{
-		Renderer whole = GetComponent<Renderer>();
-		if (whole)
-		{
-			whole.enabled = false;
-		}
-		Collider body = GetComponent<Collider>();
-		if (body)
-		{
-			body.enabled = false;
-		}
-		foreach (Rigidbody piece in gameObject.GetComponentsInChildren<Rigidbody>(true))
-		{
-			if (piece.gameObject == gameObject)
-			{
-				continue;
-			}
-			piece.gameObject.SetActive(true);
-			piece.isKinematic = false;
-			piece.useGravity = true;
-			piece.AddExplosionForce(Force, transform.position, Radius);
-			if (!stayOnScene)
-			{
-				Destroy(piece.gameObject, PiecesLifeTime);
-			}
-		}
-	}
+    public void triggerBreak(bool stayOnScene)
+    {
+        Renderer whole = GetComponent<Renderer>();
+        if (whole)
+        {
+            whole.enabled = false;
+        }
+        Collider body = GetComponent<Collider>();
+        if (body)
+        {
+            body.enabled = false;
+        }
+        foreach (Rigidbody piece in gameObject.GetComponentsInChildren<Rigidbody>(true))
+        {
+            if (piece.gameObject == gameObject)
+            {
+                continue;
+            }
+            piece.gameObject.SetActive(true);
+            piece.isKinematic = false;
+            piece.useGravity = true;
+            piece.AddExplosionForce(Force, transform.position, Radius);
+            if (!stayOnScene)
+            {
+                Destroy(piece.gameObject, PiecesLifeTime);
+            }
+        }
+    }
 }

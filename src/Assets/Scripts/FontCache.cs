@@ -3,25 +3,25 @@ using UnityEngine;
 
 public class FontCache : MonoBehaviour
 {
-	public Font Arkham;
-	public Font Ariel;
-	public Font ArielBold;
-	static FontCache instance;
+    public Font Arkham;
+    public Font Ariel;
+    public Font ArielBold;
+    static FontCache instance;
 
-	public static FontCache Instance
-	{
-		get
-		{
-			if (!instance)
-			{
-				instance = new GameObject("FontCache").AddComponent<FontCache>();
-			}
-			return instance;
-		}
-	}
+    public static FontCache Instance
+    {
+        get
+        {
+            if (!instance)
+            {
+                instance = new GameObject("FontCache").AddComponent<FontCache>();
+            }
+            return instance;
+        }
+    }
 
-	public void Awake()
-	{
-		instance = this;
-	}
+    public void Awake()
+    {
+        instance = this;
+    }
 }

@@ -1,7 +1,7 @@
 // A creature the gravity gun (WeaponGravity) can pick up and throw.
 public interface IThrowable
 {
-	void GotPickedUp();
-	void GotThrown();
-	float GetForceForThrow();
+    void GotPickedUp();
+    void GotThrown();
+    float GetForceForThrow();
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 // Fields of InfoBox that its code uses but no part declared.
 public partial class InfoBox
 {
-	public GameObject Loading;
-	public GameObject BlockCollider;
-	public GameObject PopupParent;
+    public GameObject Loading;
+    public GameObject BlockCollider;
+    public GameObject PopupParent;
 }

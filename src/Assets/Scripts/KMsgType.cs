@@ -1,5 +1,5 @@
 // The game's own UNET message ids (sent as short), above UNET's built-in ids.
 public enum KMsgType : short
 {
-	Fire = 1000
+    Fire = 1000
 }

@@ -1,6 +1,6 @@
 // Kind of enemy reported to the Grader.
 public enum EnemyType
 {
-	Monster,
-	Boss
+    Monster,
+    Boss
 }

@@ -2,6 +2,6 @@ using UnityEngine;
 
 public partial class SetFixedTransform
 {
-	Vector3 position;
-	Quaternion rotation;
+    Vector3 position;
+    Quaternion rotation;
 }

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class KillScore : MonoBehaviour
 {
-	public int Score = 1;
+    public int Score = 1;
 
-	public static int GetScore(GameObject enemy)
-	{
-		KillScore own = enemy.GetComponent<KillScore>();
-		return own ? own.Score : 1;
-	}
+    public static int GetScore(GameObject enemy)
+    {
+        KillScore own = enemy.GetComponent<KillScore>();
+        return own ? own.Score : 1;
+    }
 }

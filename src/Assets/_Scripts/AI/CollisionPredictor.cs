@@ -5,30 +5,30 @@ using UnityEngine;
 // no shot has come for a while).
 public class CollisionPredictor : MonoBehaviour
 {
-	float lastCollision = float.NegativeInfinity;
-	Destroyable owner;
+    float lastCollision = float.NegativeInfinity;
+    Destroyable owner;
 
-	public float timeSinceLastCollision
-	{
-		get { return Time.time - lastCollision; }
-	}
+    public float timeSinceLastCollision
+    {
+        get { return Time.time - lastCollision; }
+    }
 
-	public void Awake()
-	{
-		owner = GetComponentInParent<Destroyable>();
-	}
+    public void Awake()
+    {
+        owner = GetComponentInParent<Destroyable>();
+    }
 
-	public void OnTriggerEnter(Collider other)
-	{
-		OnTriggerStay(other);
-	}
+    public void OnTriggerEnter(Collider other)
+    {
+        OnTriggerStay(other);
+    }
 
-	public void OnTriggerStay(Collider other)
-	{
-		Weapon shot = other.GetComponent<Weapon>();
-		if (shot && (owner == null || shot.Side != owner.side))
-		{
-			lastCollision = Time.time;
-		}
-	}
+    public void OnTriggerStay(Collider other)
+    {
+        Weapon shot = other.GetComponent<Weapon>();
+        if (shot && (owner == null || shot.Side != owner.side))
+        {
+            lastCollision = Time.time;
+        }
+    }
 }

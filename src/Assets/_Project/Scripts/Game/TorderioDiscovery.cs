@@ -7,35 +7,35 @@ using UnityEngine.Networking;
 // for NetworkGame to connect to. myID is the searcher's own data, whose echo is ignored.
 public class TorderioDiscovery : NetworkDiscovery
 {
-	const float Fresh = 3f;
+    const float Fresh = 3f;
 
-	public string myID;
+    public string myID;
 
-	readonly Dictionary<string, float> heard = new Dictionary<string, float>();
+    readonly Dictionary<string, float> heard = new Dictionary<string, float>();
 
-	public override void OnReceivedBroadcast(string fromAddress, string data)
-	{
-		if (string.IsNullOrEmpty(data) || data[0] != 'S' || data == myID || data == "S" + myID)
-		{
-			return;
-		}
-		if (fromAddress.StartsWith("::ffff:"))
-		{
-			fromAddress = fromAddress.Substring(7);
-		}
-		heard[fromAddress] = Time.realtimeSinceStartup;
-	}
+    public override void OnReceivedBroadcast(string fromAddress, string data)
+    {
+        if (string.IsNullOrEmpty(data) || data[0] != 'S' || data == myID || data == "S" + myID)
+        {
+            return;
+        }
+        if (fromAddress.StartsWith("::ffff:"))
+        {
+            fromAddress = fromAddress.Substring(7);
+        }
+        heard[fromAddress] = Time.realtimeSinceStartup;
+    }
 
-	public List<string> GetServers()
-	{
-		List<string> servers = new List<string>();
-		foreach (KeyValuePair<string, float> server in heard)
-		{
-			if (Time.realtimeSinceStartup - server.Value <= Fresh)
-			{
-				servers.Add(server.Key);
-			}
-		}
-		return servers;
-	}
+    public List<string> GetServers()
+    {
+        List<string> servers = new List<string>();
+        foreach (KeyValuePair<string, float> server in heard)
+        {
+            if (Time.realtimeSinceStartup - server.Value <= Fresh)
+            {
+                servers.Add(server.Key);
+            }
+        }
+        return servers;
+    }
 }
