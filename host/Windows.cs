@@ -50,9 +50,14 @@ public static partial class Windows
 			{
 				window.gameObject.AddComponent<Animator>();
 			}
-			if (window is InOutWindowGUI)
+			var inOut = window as InOutWindowGUI;
+			if (inOut != null)
 			{
 				window.gameObject.AddComponent<GameViewChanger>();
+				// The window tweens in and out over time, as the game's windows do: what its coroutines run on a press ends
+				// before the window is put away.
+				inOut.TweensIn.Add(Fade(window.gameObject, 0f));
+				inOut.TweensOut.Add(Fade(window.gameObject, 1f));
 			}
 			EngineHost.RegisterResource("GUI/Tablet/" + link.Key, window);
 		}
@@ -91,6 +96,17 @@ public static partial class Windows
 	public static T Get<T>(string link) where T : Component
 	{
 		return Resources.Load<T>("GUI/Tablet/" + link);
+	}
+
+	// A tween of the object's alpha from the given value to the other end, at rest until the window plays it.
+	static TweenAlpha Fade(GameObject go, float from)
+	{
+		TweenAlpha tween = go.AddComponent<TweenAlpha>();
+		tween.from = from;
+		tween.to = 1f - from;
+		tween.duration = 0.3f;
+		tween.enabled = false;
+		return tween;
 	}
 
 	// A panel that slides in and out with its own tween.

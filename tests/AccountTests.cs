@@ -80,6 +80,17 @@ public class AccountTests : EngineTest
 		Assert.Equal("Player", User.Current.Nickname);
 		Window<WelcomeGUI>().ShowLogin();
 		EngineHost.RunSeconds(1f);
+		Window<LoginGUI>().PasswordInput.value = "secret";
+		Window<LoginGUI>().Login();
+		Assert.True(EngineHost.RunUntil(() => Window<MenuGUI>() != null, 3f));
+		// A second on, the login's blocking box is gone.
+		EngineHost.RunSeconds(1f);
+		Assert.Null(Info());
+
+		Window<MenuGUI>().SwitchUser();
+		Assert.True(EngineHost.RunUntil(() => Window<WelcomeGUI>() != null, 3f));
+		Window<WelcomeGUI>().ShowLogin();
+		EngineHost.RunSeconds(1f);
 		LoginGUI login = Window<LoginGUI>();
 		Assert.Equal("Dana", login.UsernameInput.value);
 		login.PasswordInput.value = "wrong";

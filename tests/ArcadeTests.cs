@@ -177,6 +177,19 @@ public class ArcadeTests : EngineTest
 		Assert.True(Until(() => !good && !bad, 5f));
 	}
 
+	// A kind's killer bonus weighs its kills against its spawns: one kill of a kind that spawned twice earns none.
+	[Fact]
+	public void OneKillOfAKindThatSpawnedSeveralTimesEarnsNoKillerBonus()
+	{
+		ArcadeSurvival arcade = Arcade();
+		Enemy[] wave = Wave(arcade);
+		Enemy prey = wave.First(e => wave.Count(o => ArcadeGrader.GetCreatureType(o) == ArcadeGrader.GetCreatureType(e)) >= 2);
+		Shoot(prey);
+		ArcadeGrader.MagicBonuses first, second, third;
+		ArcadeGrader.GetCurrent().GetBonus(out first, out second, out third);
+		Assert.DoesNotContain(ArcadeGrader.GetCreatureType(prey) + "Killer", new[] { first, second, third }.Select(b => b.ToString()));
+	}
+
 	[Fact]
 	public void PartyTimeKillsEveryMonsterForAComboThenTheNextRowDancesUntilShot()
 	{

@@ -204,6 +204,7 @@ public class Arcade : Chapter {
         if(!e.gameObject.GetComponent<DeathReporter>()) {
             e.gameObject.AddComponent<DeathReporter>();
         }
+        grader.Spawned(e);
         OnEnemyAdd(e);
         base.AddEnemy(e);
     }
