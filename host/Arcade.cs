@@ -64,11 +64,11 @@ public static class ArcadeMode
 		Prefabs.Fill(rewarder, 0);
 		foreach (GameObject popup in new[] { rewarder.Score, rewarder.ScoreRed, rewarder.MissedPopup })
 		{
-			Popup(popup);
+			Prefabs.Popup(popup);
 		}
 		foreach (GameObject combo in new[] { rewarder.Combo3, rewarder.Combo4, rewarder.Combo5, rewarder.Combo6, rewarder.Combo7 })
 		{
-			Popup(combo).AddComponent<ComboGUI>().ScoreLabel = combo.GetComponentInChildren<UILabel>();
+			Prefabs.Popup(combo).AddComponent<ComboGUI>().ScoreLabel = combo.GetComponentInChildren<UILabel>();
 		}
 
 		TeleportMachine machine = Prefabs.Add<TeleportMachine>("TeleportMachine", arcade.gameObject);
@@ -84,15 +84,6 @@ public static class ArcadeMode
 		machine.RotatingNoEntry.SetActive(false);
 		machine.Atom.SetActive(false);
 		return arcade;
-	}
-
-	// A popup over the board (GUIManager.Add3DGUI anchors its widget): a label that goes after a second.
-	static GameObject Popup(GameObject popup)
-	{
-		EngineHost.MakePrefab(popup).AddComponent<UIWidget>();
-		Prefabs.Add<UILabel>("Label", popup);
-		popup.AddComponent<DestroyOnAction>().Delay = 1f;
-		return popup;
 	}
 
 	// An in-game hint window that closes itself.

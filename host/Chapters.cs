@@ -196,7 +196,7 @@ public static class Chapters
 	}
 
 	// The crazy stage (J19): its chapter's enemies hit harder and faster each play; a timer from the battle's start; the
-	// pit stone and the end's sound, trigger, effect and movie.
+	// pit stone with its handle and the end's sound, trigger, effect and movie.
 	static void CrazyStage(Stage plain)
 	{
 		StageCrazy stage = Prefabs.Asset<StageCrazy>("Stage3-1");
@@ -208,11 +208,34 @@ public static class Chapters
 		stage.DamageMultipler = new[] { 1.5f, 2f };
 		stage.SpeedMultipler = new[] { 1.2f, 1.5f };
 		UnityEngine.Object.Instantiate(Creatures.Prefab("PitStone", 3), stage.transform);
+		PitHandle(stage);
 		stage.endSound = Prefabs.Asset<AudioSource>("EndSound").gameObject;
 		stage.endTrigger = Prefabs.Asset<Transform>("EndTrigger").gameObject;
 		stage.endEffect = Prefabs.Asset<ParticleSystem>("EndEffect").gameObject;
 		stage.endMovie = Prefabs.Asset<UnityEngine.Video.VideoPlayer>("EndMovie").gameObject;
 		EngineHost.RegisterResource("Stages/Stage3-1", stage);
+	}
+
+	// The pit's handle at the board's edge (PitHandle), a trigger on a kinematic body: the player who reaches it starts the
+	// pit's wheel and strip, hides its message, raises the stone and wins the chapter.
+	static void PitHandle(Stage stage)
+	{
+		global::PitHandle handle = Prefabs.Add<global::PitHandle>("PitHandle", stage.gameObject);
+		handle.transform.localPosition = new Vector3(0.8f, 0.1f, 0f);
+		BoxCollider reach = handle.gameObject.AddComponent<BoxCollider>();
+		reach.size = Vector3.one * 0.2f;
+		reach.isTrigger = true;
+		handle.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		handle.handSpritePrefab = Prefabs.Asset<UISprite>("Hand");
+		Prefabs.Fill(handle, 0, "handSprite", "objTransform");
+		Rotate wheel = handle.wheelTransfrom.gameObject.AddComponent<Rotate>();
+		wheel.Dir = Vector3.forward;
+		wheel.Speed = 90f;
+		wheel.enabled = false;
+		handle.stripTransfrom.gameObject.AddComponent<MeshRenderer>();
+		UVMover strip = handle.stripTransfrom.gameObject.AddComponent<UVMover>();
+		strip.Speed = Vector2.up;
+		strip.enabled = false;
 	}
 
 	// The crazy stage's end window shows the time survived.

@@ -85,10 +85,11 @@ public static class Creatures
 		return Prefab(name, stage).GetComponent<T>();
 	}
 
-	// A boss, as the Grader and the chapters (MechChapter's twins) tell one.
+	// A boss, as the Grader and the chapters (MechChapter's twins) tell one; a popup shows where it dies (PopupDeath).
 	static GameObject Boss(GameObject prefab)
 	{
 		prefab.GetComponent<Enemy>().enemyType = EnemyType.Boss;
+		prefab.AddComponent<PopupDeath>().Prefab = Prefabs.Popup(new GameObject("DeathPopup"));
 		return prefab;
 	}
 
@@ -226,14 +227,18 @@ public static class Creatures
 	}
 
 	// Goblin and mummy: run to an explosive barrel and set it off (GoblinAI); a hand attack; a laser burns the goblin up
-	// (LaserEffect).
+	// (LaserEffect) and leaves a magnetic core where it burst (MagneticForce), which pulls its parts into a spin and blows
+	// them apart.
 	static GameObject Goblin<T>(string name, EnemyID id, int stage) where T : Creature
 	{
 		Kit k = New<T, GoblinAI>(name, id, stage);
 		Attack<AttackScriptAnimated>(k, 1, Bullet());
 		if (k.creature is Goblin)
 		{
-			Prefabs.Fill(k.go.AddComponent<LaserEffect>(), 0);
+			LaserEffect laser = k.go.AddComponent<LaserEffect>();
+			laser.Effect = MagneticCore();
+			laser.BodyParts = Parts();
+			Prefabs.Fill(laser, 0);
 		}
 		GoblinAI ai = (GoblinAI)k.ai;
 		ai.run = true;
@@ -244,6 +249,31 @@ public static class Creatures
 			goblin.Barrels.SetActive(false);
 		}
 		return k.go;
+	}
+
+	// A magnetic core: pulls the rigidbodies tagged "Magnetic" into its spin, then blows them apart with a glowing flash
+	// and its own death (Destroyable).
+	static GameObject MagneticCore()
+	{
+		MagneticForce core = Prefabs.Asset<MagneticForce>("MagneticCore");
+		core.gameObject.AddComponent<Destroyable>();
+		core._glowingExplosion = Prefabs.Popup(new GameObject("GlowingExplosion"));
+		return core.gameObject;
+	}
+
+	// The parts a creature bursts into (BodyPartsExplosion gives each a rigidbody and a push), tagged for the magnetic core;
+	// they last until it blows them apart.
+	static BodyPartsExplosion Parts()
+	{
+		BodyPartsExplosion parts = Prefabs.Asset<BodyPartsExplosion>("Parts");
+		parts.ExplosionPoint = parts.transform;
+		parts.Force = 100f;
+		parts.LiveTime = 5f;
+		for (int i = 0; i < 3; i++)
+		{
+			Prefabs.Add<MeshRenderer>("Part" + i, parts.gameObject).tag = "Magnetic";
+		}
+		return parts;
 	}
 
 	// Creatures that stand, turn to the player and attack (SimpleAI with autoAttack).

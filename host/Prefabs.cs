@@ -111,4 +111,13 @@ public static class Prefabs
 	{
 		return Child(name, parent).AddComponent<T>();
 	}
+
+	// A popup over the board (GUIManager.Add3DGUI anchors its widget): a label that goes after a second.
+	public static GameObject Popup(GameObject popup)
+	{
+		EngineHost.MakePrefab(popup).AddComponent<UIWidget>();
+		Add<UILabel>("Label", popup);
+		popup.AddComponent<DestroyOnAction>().Delay = 1f;
+		return popup;
+	}
 }

@@ -188,6 +188,36 @@ public class CreatureTests : EnemyTest
 		Assert.True(Until(() => !creature || !creature.gameObject.activeInHierarchy, 4f));
 	}
 
+	// A goblin burnt up by a laser leaves a magnetic core over it (MagneticForce), which pulls the goblin's parts into its
+	// spin and then blows them apart with one glowing flash.
+	[Fact]
+	public void ALaserKillLeavesAMagneticCoreThatPullsTheGoblinsPartsInAndBlowsThemApart()
+	{
+		Spawn<ExplosivePoint>("ExplosiveBarrel", new Vector3(-3f, 0f, 3f));
+		Creature goblin = Spawn<Creature>("Goblin", new Vector3(1f, 0f, 1f));
+		Assert.True(Until(() => goblin.WokeUp, 3f));
+		goblin.dest.TakeDamage(new GameObject("Shot").AddComponent<LaserWeapon>(), 1000f, null);
+		Assert.True(Until(() => GameObject.FindGameObjectsWithTag("Magnetic").Length == 3, 2f));
+		GameObject[] parts = GameObject.FindGameObjectsWithTag("Magnetic");
+		Transform core = Object.FindObjectsOfType<MagneticForce>().Single().transform;
+		EngineHost.RunSeconds(4f);
+		Assert.All(parts, p => Assert.InRange(Vector3.Distance(p.transform.position, core.position), 0f, 0.5f));
+		Assert.True(Until(() => !parts.Any(p => p), 1f));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Single(GUIManager.Instance.GuiParent.transform.Cast<Transform>(), t => t.name == "GlowingExplosion(Clone)");
+	}
+
+	// A boss shows its popup where it dies (PopupDeath).
+	[Fact]
+	public void ABossShowsAPopupWhereItDies()
+	{
+		MechBoss boss = Spawn<MechBoss>("MechBoss", new Vector3(0f, 0f, 1f));
+		EngineHost.RunFrames(1);
+		Vector3 at = boss.center.position;
+		boss.dest.Kill();
+		Assert.Equal(at, GUIManager.Instance.GuiParent.GetComponentsInChildren<UIWidget>().Single(w => w.name == "DeathPopup(Clone)").leftAnchor.target.position);
+	}
+
 	// A boss's SlowMotionDeath (priority -1) slows the game and gives the death on to the next handlers; time runs at full
 	// speed again a little later.
 	[Fact]

@@ -97,6 +97,21 @@ public class SpecialChapterTests : EngineTest
 		}
 	}
 
+	// The crazy chapter's pit handle (PitHandle): the player who reaches it starts the pit's wheel and strip, hides its
+	// message and wins the chapter, which ends the time attack.
+	[Fact]
+	public void CrazyChapterIsWonByReachingThePitHandle()
+	{
+		ChapterTests.Play(3, 1);
+		ChapterTests.Outlast();
+		PitHandle handle = Object.FindObjectsOfType<PitHandle>().Single();
+		Stages.See(true, handle.transform.position);
+		Assert.True(EngineHost.RunUntil(() => handle.wheelTransfrom.GetComponent<Rotate>().enabled, 0.5f));
+		Assert.True(handle.stripTransfrom.GetComponent<UVMover>().enabled && !handle.messageText.activeSelf && Chapter.Current.end);
+		Assert.True(EngineHost.RunUntil(() => MenuTests.Active<SetCrazyTime>(), 3f));
+		Assert.True(Player.Instance.HP > 0f);
+	}
+
 	[Fact]
 	public void DepthChapterLaysItsFloor()
 	{

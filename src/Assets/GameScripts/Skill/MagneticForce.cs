@@ -121,6 +121,7 @@ public partial class MagneticForce : MonoBehaviour {
 
 		for (int i = 0; i < _objects.Length; i++ )
 			Destroy(_objects[i]);
+		enabled = false;
 	}
 
 	private void CheckNextPhase()
