@@ -587,7 +587,7 @@ public static class Creatures
 	}
 
 	// A shield the mechs raise in front of themselves: stops the player's shots.
-	static GameObject Shield(string name)
+	internal static GameObject Shield(string name)
 	{
 		Shield shield = Prefabs.Build<global::Shield>(name);
 		shield.side = Side.Bad;

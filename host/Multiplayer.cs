@@ -74,7 +74,12 @@ public static class Multiplayer
 		((MagicBoxWeapon)boxes[1]).weapon = WeaponID.Laser;
 		List<MagicBox> traps = new List<MagicBox> { Box<MagicBoxTrap>("TrapBox", 100f) };
 		GameObject enemy = Enemy();
-		Stage<StageMultiplayer>("Multiplayer", boxes, traps, Enumerable.Range(1, VersusCollections).Select(c => Chapter("Versus" + c, enemy, 2)));
+		StageMultiplayer versus = Stage<StageMultiplayer>("Multiplayer", boxes, traps, Enumerable.Range(1, VersusCollections).Select(c => Chapter("Versus" + c, enemy, 2)));
+		// The versus stage's board tactics (BoardTactics): on the match host, a shield block at the board's centre across its
+		// player's line of fire after each wave, placed again as the player circles; the host spawns it.
+		GameObject block = Creatures.Shield("TacticsBlock");
+		block.AddComponent<NetworkIdentity>();
+		versus.gameObject.AddComponent<BoardTactics>().trapPrefab = block;
 		Stage<StageMultiplayerCoop>("MultiplayerCoop", boxes, traps, Enumerable.Range(1, CoopCollections).Select(c => Chapter("Coop" + c, enemy, 1)));
 	}
 
@@ -83,7 +88,7 @@ public static class Multiplayer
 	// A multiplayer stage: the multiplayer loadout, a collection per chapter (versus starts over after the last; co-op ends
 	// there), survival's gems raining between collections, the +N label of a kill, the boxes a kill may leave, the traps and
 	// the magic effects the meter draws from.
-	static void Stage<T>(string name, List<MagicBox> boxes, List<MagicBox> traps, IEnumerable<ResourceLink> chapters) where T : StageMultiplayer
+	static T Stage<T>(string name, List<MagicBox> boxes, List<MagicBox> traps, IEnumerable<ResourceLink> chapters) where T : StageMultiplayer
 	{
 		StageSurvival survival = Resources.Load<StageSurvival>("Stages/Survival");
 		T stage = Prefabs.Asset<T>(name);
@@ -103,6 +108,7 @@ public static class Multiplayer
 		stage.effects = Effects(stage.gameObject);
 		stage.asyncLevels = chapters.Select(c => new StageAsync.ChapterAsyncCollection { asyncLevels = new List<ResourceLink> { c } }).ToList();
 		EngineHost.RegisterResource("Stages/" + name, stage);
+		return stage;
 	}
 
 	// The magic effects, each with its icon and its chances for a player in the race and for one far behind.

@@ -71,13 +71,17 @@ public static class Supports
 		CallHelicopter gunship = Call<CallHelicopter>("Gunship", forces, GunshipCost, 30f);
 		gunship.Prefab = Gunship();
 		gunship.callSound = new AudioClip("Gunship", 1f);
-		CallAirstrike airstrike = Call<CallAirstrike>("Airstrike", forces, AirstrikeCost, 20f);
+		Airstrike(Call<CallAirstrike>("Airstrike", forces, AirstrikeCost, 20f), Bomb());
+	}
+
+	// An airstrike: its two planes pass over the board's centre, where they drop their bombs (the weapon's Create).
+	public static void Airstrike(CallAirstrike airstrike, Weapon weapon)
+	{
 		airstrike.callSound = new AudioClip("Airstrike", 1f);
-		// The planes pass over the board's centre, where they drop their bombs.
 		airstrike.planePrefab = EngineHost.MakePrefab(new GameObject("Plane"));
 		airstrike.plane2Prefab = EngineHost.MakePrefab(new GameObject("Plane2"));
 		airstrike.planePrefab.transform.position = airstrike.plane2Prefab.transform.position = Vector3.up * 2f;
-		airstrike.weapon = Bomb();
+		airstrike.weapon = weapon;
 	}
 
 	static T Call<T>(string name, ForcesGUI forces, int cost, float cooldown) where T : PaidActionScript
@@ -167,7 +171,7 @@ public static class Supports
 	}
 
 	// The airstrike's bomb: falls with gravity and damages the enemies around where it lands.
-	static Granade Bomb()
+	public static Granade Bomb()
 	{
 		Granade bomb = Prefabs.Asset<Granade>("Bomb");
 		bomb.Side = Side.Good;

@@ -25,7 +25,7 @@ public static class Weapons
 	public static readonly (WeaponID id, int minStage, bool demo)[] Calls =
 	{
 		(WeaponID.Artillery, 2, false), (WeaponID.Drone, 2, false), (WeaponID.Support, 3, false), (WeaponID.SupportJeep, 3, false),
-		(WeaponID.Chopper, 4, false), (WeaponID.God, 5, false)
+		(WeaponID.Chopper, 4, false), (WeaponID.God, 5, false), (WeaponID.Zeppelin, 5, false)
 	};
 
 	static GameObject spark;
@@ -112,7 +112,8 @@ public static class Weapons
 			Slot(Calls[2], Support(config.gameObject), null),
 			Slot(Calls[3], Jeep(config.gameObject), null),
 			Slot(Calls[4], Chopper(config.gameObject), null),
-			Slot(Calls[5], Call<CallGod>("God", config.gameObject, 60f, null), null)
+			Slot(Calls[5], Call<CallGod>("God", config.gameObject, 60f, null), null),
+			Slot(Calls[6], Zeppelin(config.gameObject), null)
 		};
 		return config;
 	}
@@ -261,21 +262,44 @@ public static class Weapons
 		return gun;
 	}
 
-	// The gunship as a special: the first hold makes the paid call (its gems spent); its ring follows the call's cooldown.
+	// The gunship as a special: the first hold makes the paid call (its gems spent).
 	static HoldAttackScript Chopper(GameObject config)
 	{
-		HoldAttackWrapper gun = Prefabs.Add<HoldAttackWrapper>("Chopper", config);
-		CallHelicopter call = gun.gameObject.AddComponent<CallHelicopter>();
-		call.Currency = Supports.GunshipCost;
-		call.Cooldown = gun.attackCooldown = 30f;
-		call.Prefab = Supports.Gunship();
+		GameObject gunship = Supports.Gunship();
+		CallHelicopter call = Wrapped<CallHelicopter>("Chopper", config, Supports.GunshipCost, gunship.GetComponent<Helicopter>().attack.weapon);
+		call.Prefab = gunship;
 		call.callSound = new AudioClip("Gunship", 1f);
-		AttackScript ring = gun.gameObject.AddComponent<AttackScript>();
-		ring.weapon = call.Prefab.GetComponent<Helicopter>().attack.weapon;
+		return call.GetComponent<HoldAttackScript>();
+	}
+
+	// The zeppelin as a special: the zeppelin (ZepllinController, in the loadout, hidden until a battle) shows over the
+	// first enemy and patrols; the first hold makes the paid airstrike call (its gems spent), which has it drop the
+	// airstrike's bomb straight down, once for each plane.
+	static HoldAttackScript Zeppelin(GameObject config)
+	{
+		Granade bomb = Supports.Bomb();
+		CallAirstrike call = Wrapped<CallAirstrike>("Zeppelin", config, Supports.AirstrikeCost, bomb);
+		ZepllinController zeppelin = Prefabs.Add<ZepllinController>("Zeppelin", call.gameObject);
+		Prefabs.Add<MeshRenderer>("Body", zeppelin.gameObject);
+		zeppelin.weapon = bomb;
+		Supports.Airstrike(call, zeppelin);
+		return call.GetComponent<HoldAttackScript>();
+	}
+
+	// A special wrapping a paid call, made on the first hold; its ring, an attack with the weapon the balance data sets,
+	// follows the call's cooldown.
+	static T Wrapped<T>(string name, GameObject config, int cost, Weapon ring) where T : PaidActionScript
+	{
+		HoldAttackWrapper gun = Prefabs.Add<HoldAttackWrapper>(name, config);
+		T call = gun.gameObject.AddComponent<T>();
+		call.Currency = cost;
+		call.Cooldown = gun.attackCooldown = 30f;
+		AttackScript attack = gun.gameObject.AddComponent<AttackScript>();
+		attack.weapon = ring;
 		gun.Wrapper = call;
-		gun.Attacks = new[] { ring };
+		gun.Attacks = new[] { attack };
 		gun.ClipSize = 1;
-		return gun;
+		return call;
 	}
 
 	// A homing missile: pushed off, then steered at its target.

@@ -51,6 +51,21 @@ public class NetworkTests : EngineTest, System.IDisposable
 		}
 	}
 
+	// The versus stage's board tactics: during the match the host stands a shield block, which it spawns, at the board's
+	// centre across its player's line of fire.
+	[Fact]
+	public void TheHostSpawnsAShieldBlockAtTheBoardsCentreAcrossItsPlayersLineOfFire()
+	{
+		using (Match(false))
+		{
+			Assert.True(EngineHost.RunUntil(() => { Phone.KillAll(); return Object.FindObjectsOfType<Shield>().Any(); }, 15f));
+			Transform block = Object.FindObjectsOfType<Shield>().Single().transform;
+			Assert.True(block.GetComponent<NetworkIdentity>().isServer);
+			Assert.Equal(Stage.Current.transform.position, block.position);
+			Assert.InRange(Vector3.Angle(block.forward, -Extender.ZeroY(Player.Instance.transform.position)), 0f, 1f);
+		}
+	}
+
 	[Fact]
 	public void ThePlayerReachingTheTargetWinsOnceAndKillsNeverDropBelowZeroOrCountAfterTheWin()
 	{

@@ -67,6 +67,27 @@ public class SupportTests : EngineTest
 		Assert.Equal(cost == 0, !call.Attacks[0].canShoot);
 	}
 
+	// The zeppelin special: the zeppelin shows 400 over the first enemy once the battle is on and patrols from there; the
+	// first hold makes its paid airstrike call, which has it drop the airstrike's bomb straight down from where it is.
+	[Fact]
+	public void TheZeppelinPatrolsOverTheFirstEnemyAndItsAirstrikeHasItDropItsBombStraightDown()
+	{
+		PlayerTests.Battle();
+		HoldAttackScript call = Player.Instance.weaponConfig.FindWeaponByID(WeaponID.Zeppelin).Weapon;
+		Transform zeppelin = call.GetComponentInChildren<ZepllinController>().transform;
+		Vector3 over = Chapter.Current.Enemies[0].transform.position + Vector3.up * 400f;
+		Assert.InRange(Vector3.Distance(zeppelin.position, over), 1f, 200f);
+		int gems = User.Current.Gems;
+		call.Hold(Crosshair.TargetEnemyTransform, Crosshair.DefaultPoint);
+		call.Release();
+		Granade bomb = null;
+		Assert.True(EngineHost.RunUntil(() => bomb = Object.FindObjectsOfType<Granade>().FirstOrDefault(), 3f));
+		Assert.Equal(zeppelin.position, bomb.transform.position);
+		Assert.Equal(gems - Supports.AirstrikeCost, User.Current.Gems);
+		EngineHost.RunFrames(3);
+		Assert.InRange(Vector3.Angle(bomb.GetComponent<Rigidbody>().velocity, Vector3.down), 0f, 1f);
+	}
+
 	[Theory]
 	[InlineData(1000, true)]
 	[InlineData(Supports.TanksCost - 1, false)]
@@ -90,7 +111,7 @@ public class SupportTests : EngineTest
 		{
 			e.FullHP = e.HP = 100f;
 		}
-		Call<CallAirstrike>().Do();
+		PlayerTests.Active<CallAirstrike>("Airstrike").Do();
 		Assert.True(EngineHost.RunUntil(() => wave.All(e => e.HP == 60f), 3f));
 		Assert.True(EngineHost.RunUntil(() => wave.All(e => e.HP == 20f), 2f));
 	}

@@ -29,7 +29,7 @@ public class WeaponTests : EngineTest
 	static string Cycle(Player player, System.Func<WeaponConfig.WConfig> weapon, System.Action next)
 	{
 		var names = new System.Collections.Generic.List<string>();
-		for (int i = 0; i < 10 && !names.Contains(weapon().Name); i++)
+		for (int i = 0; i < 12 && !names.Contains(weapon().Name); i++)
 		{
 			names.Add(weapon().Name);
 			next();
@@ -41,7 +41,7 @@ public class WeaponTests : EngineTest
 	[InlineData(false, 0, 1, "Shotgun", "Mech")]
 	[InlineData(true, 0, 1, "Shotgun", "Mech")]
 	[InlineData(true, 0, 4, "Shotgun Sniper Laser", "Mech Missle HommingMissles Artillery Drone Support SupportJeep Chopper")]
-	[InlineData(false, -5, 1, "Shotgun Sniper Laser", "Mech Missle HommingMissles BrustMissles Artillery Drone Support SupportJeep Chopper God")]
+	[InlineData(false, -5, 1, "Shotgun Sniper Laser", "Mech Missle HommingMissles BrustMissles Artillery Drone Support SupportJeep Chopper God Zeppelin")]
 	public void J22_SwitchingGoesThroughTheWeaponsTheStageTheDemoOrVersusAllow(bool fullGame, int stageNumber, int stage, string primaries, string secondaries)
 	{
 		Player player = Loadout();

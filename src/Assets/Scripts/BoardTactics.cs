@@ -52,7 +52,7 @@ public partial class BoardTactics : MonoBehaviour {
         }
     }
 
-    public void Awake()
+    public void Start()
     {
         if (!NetworkPlayer.IsHost)
         {
