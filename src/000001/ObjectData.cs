@@ -24,6 +24,9 @@ public class ObjectData : MonoBehaviour {
             parameters.Add(kv.Key, kv.Value);
         }
 
+        if (id == null)
+            return;
+
         if (!Objects.ContainsKey(id)) {
             Objects.Add(id, new List<ObjectData>());
         }
@@ -32,6 +35,9 @@ public class ObjectData : MonoBehaviour {
     }
     
     public void OnDestroy() {
+        if (id == null)
+            return;
+
         Objects[id].Remove(this);
     }
 
