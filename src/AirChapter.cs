@@ -94,12 +94,12 @@ public class AirChapter : Chapter
                     int index = hoverIndex(w, entityIndex);
 
                     hai.center = transform.TransformPoint(Vector3.zero);
-                    hai.radius = transform.TransformPoint(new Vector3(0.6f, 0, 0)).magnitude;
+                    hai.radius = transform.TransformVector(new Vector3(0.6f, 0, 0)).magnitude;
                 }
                 else
                 {
                     hai.center = transform.TransformPoint(Vector3.zero);
-                    hai.radius = transform.TransformPoint(new Vector3(0.6f, 0, 0)).magnitude;
+                    hai.radius = transform.TransformVector(new Vector3(0.6f, 0, 0)).magnitude;
                 }
             }
         }
