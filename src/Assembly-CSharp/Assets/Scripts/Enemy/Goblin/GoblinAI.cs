@@ -20,7 +20,7 @@ public class GoblinAI : AI
         Awake();
         creature.dest.DeathEvent += delegate (Weapon w, Collision c) {
             ClearAndStop();
-            if (Vector3.Distance(transform.position, currentPoint.transform.position) < currentPoint.Radius) {
+            if (currentPoint != null && Vector3.Distance(transform.position, currentPoint.transform.position) < currentPoint.Radius) {
                 currentPoint.Explode();
             }
         };
@@ -79,7 +79,7 @@ public class GoblinAI : AI
             Add(While(creature.Jump(transform.position - transform.forward * .5859375f, false), SpeedUp(3f)));
         }
         Add(SpeedUp(1f/3f));
-        Add(ReachExplosive());
+        Add(Sequence(ReachExplosive(), Explode()));
     }
 
     public IEnumerator Explode() {
