@@ -99,7 +99,7 @@ public class PowerManager : MonoBehaviour
 
 		DifficultyLevelData dlevelData = GetDifficultyLevelData(game, stageNumber, chapterNumber);
 
-		int difficultyLevel = dlevelData.Difficulty(difficulty);
+		int difficultyLevel = dlevelData != null ? dlevelData.Difficulty(difficulty) : 1;
 
 		return Mathf.Clamp(difficultyLevel, 1, DifficultiesCount(game));
 	}
@@ -162,7 +162,7 @@ public class PowerManager : MonoBehaviour
 
 		TrapsLevelData tLevelData = GetTrapLevelData(game, stageNumber, chapterNumber);
 
-		return tLevelData.Traps(difficulty);
+		return tLevelData != null ? tLevelData.Traps(difficulty) : 0;
 	}
 
 	static public TrapsLevelData GetTrapLevelData(GameID game, int stage, int chapter)
