@@ -11,9 +11,9 @@ public class FixScannerLabel : MonoBehaviour
         else
         {
             GetComponent<TypewriterEffect>().enabled = true;
-            Vector3 pos = this.transform.position;
+            Vector3 pos = this.transform.localPosition;
             pos.x = -(GetComponent<UILabel>().printedSize/2).x;
-            this.transform.position = pos;
+            this.transform.localPosition = pos;
         }
     }
 }
