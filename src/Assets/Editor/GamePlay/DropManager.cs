@@ -20,6 +20,12 @@ public class DropManager : MonoBehaviour
         StartCoroutine(Ticker());
     }
 
+    private void OnDestroy()
+    {
+        GameManager.OnBattleEnd -= PickRemaining;
+        GameManager.OnLevelStart -= OnBattleStart;
+    }
+
     public void Clear()
     {
         if (SpawnerContainer != null)
