@@ -62,7 +62,7 @@ public class SmartSpreader : Spreader
                     {
                         AddLowDebugString("Give to low.");
                         HighPoints = Mathf.RoundToInt(left*0.5f);
-                        LowPoints = HighPoints - LowPoints;
+                        LowPoints = left - HighPoints;
                     }
                     else if (isLow && Random.Range(0, 50) <= 50)
                     {
