@@ -33,7 +33,8 @@ public class AnimationCurveFixed : PropertyAttribute
     {
         float px = float.NaN;
         float py = float.NaN;
-        limiter(ref px, ref py);
+        if (limiter != null)
+            limiter(ref px, ref py);
         bool reshapeX = !float.IsNaN(px);
         bool reshapeY = !float.IsNaN(py);
 
