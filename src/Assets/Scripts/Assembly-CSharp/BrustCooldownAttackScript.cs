@@ -144,6 +144,9 @@ public class BrustCooldownAttackScript : HoldAttackScript
                     Reload();
                     break;
                 }
+
+                if (fireRate <= 0)
+                    break;
             }
 
             if (Ammo == 0)
