@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Globalization;
 
 public class TorderioServerAPI : ServerAPI
 {
@@ -40,12 +41,12 @@ public class TorderioServerAPI : ServerAPI
 			"chapter", chpater.ToString(),
 			"did_revive", did_revive.ToString().ToLower(),
 			"gem_amount", gems.ToString(),
-			"score", score.ToString(),
+			"score", score.ToString(CultureInfo.InvariantCulture),
 			"board_type", board_type.ToString(),
 			"version", version,
 			"difficulty", difficulty.ToString(),
 			"games_till_win", games_till_win.ToString(),
-			"duration", duration.ToString()
+			"duration", duration.ToString(CultureInfo.InvariantCulture)
 		}));
 	}
 
@@ -60,10 +61,10 @@ public class TorderioServerAPI : ServerAPI
 			"chapter_id", chapterId.ToString(),
 			"wins", wins.ToString(),
 			"loses", loses.ToString(),
-			"max_score", maxScore.ToString(),
+			"max_score", maxScore.ToString(CultureInfo.InvariantCulture),
 			"max_score_timestamp", maxScoreTimestamp,
-			"duration", duration.ToString(),
-			"difficulty", difficulty.ToString(),
+			"duration", duration.ToString(CultureInfo.InvariantCulture),
+			"difficulty", difficulty.ToString(CultureInfo.InvariantCulture),
 			"games_till_win", gamesTillWin.ToString()
 		}));
 		bool ok = (req.error == RequestError.None);
