@@ -15,10 +15,10 @@ public class Message
 	{
 		string text = json["content"] as string;
 		string[] array = text.Split(new string[3] { "\r\n", "\n", "\r" }, 2, StringSplitOptions.RemoveEmptyEntries);
-		if (array.Length == 1)
+		if (array.Length <= 1)
 		{
 			Title = Localization.Get("Message_DefaultTitle");
-			Text = array[0].RTLFix();
+			Text = (array.Length == 1) ? array[0].RTLFix() : string.Empty;
 		}
 		else
 		{
