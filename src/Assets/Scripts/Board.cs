@@ -71,11 +71,11 @@ public partial class Board : MonoBehaviour, ITrackableEventHandler
 
     public Vector3 GetLocalPosition(Vector3 worldPosition)
     {
-        return worldToLocalMatrix.MultiplyVector(worldPosition);
+        return transform.InverseTransformPoint(worldPosition);
     }
     public Vector3 GetWorldPosition(Vector3 localPosition)
     {
-        return localToWorldMatrix.MultiplyVector(localPosition);
+        return transform.TransformPoint(localPosition);
     }
     public IEnumerator DistanceCheck()
     {
