@@ -47,7 +47,7 @@ public partial class BoardTactics : MonoBehaviour {
         timeTillUpdate -= Time.deltaTime;
         if (timeTillUpdate <= 0)
         {
-            if (Stage.Current != null && Stage.Current.Started)
+            if (NetworkPlayer.IsHost && Stage.Current != null && Stage.Current.Started)
                 SpawnShields();
         }
     }
