@@ -19,7 +19,7 @@ public class Chest : Breakable
 
         if(g != null)
         {
-            for(int i=0;i<3;i++)
+            for(int i=0;i<3 && !open;i++)
             {
                 Hit();
             }
