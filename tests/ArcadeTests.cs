@@ -87,7 +87,7 @@ public class ArcadeTests : EngineTest
 		Assert.True(ArcadeGUI.Instance.gameObject.activeInHierarchy);
 		Assert.True(Until(() => Monsters(arcade).Length >= 2, 10f));
 		// Each monster stands in a slice of its own.
-		Assert.Equal(Monsters(arcade).Length, Enumerable.Range(0, arcade.Slices * 2).Count(i => !arcade.IsEmpty(i)));
+		Assert.Equal(arcade.Enemies.Count(e => e && !e.dead), Enumerable.Range(0, arcade.Slices * 2).Count(i => !arcade.IsEmpty(i)));
 
 		int gems = User.Current.Gems;
 		Assert.True(Until(() =>
@@ -203,7 +203,7 @@ public class ArcadeTests : EngineTest
 		Assert.True(Until(() => grader.Score() > score, 2f));
 		Assert.Equal(1, grader.MagicCount[ArcadeGrader.Magic.Party]);
 
-		Assert.True(Until(() => Monsters(arcade).Length > 0, 5f));
+		Assert.True(Until(() => Monsters(arcade).Length > 0 && Monsters(arcade).Length == arcade.Monsters(), 5f));
 		Vector3[] row = Monsters(arcade).Select(e => e.transform.position).ToArray();
 		EngineHost.RunSeconds(3f);
 		Assert.Equal(row, Monsters(arcade).Select(e => e.transform.position).ToArray());
@@ -282,7 +282,7 @@ public class ArcadeTests : EngineTest
 			Assert.True(Until(() => Object.FindObjectsOfType<ComboGUI>().Any(c => c.ScoreLabel.text == shown.ToString()), 0.5f));
 			Assert.Equal(wave, grader.BlitzCount[ArcadeGrader.Blitz.Blitz2]);
 		}
-		Assert.Equal(score, grader.Score());
+		Assert.Equal(score + (int)combos[0], grader.Score());
 		EngineHost.RunSeconds(1.6f);
 		Assert.Equal(score + (int)combos[0] + (int)combos[1] + (int)ArcadeGrader.Blitz.Blitz2, grader.Score());
 

@@ -82,7 +82,7 @@ public class Creature : NetworkBehaviour
 		}).ToList();
 		mainColors = mainRenderers.Select((rnd) => {
 			return rnd.sharedMaterials.Select((m) => {
-				return m.HasColor("_Color") ? m.color : Color.white;
+				return m != null && m.HasColor("_Color") ? m.color : Color.white;
 			}).ToArray();
 		}).ToList();
 		colliders = gameObject.GetComponentsInChildren<Collider>();
@@ -281,11 +281,6 @@ public class Creature : NetworkBehaviour
 	public virtual IEnumerator WakeUp(float time, float colliderTime = 0) {
 		dest.enabled = false;
 
-		this.DelayAction(colliderTime, () => {
-			dest.enabled = true;
-			WokeUp = true;		
-		});
-
 		foreach (var item in renderers) {
 			if (item) item.enabled = true;
 		}
@@ -294,6 +289,11 @@ public class Creature : NetworkBehaviour
 			colliderTime = 0;
 			OnWakeUp(ref colliderTime);
 		}
+
+		this.DelayAction(colliderTime, () => {
+			dest.enabled = true;
+			WokeUp = true;		
+		});
 
 		if (wakeAnimations > 0 && animator) {
 			animator.SetInteger("Wake", UnityEngine.Random.Range(1, (wakeAnimations + 1)));
