@@ -54,6 +54,7 @@ public class Explosive : Pickable
                     {
                         if (b.pickable is Explosive)
                         {
+                            transform.position = prevPos;
                             continue;
                         }
 
