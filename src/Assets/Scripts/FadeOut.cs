@@ -9,6 +9,14 @@ public class FadeOut : MonoBehaviour
 		m_widget.alpha = fromValue;
 	}
 
+	private void OnEnable()
+	{
+		if (m_widget != null)
+		{
+			m_widget.alpha = fromValue;
+		}
+	}
+
 	private void Update()
 	{
 		float num = Time.deltaTime / fadeTime;
