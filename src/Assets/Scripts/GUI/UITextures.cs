@@ -34,6 +34,27 @@ public class UISpriteFade : UISprite
         f = startFade;
         f2 = 1f - f;
 				
+        Texture tex = mainTexture;
+        UISpriteData sp = GetAtlasSprite();
+        Rect uv = (sp != null && tex != null) ? NGUIMath.ConvertToTexCoords(new Rect(sp.x, sp.y, sp.width, sp.height), tex.width, tex.height) : new Rect(0f, 0f, 1f, 1f);
+        float u1 = Mathf.Lerp(uv.xMin, uv.xMax, f);
+        float u2 = Mathf.Lerp(uv.xMin, uv.xMax, f2);
+				
+        uvs.Add(new Vector2(uv.xMin, uv.yMin));
+        uvs.Add(new Vector2(uv.xMin, uv.yMax));
+        uvs.Add(new Vector2(u1, uv.yMax));
+        uvs.Add(new Vector2(u1, uv.yMin));
+				
+        uvs.Add(new Vector2(u1, uv.yMin));
+        uvs.Add(new Vector2(u1, uv.yMax));
+        uvs.Add(new Vector2(u2, uv.yMax));
+        uvs.Add(new Vector2(u2, uv.yMin));
+				
+        uvs.Add(new Vector2(u2, uv.yMin));
+        uvs.Add(new Vector2(u2, uv.yMax));
+        uvs.Add(new Vector2(uv.xMax, uv.yMax));
+        uvs.Add(new Vector2(uv.xMax, uv.yMin));
+				
         cols.Add(f_f);
         cols.Add(f_f);				
         cols.Add(c2);
