@@ -129,6 +129,7 @@ public class Stage : MonoBehaviour
 
     public virtual void Restart() {
         Started = false;
+        ended = false;
 
         fmj = false;
         State = EndState.Lose;
@@ -144,6 +145,13 @@ public class Stage : MonoBehaviour
         GameManager.OnStageEnd(State == EndState.Win);
 
         ClearStage();
+        foreach (var lvl in levelStack) {
+            if (lvl && lvl.gameObject) {
+                GameObject.Destroy(lvl.gameObject);
+            }
+        }
+        levelStack.Clear();
+        LevelIndex = 0;
         GameManager.Instance.Restart();
 
         Current = this;
