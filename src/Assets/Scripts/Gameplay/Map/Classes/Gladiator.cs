@@ -59,7 +59,7 @@ public class Gladiator : Creature {
 
     public override IEnumerator Move(Vector3 target, bool local = false, bool stop = true)
     {
-        if (local) target = transform.parent.InverseTransformPoint(target);
+        if (local) target = transform.parent.TransformPoint(target);
         var dir = target - transform.position;
         dir.y = 0;
         var isZero = dir.sqrMagnitude < float.Epsilon;
