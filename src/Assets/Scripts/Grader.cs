@@ -143,7 +143,7 @@ public class Grader
     public static void CalculateGems()
     {
         gems = BonusGems();
-        if (!User.Current.DidPlayChapter(GameManager.Instance.selectedGame, StageNumber(), ChapterNumber()))
+        if (win && !User.Current.DidPlayChapter(GameManager.Instance.selectedGame, StageNumber(), ChapterNumber()))
         {
             //Extra gems for winner first time
             GemData gemData =
