@@ -300,9 +300,9 @@ public partial class FlyWave : Level
 
 	public override bool isEnd(out Stage.EndState state)
 	{
-		if (base.isEnd(out state) && state == Stage.EndState.Win)
+		if (base.isEnd(out state))
 		{
-			if (lives <= 0)
+			if (state != Stage.EndState.Win || lives <= 0)
 				return true;
 		}
 		return false;

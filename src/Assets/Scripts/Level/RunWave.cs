@@ -60,7 +60,7 @@ public partial class RunWave : Level
 		Enemies = new List<Enemy>();
 		float angle = Vector3.Angle(transform.forward, SpawnDir);
 
-		var dir = transform.TransformDirection(SpawnDir);
+		var dir = transform.InverseTransformDirection(SpawnDir);
 		if (dir.x > 0)
 		{
 			angle = -angle + 180f;
@@ -339,7 +339,7 @@ public partial class RunWave : Level
 
 	public override bool isEnd(out Stage.EndState state)
 	{
-		if (base.isEnd(out state) && state == Stage.EndState.Win && lives <= 0)
+		if (base.isEnd(out state) && (state != Stage.EndState.Win || lives <= 0))
 		{
 			return true;
 		}
