@@ -23,6 +23,10 @@ public class LanNetwork : MonoBehaviour
     public void OnDestroy()
     {
         Instance = null;
+        if (listener != null)
+        {
+            listener.Close();
+        }
     }
     // Use this for initialization
     public void Start()
@@ -95,7 +99,15 @@ public class LanNetwork : MonoBehaviour
     {
         IPEndPoint groupEP = new IPEndPoint(IPAddress.Any, 7778);
         
-        Byte[] receiveBytes = listener.EndReceive(ar, ref groupEP);
+        Byte[] receiveBytes;
+        try
+        {
+            receiveBytes = listener.EndReceive(ar, ref groupEP);
+        }
+        catch (ObjectDisposedException)
+        {
+            return;
+        }
         
         if (receiveBytes != null && receiveBytes.Length > 0 && !myIPS.Contains(groupEP.Address))
         {
