@@ -31,7 +31,10 @@ public class OfflineListener : MonoBehaviour
 
         try
         {
-            adrs = Dns.EndGetHostAddresses(res);
+            if (res.IsCompleted)
+            {
+                adrs = Dns.EndGetHostAddresses(res);
+            }
         }
         catch { }
 
@@ -41,7 +44,7 @@ public class OfflineListener : MonoBehaviour
         }
         else 
         {
-            OfflineListener.Online = false;
+            setOnline(false);
             yield break;
         }
 
@@ -54,7 +57,7 @@ public class OfflineListener : MonoBehaviour
             yield return 0;
         }
 
-        OfflineListener.Online = ping.time != -1;
+        setOnline(ping.time != -1);
 
         ping.DestroyPing();
     }
@@ -80,6 +83,15 @@ public class OfflineListener : MonoBehaviour
             {
                 yield return base.StartCoroutine(TorderioServerAPI.CheckToken(new Request()));
             }
+        }
+    }
+
+    private static void setOnline(bool online)
+    {
+        if (Online != online)
+        {
+            Online = online;
+            onChange(online);
         }
     }
 
