@@ -57,12 +57,13 @@ public class RobotGemAI : AI {
         if (target.magnitude < float.Epsilon) {
             target = Random.insideUnitSphere.ZeroY().normalized;
         }
-        target = Quaternion.Euler(0, 40, 0) * target * radius;
+        var center = Board.Current.transform.position;
+        target = center + Quaternion.Euler(0, 40, 0) * target * radius;
         var creationTime = Time.time;
         var mover = creature.move as PhysicalMovement;
         while (gameObject) {
             yield return mover.MovementTo(target);
-            target = (Quaternion.Euler(0, 20, 0) * target).normalized * radius;
+            target = center + (Quaternion.Euler(0, 20, 0) * (target - center)).normalized * radius;
         }
 
     }
