@@ -139,6 +139,10 @@ public class TimeFreeze : GameEffect
 
 	public override void OnEffectStop()
 	{
+		if (currentTimeFreeze != this)
+		{
+			return;
+		}
 		GameTime.Scale = 1f;
 		currentTimeFreeze = null;
 		var arcade = Chapter.Current as Arcade;
