@@ -32,7 +32,7 @@ public class SmallMechAI : AI
 		base.Awake();
 		_originalFoward = FowardForce;
 		_rigidbody = GetComponent<Rigidbody>();
-		if (NetworkPlayer.IsHost)
+		if (!NetworkPlayer.IsHost)
 		{
 			_rigidbody.isKinematic = true;
 		}
