@@ -98,7 +98,7 @@ public class KDragon : Creature
         Extender.Play(deadsound, 0.8f, 0, 1F);
         ai.enabled = false;
 
-        Instantiate(DeadParticle, lastHitPosition, Quaternion.LookRotation(transform.up));
+        Instantiate(DeadParticle, center.position, Quaternion.LookRotation(transform.up));
         dest.dead = true;
 
         ai.state = EntityState.Dead;
