@@ -156,6 +156,7 @@ public class ArcherBossAI : AI {
         if(CommandsCount() == 0) 
         {
             findNewRock();
+            rockPosition = rock.transform.position;
             if(Random.Range(0f, 100f) < 50f)
             {
                 Vector3 target3 = rockPosition +  (rockPosition - GameManager.Instance.CurrentLevel.transform.position).normalized * rockRadius;
