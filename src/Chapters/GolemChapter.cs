@@ -112,7 +112,7 @@ public class GolemChapter : Chapter
             Vector3 currentFwd = transform.TransformPoint(dir);
             Vector3 final = transform.TransformPoint(Quaternion.Euler(0, rotation, 0) * dir);
 
-            var finalVector = final * currentWave.TargetRadius;
+            var finalVector = transform.position + (final - transform.position) * currentWave.TargetRadius;
 
             go.transform.position = finalVector;
 

@@ -42,7 +42,7 @@ public class MechChapter : Chapter
 
             Vector3 currentFwd = transform.TransformPoint(dir);
             Vector3 final = transform.TransformPoint(Quaternion.Euler(0, rotation, 0) * dir);
-            var finalVector = final * w2.TargetRadius;
+            var finalVector = transform.position + (final - transform.position) * w2.TargetRadius;
             if (w.Spawns.Count == 2)
             {
                 if (entityIndex == 0)
