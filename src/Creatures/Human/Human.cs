@@ -16,7 +16,7 @@ public class Human : Creature
             Vector3 tarPos = target.position;
             tarPos.y = mypos.y;
             Quaternion rotation = Quaternion.LookRotation(tarPos - mypos);
-            deltaLookat = rotation.eulerAngles.y;
+            deltaLookat = Mathf.DeltaAngle(transform.eulerAngles.y, rotation.eulerAngles.y);
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * RotateSpeed);
             yield return 0;
         }
@@ -52,7 +52,7 @@ public class Human : Creature
             Vector3 tarPos = target;
             tarPos.y = mypos.y;
             Quaternion rotation = Quaternion.LookRotation(tarPos - mypos);
-            deltaLookat = rotation.eulerAngles.y;
+            deltaLookat = Mathf.DeltaAngle(transform.eulerAngles.y, rotation.eulerAngles.y);
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * RotateSpeed);
             yield return 0;
         }
