@@ -273,7 +273,7 @@ public partial class SmallMech : Creature
     public void LateUpdate() {
         if (this.dest.dead) return;
         if (this.flightMode) {
-            var rot = Quaternion.LookRotation(this.Target.position - this.transform.position);
+            var rot = this.Target ? Quaternion.LookRotation(this.Target.position - this.transform.position) : this.transform.rotation;
             this.transform.rotation = Quaternion.Slerp(this.transform.rotation, rot, Time.deltaTime * this.RotateSpeed);
             this.Top.transform.position = this.transform.position;
             this.topQuat = Quaternion.Slerp(this.topQuat, Quaternion.LookRotation(this.transform.forward) * Quaternion.Inverse(this.TopLookAt.localRotation), this.RotateSpeed * Time.deltaTime);
