@@ -56,6 +56,8 @@ public class PlayerTests : EngineTest
 	{
 		Enemy[] wave = Battle();
 		Player player = Player.Instance;
+		GUIManager.ShowGUI();
+		Assert.True(HUD.gameObject.activeInHierarchy);
 		Assert.True(EngineHost.RunUntil(() => player.ScreenHitWidget.gameObject.activeSelf, 10f));
 		Assert.True(player.HP < player.FullHP);
 		Assert.True(EngineHost.VibrateCount > 0);

@@ -114,7 +114,6 @@ public partial class GameGUI : InOutWindowGUI
 		this.UserName.text = User.Current.Nickname.RTLFix();
 		GameGUI.Instance.SwitchButtonUI.gameObject.SetActive(true);
 		base.gameObject.SetActive(true);
-		base.gameObject.SetActive(false);
 		if (NetworkGame.instance)
 		{
 			this.multiplayer.Setup();
