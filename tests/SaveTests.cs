@@ -21,10 +21,12 @@ public class SaveTests : EngineTest
 		User user = User.Current;
 		user.Nickname = "Dana";
 		user.Gems = 1234;
+		user.GotWelcomePrize = true;
 		ChapterData chapter = user.GetChapterData(GameID.Robots, 2, 3);
 		chapter.Wins = 2;
 		chapter.Loses = 1;
 		chapter.GamesTillWin = 3;
+		chapter.difficulty = 1.5f;
 		User.Save();
 
 		string stored = PlayerPrefs.GetString("Torderio");
@@ -40,10 +42,12 @@ public class SaveTests : EngineTest
 		Assert.NotSame(user, loaded);
 		Assert.Equal("Dana", loaded.Nickname);
 		Assert.Equal(1234, loaded.Gems);
+		Assert.True(loaded.GotWelcomePrize);
 		ChapterData back = loaded.GetChapterData(GameID.Robots, 2, 3);
 		Assert.Equal(2, back.Wins);
 		Assert.Equal(1, back.Loses);
 		Assert.Equal(3, back.GamesTillWin);
+		Assert.Equal(1.5f, back.difficulty);
 		Assert.Equal(0, loaded.GetChapterData(GameID.Robots, 2, 2).Wins);
 		Assert.Equal("Dana", User.LastNickname);
 	}

@@ -214,11 +214,13 @@ public class User {
 		
 		int activeDays = (int)(long)(dict["ActiveDays"]);
 		
-		bool readMessages = (string)dict["ReadMessages"] == "true";
-		bool gotWelcome = (string)dict["GotWelcomePrize"] == "true";
+		bool readMessages = BooleanFromObject(dict["ReadMessages"]);
+		bool gotWelcome = BooleanFromObject(dict["GotWelcomePrize"]);
 		
 		User obj = new User(userID, token, firstName, lastName, nickname, email, false, 
 			gender, country, updateTime, createdTime,activeDays,isFB, gems,isDemo,false);
+		obj.ReadMessages = readMessages;
+		obj.GotWelcomePrize = gotWelcome;
 		
 		var games = dict["Games"] as List<object>;
 		foreach(Dictionary<string,object> gameDict in games) {
@@ -240,7 +242,7 @@ public class User {
 					data.SetScoreRaw(double.Parse(chapterDict["maxScore"] as string));
 					data.maxScoreTimestamp = DateTime.Parse(chapterDict["maxScoreTimestamp"] as string);
 					data.updated_at = DateTime.Parse(chapterDict["updated_at"] as string);
-					data.difficulty = (long)chapterDict["difficulty"];
+					data.difficulty = (float)Convert.ToDouble(chapterDict["difficulty"]);
 					data.duration = double.Parse(chapterDict["duration"] as string);
 					data.isDirty = BooleanFromObject(chapterDict["isDirty"]);
 				}
@@ -501,7 +503,7 @@ public class User {
 			data.Wins = (int)(long)levelDict["wins"];
 			data.Loses = (int)(long)levelDict["loses"];
 			data.GamesTillWin = (int)(long)levelDict["games_till_win"]; 
-			data.difficulty = (long)levelDict["difficulty"];
+			data.difficulty = (float)Convert.ToDouble(levelDict["difficulty"]);
 			data.duration = double.Parse(levelDict["duration"] as string);
 			data.SetScoreRaw(double.Parse(levelDict["max_score"] as string));
 			if(levelDict["max_score_timestamp"] is string) {
