@@ -52,7 +52,7 @@ public class DummySpreader : Spreader
 						this.HighPoints = m1;
 						if (UnityEngine.Random.Range (0, 100) >= 60) {
 							this.HighPoints = Mathf.RoundToInt (m1 * 2.0f / 4.0f);
-							this.LowPoints = this.HighPoints - this.LowPoints;
+							this.LowPoints = m1 - this.HighPoints;
 						}
 					}
 					else {
@@ -79,6 +79,7 @@ public class DummySpreader : Spreader
 					enemy.transform.localScale = prefab.transform.localScale;
 					
 					arcade.AddEnemy (enemy);
+					lastSpawn = Time.time;
 					continue;
 				}
 			}
