@@ -88,6 +88,7 @@ public class Messages
                 User.Current.Gems += TotalGems;
                 break;
             }
+            yield return new WaitForSeconds(1f);
         }
     }
 }
