@@ -207,7 +207,7 @@ public partial class MovementScript1 : MonoBehaviour {
 		if(local)
 			dir = position - transform.localPosition;
 		else
-			dir = transform.parent.InverseTransformPoint(position - transform.position);
+			dir = transform.parent.InverseTransformPoint(position) - transform.localPosition;
 		
 		if(dir.sqrMagnitude < (speed/10)*(speed/10))
 			return true;
