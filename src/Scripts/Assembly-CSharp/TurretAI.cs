@@ -52,8 +52,8 @@ public class TurretAI : AI
 		bool laser = true;
 		while ((bool)gameObject)
 		{
-			float angle = Vector3.Angle(target.position - turret.CannonLookAt.position, turret.CannonLookAt.forward);
-			if (angle < 10f)
+			target = GetTarget();
+			if ((bool)target && Vector3.Angle(target.position - turret.CannonLookAt.position, turret.CannonLookAt.forward) < 10f)
 			{
 				if (turret.IsBoss)
 				{
