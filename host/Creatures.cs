@@ -727,7 +727,8 @@ public static class Creatures
 	}
 
 	// Turrets: turn their cannon to the player and fire; with other turrets about they hide in turn (TurretAI); the boss
-	// alternates laser and missiles (TurretBossAI).
+	// alternates laser and missiles and, below 80, 60 and 40 per cent of its hit points, hides and summons a backup wave of
+	// two turrets, waking when they are dead (TurretBossAI).
 	static GameObject Turret<TAI>(string name, EnemyID id, int stage) where TAI : TurretAI
 	{
 		Kit k = New<global::Turret, TAI>(name, id, stage);
@@ -741,6 +742,11 @@ public static class Creatures
 		cannon.Cache = true;
 		Attack<AttackScript>(k, 2, Bullet()).transform.SetParent(turret.CannonLookAt, false);
 		((TurretAI)k.ai).CanHide = !turret.IsBoss;
+		if (turret.IsBoss)
+		{
+			TurretWave backup = Chapters.Wave<TurretWave>(Prefab("Turret", stage), 0.5f, 0.8f, 0.5f, 1f);
+			((TurretBossAI)k.ai).BackupWaves = new[] { backup, backup, backup };
+		}
 		return Done(k);
 	}
 

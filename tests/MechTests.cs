@@ -78,9 +78,10 @@ public class MechTests : EnemyTest
 		Assert.True(Until(() => hidden.WokeUp && hidden.dest.enabled, 5f));
 	}
 
-	// TurretBossAI: the boss turret fires its laser and its missiles at the player.
+	// TurretBossAI: the boss turret fires its laser and its missiles at the player; below 80 per cent of its hit points it
+	// hides and summons its backup turrets, and wakes when they are dead.
 	[Fact]
-	public void TheTurretBossFiresLaserAndMissiles()
+	public void TheTurretBossFiresLaserAndMissilesAndSummonsItsBackup()
 	{
 		Turret boss = Spawn<Turret>("TurretBoss", new Vector3(0f, 0f, 1f));
 		var fired = new HashSet<int>();
@@ -91,6 +92,15 @@ public class MechTests : EnemyTest
 		}
 		Assert.True(Until(() => fired.Count == 2, 20f));
 		Assert.True(player.HP < player.FullHP);
+
+		Shoot(boss, boss.dest.FullHP * 0.25f);
+		Assert.True(Until(() => Object.FindObjectsOfType<Turret>().Count(t => t != boss && t.WokeUp) == 2, 10f));
+		Assert.False(boss.dest.enabled);
+		foreach (Turret backup in Object.FindObjectsOfType<Turret>().Where(t => t != boss))
+		{
+			Shoot(backup, backup.dest.FullHP);
+		}
+		Assert.True(Until(() => boss.dest.enabled, 10f));
 	}
 
 	// GladiatorAI: in its pillar chapter the gladiator drops in, hides behind a pillar and comes out to attack.

@@ -18,6 +18,7 @@ public class TurretBossAI : TurretAI
 		{
 			if ((waveIndex == 0 && dest.HP / dest.FullHP < 0.8f) || (waveIndex == 1 && dest.HP / dest.FullHP < 0.6f) || (waveIndex == 2 && dest.HP / dest.FullHP < 0.4f))
 			{
+				yield return HideAndSummon(waveIndex);
 				waveIndex++;
 			}
 			yield return creature.AttackRandom(Player.Instance.transform);
