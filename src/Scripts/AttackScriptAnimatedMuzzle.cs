@@ -31,6 +31,9 @@ public class AttackScriptAnimatedMuzzle : AttackScriptAnimated
         if (Cache && !inited || !Cache)
         {
             inited = true;
+            if (!Cache && muzzleObject)
+                Destroy(muzzleObject);
+            cached.Clear();
             muzzleObject = Instantiate(Muzzle);
             muzzleObject.transform.parent = origin.transform;
             muzzleObject.transform.localPosition = Vector3.zero;
