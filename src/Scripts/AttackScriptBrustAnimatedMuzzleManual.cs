@@ -56,6 +56,10 @@ public class AttackScriptBrustAnimatedMuzzleManual : AttackScriptAnimated
             {
                 inited = true;
                 cached = new List<ParticleSystem>[TrueOrigins.Length];
+                if (muzzleObjects != null)
+                    foreach (var oldObject in muzzleObjects)
+                        if (oldObject)
+                            Destroy(oldObject);
                 muzzleObjects = new List<GameObject>(TrueOrigins.Length);
                 muzzleCoroutines = new IEnumerator[TrueOrigins.Length];
                 for (int i = 0; i < TrueOrigins.Length; i++)
