@@ -96,20 +96,20 @@ public partial class CrosshairMissle : Crosshair {
 		switch (newState) {
 			case CrosshairState.Normal : 
 				iTween.ScaleTo(Scaler.gameObject, originalSize, 0.2f);
-				TweenColor.Begin(Sprite.gameObject, 0.3f, NormalColor);
+				if (Sprite) TweenColor.Begin(Sprite.gameObject, 0.3f, NormalColor);
 				break;
 			case CrosshairState.Pick : 
-				TweenColor.Begin(Sprite.gameObject, 0.3f, Color.green);
+				if (Sprite) TweenColor.Begin(Sprite.gameObject, 0.3f, Color.green);
 				iTween.ScaleTo(Scaler.gameObject, originalSize * 0.7f, 0.2f);
 				break;
 			case CrosshairState.Target : 
 			case CrosshairState.TargetEnemy : 
-				TweenColor.Begin(Sprite.gameObject, 0.3f, TargetColor);
+				if (Sprite) TweenColor.Begin(Sprite.gameObject, 0.3f, TargetColor);
 				iTween.ScaleTo(Scaler.gameObject, originalSize * 1.4f, 0.2f);
 				iTween.ScaleTo(Scaler.gameObject, iTween.Hash("scale", originalSize, "time", 0.2f, "delay", 0.2f));
 				break;
 			case CrosshairState.TargetGood : 
-				TweenColor.Begin(Sprite.gameObject, 0.3f, TargetColor);
+				if (Sprite) TweenColor.Begin(Sprite.gameObject, 0.3f, TargetColor);
 				iTween.ScaleTo(Scaler.gameObject, originalSize * 0.7f, 0.2f);
 				break;
 		}
