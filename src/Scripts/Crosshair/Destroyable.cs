@@ -115,7 +115,7 @@ public partial class Destroyable : MonoBehaviour {
             {
                 if (collision != null)
                 {
-                    PoolManager.Create(HitParticle, collision.contacts[0].point, Quaternion.LookRotation(-weapon.transform.forward));
+                    PoolManager.Create(HitParticle, collision.contacts[0].point, weapon != null ? Quaternion.LookRotation(-weapon.transform.forward) : Quaternion.identity);
                 }
                 else if (weapon != null)
                 {
