@@ -165,22 +165,22 @@ public partial class NetworkInterpolatedTransform : NetworkBehaviour
             {
                 if (SendPosition)
                 {
-                    transform.localPosition = position;
+                    target.localPosition = position;
                 }
                 if (SendRotation)
                 {
-                    transform.localRotation = rotation;
+                    target.localRotation = rotation;
                 }
             }
             else
             {
                 if (SendPosition)
                 {
-                    transform.position = position;
+                    target.position = position;
                 }
                 if (SendRotation)
                 {
-                    transform.rotation = rotation;
+                    target.rotation = rotation;
                 }
             }
 
@@ -364,7 +364,7 @@ public partial class NetworkInterpolatedTransform : NetworkBehaviour
                 }
             }
         }
-        else
+        else if (m_TimestampCount == 1)
         {
             State latest = m_BufferedState[0];
             if (space == Space.Self)
