@@ -47,7 +47,7 @@ public partial class RayTrace : MonoBehaviour {
 					foreach(Light light in lights){
 						Ray ray2nlight = new Ray(hit.point,(light.transform.position-hit.point).normalized);
 						RaycastHit hitShadow;
-						if (Physics.Raycast(ray2nlight, out hitShadow))
+						if (Physics.Raycast(ray2nlight, out hitShadow, Vector3.Distance(hit.point, light.transform.position)))
 						{
 							//shadow
 						}else{
