@@ -18,6 +18,7 @@ public class ForcesGUI : MonoBehaviour
 
     void OnEnable()
     {
+        if (tweener == null) tweener = GetComponent<UITweener>();
         tweener.Sample(0, false);
     }
 
