@@ -167,6 +167,11 @@ public partial class ShadowManager : MonoBehaviour {
 
             if (pos.y < -50 + boardHeight)
             {
+                if (!s.parent)
+                {
+                    s.t -= Time.deltaTime * 5;
+                    Shadows[i] = s;
+                }
                 continue;
             }
 
