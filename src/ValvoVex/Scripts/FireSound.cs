@@ -58,8 +58,9 @@ public class FireSound : MonoBehaviour {
 				middleLoop.volume -= Time.deltaTime / fadeOut;
 				start.volume -= Time.deltaTime / fadeOut;
 
-				if(middleLoop.isPlaying || start.isPlaying) {
+				if(lastState && (middleLoop.isPlaying || start.isPlaying)) {
 					end.Play();
+					end.volume = 1f;
 				}
 			}
 
