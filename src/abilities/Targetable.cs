@@ -27,7 +27,7 @@ public class Targetable : MonoBehaviour {
         if (obj) {
             Targetable target = obj.GetComponent<Targetable>();
             if (target) return target;
-            return obj.AddComponent<Targetable>();
+            if (create) return obj.AddComponent<Targetable>();
         }
         return null;
     }
