@@ -151,14 +151,18 @@ public partial class GUIManager : MonoBehaviour
 			gameModeShowed = true;
 		}
 
-		ScreenShotManager.PreScreenShot += () =>
-		{
-			ScreenShotWidget.gameObject.SetActive(false);
-		};
-		ScreenShotManager.PostScreenShot += () =>
-		{
-			ScreenShotWidget.gameObject.SetActive(true);
-		};
+		ScreenShotManager.PreScreenShot += OnPreScreenShot;
+		ScreenShotManager.PostScreenShot += OnPostScreenShot;
+	}
+
+	private void OnPreScreenShot()
+	{
+		ScreenShotWidget.gameObject.SetActive(false);
+	}
+
+	private void OnPostScreenShot()
+	{
+		ScreenShotWidget.gameObject.SetActive(true);
 	}
 
 	public void ShowBlur(int depth = -2)
@@ -856,6 +860,9 @@ public partial class GUIManager : MonoBehaviour
 	private void OnDestroy()
 	{
 		GUIManager.Instance = null;
+		GameManager.OnBattleEnd -= OnBattleEnd;
+		ScreenShotManager.PreScreenShot -= OnPreScreenShot;
+		ScreenShotManager.PostScreenShot -= OnPostScreenShot;
 		Windows.Clear();
 	}
 
