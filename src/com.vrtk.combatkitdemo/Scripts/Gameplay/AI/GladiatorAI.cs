@@ -294,7 +294,7 @@ public class GladiatorAI : AI
 
         Vector3 forward = ((target + current) / 2) - pillar;
 
-        Vector3 or = pillar + forward * _currentPillar.GetHidingRadius(enemy);
+        Vector3 or = pillar + forward.normalized * _currentPillar.GetHidingRadius(enemy);
         if (forward.sqrMagnitude < float.Epsilon)//向量值为0
         {
             or = pillar + Quaternion.Euler(0f, 90f, 0f) * ((current - pillar).normalized) * _currentPillar.GetHidingRadius(enemy);
