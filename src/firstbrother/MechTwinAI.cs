@@ -345,7 +345,7 @@ public class MechTwinAI : AI {
 		target = realPos;
 		yield return creature.LookAt(lookAt.transform);
 		shootingLazors = true;
-		while ((FirstBrother && !FirstBrother.flying) || (SecondBrother && !SecondBrother.flying)) {
+		while ((FirstBrother && !FirstBrother.creature.dest.dead && !FirstBrother.flying) || (SecondBrother && !SecondBrother.creature.dest.dead && !SecondBrother.flying)) {
 			yield return null;
 		}
 
