@@ -23,7 +23,7 @@ public class Tank : Destroyable {
         GameManager.Instance.Player.AddSupporter(this);
         transform.LookAt(Board.Current.transform.position);
 
-        Vector3 dist = Board.Current.transform.TransformPoint(Vector3.one);
+        Vector3 dist = Board.Current.transform.TransformVector(Vector3.one);
         float stopDist = dist.x * 1.7f;
 
         while (Vector3.Distance(transform.position, Board.Current.transform.position) > stopDist) {
