@@ -73,7 +73,7 @@ public class Stage : MonoBehaviour
     public bool Started;
     protected bool ended;
 
-    protected bool fmj;
+    protected bool battleStarted;
 
     public virtual void AddToLevelStack(Chapter chapter) {
         levelStack.Enqueue(chapter);
@@ -131,7 +131,7 @@ public class Stage : MonoBehaviour
         Started = false;
         ended = false;
 
-        fmj = false;
+        battleStarted = false;
         State = EndState.Lose;
         try {
             StageEndEvent(State == EndState.Win);
@@ -159,7 +159,7 @@ public class Stage : MonoBehaviour
     }
 
     public virtual void OnLevelStart() {
-        if (!fmj) {
+        if (!battleStarted) {
             try {
                 GUIManager.Instance.OnLevelStart();
             } catch (System.Exception ex) {
@@ -170,8 +170,8 @@ public class Stage : MonoBehaviour
     }
 
     public void StartBattle() {
-        if (!fmj) {
-            fmj = true;
+        if (!battleStarted) {
+            battleStarted = true;
             TimeStarted = Time.time;
             GameManager.OnBattleStart.SafeCall();
         }
