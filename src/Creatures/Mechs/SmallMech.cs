@@ -110,7 +110,7 @@ public partial class SmallMech : Creature
                 reFoot.enabled = false;
             }
         }
-        yield return ai.Parallel(this.bod(time, colliderTime), this.Astroid());
+        yield return ai.Parallel(this.BaseWakeUp(time, colliderTime), this.Astroid());
         if (reFoot) {
             reFoot.enabled = true;
         }
@@ -287,7 +287,7 @@ public partial class SmallMech : Creature
         }
     }
     
-    private IEnumerator bod(float time, float colliderTime)
+    private IEnumerator BaseWakeUp(float time, float colliderTime)
     {
         return base.WakeUp(time, colliderTime);
     }
