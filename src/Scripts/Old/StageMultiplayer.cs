@@ -130,8 +130,7 @@ public class StageMultiplayer : StageAsync
 
 	public void Update()
 	{
-		bool flag = GameManager.State != GameState.Battle || !NetworkGame.IsHost;
-		if (!flag)
+		if (!(GameManager.State != GameState.Battle || !NetworkGame.IsHost))
 		{
 			foreach (NetworkPlayer networkPlayer in NetworkPlayer.players)
 			{
@@ -146,8 +145,7 @@ public class StageMultiplayer : StageAsync
 		{
 			foreach (NetworkPlayer networkPlayer in NetworkPlayer.players)
 			{
-				bool flag = networkPlayer.kills >= NetworkGame.TargetKills;
-				if (flag)
+				if (networkPlayer.kills >= NetworkGame.TargetKills)
 				{
 					this.ReachedTargetKills(networkPlayer);
 					break;
@@ -158,8 +156,7 @@ public class StageMultiplayer : StageAsync
 
 	public virtual void ReachedTargetKills(NetworkPlayer player)
 	{
-		bool flag = this.foundWinner;
-		if (!flag)
+		if (!this.foundWinner)
 		{
 			this.foundWinner = true;
 			player.CallRpcMatchEnded(player.gameObject);
@@ -168,8 +165,7 @@ public class StageMultiplayer : StageAsync
 
 	protected virtual bool NextWaveEvent(Wave wave)
 	{
-		bool flag = wave.Spawns.Count > 0;
-		if (flag)
+		if (wave.Spawns.Count > 0)
 		{
 			bool isVR = GameManager.isVR;
 			if (isVR)
@@ -177,14 +173,12 @@ public class StageMultiplayer : StageAsync
 				GyroController.instance.Recenter();
 			}
 			StageMultiplayer.lastWave = this.waveNumber;
-			bool flag2 = !this.skipNextGrow;
-			if (flag2)
+			if (!this.skipNextGrow)
 			{
 				int waveTemp = this.waveNumber;
 				this.DelayAction(wave.Spawns[0].Delay - 1f, delegate
 				{
-					bool flag3 = waveTemp > 1;
-					if (flag3)
+					if (waveTemp > 1)
 					{
 						this.nextWaveSound.Play();
 					}
@@ -222,8 +216,7 @@ public class StageMultiplayer : StageAsync
 		float time = this.gridOutChapter(this.CurrentLevel, 1f);
 		UnityEngine.Object.Destroy(this.CurrentLevel.gameObject, time + 0.1f);
 		yield return new WaitForSeconds(1.5f);
-		bool flag = this.asyncIndex >= this.asyncLevels.Count - 1;
-		if (flag)
+		if (this.asyncIndex >= this.asyncLevels.Count - 1)
 		{
 			this.asyncIndex = 0;
 			foreach (StageAsync.ChapterAsyncCollection chapterAsyncCollection in this.asyncLevels)
@@ -240,18 +233,15 @@ public class StageMultiplayer : StageAsync
 		int num = 0;
 		foreach (GameObject gameObject in this.boxesInstances)
 		{
-			bool flag = gameObject;
-			if (flag)
+			if (gameObject)
 			{
 				num++;
 			}
 		}
 		this.boxesInstances.RemoveAll((GameObject go) => go == null);
-		bool flag2 = Randomer.Chance(7f) || GameTime.TimePassed - this.lastSpawn > 7f;
-		if (flag2)
+		if (Randomer.Chance(7f) || GameTime.TimePassed - this.lastSpawn > 7f)
 		{
-			bool flag3 = num < 2 && GameTime.TimePassed > 20f;
-			if (flag3)
+			if (num < 2 && GameTime.TimePassed > 20f)
 			{
 				MagicBox magicBox = this.boxes[Randomer.Gen(this.boxChances)];
 				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(magicBox.gameObject, position.ZeroY(), Quaternion.identity);
@@ -291,8 +281,7 @@ public class StageMultiplayer : StageAsync
 		}
 		GemData gemsData = PowerManager.GetGemsData(GameManager.Instance.selectedGame, -2, realIndex);
 		int gems = 200;
-		bool flag = gemsData != null;
-		if (flag)
+		if (gemsData != null)
 		{
 			gems = gemsData.gems;
 		}
