@@ -29,8 +29,7 @@ public class StageMultiplayerCoop : StageMultiplayer
 		}
 		else
 		{
-			bool flag2 = wave.Spawns.Count > 0;
-			if (flag2)
+			if (wave.Spawns.Count > 0)
 			{
 				bool isVR = GameManager.isVR;
 				if (isVR)
@@ -38,14 +37,12 @@ public class StageMultiplayerCoop : StageMultiplayer
 					GyroController.instance.Recenter();
 				}
 				StageMultiplayer.lastWave = this.waveNumber;
-				bool flag3 = !this.skipNextGrow;
-				if (flag3)
+				if (!this.skipNextGrow)
 				{
 					int waveTemp = this.waveNumber;
 					this.DelayAction(wave.Spawns[0].Delay - 1f, delegate
 					{
-						bool flag4 = waveTemp > 1;
-						if (flag4)
+						if (waveTemp > 1)
 						{
 							this.nextWaveSound.Play();
 						}
@@ -78,18 +75,15 @@ public class StageMultiplayerCoop : StageMultiplayer
 		int num = 0;
 		foreach (GameObject gameObject in this.boxesInstances)
 		{
-			bool flag = gameObject;
-			if (flag)
+			if (gameObject)
 			{
 				num++;
 			}
 		}
 		this.boxesInstances.RemoveAll((GameObject go) => go == null);
-		bool flag2 = Randomer.Chance(2f) || GameTime.TimePassed - this.lastSpawn > 15f;
-		if (flag2)
+		if (Randomer.Chance(2f) || GameTime.TimePassed - this.lastSpawn > 15f)
 		{
-			bool flag3 = num < 2;
-			if (flag3)
+			if (num < 2)
 			{
 				MagicBox magicBox = this.boxes[Randomer.Gen(this.boxChances)];
 				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(magicBox.gameObject, position.ZeroY(), Quaternion.identity);
