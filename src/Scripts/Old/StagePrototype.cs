@@ -35,8 +35,7 @@ public class StagePrototype : Stage
 	public override void OnStageEnd(Stage.EndState state)
 	{
 		ArcadeGrader.ArcadeEnd(this, state);
-		bool flag = state == Stage.EndState.Quit;
-		if (flag)
+		if (state == Stage.EndState.Quit)
 		{
 			GAW.NewEvent("Arcade:Quit", GameTime.TimePassed);
 		}
@@ -46,8 +45,7 @@ public class StagePrototype : Stage
 
 	public override void OnLevelStart()
 	{
-		bool flag = !this.battleStarted;
-		if (flag)
+		if (!this.battleStarted)
 		{
 			this.battleStarted = true;
 			this.DelayAction(7f, delegate
@@ -81,15 +79,13 @@ public class StagePrototype : Stage
 
 	public override void EndStage(Stage.EndState state)
 	{
-		bool flag = state == Stage.EndState.Quit;
-		if (flag)
+		if (state == Stage.EndState.Quit)
 		{
 			base.EndStage(state);
 		}
 		else
 		{
-			bool flag2 = this.death;
-			if (flag2)
+			if (this.death)
 			{
 				state = Stage.EndState.Lose;
 				base.EndStage(state);
