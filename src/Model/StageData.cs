@@ -57,9 +57,8 @@ public class StageData
 				array = this.ChaptersBasicNames;
 			}
 		}
-		bool flag = array.Length > num;
 		string result;
-		if (flag)
+		if (array.Length > num)
 		{
 			result = "Stages/" + array[num];
 		}
@@ -74,8 +73,7 @@ public class StageData
 	{
 		foreach (ChapterData chapterData in this.chapters)
 		{
-			bool flag = chapterData.ChapterId == chapterId;
-			if (flag)
+			if (chapterData.ChapterId == chapterId)
 			{
 				return chapterData;
 			}
