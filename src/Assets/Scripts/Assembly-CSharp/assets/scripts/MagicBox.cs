@@ -100,11 +100,11 @@ public partial class MagicBox : Destroyable
 			pickTransform.position += normalized.normalized * speed * Time.deltaTime;
 			yield return null;
 		}
-		if ((bool)pickTransform)
+		if (pickTransform)
 		{
 			UnityEngine.Object.Destroy(pickTransform.gameObject);
 		}
-		if ((bool)magic)
+		if (magic)
 		{
 			magic.PickupActual(picker);
 			magic.gameObject.SetActive(false);

@@ -9,7 +9,7 @@ public partial class MagicEffectDeath : MagicEffect
 		int num = 0;
 		foreach (Enemy Enemy in Chapter.Current.Enemies)
 		{
-			if ((bool)Enemy && !Enemy.dead)
+			if (Enemy && !Enemy.dead)
 			{
 				int score = KillScore.GetScore(Enemy.gameObject);
 				num += score;

@@ -36,10 +36,10 @@ public partial class MagicEffectRetarget : MagicEffect
 		});
 		foreach (Enemy Enemy in Chapter.Current.Enemies)
 		{
-			if ((bool)Enemy && !Enemy.dead)
+			if (Enemy && !Enemy.dead)
 			{
 				AI component = Enemy.GetComponent<AI>();
-				if ((bool)component)
+				if (component)
 				{
 					component.SetTarget(Targetable.GetTargetable(target, true));
 					component.timeScale = 3f;
@@ -72,7 +72,7 @@ public partial class MagicEffectRetarget : MagicEffect
 				continue;
 			}
 			AI component = Enemy.GetComponent<AI>();
-			if ((bool)component)
+			if (component)
 			{
 				component.creature.animator.speed = 1.5f;
 				component.creature.attack.ForEach(delegate(AttackScript atk)
