@@ -15,7 +15,7 @@ public partial class Morph : MonoBehaviour
 		myHolder.transform.localRotation = Quaternion.identity;
 		base.transform.parent = myHolder.transform;
 		iTween.ScaleTo(myHolder, Vector3.one * 0.01f, MorphTime);
-		if ((bool)Particle)
+		if (Particle)
 		{
 			Object.Instantiate(Particle, middlePoint, Quaternion.identity);
 		}
@@ -29,11 +29,11 @@ public partial class Morph : MonoBehaviour
 		iTween.ScaleTo(targetHolder, iTween.Hash("scale", Vector3.one, "time", MorphTime, "delay", 0f));
 		yield return new WaitForSeconds(MorphTime);
 		targetHolder.transform.localScale = Vector3.one;
-		if ((bool)Target)
+		if (Target)
 		{
 			Target.transform.parent = targetHolder.transform.parent;
 		}
-		if ((bool)this)
+		if (this)
 		{
 			base.transform.parent = myHolder.transform.parent;
 		}
