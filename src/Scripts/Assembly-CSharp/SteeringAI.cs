@@ -54,7 +54,7 @@ public class SteeringAI : AI
 		yield return While(Nearby(boardPos), Seek(boardPos));
 		float time = Time.time + 2f;
 		float oribitSign = 1f;
-		while ((bool)gameObject)
+		while (gameObject)
 		{
 			yield return FrameLock();
 			Vector3 boardPos2 = Board.Current.transform.position;
@@ -96,7 +96,7 @@ public class SteeringAI : AI
 	private IEnumerator Attack(Transform target, float maxTime)
 	{
 		float time = Time.time + maxTime;
-		while ((bool)gameObject && !(Time.time >= time))
+		while (gameObject && !(Time.time >= time))
 		{
 			float angle = Vector3.Angle(target.position - base.transform.position, base.transform.forward);
 			if (angle < 15f && creature.attack[0].CanShoot())
@@ -123,7 +123,7 @@ public class SteeringAI : AI
 
 	public IEnumerator Nearby(Transform target)
 	{
-		while ((bool)target && !nearby(target.position))
+		while (target && !nearby(target.position))
 		{
 			yield return 0;
 		}
@@ -153,7 +153,7 @@ public class SteeringAI : AI
 
 	public IEnumerator Seek(Vector3 point)
 	{
-		while ((bool)gameObject)
+		while (gameObject)
 		{
 			seek(point);
 			yield return 0;

@@ -16,7 +16,7 @@ public class TurretAI : AI
 		{
 			creature.animator.SetInteger("Wake", 0);
 			creature.animator.CrossFadeInFixedTime("Idle", 0f, 0, 0f);
-			if ((bool)GetComponent<GridEffectNew>())
+			if (GetComponent<GridEffectNew>())
 			{
 				GetComponent<GridEffectNew>().enabled = true;
 			}
@@ -33,7 +33,7 @@ public class TurretAI : AI
 	public override void OnTargetChange(Targetable oldTarget, Targetable newTarget)
 	{
 		base.OnTargetChange(oldTarget, newTarget);
-		if ((bool)newTarget)
+		if (newTarget)
 		{
 			turret.Target = newTarget.GetTarget();
 		}
@@ -50,10 +50,10 @@ public class TurretAI : AI
 	{
 		int attacks = 0;
 		bool laser = true;
-		while ((bool)gameObject)
+		while (gameObject)
 		{
 			target = GetTarget();
-			if ((bool)target && Vector3.Angle(target.position - turret.CannonLookAt.position, turret.CannonLookAt.forward) < 10f)
+			if (target && Vector3.Angle(target.position - turret.CannonLookAt.position, turret.CannonLookAt.forward) < 10f)
 			{
 				if (turret.IsBoss)
 				{
@@ -78,7 +78,7 @@ public class TurretAI : AI
 					foreach (Enemy enemy in Chapter.Current.Enemies)
 					{
 						Turret _turret = enemy.creature as Turret;
-						if (enemy.Alive && (bool)_turret && _turret != turret && !(_turret.ai as TurretAI).Hidden)
+						if (enemy.Alive && _turret && _turret != turret && !(_turret.ai as TurretAI).Hidden)
 						{
 							Hidden = true;
 							yield return Hide();

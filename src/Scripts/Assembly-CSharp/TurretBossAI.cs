@@ -14,7 +14,7 @@ public class TurretBossAI : TurretAI
 	{
 		int waveIndex = 0;
 		Destroyable dest = creature.dest;
-		while ((bool)gameObject)
+		while (gameObject)
 		{
 			if ((waveIndex == 0 && dest.HP / dest.FullHP < 0.8f) || (waveIndex == 1 && dest.HP / dest.FullHP < 0.6f) || (waveIndex == 2 && dest.HP / dest.FullHP < 0.4f))
 			{
