@@ -193,7 +193,7 @@ public class ArcadeGrader
 	public void Spawned(Enemy enemy)
 	{
 		GameEffectDropper component = enemy.GetComponent<GameEffectDropper>();
-		if ((bool)component)
+		if (component)
 		{
 			if (component.Effect is TimeFreeze)
 			{
@@ -396,12 +396,12 @@ public class ArcadeGrader
 	public void ReportKill(Enemy enemy)
 	{
 		CreatureRate component = enemy.GetComponent<CreatureRate>();
-		if ((bool)component)
+		if (component)
 		{
 			BasicScore += component.Rate;
 		}
 		GameEffectDropper component2 = enemy.GetComponent<GameEffectDropper>();
-		if ((bool)component2)
+		if (component2)
 		{
 			if (component2.Effect is TimeFreeze)
 			{
