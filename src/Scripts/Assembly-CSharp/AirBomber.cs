@@ -21,7 +21,7 @@ public class AirBomber : Creature
 
 	public void Update()
 	{
-		if ((bool)Shadow && base.transform.position.y > Board.Current.transform.position.y)
+		if (Shadow && base.transform.position.y > Board.Current.transform.position.y)
 		{
 			Shadow.SetActive(true);
 		}

@@ -18,7 +18,7 @@ public class AudioHelper : MonoBehaviour
 
 	public void FadeOut(float time)
 	{
-		if ((bool)audio)
+		if (audio)
 		{
 			audio.FadeOut(time);
 		}
