@@ -106,7 +106,7 @@ public class WeaponConfig : MonoBehaviour
 
 	public void UpdateWeapons()
 	{
-		if ((bool)powerAdjustment)
+		if (powerAdjustment)
 		{
 			powerAdjustment.AdjustWeapons();
 		}
