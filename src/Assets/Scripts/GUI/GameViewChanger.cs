@@ -36,7 +36,7 @@ public class GameViewChanger : MonoBehaviour
 
     private bool isVR()
     {
-        return GameManager.isGlasses && ((bool) GUIManager.Instance.BackgroundWindow && this.DynamicVR || !this.DynamicVR);
+        return GameManager.isGlasses && (GUIManager.Instance.BackgroundWindow && this.DynamicVR || !this.DynamicVR);
     }
 
     private void SetDepth()
