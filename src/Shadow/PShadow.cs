@@ -34,7 +34,7 @@ public class PShadow : MonoBehaviour {
         Destroy(gameObject);
     }
 
-    private void fak(Weapon w, Collision c) {
+    private void DestroyShadowOnDeath(Weapon w, Collision c) {
         DestoryShaodw();
     }
 }
