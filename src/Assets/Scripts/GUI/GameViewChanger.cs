@@ -43,7 +43,7 @@ public class GameViewChanger : MonoBehaviour
     {
         if (this.isVR())
         {
-            this.window.SetDepth(1800f);
+            this.window.SetDepth(VRDepth);
         }
         else
         {
