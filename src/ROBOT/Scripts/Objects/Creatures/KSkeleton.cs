@@ -91,7 +91,7 @@ public class KSkeleton : Creature {
 		AnimatorRoot.gameObject.SetLayerRecursive (LayerMask.NameToLayer ("BodyParts"));
 
 		foreach (Rigidbody body in bodies) {
-			body.AddExplosionForce (500 * force * (256 / 256f), lastHitPosition, 200 / 256f);
+			body.AddExplosionForce (500 * force * (256 / 256f), lastHitPosition, 200 / ROBOT_FANATASY_CONVERSTATION_RATIO);
 		}
 
 		yield return new WaitForSeconds (1.5f);

@@ -96,7 +96,7 @@ public class KSkeleton2 : Creature {
 		AnimatorRoot.gameObject.SetActive (true);
 
 		foreach (Rigidbody body in bodies) {
-			body.AddExplosionForce (200000 * force / ROBOT_FANATASY_CONVERSTATION_RATIO, lastHitPosition, 200 / 256f);
+			body.AddExplosionForce (200000 * force / ROBOT_FANATASY_CONVERSTATION_RATIO, lastHitPosition, 200 / ROBOT_FANATASY_CONVERSTATION_RATIO);
 		}
 
 		yield return new WaitForSeconds (1.5f);
