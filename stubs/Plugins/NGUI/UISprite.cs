@@ -32,7 +32,7 @@ public class UIBasicSprite : UIWidget
 		get { return false; }
 	}
 
-	private protected virtual Rect outerUV
+	protected virtual Rect outerUV
 	{
 		get { return new Rect(0f, 0f, 1f, 1f); }
 	}
@@ -103,7 +103,7 @@ public class UISprite : UIBasicSprite
 		return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
 	}
 
-	private protected override Rect outerUV
+	protected override Rect outerUV
 	{
 		get
 		{
@@ -202,7 +202,7 @@ public class UITexture : UIBasicSprite
 		get { return NGUITools.IsPremultiplied(material); }
 	}
 
-	private protected override Rect outerUV
+	protected override Rect outerUV
 	{
 		get { return mRect; }
 	}

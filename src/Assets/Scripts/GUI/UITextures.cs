@@ -34,9 +34,7 @@ public class UISpriteFade : UISprite
         f = startFade;
         f2 = 1f - f;
 				
-        Texture tex = mainTexture;
-        UISpriteData sp = GetAtlasSprite();
-        Rect uv = (sp != null && tex != null) ? NGUIMath.ConvertToTexCoords(new Rect(sp.x, sp.y, sp.width, sp.height), tex.width, tex.height) : new Rect(0f, 0f, 1f, 1f);
+        Rect uv = outerUV;
         float u1 = Mathf.Lerp(uv.xMin, uv.xMax, f);
         float u2 = Mathf.Lerp(uv.xMin, uv.xMax, f2);
 				
