@@ -18,8 +18,6 @@ public partial class Board : MonoBehaviour, ITrackableEventHandler
     MessageBox wrongBoardMessageBox = null;
     bool wrongBoardMessage = false;
 
-    Matrix4x4 worldToLocalMatrix;
-    Matrix4x4 localToWorldMatrix;
     public bool Teaser
     {
         get
@@ -47,8 +45,6 @@ public partial class Board : MonoBehaviour, ITrackableEventHandler
     void Awake()
     {
         Destroy(GetComponent<MeshRenderer>());
-        worldToLocalMatrix = transform.worldToLocalMatrix;
-        localToWorldMatrix = transform.localToWorldMatrix;
         BoardID = (BoardEnum)User.GetLastBoardID();
         Boards.Add(this);
     }

@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 
 public class KDragon : Creature
 {
-    Vector3 lastHitPosition;
     private float originalSpeed;
     
     public AudioClip LaserSound;
