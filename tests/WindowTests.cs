@@ -137,4 +137,18 @@ public class WindowTests : EngineTest
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(1f, message.GetComponent<Animator>().GetFloat("Close")); // the stand-in keeps a bool parameter as 0 or 1
 	}
+
+	[Fact]
+	public void ASpriteWithItsOwnShaderAndNoAtlasYetHasNoMaterial()
+	{
+		GameObject panel = new GameObject("Panel", typeof(UIPanel));
+		UIShaderSprite sprite = new GameObject("Sprite", typeof(UIShaderSprite)).GetComponent<UIShaderSprite>();
+		UIShaderLabel label = new GameObject("Label", typeof(UIShaderLabel)).GetComponent<UIShaderLabel>();
+		sprite.transform.parent = panel.transform;
+		label.transform.parent = panel.transform;
+		sprite.SetShader(Shader.Find("Unlit/Transparent Colored"));
+		label.SetShader(Shader.Find("Unlit/Transparent Colored"));
+		Assert.Null(sprite.material);
+		Assert.Null(label.material);
+	}
 }

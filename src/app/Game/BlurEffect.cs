@@ -23,6 +23,7 @@ public class BlurEffect : MonoBehaviour
 		Texture2D result = new Texture2D(w, h);
 		result.ReadPixels(new Rect(0, 0, w, h), 0, 0);
 		RenderTexture.active = null;
+		Destroy(target);
 		Color[] pixels = result.GetPixels(0, 0, w, h);
 		int radius = Mathf.Max(1, Mathf.RoundToInt(blurSize));
 		for (int i = 0; i < iterations; i++)
